@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class MinigameMissFeedback : MonoBehaviour
+{
+    public UISprite MissAnimationSprite;
+    void Awake()
+    {
+        // Subscribing in both Awake and OnEnable registers the handler twice on first enable;
+        // OnDisable removes only one of them.
+        MiniGameController.OnStartMissAnimation += OnStartMissAnimation;
+    }
+    void OnEnable()
+    {
+        MiniGameController.OnStartMissAnimation += OnStartMissAnimation;
+    }
+    void OnDisable()
+    {
+        MiniGameController.OnStartMissAnimation -= OnStartMissAnimation;
+    }
+    void OnStartMissAnimation(int heartNumber)
+    {
+
+        MissAnimationSprite.alpha = 1;
+        // Fades the miss overlay from 1 to 0 over 0.5 s; heartNumber is not used.
+        iTween.ValueTo(gameObject, iTween.Hash("to", 0f, "from", 1f, "onupdate", "FadeOutMiss", "onupdatetarget", gameObject, "time", 0.5f));
+    }
+    void FadeOutMiss(float value)
+    {
+        MissAnimationSprite.alpha = value;
+    }
+}

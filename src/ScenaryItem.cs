@@ -1,0 +1,5 @@
+public class ScenaryItem
+{
+    public string ScenaryItemName;
+    public EnvironmentCustomizationSlotType EnvironmentCustomizationSlotType;
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace SponsorPay
+{
+	/// <summary>
+	/// Method to be invoked when an OnBrandEngageRequestErrorReceived event is fired.
+	/// </summary>
+	public delegate void BrandEngageRequestErrorReceivedHandler(String message);
+}
