@@ -33,7 +33,7 @@ public class AchievementWorldTrigger : MonoBehaviour
             return false;
         }
 
-        if (MenuAnimationHandler.Instance.MenuState != MenuStates.MenuClosed)
+        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
         {
             return false;
         }
@@ -53,7 +53,7 @@ public class AchievementWorldTrigger : MonoBehaviour
             return false;
         }
 
-        if (MenuCamera.Instance.ActualCameraMode != MenuCameraMode.Default)
+        if (MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.Game)
         {
             return false;
         }

@@ -58,6 +58,13 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 		IsActive
 
 	}
+
+	// Progress of the charge mini game tutorial, kept in "BonusBoostModeMiniGameChargeTutorialSeen",
+	// where 1 (the default) means not seen yet.
+	public enum State
+	{
+		Finished
+	}
 	
 	GameObject boostModeIndicator;
 	GameObject currentBoostModeIndicator;
@@ -446,8 +453,8 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 				ToyController.Instance.PlayingWithToySession ||
 				GUIController.Instance.IsAnyPanelOpen() || 
 				MiniGameController.Instance.PlayingMiniGame ||
-				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.CLOSED ||
-				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.FROG ||
+				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed ||
+				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.Game ||
 				GUIController.Instance.ButtonsAreLocked())
 		{
 			yield return new WaitForFixedUpdate();
@@ -497,8 +504,8 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 				ToyController.Instance.PlayingWithToySession ||
 				GUIController.Instance.IsAnyPanelOpen() || 
 				MiniGameController.Instance.PlayingMiniGame ||
-				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.CLOSED ||
-				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.FROG ||
+				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed ||
+				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.Game ||
 				GUIController.Instance.ButtonsAreLocked())) 
 		{
 			yield return new WaitForFixedUpdate();
@@ -577,8 +584,8 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 				ToyController.Instance.PlayingWithToySession ||
 				GUIController.Instance.IsAnyPanelOpen() || 
 				MiniGameController.Instance.PlayingMiniGame ||
-				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.CLOSED ||
-				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.FROG ||
+				MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed ||
+				MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.Game ||
 				GUIController.Instance.ButtonsAreLocked())) 
 		{
 			yield return new WaitForFixedUpdate();

@@ -393,7 +393,7 @@ public class BonusBoostModeMiniGameCharge : MonoBehaviour {
                MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.AnimatorContolled ||
                GUIController.Instance.ButtonsAreLocked () ||
                !AnimatorController.Instance.IsInIdleState () ||
-               MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Game)
+               MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
         {
             yield return new WaitForFixedUpdate();
         }

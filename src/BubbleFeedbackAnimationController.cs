@@ -157,7 +157,7 @@ public class BubbleFeedbackAnimationController : MonoBehaviour
 
 		if (CanShowFeedbackBubble())
         {
-			if(AppOfTheDayController.Instance.AppOfTheDayAvailable && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuHidingState.HideSlideTwoUp && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
+			if(AppOfTheDayController.Instance.AppOfTheDayAvailable && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
             {
                 // Category None makes OpenCategory act on bubbleItemString instead of opening a
                 // shop menu.
@@ -198,7 +198,7 @@ public class BubbleFeedbackAnimationController : MonoBehaviour
 
 		if (CanShowFeedbackBubble())
         {
-			if(AppOfTheDayController.Instance.AppOfTheDayAvailable && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuHidingState.HideSlideTwoUp && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
+			if(AppOfTheDayController.Instance.AppOfTheDayAvailable && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
             {
                 actualItemCategory = ItemCategory.None;
                 bubbleItemString = "iconWheelOfFortune";
@@ -244,7 +244,7 @@ public class BubbleFeedbackAnimationController : MonoBehaviour
         if (TimebreakerController.Instance.GetIsInTimebreaker())
             return false;
 
-        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuHidingState.HideSlideTwoUp)
+        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
             return false;
 
         if (GUIController.Instance.IsGuiPreparedForLevelUp())

@@ -201,7 +201,7 @@ public class CartoonFXController : MonoBehaviour
 				var positionAdjustment = cartoonFx.PositionAdjustment;
 				switch (positionAdjustment)
 				{
-					case Enums.PositionAdjustment.InsideMouth:
+					case Enums.PositionAdjustment.MoveToTongueYPos:
 
 						// With no tongue found, the effect is left as is.
 						var tongue = GameObject.FindGameObjectWithTag("Tongue");

@@ -109,7 +109,7 @@ public class CompensationController : MonoBehaviour, ISaveController {
         if (PlayerPrefs.GetInt("ChangeLogSeen", 0) != CurrentBundleVersion.Version
             || TimebreakerController.Instance.GetIsInTimebreaker()
             || FirstThreeMinutesController.Instance.IsInTutorial()
-            || RandomEventsController.Instance.currentRandomEvent != Enums.RandomEvents.None
+            || RandomEventsController.Instance.currentRandomEvent != RandomEventsController.RandomEvent.None
             || BonusBoostController.Instance.IsInBonusOrChallengeMode())
         {
             return;

@@ -78,7 +78,7 @@ public class CompensationGui : GUIPanelView
                 switch (reward.GetRewardType())
                 {
                     case RewardType.Coins:
-                        if (compensation.CompensationType == CompensationType.Reward)
+                        if (compensation.CompensationType == CompensationType.Compensation)
                         {
                             // Rewards add and any other compensation type subtracts, so the totals
                             // can come out negative. A negative total gets no "+" prefix because
@@ -91,7 +91,7 @@ public class CompensationGui : GUIPanelView
                         }
                         break;
                     case RewardType.Karma:
-                        if (compensation.CompensationType == CompensationType.Reward)
+                        if (compensation.CompensationType == CompensationType.Compensation)
                         {
                             karmaValue = karmaValue + reward.GetRewardValue();
                         }

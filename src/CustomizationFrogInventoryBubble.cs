@@ -93,7 +93,7 @@ public class CustomizationFrogInventoryBubble : MonoBehaviour
 		// only during challenges
 		if (this.WeatherProtectionIndicator != null)
 		{
-			if (IllnessController.Instance.ActualIllnessChallenge == IllnessChallenge.None)
+			if (IllnessController.Instance.ActualIllnessChallenge == IllnessController.IllnessChallenge.IsNotActive)
 			{
 				this.WeatherProtectionIndicator.gameObject.SetActive(false);
 			}

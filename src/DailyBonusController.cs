@@ -47,7 +47,7 @@ public class DailyBonusController : MonoBehaviour, ISaveController
     {
         if (!CanGetDailyBonus())
         {
-            TaskQuestController.Instance.CheckTask(TaskType.Special, (int)Enums.SpecialTask.DailyBonusReceived, 1, Enums.AnalyticsType.None, false);
+            TaskQuestController.Instance.CheckTask(TaskType.Special, (int)SpecialTaskActions.GetDailyReward, 1, Enums.AnalyticsType.None, false);
         }
     }
     
@@ -58,7 +58,7 @@ public class DailyBonusController : MonoBehaviour, ISaveController
             return;
 
         // Fire TaskQuest
-        TaskQuestController.Instance.CheckTask(TaskType.Special, (int)Enums.SpecialTask.DailyBonusReceived, 1, Enums.AnalyticsType.None, false);
+        TaskQuestController.Instance.CheckTask(TaskType.Special, (int)SpecialTaskActions.GetDailyReward, 1, Enums.AnalyticsType.None, false);
 
         SetDailyBonusReceived();
 

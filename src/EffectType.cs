@@ -11,6 +11,7 @@ public enum EffectType
 	Mood,
 	Time,
 	XpBoost,
+	Health,
 	ProtectionSun = 11,
 	ProtectionPrecipitation,
 	ProtectionFreeze,

@@ -74,7 +74,7 @@ public class EnergyButtonAnimation : MonoBehaviour {
 
     private bool CanPlayAnimation () {
         return 
-            MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.CLOSED 
+            MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed 
             && !isInAnimation
             && TimebreakerController.Instance.IsInTimebreaker;
     }

@@ -98,7 +98,7 @@ public class EnergyButtons : MonoBehaviour
 		this.potionItem = ItemController.Instance.GetItemByID(24016);
 		if (this.potionItem != null) {
 			CurrencyValue.text = potionItem.Price.ToString();
-			if (potionItem.Currency == Currency.Coin) {
+			if (potionItem.Currency == Currency.Coins) {
 				CurrencyIcon.spriteName = "iconCoin";
 			} else {
 				CurrencyIcon.spriteName = "iconKarma";	

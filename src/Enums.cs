@@ -436,7 +436,8 @@ public static class Enums
 		Ill,
 		Angry,
 		Tired,
-		Unhappy
+		Unhappy,
+		Weird
 	}
 
 	public enum CharacterTyp
@@ -625,6 +626,18 @@ public static class Enums
 		Food,
 		Medicine,
 		Potion
+	}
+
+	// Tags of game objects, found with FindGameObjectWithTag(value.ToString()).
+	public enum Gameobjects
+	{
+		IABController
+	}
+
+	// Physics layer numbers.
+	public enum Layer
+	{
+		CameraPath = 21
 	}
 
 	public enum Axis

@@ -205,7 +205,7 @@ public class FeedbackAnimationController : MonoBehaviour, ISaveController {
 
 	private void TriggerTouchMeAchievement (Enums.Gesture gesture) {
 		if(AchievementController.Instance != null) {
-			AchievementController.Instance.CheckAchievement(AchievementType.TouchMe, (int)gesture);
+			AchievementController.Instance.CheckAchievement(AchievementType.TouchMe, (int)gesture, 1);
 		}
 	}
 	

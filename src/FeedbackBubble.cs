@@ -198,7 +198,7 @@ public class FeedbackBubble : MonoBehaviour
     /// <param name="itemId">Id of the item.</param>
     /// <param name="atlas">Atlas of the resource.</param>
     public void ActivateBubble(string bubbleString, int itemId = 0,
-        UiAtlasSource.UiAtlasType atlas = UiAtlasSource.UiAtlasType.DislayShopIconsAtlas)
+        UiAtlasSource.UiAtlasType atlas = UiAtlasSource.UiAtlasType.Item)
     {
         bubbleItemString = bubbleString;
         // InitBubble reads bubbleItemString as the sprite name, so the string has to be assigned

@@ -127,7 +127,7 @@ public class FillSpriteIndicatorEnergy : MonoBehaviour
 			return;
 		}
 		
-		if(!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.close && 
+		if(!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && 
             !GUIController.Instance.IsAnyPanelOpen() && energyBoostActive)
 		{
 			GameObject go = NGUITools.AddChild(transform.parent.gameObject, EnergyFullAnimation) as GameObject;

@@ -175,7 +175,7 @@ public class FillSpriteIndicatorFun : MonoBehaviour {
         if (isOpened)
             return;
 
-        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.CLOSED && !GUIController.Instance.IsAnyPanelOpen() && funBoostActive)
+        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !GUIController.Instance.IsAnyPanelOpen() && funBoostActive)
         {
             NGUITools.AddChild(transform.parent.gameObject, FunFullAnimation);
             hasShownFullAnimation = true;

@@ -136,7 +136,7 @@ public class FillSpriteIndicatorHunger : MonoBehaviour {
         if (isOpened)
             return;
 
-        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.CLOSED && !GUIController.Instance.IsAnyPanelOpen() && hungerBoostActive)
+        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !GUIController.Instance.IsAnyPanelOpen() && hungerBoostActive)
         {
             NGUITools.AddChild(transform.parent.gameObject, FoodFullAnimation);
             hasShownFullAnimation = true;

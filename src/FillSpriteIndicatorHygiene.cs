@@ -136,7 +136,7 @@ public class FillSpriteIndicatorHygiene : MonoBehaviour {
         if (isOpened)
             return;
 
-        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.CLOSED && !GUIController.Instance.IsAnyPanelOpen() && hygieneBoostActive)
+        if (!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !GUIController.Instance.IsAnyPanelOpen() && hygieneBoostActive)
         {
             NGUITools.AddChild(transform.parent.gameObject, HygieneFullAnimation);
             hasShownFullAnimation = true;

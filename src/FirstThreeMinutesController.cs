@@ -14,6 +14,19 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 	public static event TutorialFinishedAction OnTutorialFinished;
 	public static event CheckPointReachedAction OnCheckPointReached;
 
+	// Checkpoint numbers by what happens there (compared with CurrentCheckPoint): 2 feeding, 5 the
+	// fun/boost mini game, 6 the xp reward and first level up, 7 naming the frog, 8 the task quest
+	// button.
+	public static class FirstThreeMinutesCheckpoint
+	{
+		public const int FeedingTutorial = 2;
+		public const int MiniGames = 5;
+		public const int ShowBonusMinigame = 5;
+		public const int AskHome = 6;
+		public const int QuestNameChosen = 7;
+		public const int IconTourTaskQuest = 8;
+	}
+
 	public static FirstThreeMinutesController Instance;
 	public GameObject UpgradePackage;
 	
@@ -424,9 +437,9 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 	{
 		StartCoroutine (MenuCamera.Instance.MoveCameraToNormalPositionAfterTutorialStart ());
 		yield return new WaitForSeconds (2f);
-		FirstThreeMinutesGuiController.Instance.PlayHiFrogLogoFadeAnimation (isFadeIn: true);
+		FirstThreeMinutesGuiController.Instance.PlayHiFrogLogoFadeAnimation (fadeIn: true);
 		yield return new WaitForSeconds (2f);
-		FirstThreeMinutesGuiController.Instance.PlayHiFrogLogoFadeAnimation (isFadeIn: false);
+		FirstThreeMinutesGuiController.Instance.PlayHiFrogLogoFadeAnimation (fadeIn: false);
 		yield return new WaitForSeconds (4f);
 		if (bundlePrefab != null) {
 			bundlePrefab.GetComponent<Bundle> ().ShowFingerAtBundle ();
@@ -935,7 +948,7 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 		MenuAnimationHandler.Instance.CloseMenuInTutorial ();
 		yield return new WaitForSeconds (0.5f);
 		MenuAnimationHandler.Instance.StartShowBottomButtons ();
-		MenuCamera.Instance.SetCameraToMenuMode (blend: false, reason: EffectType.None, fromLookAtMode: true);
+		MenuCamera.Instance.SetCameraToMenuMode (false, EffectType.None, true);
 		yield return new WaitForSeconds (1f);
 		LookController.Instance.StopLookAtModeNow (LookController.Instance.LookAtSettings.MenuLeftSpeedFacter);
 		AnimationController.Instance.SetMenuState (Enums.FrogMenuAction.CloseMenuUnlock);
@@ -970,7 +983,7 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 		} else {
 			yield return new WaitForSeconds (5f);
 		}
-		MenuCamera.Instance.SetCameraToMenuMode (blend: false, reason: EffectType.None, fromLookAtMode: true);
+		MenuCamera.Instance.SetCameraToMenuMode (false, EffectType.None, true);
 		LookController.Instance.StopLookAtModeNow (LookController.Instance.LookAtSettings.MenuLeftSpeedFacter);
 		AnimationController.Instance.SetMenuState (Enums.FrogMenuAction.CloseMenuUnlock);
 		WeatherSystem.Instance.SetIsAlwaysDayTime (false);

@@ -655,7 +655,7 @@ public class FirstThreeMinutesGuiController : MonoBehaviour
 	private void ShowTooltipp()
 	{
 		// The free task label is set only in the main menu, outside toy and timebreaker sessions.
-		if(MenuAnimationHandler.Instance.MenuState != MenuState.MAIN)
+		if(MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
 		{
 			return;
 		}

@@ -66,7 +66,7 @@ public class FrogGenerator
             {
                 // Each draw picks curtains or wallpaper with even odds, then a random item of that
                 // category up to the frog's level.
-                newId = ItemController.Instance.GetRandomItemForLevelAndCategory(Random.value > 0.5f ? ItemCategory.Curtains : ItemCategory.Wallpaper, level, true);
+                newId = ItemController.Instance.GetRandomItemForLevelAndCategory(Random.value > 0.5f ? ItemCategory.MiddleEnvCustomization : ItemCategory.BigEnvCustomization, level, true);
                 whileCatch++;
             }
             while (customId.ContainsValue(newId) && whileCatch < 100);

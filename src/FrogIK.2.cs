@@ -709,7 +709,9 @@ public class IkBodyParts : System.Collections.IEnumerable
         this.LegRight.SetIkWeight(weights, newIkWeight);
     }
 
-    public System.Collections.IEnumerator GetEnumerator()
+    System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
+
+    public System.Collections.Generic.IEnumerator<IkBodyPart> GetEnumerator()
     {
         for (int i = 0; i < 6; i++)
         {

@@ -1433,7 +1433,7 @@ public class FrogIk : MonoBehaviour
     public void SetIkModeTo(Enums.IkModes newIkMode, bool force = false)
     {
         // While in LookAt mode a request for Normal is ignored unless forced.
-        if (!force && newIkMode == Enums.IkModes.Normal && IkModesSettings.GetCurrentIkMode().name == Enums.IkModes.LookAt)
+        if (!force && newIkMode == Enums.IkModes.Animation && IkModesSettings.GetCurrentIkMode().name == Enums.IkModes.LookAt)
         {
             if (IkModesSettings.IkModeDebug)
                 DebugController.Log("SetIkModeTo(" + newIkMode + " ) called, but LookAt equals Animation mode, so leave it that way!");

@@ -34,7 +34,7 @@ public class FrogSetup : MonoBehaviour {
             return;
         }
 
-        if (this.Evolution == Evolution.Undefined)
+        if (this.Evolution == Evolution.None)
         {
             Debug.LogError("Unable to Save Character-Collider&Tag-Settings, there is no Evolution set!");
             return;
@@ -153,7 +153,7 @@ public class FrogSetup : MonoBehaviour {
             return;
         }
 
-        if (this.Evolution == Evolution.Undefined)
+        if (this.Evolution == Evolution.None)
         {
             Debug.LogError("Unable to Save CharacterSlots-Settings, there is no Evolution set!");
             return;

@@ -168,14 +168,6 @@ public class GameEventParser
 }
 
 [Serializable]
-public enum GameEventState
-{
-	NotStarted,
-	Started,
-	Finished
-}
-
-[Serializable]
 public class IllnessData
 {
     public DateTime LastTimeIllnessOccured;

@@ -31,7 +31,7 @@ public class GoogleMobileAdsController : MonoBehaviour {
 		BannerViewBottom.Hide ();
 		// The interstitial is preloaded only when some flag may show it, so it can be ready when
 		// needed.
-		if(LaunchController.Instance.Ads.ShowLevelUpInterstitial || LaunchController.Instance.Ads.ShowTimebreakerInterstitial || LaunchController.Instance.Ads.ShowInterstitialForValnenexMale)
+		if(LaunchController.Instance.Ads.ShowLevelUpInterstitial || LaunchController.Instance.Ads.ShowTimebreakerInterstitial || LaunchController.Instance.Ads.ShowInterstitialForLovooMale)
 		{
 			RequestInterstitial();
 		}

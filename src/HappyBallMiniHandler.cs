@@ -56,7 +56,7 @@ public class HappyBallMiniHandler : MonoBehaviour
 		{
 			// During the minigame tutorial checkpoint the ball never auto-collects; it waits for
 			// the player's tap.
-			if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckPoint.MiniGames)
+			if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckpoint.MiniGames)
             {
                 return;
             }
@@ -84,7 +84,7 @@ public class HappyBallMiniHandler : MonoBehaviour
         
 		
 		
-		if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckPoint.MiniGames)
+		if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckpoint.MiniGames)
 		{
             // Taps are blocked until the finger hint appears 1.5 s later.
             checkMiniBalls = false;
@@ -110,7 +110,7 @@ public class HappyBallMiniHandler : MonoBehaviour
         tweenReward.GetComponent<TweenRewardAnimation>().InitToyAnimation(posToShow, funAmount, delay, funForGestures);
         gameObject.GetComponentInChildren<UISprite>().enabled = false;
         
-		if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckPoint.MiniGames)
+		if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckpoint.MiniGames)
 		{
             FirstThreeMinutesController.Instance.GoToNextCheckPoint();
 		}

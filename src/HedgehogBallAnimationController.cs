@@ -57,7 +57,7 @@ public class HedgehogBallAnimationController : MonoBehaviour
     /// <param name="targetXPos">World space x position where the ball stops.</param>
     /// <param name="playIntroductionAnimation">Play the introduction animation after the swap.</param>
     /// <param name="fast">Roll with double speed.</param>
-    public void PlayRollIntoSceneSequence(float targetXPos, bool playIntroductionAnimation, bool fast = false)
+    public void PlayRollIntoSceneSequence(float targetXPos, bool playIntroductionAnimation = true, bool fast = false)
     {
         if (transform.position.x < targetXPos)
         {

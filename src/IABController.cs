@@ -500,7 +500,7 @@ public class IABController : MonoBehaviour, ISaveController
 			DebugController.Log("Reason: " + error);
 		}
 
-		if (LaunchController.Instance.AppStatus == Enums.AppStatus.Ingame)
+		if (LaunchController.Instance.AppStatus == Enums.AppState.Live)
 		{
 			UpdatePurchase("failure", productId);
 			Analytics.LogEvent("InAppPurchase", productId, new string[] {"PurchaseFailed"});
@@ -517,7 +517,7 @@ public class IABController : MonoBehaviour, ISaveController
 		if (_debug)
 			DebugController.Log(" *** OnPurchaseCancelled(" + productId + ") fired!");
 
-		if (LaunchController.Instance.AppStatus == Enums.AppStatus.Ingame)
+		if (LaunchController.Instance.AppStatus == Enums.AppState.Live)
 		{
 			Analytics.LogEvent("InAppPurchase", productId, new string[] {"CancelledByUser"});
 		}
@@ -544,7 +544,7 @@ public class IABController : MonoBehaviour, ISaveController
 		DebugController.LogWarning("OnItemConsumed(" + productId +
 		                           ") should not fire since GoogleIAB Plugin 1.4.0 -> AutoConsum for Consumable-Items is enabled!");
 
-		if (LaunchController.Instance.AppStatus == Enums.AppStatus.Ingame)
+		if (LaunchController.Instance.AppStatus == Enums.AppState.Live)
 		{
 			Analytics.LogEvent("InAppPurchase", productId, new string[] {"ItemConsumed"});
 		}
@@ -639,7 +639,7 @@ public class IABController : MonoBehaviour, ISaveController
 
 		SetIABFeedback(true, iabResult);
 
-		if (LaunchController.Instance.AppStatus == Enums.AppStatus.Ingame && !isRestore &&
+		if (LaunchController.Instance.AppStatus == Enums.AppState.Live && !isRestore &&
 		    !string.IsNullOrEmpty(receiptData))
 		{
 			SendSaleEventToAnalytics(productId, wasPromoActive, receiptData);
@@ -953,7 +953,7 @@ public class IABController : MonoBehaviour, ISaveController
 	{
 		tryToPurchase = productId;
 
-		if (LaunchController.Instance.AppStatus == Enums.AppStatus.Ingame)
+		if (LaunchController.Instance.AppStatus == Enums.AppState.Live)
 		{
 			Analytics.LogEvent("InAppPurchase", productId, new string[] {"Attempt"});
 

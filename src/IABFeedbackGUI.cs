@@ -188,7 +188,7 @@ public class IABFeedbackGUI : GUIPanelView {
 			AnimationController.Instance.PlayDressupAfterInappPurchase();
 		}
 
-		if (MenuAnimationHandler.Instance.TopButtonState == Enums.TopButtonState.HIDDEN) {
+		if (MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Hidden) {
 			MenuAnimationHandler.Instance.StartShowTopButtons();
 		}
 

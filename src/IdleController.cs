@@ -206,7 +206,7 @@ public class IdleController : MonoBehaviour {
 		
 		if(DebugGui){
 			
-			DebugGui.text = "NormalizedTime: " + AnimatorController.Instance.GetNormalizedTime(AnimatorLayers.BASE) +
+			DebugGui.text = "NormalizedTime: " + AnimatorController.Instance.GetNormalizedTime(CharacterAnimatorLayer.BaseLayer) +
 				"\nIdleIndexLockState: " + idleLockState +
 				"\nAnimator's IdleIndex: " + FrogIk.Instance.Animator.GetFloat(AnimatorParams.IdleIndexHash) +
 				"\nIdleController.Index: " + IdleIndex + 
@@ -286,7 +286,7 @@ public class IdleController : MonoBehaviour {
 
 		// While transitioning, only the exit from idle matters; segments and sounds advance only
 		// outside transitions.
-		if(FrogIk.Instance.Animator.IsInTransition(AnimatorLayers.BASE)){
+		if(FrogIk.Instance.Animator.IsInTransition(CharacterAnimatorLayer.BaseLayer)){
 			
 			// Transition to another idle state, not our business
 			if(AnimatorController.Instance.IsNextBaseStateAnIdleState()){
@@ -295,7 +295,7 @@ public class IdleController : MonoBehaviour {
 
 			// Leaving idle state, remembers till animator is done with transition
 			// Sets the new IdleSequence-State after we Left the Idle Index State, so we can use a new Random index
-			if(AnimatorController.Instance.AnimatorInState(AnimatorStates.IdleState,AnimatorLayers.BASE) && !orderToSetNewIdleIndexAfterIdleLeft){
+			if(AnimatorController.Instance.AnimatorInState(AnimatorStates.IdleState,CharacterAnimatorLayer.BaseLayer) && !orderToSetNewIdleIndexAfterIdleLeft){
 				if(_Debug){ print(Time.time + " | Leaving IDLE-State, setting order to calculate a new IdleIndex, as soon as the animator is done with the transition"); }
 				// Stop current running idle sound
 				SoundController.Instance.Stop(SoundController.SoundLayer.Frog);
@@ -326,7 +326,7 @@ public class IdleController : MonoBehaviour {
 			
 			// NormalizedTimeEndOffset starts the next segment slightly before the clip ends, e.g.
 			// 0.05 triggers at 0.95.
-			if(AnimatorController.Instance.GetNormalizedTime(AnimatorLayers.BASE) >= 1- NormalizedTimeEndOffset){
+			if(AnimatorController.Instance.GetNormalizedTime(CharacterAnimatorLayer.BaseLayer) >= 1- NormalizedTimeEndOffset){
 				
 				loopCounter++;
 				
@@ -340,7 +340,7 @@ public class IdleController : MonoBehaviour {
 		
 		// The new random index is chosen only once the animator has fully left idle, so the switch
 		// is never visible mid-idle.
-		if(orderToSetNewIdleIndexAfterIdleLeft && !AnimatorController.Instance.AnimatorInStateOrInTransitionToIt(AnimatorStates.IdleState, AnimatorLayers.BASE))
+		if(orderToSetNewIdleIndexAfterIdleLeft && !AnimatorController.Instance.AnimatorInStateOrInTransitionToIt(AnimatorStates.IdleState, CharacterAnimatorLayer.BaseLayer))
 		{
 			orderToSetNewIdleIndexAfterIdleLeft = false;
 			if(_Debug){ print(Time.time + " | Set new IdleIndex, after leaving Idle-State for next Random Animation on enter!");}

@@ -75,7 +75,7 @@ public class InfoBarButtons : MonoBehaviour
                     case ItemCategory.CustomizeSuits:
                     case ItemCategory.CustomizeColor:
                     case ItemCategory.CustomizeEyeColor:
-                        Walker.Instance.JumpBackIntoScene(true, direction: Enums.Direction.Left);
+                        Walker.Instance.JumpBackIntoScene(true, Enums.Direction.Left);
                         break;
                     case ItemCategory.Minigame: break;
                 }

@@ -156,7 +156,7 @@ public class Inventory : MonoBehaviour
 
     public void InitSelectedItem(Item item, bool unlockItem = false)
     {
-        if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.None)
+        if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
         {
             return;
         }

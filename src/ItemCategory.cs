@@ -35,5 +35,6 @@ public enum ItemCategory
 	EventEyeColor = 54000,
 	EventMiddleEnvCustomization = 55000,
 	EventBigEnvCustomization = 56000,
-    None = 0
+    None = 0,
+    All = -1
 }

@@ -855,7 +855,7 @@ public class ItemParser
         // ClothName is only written for Hat and TextureMesh, and parts only for Mesh and
         // TextureMesh when at least one exists. A Mesh item read back therefore keeps the
         // ClothName default.
-        if (clothItem.ClothType == ClothType.Hat || clothItem.ClothType == ClothType.TextureMesh)
+        if (clothItem.ClothType == ClothType.Texture || clothItem.ClothType == ClothType.TextureMesh)
         {
             XmlElement clothName = xmlDocument.CreateElement("ClothName");
             clothName.InnerText = clothItem.ClothName;

@@ -1654,7 +1654,7 @@ public class MenuAnimationHandler : MonoBehaviour
 		case MenuStates.CustomizationPreInventoryOpen:
 		case MenuStates.LevelCustomizationPreInventoryOpen:
 		case MenuStates.ShelterPreInventoryOpen:
-			MainMenuController.Instance.ClosePreInventory(doNotUseCameraMotionToCloseMenu: false);
+			MainMenuController.Instance.ClosePreInventory(false);
 			break;
 		case MenuStates.FotoVideoPreInventoryOpen:
 			MultimediaFeatureController.Instance.ActionCloseMediaMenu();
@@ -1686,7 +1686,7 @@ public class MenuAnimationHandler : MonoBehaviour
 			// same time.
 			if (!TimebreakerController.Instance.IsInTimebreaker || !SleepController.Instance.IsSleeping)
 			{
-				Walker.Instance.JumpBackIntoScene(comesNew: true, Enums.Direction.Right);
+				Walker.Instance.JumpBackIntoScene(true, Enums.Direction.Right);
 			}
 			StartCoroutine(MenuCamera.Instance.SetCameraBackToCustomizationEnvironment());
 			MoveAllBarsDown();
@@ -1799,7 +1799,7 @@ public class MenuAnimationHandler : MonoBehaviour
 			EnvironmentCustomizationController.Instance.ReCustomizeCurrentEnvSlot();
 			if (!TimebreakerController.Instance.IsInTimebreaker || !SleepController.Instance.IsSleeping)
 			{
-				Walker.Instance.JumpBackIntoScene(comesNew: true, Enums.Direction.Right);
+				Walker.Instance.JumpBackIntoScene(true, Enums.Direction.Right);
 			}
 			StartCoroutine(CloseInventory(0f, doNotUseCameraMotionToCloseMenu: false, showMenuButtons: true));
 			return;

@@ -217,7 +217,7 @@ public class MenuButtons : MonoBehaviour
 
                 // If the menu is closed the panel opens after the 0.5 second close; the method is
                 // invoked by name, so renaming OpenStagePanel breaks it without a compile error.
-                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Open)
+                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
                 {
                     OpenStagePanel();
                 }
@@ -241,7 +241,7 @@ public class MenuButtons : MonoBehaviour
                     return;
                 }
 
-                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Open)
+                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
                 {
                     OpenCoinPanel();
                 }
@@ -265,7 +265,7 @@ public class MenuButtons : MonoBehaviour
                     return;
                 }
 
-                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Open)
+                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
                 {
                     OpenKarmaPanel();
                 }
@@ -284,7 +284,7 @@ public class MenuButtons : MonoBehaviour
                     return;
                 }
 
-                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Open)
+                if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
                 {
                     OpenFreeCreditsPanel();
                 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Assets.Scripts.Developer;
-using Enums;
+using static Enums;
 using UnityEngine;
 
 /// <summary>

@@ -16,5 +16,7 @@ public enum MiniGame
 	JumpRope = 18005,
 	Soccer = 18006,
 	RememberIt = 18007,
-	FroggyJump = 18008
+	FroggyJump = 18008,
+	// The base of the ids above (ItemCategory.Minigame); plus ActualMiniGameNumber it gives the game.
+	SpellYourName = 18000
 }

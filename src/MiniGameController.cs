@@ -560,7 +560,7 @@ public class MiniGameController : MonoBehaviour
                 }
             }
 
-            MinigameUiEffects.Instance.ShowGameOverOverlay(overlayFadeInTime: 5, highScoreLevel: level);
+            MinigameUiEffects.Instance.ShowGameOverOverlay(5, level);
         }
         else
         {
@@ -626,7 +626,7 @@ public class MiniGameController : MonoBehaviour
     }
 
 
-    public void ExitMinigame(int level)
+    public void ExitMinigame(int level = 0)
     {
         updateFun = false;
 
@@ -1019,7 +1019,7 @@ public class MiniGameController : MonoBehaviour
         }
     }
 
-    public void ResetLifes(int lifes)
+    public void ResetLifes(int lifes = 3)
     {
         // Converts remaining lives into misses out of 3. For example, 3 lives give 0 misses and 1
         // life gives 2.

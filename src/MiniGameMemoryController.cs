@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Enums;
+using static Enums;
 
 public class MiniGameMemoryController : MiniGameManager
 {
@@ -615,7 +615,7 @@ public class MiniGameMemoryController : MiniGameManager
 			int randomCard = UnityEngine.Random.Range (0, 5);
 			Vector3 fingerOffset = new Vector3(30f, -20f, -4f);
 			Vector3 pos = cards[randomCard].transform.localPosition + fingerOffset;
-			FingerAnimationController.Instance.ShowFingerAnimationForMinigame(FingerAnimationController.FingerGesture.tap, pos);
+			FingerAnimationController.Instance.ShowFingerAnimationForMinigame(0, pos);
 			yield return new WaitForSeconds(2f);
 			// Starts itself again every 2 s until the tutorial ends at the first tap.
 			StartCoroutine (ShowRandomFingerAndCycle());

@@ -537,7 +537,7 @@ public class MyAchievement
 	/// </param>
 	public void CheckAchievementConditions (int id, 
 	                                        int value,
-	                                        bool silent)
+	                                        bool silent = false)
 	{
 		// Every condition must succeed on this event for an unlock. Evaluation does not stop
 		// early, so count conditions keep accumulating even after another condition has already

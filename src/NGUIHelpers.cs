@@ -72,7 +72,7 @@ public class NGUIHelpers {
 	
 	public static void SetCurrencySpriteAndDimensionForButtons(UISprite sprite, Currency currency)
 	{
-		if(currency == Currency.Coin)
+		if(currency == Currency.Coins)
 		{
 			sprite.spriteName = "iconCoin";
 		}

@@ -234,7 +234,7 @@ public class NeedController : MonoBehaviour, ISaveController
 
     void OnBonusBoostModeTriggered(BonusBoostController.BonusBoostMode bonusBoostMode, int remainingBonusBoostTimeInMinutes)
     {
-        if (bonusBoostMode != BonusBoostController.BonusBoostMode.Y_BONUS_BOOST_MODE_END)
+        if (bonusBoostMode != BonusBoostController.BonusBoostMode.IsCoolDown)
             this.isInBonusBoostMode = true;
         else
             this.isInBonusBoostMode = false;
@@ -802,7 +802,7 @@ public class NeedController : MonoBehaviour, ISaveController
         this.lastUpdate = DateTime.Now;
 
         if (showUI)
-            TimebreakerController.Instance.StopTimebreaker(stopTimebreaker: true, blendToIdleFish: true);
+            TimebreakerController.Instance.StopTimebreaker(true, true);
     }
 
     public float GetVitalityPercentageInverted()

@@ -73,7 +73,7 @@ public class NotEnoughKarmaGui : GUIPanelView
 
         // The menu is closed only when it is open, unlike NotEnoughCoinsGui, which always closes
         // it.
-        if (MenuAnimationHandler.Instance.MenuState != Enums.MenuState.Closed)
+        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
         {
             MenuAnimationHandler.Instance.CloseMenuInstantly(false);
         }

@@ -118,7 +118,7 @@ public class Player : MonoBehaviour, ISaveController
 	public  int 	GetCoins() 									{ return coins; }
 	public  int 	GetKarma() 									{ return karma; }
 
-	public void CoinsAdd( int amount, Enums.AutoSaveCause cause ) 					
+	public void CoinsAdd( int amount, Enums.AutoSaveCause cause = Enums.AutoSaveCause.None ) 					
 	{ 
 		// No negative or overflow check: CoinsAdd with a negative amount would lower the balance
 		// and still count toward tasks and achievements.
@@ -130,13 +130,13 @@ public class Player : MonoBehaviour, ISaveController
 		TriggerCoinCollectAchievement(amount);
 	}
 
-	public void KarmaAdd( int amount, Enums.AutoSaveCause cause ) 					
+	public void KarmaAdd( int amount, Enums.AutoSaveCause cause = Enums.AutoSaveCause.None ) 					
 	{ 
 		karma += amount; 
 		CurrenyValueChanged();
 	}
 
-	public void CoinsRemove( int amount, Enums.AutoSaveCause cause ) 				
+	public void CoinsRemove( int amount, Enums.AutoSaveCause cause = Enums.AutoSaveCause.None ) 				
 	{ 
 		// Removal is clamped at 0, but the achievement and analytics still count the full
 		// requested amount.
@@ -158,7 +158,7 @@ public class Player : MonoBehaviour, ISaveController
 		
 	}
 
-	public void KarmaRemove( int amount, Enums.AutoSaveCause cause ) 				
+	public void KarmaRemove( int amount, Enums.AutoSaveCause cause = Enums.AutoSaveCause.None ) 				
 	{ 
 		karma -= amount; 
 		// check for negative karma
@@ -254,7 +254,7 @@ public class Player : MonoBehaviour, ISaveController
 			bool everythingFulfilled = false;
 
 			// all requirements fulfilled
-			if (_animCondition.ConditionLink == LogicalTerms.And)
+			if (_animCondition.ConditionLink == Enums.MultipleConditionLink.And)
 			{
 				everythingFulfilled = true;
 				foreach (bool conditionfullfilled in conditionFulfilled)
@@ -377,7 +377,7 @@ public class Player : MonoBehaviour, ISaveController
 				return !NeedController.Instance.HasPeedInThisSession;
 			case ConditionType.NotIllAngryHungryDirtyBored:
 				if (IllnessController.Instance.GetIllness() == Illness.None &&
-				    IllnessController.Instance.ActualIllnessChallenge == IllnessController.IllnessChallenge.IsNotInChallenge &&
+				    IllnessController.Instance.ActualIllnessChallenge == IllnessController.IllnessChallenge.IsNotActive &&
 				    IdleController.Instance.currentAnimatorMood != Enums.Mood.Angry &&
 				    needController.GetHygienePercentage() > 30 &&
 				    needController.GetHungerPercentage() > 30 &&
@@ -881,7 +881,7 @@ public class Player : MonoBehaviour, ISaveController
 			Evolution oldPotion = LevelController.Instance.GetCurrentPotion ();
 			Evolution oldPermaEvolution = LevelController.Instance.GetCurrentPermaEvolution();
 
-			if(oldPotion != Evolution.NULL || oldPermaEvolution != Evolution.NULL)
+			if(oldPotion != Evolution.None || oldPermaEvolution != Evolution.None)
 			{
 				// When both are set, the permanent evolution is checked second and its ID
 				// overwrites the temporary one.
@@ -1387,7 +1387,7 @@ public class Player : MonoBehaviour, ISaveController
 			
 			if (item.MedicineItem != null)
 			{
-				Analytics.LogEvent( item.Category.ToString(), "Item", "Bought", "Level", LevelController.Instance.GetCurrentLevel(), new string[] { "Item:" + item.ItemName.Replace(".Title", string.Empty) }, new string[]{ "Regular" } );
+				Analytics.LogEvent( item.Category.ToString(), "Item", "Bought", "Level", LevelController.Instance.GetCurrentLevel(), new string[] { "Item:" + item.ItemName.Replace(".Title", string.Empty) }, eventTags: new string[]{ "Regular" } );
 				UsedMedicine(item);
 			}
 			break;
@@ -1418,7 +1418,7 @@ public class Player : MonoBehaviour, ISaveController
 				// bought.
 				if (itemUsingType == Enums.AnalyticsType.ItemBought)
                 {
-                    Analytics.LogEvent( item.Category.ToString(), "Item", "Bought", "Level", LevelController.Instance.GetCurrentLevel(), new string[] { "Item:" + item.ItemName.Replace(".Title", string.Empty) }, new string[] { "Regular" } );
+                    Analytics.LogEvent( item.Category.ToString(), "Item", "Bought", "Level", LevelController.Instance.GetCurrentLevel(), new string[] { "Item:" + item.ItemName.Replace(".Title", string.Empty) }, eventTags: new string[] { "Regular" } );
                 }
 
                 TaskQuestController.Instance.CheckTask(TaskType.Potion, item.ID, 0, itemUsingType);

@@ -149,7 +149,7 @@ public class Promotion
         }
 
         // PROMOTION PAYOUT
-        if(promotion.PromotionType == PromotionType.Karma || promotion.PromotionType == PromotionType.Unknown)
+        if(promotion.PromotionType == PromotionType.Karma || promotion.PromotionType == PromotionType.Coins)
         {
             // Payout is required only for Karma and Unknown types. Other types keep 0.
             if (fieldPayout != null)

@@ -98,7 +98,7 @@ public class PromotionController : MonoBehaviour, ISaveController
         }
     }
 
-    public void CreateLocalPromotion(GameEventType gameEventType, int durationInDays)
+    public void CreateLocalPromotion(GameEventType gameEventType, int durationInDays = 2)
     {
         Promotion promo = Promotion.CreateLocalPromotion(gameEventType, durationInDays);
 
@@ -123,7 +123,7 @@ public class PromotionController : MonoBehaviour, ISaveController
             // Karma promotions apply to Karma currency, and Unknown promotions to Money.
             if (p.PromotionType == PromotionType.Karma && currency == Currency.Karma && p.PromotionIsInTime())
                 return true;
-            if (p.PromotionType == PromotionType.Unknown && currency == Currency.Money && p.PromotionIsInTime())
+            if (p.PromotionType == PromotionType.Coins && currency == Currency.Coins && p.PromotionIsInTime())
                 return true;
         }
         return false;

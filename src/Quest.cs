@@ -75,7 +75,7 @@ public class Quest
 			eventName = "Used";
 
 		string adTag = "Regular";
-		if (item.GameEventType != Enums.GameEventType.None)
+		if (item.GameEventType != GameEventType.None)
 			adTag = "Promo";
 
 		if (!string.IsNullOrEmpty(eventName))

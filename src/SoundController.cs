@@ -213,7 +213,7 @@ public class SoundController : MonoBehaviour
         // is ignored.
         if(!isInBonusBoostMode) return;
 
-        if (bonusBoostMode == BonusBoostController.BonusBoostMode.IsNotInBonusMode || bonusBoostMode == BonusBoostController.BonusBoostMode.IsCoolDown)
+        if (bonusBoostMode == BonusBoostController.BonusBoostMode.IsNotActive || bonusBoostMode == BonusBoostController.BonusBoostMode.IsCoolDown)
         {
             isInBonusBoostMode = false;
             //End the BonusBoostChallenge
@@ -623,7 +623,7 @@ public class SoundController : MonoBehaviour
     /// <param name="volume">Volume.</param>
     /// <param name="pan">Pan.</param>
     /// <param name="force">If set to <c>true</c> force.</param>
-    public void PlayOneShot(string clipPath, SoundLayer soundLayer, float delay = 0, float volume = 1, float pan = 0, bool force = false)
+    public void PlayOneShot(string clipPath, SoundLayer soundLayer = SoundLayer.Fx, float delay = 0, float volume = 1, float pan = 0, bool force = false)
     {
         if (!isInGame && !force)
         {
@@ -724,7 +724,7 @@ public class SoundController : MonoBehaviour
         return audioLayer;
     }
 
-    public AudioSource Play(string clipPath, SoundLayer soundLayer, float delay = 0.0f, float volume = 1.0f, float pitch = 1.0f) {
+    public AudioSource Play(string clipPath, SoundLayer soundLayer = SoundLayer.Fx, float delay = 0.0f, float volume = 1.0f, float pitch = 1.0f) {
         if(!isInGame) {
             return null;
         }
@@ -1038,7 +1038,7 @@ public class SoundController : MonoBehaviour
     {
         // Without force, music waits until the tutorial checkpoint reaches the bonus-minigame
         // stage.
-        if (!forceBackgroundMusic && FirstThreeMinutesController.Instance.GetCheckpoint() < (int)FirstThreeMinutesController.Stage.ShowBonusMinigame)
+        if (!forceBackgroundMusic && FirstThreeMinutesController.Instance.GetCheckpoint() < (int)FirstThreeMinutesController.FirstThreeMinutesCheckpoint.ShowBonusMinigame)
         {
             return;
         }

@@ -477,7 +477,7 @@ public class SpinTheFrog : MonoBehaviour
 		{
 			DebugController.Log("SpinFrog(" + side + ")");
 		}
-		FrogIk.Instance.SetIkModeTo(Enums.IkModes.Animation, updateAnimationState: false);
+		FrogIk.Instance.SetIkModeTo(Enums.IkModes.Animation);
 		LookController.Instance.StopLookAtModeInstantly();
 		// The spin level picks the animator parameter, for example "GoToTwistLeft",
 		// "GoToTwistLeft02" or "GoToTwistLeft03". The spin level also picks the feedback and which

@@ -116,7 +116,7 @@ public class StageController : MonoBehaviour, ISaveController {
 			if(EnvironmentCustomizationController.Instance.GetCurrentEnvironmentCustomizationMode() 
 				== EnvironmentCustomizationController.EnvironmentCustomizationMode.Environment)
 			{
-				HedgehogController.Instance.InstantPlayRollWhileNotMoving(timeForTweening, direction == -1 ? Enums.Direction.left: Enums.Direction.right); 
+				HedgehogController.Instance.InstantPlayRollWhileNotMoving(timeForTweening, direction == -1 ? Enums.Direction.Left: Enums.Direction.Right); 
 			}
 
 			InitRotation(direction, withJumpAnimation);

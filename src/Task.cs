@@ -35,7 +35,7 @@ public class Task {
             // Item was used by user
             if (itemUsingType == Enums.AnalyticsType.ItemBought) {
                 ItemActionAnalytics(true, true, item);
-            }else if (itemUsingType == Enums.AnalyticsType.UsedItem) {
+            }else if (itemUsingType == Enums.AnalyticsType.ItemUsed) {
                 ItemActionAnalytics(true, false, item);
             }else if (itemUsingType == Enums.AnalyticsType.BoostMode) {
                 BoostModusAnalytics(true, value);
@@ -49,7 +49,7 @@ public class Task {
             // Item was used by user
             if (itemUsingType == Enums.AnalyticsType.ItemBought) {
                 ItemActionAnalytics(false, true, item);
-            }else if (itemUsingType == Enums.AnalyticsType.UsedItem) {
+            }else if (itemUsingType == Enums.AnalyticsType.ItemUsed) {
                 ItemActionAnalytics(false, false, item);
             }else if (itemUsingType == Enums.AnalyticsType.BoostMode) {
                 BoostModusAnalytics(false, value);
@@ -1195,7 +1195,7 @@ public class Task {
         string bonus;
         if (isQuestBased) {
             bonus = "Quest";
-        }else if (item.GameEventType == EventMarker.EventItemType.None) {
+        }else if (item.GameEventType == GameEventType.None) {
             bonus = "Regular";
         }else {
             bonus = "Promo";

@@ -18,5 +18,7 @@ public enum TaskConditionType
     //one level, count and value. Both conditions should be true
     CountValue,
     //one level, two values to calc between them
-    Range
+    Range,
+    //minigame goal in seconds; the spreadsheet range is scaled by 100
+    TimeBased
 }

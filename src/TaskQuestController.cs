@@ -293,7 +293,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		if (this.currentQuest != null && this.currentQuest.CheckTasksSolved())
 		{
 			base.StartCoroutine(this.CheckGuiToShowTaskQuestEndPanel());
-			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Default)
+			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed)
 			{
 				if (GUIController.Instance.PanelTaskQuestButton.transform.localScale.x > 0.5f && !AnimationController.Instance.IsPlayingMinigames && !ToyController.Instance.PlayingWithToySession && !TimebreakerController.Instance.IsInTimebreaker && !GUIController.Instance.IsGuiPreparedForLevelUp() && !LipSync.Instance.IsRecordingVideo && !FirstThreeMinutesController.Instance.IsInTutorial() && !MenuCamera.Instance.FrogIsLiftedUp && !GUIController.Instance.IsAnyPanelOpen())
 				{
@@ -321,7 +321,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		// Polls once per physics step until no tutorial, level-up, toy session, open panel,
 		// minigame, non-default menu or camera, locked buttons, wheel of fortune or timebreaker is
 		// active, and energy is above zero.
-		while (FirstThreeMinutesController.Instance.IsInTutorial() || GUIController.Instance.IsGuiPreparedForLevelUp() || ToyController.Instance.PlayingWithToySession || GUIController.Instance.IsAnyPanelOpen() || MiniGameController.Instance.PlayingMiniGame || MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Default || MenuCamera.Instance.ActualCameraMode != Enums.MenuCameraMode.Default || GUIController.Instance.ButtonsAreLocked() || GUIController.Instance.WheelOfFortuneIsActive || TimebreakerController.Instance.GetIsInTimebreaker() || NeedController.Instance.Energy <= 0f)
+		while (FirstThreeMinutesController.Instance.IsInTutorial() || GUIController.Instance.IsGuiPreparedForLevelUp() || ToyController.Instance.PlayingWithToySession || GUIController.Instance.IsAnyPanelOpen() || MiniGameController.Instance.PlayingMiniGame || MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed || MenuCamera.Instance.ActualCameraMode != MenuCamera.CameraMode.Game || GUIController.Instance.ButtonsAreLocked() || GUIController.Instance.WheelOfFortuneIsActive || TimebreakerController.Instance.GetIsInTimebreaker() || NeedController.Instance.Energy <= 0f)
 		{
 			yield return new WaitForFixedUpdate();
 		}
@@ -405,7 +405,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		this.ParseQuestXml();
 		GUIController.Instance.PanelTaskQuestToolTippDone.SetActive(false);
 		GUIController.Instance.PanelTaskQuestToolTippContinue.SetActive(false);
-		if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Default && GUIController.Instance.PanelTaskQuestButton.transform.localScale.x > 0.5f && !GUIController.Instance.IsAnyPanelOpen() && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !AnimationController.Instance.IsPlayingMinigames && !TimebreakerController.Instance.IsInTimebreaker && !GUIController.Instance.IsGuiPreparedForLevelUp() && !FirstThreeMinutesController.Instance.IsInTutorial())
+		if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && GUIController.Instance.PanelTaskQuestButton.transform.localScale.x > 0.5f && !GUIController.Instance.IsAnyPanelOpen() && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !AnimationController.Instance.IsPlayingMinigames && !TimebreakerController.Instance.IsInTimebreaker && !GUIController.Instance.IsGuiPreparedForLevelUp() && !FirstThreeMinutesController.Instance.IsInTutorial())
 		{
 			GUIController.Instance.PanelTaskQuestToolTippNew.SetActive(true);
 		}
@@ -713,7 +713,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		// icon is always refreshed.
 		if (!this.HasActiveQuest())
 		{
-			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Default && !ToyController.Instance.PlayingWithToySession && !AnimationController.Instance.IsPlayingMinigames && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !GUIController.Instance.IsGuiPreparedForLevelUp() && !TimebreakerController.Instance.IsInTimebreaker && !GUIController.Instance.IsAnyPanelOpen())
+			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !ToyController.Instance.PlayingWithToySession && !AnimationController.Instance.IsPlayingMinigames && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !GUIController.Instance.IsGuiPreparedForLevelUp() && !TimebreakerController.Instance.IsInTimebreaker && !GUIController.Instance.IsAnyPanelOpen())
 			{
 				GUIController.Instance.PanelTaskQuestToolTippNew.SetActive(false);
 				GUIController.Instance.PanelTaskQuestToolTippContinue.SetActive(false);
@@ -722,7 +722,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		}
 		else
 		{
-			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Default && !ToyController.Instance.PlayingWithToySession && !AnimationController.Instance.IsPlayingMinigames && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !GUIController.Instance.IsAnyPanelOpen() && !GUIController.Instance.IsGuiPreparedForLevelUp() && !TimebreakerController.Instance.IsInTimebreaker && GUIController.Instance.PanelTaskQuestButton.transform.localScale.x > 0.5f)
+			if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !ToyController.Instance.PlayingWithToySession && !AnimationController.Instance.IsPlayingMinigames && MenuAnimationHandler.Instance.TopButtonState == MenuAnimationHandler.TopButtonStates.Visible && !GUIController.Instance.IsAnyPanelOpen() && !GUIController.Instance.IsGuiPreparedForLevelUp() && !TimebreakerController.Instance.IsInTimebreaker && GUIController.Instance.PanelTaskQuestButton.transform.localScale.x > 0.5f)
 			{
 				GUIController.Instance.SetTaskQuestToolTipp();
 			}

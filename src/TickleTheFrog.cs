@@ -61,7 +61,7 @@ public class TickleTheFrog : MonoBehaviour {
             return;
         }
 
-        if (MenuAnimationHandler.Instance.MenuState != Enums.MenuState.None) {
+        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed) {
             return;
         }
 

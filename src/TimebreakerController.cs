@@ -112,7 +112,7 @@ public class TimebreakerController : MonoBehaviour, ISaveController
             return false;
         }
 
-        if (MenuAnimationHandler.Instance.MenuState != MenuStates.Visible)
+        if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed)
         {
             return false;
         }

@@ -69,7 +69,7 @@ public class ToyGuiButton : UnityEngine.MonoBehaviour
         // Outside the menu state machine, a tap only tries to interrupt the current animation and
         // starts no toy.
         if (!AnimatorController.Instance.InMenuStateMachine (false)) {
-            AnimationController.Instance.TryToInterruptAnimation (Assets.Scripts.Frog.Enums.AnimationInterruption.ReactivateInput, Assets.Scripts.Frog.Enums.IkModes.Animation);
+            AnimationController.Instance.TryToInterruptAnimation (Enums.AnimationInterruption.ReactivateInput, Enums.IkModes.Animation);
             return;
         }
         // Dispatch uses the exact, case-sensitive GameObject name. Unknown names do nothing.
@@ -79,23 +79,23 @@ public class ToyGuiButton : UnityEngine.MonoBehaviour
                 // A toy is not started while a play session is running. "End" stops the session
                 // regardless.
                 if (!ToyController.Instance.PlayingWithToySession) {
-                    ToyController.Instance.PlayWithToy (Assets.Scripts.Frog.Enums.ToyType.Pacifier, 19001, false);
+                    ToyController.Instance.PlayWithToy (Enums.ToyType.Pacifier, 19001, false);
                 }
             } else if (buttonName == "Bricks") {
                 if (!ToyController.Instance.PlayingWithToySession) {
-                    ToyController.Instance.PlayWithToy (Assets.Scripts.Frog.Enums.ToyType.Bricks, 19003, false);
+                    ToyController.Instance.PlayWithToy (Enums.ToyType.Bricks, 19003, false);
                 }
             } else if (buttonName == "Rattle") {
                 if (!ToyController.Instance.PlayingWithToySession) {
-                    ToyController.Instance.PlayWithToy (Assets.Scripts.Frog.Enums.ToyType.Rattle, 19002, false);
+                    ToyController.Instance.PlayWithToy (Enums.ToyType.Rattle, 19002, false);
                 }
             } else if (buttonName == "Ball") {
                 if (!ToyController.Instance.PlayingWithToySession) {
-                    ToyController.Instance.PlayWithToy (Assets.Scripts.Frog.Enums.ToyType.Ball, 19004, false);
+                    ToyController.Instance.PlayWithToy (Enums.ToyType.Ball, 19004, false);
                 }
             } else if (buttonName == "Teddy") {
                 if (!ToyController.Instance.PlayingWithToySession) {
-                    ToyController.Instance.PlayWithToy (Assets.Scripts.Frog.Enums.ToyType.Teddy, 19005, false);
+                    ToyController.Instance.PlayWithToy (Enums.ToyType.Teddy, 19005, false);
                 }
             } else if (buttonName == "End") {
                 ToyController.Instance.StopPlayingWithToySession ();

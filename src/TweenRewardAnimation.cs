@@ -254,7 +254,7 @@ public class TweenRewardAnimation : MonoBehaviour
 
 		// Punch the fun needs panel only while menus are out, the bottom anchor is visible and no
 		// challenge is running.
-		if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.MenusOut
+		if (MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed
 			&& GUIController.Instance.AnchorBottom.alpha > 0
 			&& BonusBoostController.Instance.ActualBonusBoostMode != BonusBoostController.BonusBoostMode.IsInChallenge
 		)

@@ -113,7 +113,7 @@ public class WeatherClothProtectionTimerGUI : MonoBehaviour
 
         // not challenged included for level up animation
         // if nope we get interfering menu backtos when ilness challenge is stopped / successful
-        if (!IllnessController.Instance.IsIll && !successful && SpawnIllnessToHygieneAnimation && !replacedByNewChallenge && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuGUIState.NotInGame && !GUIController.Instance.IsGuiPreparedForLevelUp() && !GUIController.Instance.IsAnyPanelOpen() && !GUIController.Instance.WheelOfFortuneIsActive && !AnimationController.Instance.IsPlayingMinigames && !TimebreakerController.Instance.IsInTimebreaker)
+        if (!IllnessController.Instance.IsIll && !successful && SpawnIllnessToHygieneAnimation && !replacedByNewChallenge && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !GUIController.Instance.IsGuiPreparedForLevelUp() && !GUIController.Instance.IsAnyPanelOpen() && !GUIController.Instance.WheelOfFortuneIsActive && !AnimationController.Instance.IsPlayingMinigames && !TimebreakerController.Instance.IsInTimebreaker)
         {
             GameObject icon = NGUITools.AddChild(GUIController.Instance.AnchorFullScreenPanels, Resources.Load("Prefabs/GUI/IllnessTweenAnimationPrefab") as GameObject);
             // Places the icon near the bottom-right corner. Example: a 1024x768 screen gives (467,
@@ -248,7 +248,7 @@ public class WeatherClothProtectionTimerGUI : MonoBehaviour
     {
         // Nothing is shown with no challenge, while ill, before the post-tutorial challenge, or
         // after a trigger in this session. A pending hide is still left in place.
-        if (IllnessController.Instance.ActualIllnessChallenge == IllnessController.IllnessChallenge.NoChallenge || IllnessController.Instance.IsIll || !IllnessController.Instance.IllnessChallengeAfterTutorial || IllnessController.Instance.IllnessChallengeWasAlreadyTriggeredInThisSession)
+        if (IllnessController.Instance.ActualIllnessChallenge == IllnessController.IllnessChallenge.IsNotActive || IllnessController.Instance.IsIll || !IllnessController.Instance.IllnessChallengeAfterTutorial || IllnessController.Instance.IllnessChallengeWasAlreadyTriggeredInThisSession)
         {
             return;
         }

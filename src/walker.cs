@@ -548,7 +548,7 @@ public class Walker : MonoBehaviour
 		if (GetDistanceToTarget(targetDirection, this.walkTargetX) <= positionError) {
 
 			if (AnimationController.Instance.DebugOutput.ConsoleWalker) {
-				DebugController.Log("Close enough to the target with " + this.GetDistanceToTarget(targetDirection, this.walkTargetX) + ", no move required and facing " + this.facingDirection);
+				DebugController.Log("Close enough to the target with " + GetDistanceToTarget(targetDirection, this.walkTargetX) + ", no move required and facing " + this.facingDirection);
 			}
 			
 			// No move required...
