@@ -686,14 +686,14 @@ public class MiniGameMemoryController : MiniGameManager
 						Vector2 pos = cards[secondCardNumber].transform.localPosition;
 						if(chainCounter > 1)
 						{
-							MinigameUiEffects.Instance.ShowPointChainAtScreenPoint(pos, addedScore, chainCounter);
+							MinigameUiEffects.Instance.ShowPointChainAtScreenPoint(pos, addedScore, chainCounter, 0.05f, 0.4f, 1.5f);
 							// Chain scoring multiplies by the number of matches in a row. Example:
 							// the third match in a row at level 2 gives 20 × 3 = 60.
 							addedScore *= chainCounter;
 						}
 						else
 						{
-							MinigameUiEffects.Instance.ShowPointsAtScreenPoint(pos, addedScore);
+							MinigameUiEffects.Instance.ShowPointsAtScreenPoint(pos, addedScore, 0.05f, 0.4f, 1.5f);
 						}
 					}
 

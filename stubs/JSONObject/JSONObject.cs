@@ -10,11 +10,11 @@ public class JSONObject
 
     public Type type = Type.NULL;
     public List<JSONObject> list;
-    public List<string> keys;
-    private string str;
+    List<string> keys;
+    public string str;
     public float n;
-    public long i;
-    public bool useInt;
+    long i;
+    bool useInt;
     public bool b;
 
     public JSONObject() { }
@@ -49,13 +49,11 @@ public class JSONObject
     public bool IsNumber { get { return type == Type.NUMBER; } }
     public bool IsString { get { return type == Type.STRING; } }
     public bool IsBool { get { return type == Type.BOOL; } }
-    public bool IsObject { get { return type == Type.OBJECT; } }
     public bool IsArray { get { return type == Type.ARRAY; } }
     public float f { get { return n; } }
     public int Count { get { return list == null ? 0 : list.Count; } }
 
     public JSONObject this[int index] { get { return list != null && index >= 0 && index < list.Count ? list[index] : null; } }
-    public JSONObject this[string name] { get { return GetField(name); } }
 
     public JSONObject GetField(string name)
     {
@@ -106,7 +104,6 @@ public class JSONObject
     public void AddField(string name, string value) { AddField(name, StringObject(value)); }
     public void AddField(string name, bool value) { AddField(name, BoolObject(value)); }
     public void AddField(string name, int value) { AddField(name, NumberObject(value)); }
-    public void AddField(string name, long value) { AddField(name, NumberObject(value)); }
     public void AddField(string name, float value) { AddField(name, NumberObject(value)); }
 
     public void Add(JSONObject value)
@@ -121,9 +118,7 @@ public class JSONObject
     }
 
     public void Add(string value) { Add(StringObject(value)); }
-    public void Add(bool value) { Add(BoolObject(value)); }
     public void Add(int value) { Add(NumberObject(value)); }
-    public void Add(long value) { Add(NumberObject(value)); }
     public void Add(float value) { Add(NumberObject(value)); }
 
     static JSONObject StringObject(string s) { return s == null ? new JSONObject() : new JSONObject(Type.STRING) { str = s }; }
@@ -138,16 +133,14 @@ public class JSONObject
 
     // ---- printing ----
 
-    public override string ToString() { return Print(); }
-
-    public string Print(bool pretty = false)
+    public override string ToString()
     {
         var sb = new StringBuilder();
-        Write(sb, pretty, 0);
+        Write(sb);
         return sb.ToString();
     }
 
-    void Write(StringBuilder sb, bool pretty, int depth)
+    void Write(StringBuilder sb)
     {
         switch (type)
         {
@@ -165,11 +158,9 @@ public class JSONObject
                 for (int k = 0; k < Count; k++)
                 {
                     if (k > 0) sb.Append(',');
-                    if (pretty) { sb.Append('\n'); sb.Append('\t', depth + 1); }
-                    if (isObject) { WriteString(sb, keys[k]); sb.Append(pretty ? ": " : ":"); }
-                    if (list[k] == null) sb.Append("null"); else list[k].Write(sb, pretty, depth + 1);
+                    if (isObject) { WriteString(sb, keys[k]); sb.Append(':'); }
+                    if (list[k] == null) sb.Append("null"); else list[k].Write(sb);
                 }
-                if (pretty && Count > 0) { sb.Append('\n'); sb.Append('\t', depth); }
                 sb.Append(isObject ? '}' : ']');
                 break;
             default: sb.Append("null"); break;
