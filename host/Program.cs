@@ -50,7 +50,7 @@ namespace Host
             var controller = launcher.AddComponent<LaunchController>();
             controller.ReleaseId = "1.0.0";
             controller.BuildVersion = 1;
-            controller.BuildId = "Debug_";
+            controller.ApplyPresets(Enums.AppState.Debug);
             controller.LauncherUI = launcherUi;
             controller.RetryButton = Prefabs.Child(launcherUi, "RetryButton");
             controller.RetryButton.SetActive(false);

@@ -1,0 +1,269 @@
+// The asset bundles' GameObjects: the Character bundle's frog "CharacterController" and the Environment bundle's
+// level "WaterfallHills" (LaunchController.Instantiate reads them through AssetBundleContainer.GetGameObjectWithName).
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterCharacter()
+        {
+            // AssetBundle.Load falls back to Resources' registered assets by name, whatever the bundle's file name.
+            Resources.Register("CharacterController", CharacterController());
+            Resources.Register("WaterfallHills", WaterfallHills());
+        }
+
+        static readonly string[] Sides = { "left", "right" };
+
+        // The frog: a root tagged "CharacterController" (MiniGameController.InitAwake reads AnimationController and
+        // AnimatorController from it) with the frog model as child (FrogIk, which tags it "Player", and its Animator).
+        static GameObject CharacterController()
+        {
+            GameObject root = Prefab("CharacterController");
+            root.tag = "CharacterController";
+            // AnimationController.Instance / AnimatorController.Instance / IdleController.Instance / FrogInputHandler.Instance
+            // are read by the stage, menu, minigame and need code.
+            root.AddComponent<AnimationController>();
+            root.AddComponent<AnimatorController>();
+            // IdleController.Awake walks IdleAnimations and SetNewIdleIndexForMood picks an entry of the current mood.
+            root.AddComponent<IdleController>().IdleAnimations = IdleAnimations();
+            root.AddComponent<FrogInputHandler>();
+            // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
+            root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
+
+            GameObject frog = Child(root, "Frog");
+            frog.tag = "Player";
+            // FrogIk [RequireComponent(Animator)]; LipSync, StageController, MG2/MG3 read the Player's Animator.
+            frog.AddComponent<Animator>();
+            FrogIk ik = frog.AddComponent<FrogIk>();
+            // The animation events of the frog's clips go to the Animator's GameObject.
+            frog.AddComponent<CharacterEventHandler>();
+            var events = frog.AddComponent<AnimationEventHandler>();
+            // AnimationEventHandler reads the level-up GUI frames when a level-up animation plays.
+            events.LevelUpGuiBabyLevelUp = new LevelUpGuiAnimation();
+            events.LevelUpGuiLevelUp = new LevelUpGuiAnimation();
+            events.LevelUpGuiEvolution = new LevelUpGuiAnimation();
+            // FrogIk.Awake turns the frog's rigidbody non-kinematic without gravity.
+            frog.AddComponent<Rigidbody>();
+
+            // FrogIk.Awake instantiates EffectorsFrogPrefab as "Effectors_Frog"; IkBodyParts.Init finds the bones by name
+            // under the FrogIk object and the effectors by name in the scene; CreateRotationHelper instantiates GoOrangeGizmo.
+            ik.EffectorsFrogPrefab = EffectorsFrog();
+            ik.GoOrangeGizmo = Prefab("OrangeGizmo");
+            ik.GoGreenGizmo = Prefab("GreenGizmo"); // the body drag limit gizmos
+            ik.IkBodyparts = new IkBodyParts
+            {
+                Head = new IkBodyPart(), Body = new IkBodyPart(), ArmLeft = new IkBodyPart(), ArmRight = new IkBodyPart(),
+                LegLeft = new IkBodyPart(), LegRight = new IkBodyPart(), IkActive = true, AllowIkInteraction = true
+            };
+            ik.IkModesSettings = IkModes();
+            ik.bodyConstraints = new BodyConstraints();
+
+            // Bones, named as IkBodyParts.GetBone builds the names ("hand_left_bone"); their colliders carry the body
+            // tags that FrogInputHandler reads from raycast hits and FrogIk.SetFrogCollider switches.
+            GameObject hips = Bone(frog, "hips_bone", new Vector3(0f, 0.35f, 0f), "Body", true);
+            GameObject spine = Bone(hips, "spine_bone", new Vector3(0f, 0.15f, 0f), "Body", false);
+            GameObject head = Bone(spine, "head_bone", new Vector3(0f, 0.2f, 0f), "Head", true);
+            // CustomizationFrogInventoryBubble finds these face bones by name.
+            Child(head, "lower_mouth_right_bone");
+            Child(head, "eyebrow_down_right_04");
+            Child(head, "eyebrow_up_left_02");
+            Child(head, "eyebrow_down_left_01");
+            // Pacifier and CartoonFXController find the tongue by tag.
+            Child(head, "tongue_bone").tag = "Tongue";
+            foreach (string side in Sides)
+            {
+                float x = side == "left" ? -1f : 1f;
+                string armTag = side == "left" ? "Left Arm" : "Right Arm";
+                string legTag = side == "left" ? "Left Leg" : "Right Leg";
+                GameObject upperArm = Bone(spine, "upper_arm_" + side + "_bone", new Vector3(0.12f * x, 0.1f, 0f), armTag, true);
+                GameObject lowerArm = Bone(upperArm, "lower_arm_" + side + "_bone", new Vector3(0.12f * x, 0f, 0f), armTag, true);
+                GameObject hand = Bone(lowerArm, "hand_" + side + "_bone", new Vector3(0.1f * x, 0f, 0f), armTag, true);
+                GameObject upperLeg = Bone(hips, "upper_leg_" + side + "_bone", new Vector3(0.1f * x, -0.05f, 0f), legTag, true);
+                GameObject lowerLeg = Bone(upperLeg, "lower_leg_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, true);
+                GameObject foot = Bone(lowerLeg, "foot_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, false);
+                foot.AddComponent<BoxCollider>();
+                // ItemController and AnimationEventHandler find the item mount points by tag.
+                string upper = side == "left" ? "Left" : "Right";
+                Child(hand, "SlotHand" + upper).tag = "SlotHand" + upper;
+                Child(hand, "Mount" + upper + "Hand").tag = "Mount" + upper + "Hand";
+                Child(foot, "SlotFoot" + upper).tag = "SlotFoot" + upper;
+            }
+            foreach (string slot in new[] { "SlotHat", "SlotGlasses", "SlotBeard", "SlotNose" }) Child(head, slot).tag = slot;
+            Child(hips, "SlotHip").tag = "SlotHip";
+            Child(spine, "SlotSpine").tag = "SlotSpine";
+
+            // FrogShaderDelegator [RequireComponent(SkinnedMeshRenderer)] reads materials[0] (skin) and [1] (eyes) in Awake;
+            // LipSync takes the Player's SkinnedMeshRenderer.
+            GameObject mesh = Child(frog, "Frog_Mesh");
+            var skin = mesh.AddComponent<SkinnedMeshRenderer>();
+            skin.sharedMaterials = new[] { new Material(Shader.Find("MyWeatherfrog/FrogRimShader")), new Material(Shader.Find("MyWeatherfrog/FrogRimShader")) };
+            mesh.AddComponent<FrogShaderDelegator>();
+            return root;
+        }
+
+        static GameObject Bone(GameObject parent, string name, Vector3 localPosition, string tag, bool capsule)
+        {
+            GameObject bone = Child(parent, name);
+            bone.transform.localPosition = localPosition;
+            bone.tag = tag;
+            if (capsule) bone.AddComponent<CapsuleCollider>();
+            return bone;
+        }
+
+        // The IK targets FrogIk instantiates once; named as IkBodyParts.GetEffector builds them ("HandLeft_Effector"),
+        // tagged with the body tags FrogInputHandler compares; Pet and FrogInputHandler read their components.
+        static GameObject EffectorsFrog()
+        {
+            GameObject effectors = Prefab("Effectors_Frog");
+            var parts = new[]
+            {
+                new[] { "Head_Effector", "Head" }, new[] { "Body_Effector", "Body" },
+                new[] { "HandLeft_Effector", "Left Arm" }, new[] { "HandRight_Effector", "Right Arm" },
+                new[] { "FootLeft_Effector", "Left Leg" }, new[] { "FootRight_Effector", "Right Leg" }
+            };
+            foreach (var part in parts)
+            {
+                GameObject effector = Child(effectors, part[0]);
+                effector.tag = part[1];
+                // IKEffectorRigidbodyBounce pushes the effector's rigidbody (Pet reads it from the head and body effectors).
+                effector.AddComponent<Rigidbody>().isKinematic = true;
+                effector.AddComponent<IKEffectorRigidbodyBounce>();
+                // FrogIk.Update switches each effector's renderer by renderEffectors.
+                effector.AddComponent<MeshRenderer>();
+            }
+            GameObject body = effectors.transform.Find("Body_Effector").gameObject;
+            body.transform.localPosition = new Vector3(0f, 0.35f, 0f);
+            // FrogInputHandler.InitAwake reads the body effector's FrustumCollisionDetector; Pet rotates it by IKEffectorRotator.
+            body.AddComponent<FrustumCollisionDetector>();
+            body.AddComponent<IKEffectorRotator>();
+            return effectors;
+        }
+
+        // FrogIk.SetIkModeTo reads the weights and checks of every mode.
+        static IkModesSettings IkModes()
+        {
+            return new IkModesSettings
+            {
+                Animation = IkMode(Enums.IkModes.Animation, false), Interaction = IkMode(Enums.IkModes.Interaction, true),
+                BodyDrag = IkMode(Enums.IkModes.BodyDrag, true), Lift = IkMode(Enums.IkModes.Lift, true),
+                Struggle = IkMode(Enums.IkModes.Struggle, true), Jump = IkMode(Enums.IkModes.Jump, false),
+                Clean = IkMode(Enums.IkModes.Clean, true), Pet = IkMode(Enums.IkModes.Pet, true),
+                Tickle = IkMode(Enums.IkModes.Tickle, true), LookAt = IkMode(Enums.IkModes.LookAt, true)
+            };
+        }
+
+        static IkMode IkMode(Enums.IkModes name, bool allowIk)
+        {
+            return new IkMode
+            {
+                name = name, check = new Check(),
+                Head = new IkBodyPartSettings { AllowIk = allowIk }, Body = new IkBodyPartSettings { AllowIk = allowIk },
+                ArmLeft = new IkBodyPartSettings { AllowIk = allowIk }, ArmRight = new IkBodyPartSettings { AllowIk = allowIk },
+                LegLeft = new IkBodyPartSettings { AllowIk = allowIk }, LegRight = new IkBodyPartSettings { AllowIk = allowIk },
+                LookAtWeights = new LookAtWeights(1), LookAtWeightsMenu = new LookAtWeights(1), LookAtWeightsMenuDrag = new LookAtWeights(1)
+            };
+        }
+
+        // One blend tree sequence with one idle index for each mood.
+        static IdleMoodBlendTreeSequences[] IdleAnimations()
+        {
+            var moods = new List<IdleMoodBlendTreeSequences>();
+            int index = 0;
+            foreach (Enums.Mood mood in System.Enum.GetValues(typeof(Enums.Mood)))
+            {
+                if (mood == Enums.Mood.None) continue;
+                var animation = new IdleBlendTreeAnimation { Description = mood.ToString(), IdleIndex = index++, AudioClipPath = new List<string>() };
+                var sequence = new IdleBlendTreeSequence { Description = mood.ToString(), IdleBlendTreeAnimations = new[] { animation } };
+                moods.Add(new IdleMoodBlendTreeSequences { Description = mood.ToString(), Mood = mood, IdleBlendTreeSequences = new[] { sequence } });
+            }
+            return moods.ToArray();
+        }
+
+        // The level: the scenery that EventController swaps by tag "Environment" and StageController rotates, so the
+        // controllers that outlive the swap (StageController, EnvironmentCustomizationController, the cameras) are not here.
+        static GameObject WaterfallHills()
+        {
+            GameObject level = Prefab("WaterfallHills");
+            level.tag = "Environment";
+            // WaterfallHills.Instance switches the four sides' stage and scenery objects.
+            var hills = level.AddComponent<global::WaterfallHills>();
+            // FrogIk.InitPlatform takes the ground height (and its BoxCollider) from the object tagged "Platform".
+            GameObject platform = Child(level, "Platform");
+            platform.tag = "Platform";
+            platform.AddComponent<BoxCollider>();
+
+            // CameraPathController's StageSettings point at the level's camera and character positions
+            // ("Camera_pos_<direction>", "Character_pos_<need>"), so it lives with them.
+            var path = level.AddComponent<CameraPathController>();
+            var needs = new Dictionary<Stage.StageDirection, Enums.StageNeedSlotType>
+            {
+                { Stage.StageDirection.South, Enums.StageNeedSlotType.Food }, { Stage.StageDirection.West, Enums.StageNeedSlotType.Fun },
+                { Stage.StageDirection.North, Enums.StageNeedSlotType.Energy }, { Stage.StageDirection.East, Enums.StageNeedSlotType.Hygiene }
+            };
+            int sceneId = 0;
+            foreach (var pair in needs)
+            {
+                string direction = pair.Key.ToString();
+                string need = pair.Value.ToString().ToLower();
+                GameObject stage = Side(hills, pair.Key, level);
+                // EnvironmentCustomizationController finds the level based objects by tag and name suffix.
+                Child(level, "LevelBasedEnv" + direction).tag = "LevelBasedEnv";
+                // EnvironmentCustomizationController finds the customization slots by tag.
+                Slot(stage, "EnvironmentSlot" + direction, EnvironmentCustomizationSlotType.UniversalEnvironmentSlot, sceneId * 10 + 1, sceneId);
+                EnvironmentCustomizationSlotType upgrade = pair.Value == Enums.StageNeedSlotType.Food ? EnvironmentCustomizationSlotType.HungerUpgradeSlot
+                    : pair.Value == Enums.StageNeedSlotType.Hygiene ? EnvironmentCustomizationSlotType.HygieneUpgradeSlot
+                    : pair.Value == Enums.StageNeedSlotType.Fun ? EnvironmentCustomizationSlotType.FunUpgradeSlot : EnvironmentCustomizationSlotType.ShelterSlot;
+                Slot(stage, "UpgradeSlot" + direction, upgrade, sceneId * 10 + 2, sceneId);
+                path.StageSettings.Add(new StageInfo
+                {
+                    Name = direction, StageDirection = pair.Key, StageNeedSlotType = pair.Value,
+                    NormalCameraPosition = Child(level, "Camera_pos_" + direction.ToLower()),
+                    NormalCharacterPosition = Child(level, "Character_pos_" + direction.ToLower()),
+                    StageCustomizationCameraPosition = Child(level, "Camera_pos_" + need),
+                    StageCustomizationCharacterPosition = Child(level, "Character_pos_" + need)
+                });
+                sceneId++;
+            }
+            // The menu position with no need (CameraPathController reads the entry of StageNeedSlotType.None).
+            path.StageSettings.Add(new StageInfo
+            {
+                Name = "Center", StageDirection = Stage.StageDirection.South, StageNeedSlotType = Enums.StageNeedSlotType.None,
+                NormalCameraPosition = level.transform.Find("Camera_pos_south").gameObject,
+                NormalCharacterPosition = level.transform.Find("Character_pos_south").gameObject
+            });
+            Child(level, "LevelBasedEnvFoliage").tag = "LevelBasedEnv";
+            hills.FoliageStandard = Child(level, "FoliageStandard");
+            hills.FoliageSoccer = Child(level, "FoliageSoccer");
+            hills.WorldGuiSpawnPanel = Child(level, "WorldGuiSpawnPanel");
+            return level;
+        }
+
+        // A side's stage and scenery objects, which WaterfallHills switches on and off.
+        static GameObject Side(global::WaterfallHills hills, Stage.StageDirection direction, GameObject level)
+        {
+            GameObject stage = Child(level, "Stage" + direction);
+            GameObject big = Child(level, "EnvironmentBig" + direction);
+            GameObject small = Child(level, "EnvironmentSmall" + direction);
+            switch (direction)
+            {
+                case Stage.StageDirection.South: hills.StageSouth = stage; hills.EnvironmentBigSouth = big; hills.EnvironmentSmallSouth = small; break;
+                case Stage.StageDirection.West: hills.StageWest = stage; hills.EnvironmentBigWest = big; hills.EnvironmentSmallWest = small; break;
+                case Stage.StageDirection.North: hills.StageNorth = stage; hills.EnvironmentBigNorth = big; hills.EnvironmentSmallNorth = small; break;
+                default: hills.StageEast = stage; hills.EnvironmentBigEast = big; hills.EnvironmentSmallEast = small; break;
+            }
+            return stage;
+        }
+
+        static void Slot(GameObject parent, string name, EnvironmentCustomizationSlotType type, int slotId, int sceneId)
+        {
+            GameObject go = Child(parent, name);
+            go.tag = "EnvironmentCustomizationSlot";
+            var slot = go.AddComponent<EnvironmentCustomizationSlot>();
+            slot.SlotType = type;
+            slot.SlotID = slotId;
+            slot.SceneID = sceneId;
+        }
+    }
+}

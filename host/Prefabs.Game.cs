@@ -1,0 +1,185 @@
+// The game's controller prefabs: "Prefabs/GameController", "Prefabs/PlayerController", "Prefabs/FeedbackController"
+// and "Prefabs/Weathersystem", which LaunchController.Instantiate loads with Resources.Load.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterGame()
+        {
+            Resources.Register("Prefabs/GameController", GameController());
+            Resources.Register("Prefabs/PlayerController", PlayerController());
+            Resources.Register("Prefabs/FeedbackController", FeedbackController());
+            Resources.Register("Prefabs/Weathersystem", Weathersystem());
+        }
+
+        // The game's logic singletons; walker, MG3_Manager and WheelOfFortuneWinAnimation find SoundController
+        // by the tag "GameController", MenuCamera.SetCameraFrogCollider walks its BoxColliders.
+        static GameObject GameController()
+        {
+            var go = Prefab("GameController");
+            go.tag = "GameController";
+            go.AddComponent<SaveController>();                 // SaveController.Instance: load/save of every controller
+            go.AddComponent<ItemController>();                 // ItemController.Instance: items, customisation
+            go.AddComponent<LevelController>();                // LevelController.Instance: xp and levels
+            go.AddComponent<TaskQuestController>();            // TaskQuestController.Instance: tasks and quests
+            go.AddComponent<AchievementController>();          // AchievementController.Instance
+            go.AddComponent<EventController>();                // EventController.Instance: game events
+            go.AddComponent<TimebreakerController>();          // TimebreakerController.Instance
+            go.AddComponent<BonusBoostController>();           // BonusBoostController.Instance (IllnessController.OnEnable reads it)
+            go.AddComponent<IllnessController>();              // IllnessController.Instance
+            go.AddComponent<SoundController>();                // SoundController.Instance, and by tag (walker, MG3_Manager)
+            go.AddComponent<EvolutionController>();            // EvolutionController.Instance.PreInitAwake (LaunchController)
+            go.AddComponent<FatThinController>();              // FatThinController.Instance (SaveController, MiniGameController)
+            go.AddComponent<InviteController>();               // InviteController.Instance
+            go.AddComponent<VisitController>();                // VisitController.Instance
+            go.AddComponent<ServerCommunicationController>();  // ServerCommunicationController.Instance: backend calls
+            go.AddComponent<GoogleMobileAdsController>();      // GoogleMobileAdsController.Instance
+            // IABController.Instance: billing; its package lists are walked with foreach.
+            var iab = go.AddComponent<IABController>();
+            iab.DefaultIABItems = new List<IABItem>();
+            iab.GemToCoinItems = new List<IABItem>();
+            go.AddComponent<AdjustIoController>();             // AdjustIoController.Instance
+            go.AddComponent<SponsorPayOfferwall>();            // SponsorPayOfferwall.Instance
+            go.AddComponent<SponsorController>();              // SponsorController.Instance
+            go.AddComponent<MessageController>();              // MessageController.Instance: game messages
+            go.AddComponent<RecoverGameDataController>();      // RecoverGameDataController.Instance (SaveController)
+            go.AddComponent<NeedUpgradeController>();          // NeedUpgradeController.Instance (SaveController)
+            go.AddComponent<HighScoreController>();            // HighScoreController.Instance (SaveController)
+            go.AddComponent<DailyBonusController>();           // DailyBonusController.Instance (SaveController)
+            go.AddComponent<OptionsController>();              // OptionsController.Instance (SaveController)
+            go.AddComponent<NotificationController>();        // NotificationController.Instance (SaveController)
+            go.AddComponent<AppOfTheDayController>();          // AppOfTheDayController.Instance (SaveController)
+            go.AddComponent<PromotionController>();            // PromotionController.Instance (SaveController)
+            go.AddComponent<FirstThreeMinutesController>();    // FirstThreeMinutesController.Instance: the tutorial
+            go.AddComponent<StageController>();                // StageController.Instance (SaveController)
+            go.AddComponent<EnvironmentCustomizationController>(); // EnvironmentCustomizationController.Instance (SaveController)
+            go.AddComponent<SceneRewardsController>();         // SceneRewardsController.Instance (SaveController)
+            go.AddComponent<RandomEventsController>();         // RandomEventsController.Instance (SaveController)
+            go.AddComponent<TrashController>();                // TrashController.Instance (SaveController)
+            go.AddComponent<CompensationController>();         // CompensationController.Instance (SaveController)
+            go.AddComponent<AskForReviewController>();         // AskForReviewController.Instance (SaveController)
+            go.AddComponent<ForceUpdateController>();          // ForceUpdateController.Instance (SaveController)
+            go.AddComponent<Analytics>();                      // Analytics.Instance (SaveController)
+            go.AddComponent<DaytimeController>();              // DaytimeController.Instance: the clock events
+            // ToyController.Instance; Toys is walked with foreach, ComputerStuff read for its delays.
+            var toys = go.AddComponent<ToyController>();
+            toys.Toys = new List<Toy>();
+            toys.ComputerStuff = new ComputerStuff();
+            go.AddComponent<WishController>();                 // WishController.Instance
+            // CartoonFXController.Instance; both effect lists are walked.
+            var cartoonFx = go.AddComponent<CartoonFXController>();
+            cartoonFx.cartoonFXs = new FXObject[0];
+            cartoonFx.PotionEffects = new FxPotionEffect[0];
+            go.AddComponent<ScreenshotTaker>();                // ScreenshotTaker.Instance
+            // MG_GameOverHandler finds MiniGameController by the tag "MinigameController".
+            var miniGames = Child(go, "MiniGameController");
+            miniGames.tag = "MinigameController";
+            miniGames.AddComponent<MiniGameController>();      // MiniGameController.Instance
+            // RecoverGameDataController finds FacebookController by the tag "FacebookController".
+            var facebook = Child(go, "FacebookController");
+            facebook.tag = "FacebookController";
+            facebook.AddComponent<FacebookController>();       // FacebookController.Instance
+            return go;
+        }
+
+        // The player's own values: IndicatorFun reads NeedController, SponsorController/Travel/WheelOfFortuneWinAnimation
+        // read Player from the object tagged "PlayerController".
+        static GameObject PlayerController()
+        {
+            var go = Prefab("PlayerController");
+            go.tag = "PlayerController";
+            // Player.Instance: coins, karma, xp; the drink sound is picked from AudioPathDrink by index (must not be
+            // empty), AnimationConditionList is walked with foreach.
+            var player = go.AddComponent<Player>();
+            player.AudioPathDrink = new List<string> { "Sounds/Frog/Drink_Var1" };
+            player.AnimationConditionList = new List<AnimationCondition>();
+            // NeedController.Instance: hunger, fun, hygiene and the mood; GetMoodCondition picks the range holding
+            // the mood (0..100, bounds exclusive), GetCurrentMoodIconName falls back to the fourth entry.
+            go.AddComponent<NeedController>().MoodConditions = new[]
+            {
+                new MoodCondition { MoodMin = 66.5f, MoodMax = 100.5f, Mood = Enums.Mood.Happy, MoodIconName = "moodHappy" },
+                new MoodCondition { MoodMin = 33.5f, MoodMax = 66.5f, Mood = Enums.Mood.Neutral, MoodIconName = "moodNeutral" },
+                new MoodCondition { MoodMin = -0.5f, MoodMax = 33.5f, Mood = Enums.Mood.Sad, MoodIconName = "moodSad" },
+                new MoodCondition { MoodMin = -1, MoodMax = -1, Mood = Enums.Mood.Neutral, MoodIconName = "moodNeutral" },
+            };
+            return go;
+        }
+
+        // FeedbackGameAnimationAbort finds FeedbackAnimationController by the tag "FeedbackController".
+        static GameObject FeedbackController()
+        {
+            var go = Prefab("FeedbackController");
+            go.tag = "FeedbackController";
+            go.AddComponent<FeedbackAnimationController>();    // FeedbackAnimationController.Instance (SaveController)
+            go.AddComponent<BubbleFeedbackAnimationController>(); // BubbleFeedbackAnimationController.Instance
+            return go;
+        }
+
+        // StageController, MG5_Manager and Travel find WeatherSystem by the tag "WeatherSystem"; WeatherSystem.Awake
+        // reads its siblings with GetComponent.
+        static GameObject Weathersystem()
+        {
+            var go = Prefab("Weathersystem");
+            go.tag = "WeatherSystem";
+            go.AddComponent<WeatherSystem>();                  // WeatherSystem.Instance
+            go.AddComponent<Wind>().WindAudioClipPaths = new string[0]; // WeatherSystem.wind; Wind reads the paths' Length
+            // WeatherSystem.clouds; Clouds2.Awake takes CloudLayer.renderer.material.
+            go.AddComponent<Clouds2>().CloudLayer = Rendered(go, "CloudLayer");
+            go.AddComponent<Lightning2>().LightningFlash = Child(go, "LightningFlash"); // WeatherSystem.lightning
+            // WeatherSystem.fog; Fog.Awake detaches FogPlaneFront and takes both planes' renderer.material.
+            var fog = go.AddComponent<Fog>();
+            fog.FogPlaneFront = Rendered(go, "FogPlaneFront");
+            fog.FogPlaneGround = Rendered(go, "FogPlaneGround");
+            go.AddComponent<SkyChange2>().Sky = Rendered(go, "Sky"); // WeatherSystem.skyChange
+            go.AddComponent<SunSystem>();                      // WeatherSystem.sunsystem, SunSystem.Instance
+            go.AddComponent<MoonSystem>().Moon = Child(go, "Moon"); // WeatherSystem.moonSystem; MoonSystem shows Moon at night
+            // WeatherSystem.precipSystem; Awake detaches precipSystem, InitPreciptationSystem instantiates the
+            // particle prefabs (0/1 back/front for high and medium devices, 2/3 for low) and fills the settings.
+            var precipitation = go.AddComponent<PrecipitationSystem>();
+            precipitation.precipSystem = Child(go, "PrecipitationSystem");
+            precipitation.Rain_Prefabs = Particles("Rain");
+            precipitation.Snow_Prefabs = Particles("Snow");
+            precipitation.Hail_Prefabs = Particles("Hail");
+            precipitation.Sleet_Prefabs = Particles("Sleet");
+            precipitation.precipSettingsRain = Precipitation();
+            precipitation.precipSettingsSnow = Precipitation();
+            precipitation.precipSettingsHail = Precipitation();
+            precipitation.precipSettingsSleet = Precipitation();
+            go.AddComponent<Unity.Core.HelperScripts.StartLoadCachedWeather>(); // StartLoadCachedWeather.Instance: the weather data
+            go.AddComponent<GPSInfo>();                        // GPSInfo.Instance: the location for the weather
+            go.AddComponent<DeviceSettings>();                 // DeviceSettings.Instance: quality and resolution
+            return go;
+        }
+
+        // A child with a renderer whose material the weather scripts change.
+        static GameObject Rendered(GameObject parent, string name)
+        {
+            var child = Child(parent, name);
+            child.AddComponent<MeshRenderer>();
+            return child;
+        }
+
+        // The four particle prefabs of one precipitation kind: back and front, for better and for low devices.
+        static GameObject[] Particles(string kind)
+        {
+            var prefabs = new GameObject[4];
+            string[] names = { "Back", "Front", "BackLow", "FrontLow" };
+            for (int i = 0; i < 4; i++)
+            {
+                prefabs[i] = Prefab(kind + "_" + names[i]);
+                prefabs[i].AddComponent<ParticleSystem>();
+                prefabs[i].AddComponent<ParticleSystemRenderer>();
+            }
+            return prefabs;
+        }
+
+        // The inspector's precipitation settings: the blend reads light/moderate/heavy into useSettings.
+        static PrecipitionSetting Precipitation()
+        {
+            return new PrecipitionSetting { light = new ParticleSettings(), moderate = new ParticleSettings(), heavy = new ParticleSettings(), useSettings = new ParticleSettings() };
+        }
+    }
+}
