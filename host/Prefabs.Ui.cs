@@ -1,0 +1,189 @@
+// The prefab "Prefabs/UI Root v3.0": the game's UI root (NGUI root, its UI camera and panels) with the GUI
+// singletons and the inspector fields that their handlers read without a null check.
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterUi()
+        {
+            Resources.Register("Prefabs/UI Root v3.0", UiRoot());
+        }
+
+        static GameObject UiRoot()
+        {
+            var root = Prefab("UI Root v3.0");
+            root.AddComponent<UIRoot>();
+            // UICamera.mainCamera and the widgets' screen maths look for the UI camera; GestureController.InitAwake
+            // finds it by the tag "GUI Camera".
+            var camera = Child(root, "Camera");
+            camera.tag = "GUI Camera";
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
+            // FrogInputHandler.InitAwake (and Ball) find "Gestures" by name and read its detectors and recognizers
+            // without a null check; GestureController.InitAwake reads three of them from its own object.
+            var gestures = Child(root, "Gestures");
+            gestures.AddComponent<FingerGestures>();
+            gestures.AddComponent<FingerDownDetector>();
+            gestures.AddComponent<FingerMotionDetector>();
+            gestures.AddComponent<FingerUpDetector>();
+            gestures.AddComponent<LongPressRecognizer>();
+            gestures.AddComponent<TapRecognizer>();
+            gestures.AddComponent<DragRecognizer>();
+            gestures.AddComponent<GestureController>();
+            // MainMenuController.Awake reads GameObject.FindGameObjectWithTag("BackgroundCamera").camera.
+            var background = Child(root, "BackgroundCamera");
+            background.tag = "BackgroundCamera";
+            background.AddComponent<Camera>();
+            var panel = Child(root, "Panel");
+            panel.AddComponent<UIPanel>();
+
+            // GUIController.Instance is read by 119 files (panels, buttons, controllers); its methods read
+            // every anchor and button field without a null check.
+            var gui = panel.AddComponent<GUIController>();
+            WireAll(gui, panel);
+            // Hidden until the code shows them: ShowCompleteGui and ShowTopInfoPanel give up while DarkBackground is
+            // active; the buttons and tooltips are switched on by ShowAnchorTopButtons and SetTaskQuestToolTipp.
+            foreach (GameObject hidden in new[] { gui.DarkBackground, gui.DarkOverlay.gameObject, gui.PanelTaskQuestButton,
+                gui.PanelTaskQuestToolTippNew, gui.PanelTaskQuestToolTippContinue, gui.PanelTaskQuestToolTippDone,
+                gui.FxTaskQuestNewShine, gui.PanelEvolutionButton, gui.PanelFreeTaskButton, gui.PanelPromoButton,
+                gui.PanelLocalPromoButton, gui.CheatButton, gui.PanelMiniGameWheelOfFortune,
+                gui.PanelSkipToy, gui.PanelCancelToy })
+                hidden.SetActive(false);
+            // TaskCounterButton.Instance is read by MenuAnimationHandler when the quest button shows; it sits on that
+            // button, so its Awake (TaskQuestController's tasks) runs when the button is first shown.
+            WireAll(Child(gui.PanelTaskQuestButton, "TaskCounter").AddComponent<TaskCounterButton>());
+            // AchievementButton.Instance is read by MyAchievement and AchievementTweenAnimation without a null check, so
+            // the achievements button starts active (its Awake sets Instance); ShowAnchorTopButtons hides it later.
+            WireAll(gui.PanelAchievementsButton.AddComponent<AchievementButton>());
+            // UIHelper.Instance is read by 54 files for the screen maths of the widgets.
+            panel.AddComponent<UIHelper>();
+            // UiAtlasSource.Instance gives the atlases (sprite lists only: nothing is drawn) to the item and shop icons;
+            // GUIController.SetActualTaskQuestIconDependingOnAtlas reads its quest icons' atlases.
+            var atlases = panel.AddComponent<UiAtlasSource>();
+            WireAll(atlases);
+            gui.TaskQuestIconGameAtlas.atlas = atlases.GameUiAtlas;
+            gui.TaskQuestIconItemAtlas.atlas = atlases.ItemAtlas;
+            // StageGuiController.Instance (also StageGui.Instance) is read by GUIController, MainMenuController,
+            // MenuAnimationHandler, FirstThreeMinutesGuiController and the stage buttons.
+            WireAll(Child(panel, "StageGui").AddComponent<StageGuiController>());
+
+            // MenuAnimationHandler.Instance is read by 44 files; Awake reads every panel and button position.
+            // The top buttons it moves are GUIController's.
+            var menu = Child(panel, "Menu").AddComponent<MenuAnimationHandler>();
+            menu.PanelCoins = gui.PanelCoinButton;
+            menu.PanelKarma = gui.PanelKarmaButton;
+            menu.PanelFreeCredits = gui.FreeCreditsButton;
+            menu.ButtonTaskQuest = gui.PanelTaskQuestButton;
+            menu.ButtonFreeTask = gui.PanelFreeTaskButton;
+            menu.ButtonScreenshotVideo = gui.PanelScreenshotButton;
+            menu.ButtonPromo = gui.PanelPromoButton;
+            menu.ButtonLocalPromo = gui.PanelLocalPromoButton;
+            menu.ButtonAchievements = gui.PanelAchievementsButton;
+            menu.ButtonEvolution = gui.PanelEvolutionButton;
+            WireAll(menu);
+            // MainMenuController.Instance is read by 27 files (the need menus and the inventory).
+            var mainMenu = Child(panel, "MainMenu").AddComponent<MainMenuController>();
+            WireAll(mainMenu);
+            // CategoryIndicator.Update animates its sprites.
+            WireAll(mainMenu.CategoryIndicator);
+
+            // FirstThreeMinutesGuiController.Instance is read by the tutorial (17 files); Awake reads
+            // TutorialExplanationPanel's UIPanel.
+            // Its buttons are GUIController's and MenuAnimationHandler's; SetColliderForTopButtons reads the top
+            // panels' BoxColliders.
+            var tutorial = Child(panel, "Tutorial").AddComponent<FirstThreeMinutesGuiController>();
+            tutorial.AnchorTop = gui.AnchorTop.gameObject;
+            tutorial.AnchorButtom = gui.AnchorBottom.gameObject;
+            tutorial.LevelPanel = gui.PanelLevelButton;
+            tutorial.CoinPanel = gui.PanelCoinButton;
+            tutorial.KarmaPanel = gui.PanelKarmaButton;
+            tutorial.FreeCreditsButton = gui.FreeCreditsButton;
+            foreach (GameObject button in new[] { gui.PanelLevelButton, gui.PanelCoinButton, gui.PanelKarmaButton, gui.FreeCreditsButton })
+                button.AddComponent<BoxCollider>();
+            tutorial.TaskQuestButton = gui.PanelTaskQuestButton;
+            tutorial.ScreenshotVideoButton = gui.PanelScreenshotButton;
+            tutorial.TaskQuestToolTippNew = gui.PanelTaskQuestToolTippNew;
+            tutorial.TaskQuestToolTippDone = gui.PanelTaskQuestToolTippDone;
+            tutorial.AchievementsButton = gui.PanelAchievementsButton;
+            tutorial.FoodButton = menu.PanelNeedsFood;
+            tutorial.HygineButton = menu.PanelNeedsHygiene;
+            tutorial.FunButton = menu.PanelNeedsFun;
+            tutorial.EnergyButton = menu.PanelNeedsEnergy;
+            tutorial.CustomizationButton = menu.PanelCustomization;
+            tutorial.SelectedItem = menu.SelectedItemGO;
+            tutorial.SelectedItemBackground = menu.SelectedItemBackgroundGO;
+            WireAll(tutorial);
+            tutorial.TutorialExplanationPanel.AddComponent<UIPanel>();
+            // FingerAnimationController.Instance points the tutorial finger at the buttons (FirstThreeMinutesGuiController,
+            // MenuAnimationHandler, FirstThreeMinutesController): it adds its finger and circle prefabs under ParentPanel and
+            // reads their UISprite and UISpriteAnimation.
+            var finger = Child(panel, "Fingers").AddComponent<FingerAnimationController>();
+            finger.ParentPanel = panel;
+            finger.FingerPrefab = FingerPrefab("Finger");
+            finger.FingerPrefabWithTapSpriteAnimation = FingerPrefab("FingerWithTap");
+            finger.FingerPrefabForGestures = FingerPrefab("FingerForGestures");
+            finger.CyclePrefab = FingerPrefab("Cycle");
+            finger.FingerSwipeEffect = Prefab("FingerSwipeEffect");
+            // MinigameUiEffects.Instance shows the message bars of the mini games, the video recording and events.
+            WireAll(Child(panel, "MinigameUiEffects").AddComponent<MinigameUiEffects>());
+            // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
+            WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
+            // Inventory.Instance is read by the menus and ItemInfoBar; OnEnable subscribes to its scroll view.
+            WireAll(Child(panel, "Inventory").AddComponent<Inventory>());
+            // ItemInfoBar.Instance is read by EnvironmentCustomizationController without a null check.
+            WireAll(Child(panel, "ItemInfoBar").AddComponent<ItemInfoBar>());
+            // ToyGUIController.Instance is read by GUIController and the toy panels (ToyGameButtons, ToySkipGui ...).
+            WireAll(Child(panel, "ToyGui").AddComponent<ToyGUIController>());
+            // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
+            WireAll(Child(panel, "Watermark").AddComponent<Watermark>());
+            WireAll(Child(panel, "UniversalUiTimer").AddComponent<UniversalUiTimer>());
+            // ScreenshotVideoGUIController.Instance: Awake reads its buttons' positions.
+            WireAll(Child(panel, "ScreenshotVideo").AddComponent<ScreenshotVideoGUIController>());
+            // CustomizationGuiController.Instance is read by GUIController and the customization menus.
+            WireAll(Child(panel, "Customization").AddComponent<CustomizationGuiController>());
+            // MessageGUI.Instance and MessageAnimationController.Instance show MessageController's messages.
+            var message = Child(panel, "Message");
+            WireAll(message.AddComponent<MessageGUI>());
+            message.AddComponent<MessageAnimationController>();
+            // TimebreakerUI.Instance: Awake reads timebreakerVideoSkipButton.
+            WireAll(Child(panel, "Timebreaker").AddComponent<TimebreakerUI>());
+            // ToyUi.Instance is read by GUIController and ToyController.
+            WireAll(Child(panel, "ToyUi").AddComponent<ToyUi>());
+            // FeedbackBubble.Awake reads BubblePanel's BoxCollider.
+            var bubble = Child(panel, "FeedbackBubble").AddComponent<FeedbackBubble>();
+            WireAll(bubble);
+            bubble.BubblePanel.AddComponent<BoxCollider>();
+            return root;
+        }
+
+        // A finger (or circle) prefab of FingerAnimationController: a sprite with its sprite animation.
+        static GameObject FingerPrefab(string name)
+        {
+            var finger = Prefab(name);
+            var sprite = Child(finger, "Sprite");
+            sprite.AddComponent<UISprite>();
+            sprite.AddComponent<UISpriteAnimation>();
+            return finger;
+        }
+
+        // Gives each null inspector field (public or [SerializeField]) of the component that holds a GameObject, a Transform or a component a
+        // child of that name (with that component), under the given parent or the component's own object.
+        static void WireAll(Component owner, GameObject parent = null)
+        {
+            parent = parent ?? owner.gameObject;
+            foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+            {
+                if (field.DeclaringType != owner.GetType() || field.GetValue(owner) as UnityEngine.Object != null) continue;
+                if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
+                Type type = field.FieldType;
+                if (type == typeof(GameObject)) field.SetValue(owner, Child(parent, field.Name));
+                else if (type == typeof(Transform)) field.SetValue(owner, Child(parent, field.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) field.SetValue(owner, Child(parent, field.Name).AddComponent(type));
+            }
+        }
+    }
+}
