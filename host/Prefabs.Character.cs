@@ -12,6 +12,16 @@ namespace Host
             // AssetBundle.Load falls back to Resources' registered assets by name, whatever the bundle's file name.
             Resources.Register("CharacterController", CharacterController());
             Resources.Register("WaterfallHills", WaterfallHills());
+            // EnvironmentCustomizationController.LoadStageForCurrentLevel puts the level band's scenery of each stage
+            // side and of the foliage into the level's "LevelBasedEnv<side>" objects; a missing band falls back to a
+            // lower one, so band 0 is the one every start needs.
+            foreach (Enums.EnvCustSlot slot in new[] { Enums.EnvCustSlot.North, Enums.EnvCustSlot.East, Enums.EnvCustSlot.South, Enums.EnvCustSlot.West, Enums.EnvCustSlot.Foliage })
+            {
+                string name = EnvironmentCustomizationController.GetEnvUpdateAssetName(slot, 0, Enums.EnvEvents.None);
+                Resources.Register(name, Prefab(name));
+            }
+            // The default shelter (item 25001 of Items.xml) that EnvironmentCustomizationSlot puts into the shelter slot.
+            Resources.Register("Shelter_Leaf_Pref", Prefab("Shelter_Leaf_Pref"));
         }
 
         static readonly string[] Sides = { "left", "right" };
@@ -31,6 +41,19 @@ namespace Host
             root.AddComponent<FrogInputHandler>();
             // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
             root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
+            // SitLayerController.Instance (FirstThreeMinutesController, AnimationController): the feet animations of the
+            // animator's sit layer; SetNewFeetAnimation picks one allowed for the current mood.
+            var sit = root.AddComponent<SitLayerController>();
+            sit.FeetAnimations = new[] { new FeetAnimation { Description = "Swing", AllowedMoods = new[] { Enums.Mood.Happy, Enums.Mood.Neutral, Enums.Mood.Sad }, AnimatorFlag = "FeetSwing" } };
+            sit.MinFeetLoopCount = 2;
+            sit.MaxFeetLoopCount = 4;
+            // SleepController.Instance (GuiController, MainMenuController, NeedController): the frog's sleep and wake-up.
+            // SetCharacterToShelterSleepPosition places the sleeping frog by the current shelter's settings.
+            root.AddComponent<SleepController>().ShelterSleepSettings.Add(new ShelterSleepSettings { Description = "Leaf", ShelterId = 25001, SleepLeft = true });
+            // LipSync.Instance (GuiController, FirstThreeMinutesController): the frog repeats what it hears; Start takes
+            // its AudioSource.
+            root.AddComponent<AudioSource>();
+            root.AddComponent<LipSync>();
 
             GameObject frog = Child(root, "Frog");
             frog.tag = "Player";

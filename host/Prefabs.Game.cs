@@ -13,6 +13,9 @@ namespace Host
             Resources.Register("Prefabs/PlayerController", PlayerController());
             Resources.Register("Prefabs/FeedbackController", FeedbackController());
             Resources.Register("Prefabs/Weathersystem", Weathersystem());
+            // FirstThreeMinutesController.StartIntroduction (tutorial checkpoint 0) drops the bundle the frog hatches from;
+            // the player taps, drags, swipes or pinches it open.
+            Resources.Register("Prefabs/Pref_Bundle", Bundle());
         }
 
         // The game's logic singletons; walker, MG3_Manager and WheelOfFortuneWinAnimation find SoundController
@@ -56,9 +59,24 @@ namespace Host
             go.AddComponent<FirstThreeMinutesController>();    // FirstThreeMinutesController.Instance: the tutorial
             go.AddComponent<StageController>();                // StageController.Instance (SaveController)
             go.AddComponent<EnvironmentCustomizationController>(); // EnvironmentCustomizationController.Instance (SaveController)
-            go.AddComponent<SceneRewardsController>();         // SceneRewardsController.Instance (SaveController)
+            // SceneRewardsController.Instance (SaveController); LoadValues puts the saved coin, karma and xp rewards back
+            // into the scene from its inspector prefabs.
+            var rewards = go.AddComponent<SceneRewardsController>();
+            rewards.CoinBag = CoinBag();
+            rewards.KarmaHeart = RewardPickup<Karma>("KarmaHeart", false);
+            rewards.KarmaHeart.GetComponent<Karma>().SecondsToDisapear = 5;
+            rewards.KarmaHeart.GetComponent<Karma>().TweenRewardPrefab = TweenReward();
+            rewards.XpStar = XpStar("XpStar", false);
+            rewards.XpBonusStar = XpStar("XpBonusStar", true);
+            rewards.HappyBallMiniPrefab = HappyBallMini();
+            rewards.FxRewardAppearance = Prefab("FxRewardAppearance");
             go.AddComponent<RandomEventsController>();         // RandomEventsController.Instance (SaveController)
-            go.AddComponent<TrashController>();                // TrashController.Instance (SaveController)
+            // TrashController.Instance (SaveController); InitTrash shuffles TrashPrefabs and places up to five of them
+            // (one per 20 missing hygiene points), writing each one's child sprite depth; a cleared batch pays TrashCoin.
+            var trash = go.AddComponent<TrashController>();
+            trash.TrashPrefabs = new GameObject[5];
+            for (int i = 0; i < 5; i++) trash.TrashPrefabs[i] = TrashPiece("Trash" + (i + 1));
+            trash.TrashCoin = Coin();
             go.AddComponent<CompensationController>();         // CompensationController.Instance (SaveController)
             go.AddComponent<AskForReviewController>();         // AskForReviewController.Instance (SaveController)
             go.AddComponent<ForceUpdateController>();          // ForceUpdateController.Instance (SaveController)
@@ -85,6 +103,103 @@ namespace Host
             return go;
         }
 
+        // The reward that flies to its counter at the top of the screen once a scene reward is collected:
+        // TweenRewardAnimation moves IconPanel and writes Label and Icon, ShowRewardEffect adds FxReward.
+        static GameObject s_tweenReward;
+        static GameObject TweenReward()
+        {
+            if (s_tweenReward != null) return s_tweenReward;
+            var go = Prefab("TweenReward");
+            var tween = go.AddComponent<TweenRewardAnimation>();
+            tween.Label = Child(go, "Label").AddComponent<UILabel>();
+            tween.IconPanel = Child(go, "IconPanel");
+            tween.Icon = Child(tween.IconPanel, "Icon").AddComponent<UISprite>();
+            tween.FxReward = Prefab("FxReward");
+            return s_tweenReward = go;
+        }
+
+        // A reward lying in the scene (karma heart, coin): a collider to tap, a rigidbody for the throw, a sprite;
+        // the component's TweenRewardPrefab flies to the counter when collected.
+        static GameObject RewardPickup<T>(string name, bool sprite) where T : MonoBehaviour
+        {
+            var go = Prefab(name);
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<Rigidbody>();
+            if (sprite) Child(go, "Sprite").AddComponent<UISprite>();
+            go.AddComponent<T>();
+            return go;
+        }
+
+        // XpStar.ThrowXpIntoScene pushes its Rigidbody; IsBonusStar marks the boost share.
+        static GameObject XpStar(string name, bool bonus)
+        {
+            var go = RewardPickup<XpStar>(name, false);
+            var star = go.GetComponent<XpStar>();
+            star.IsBonusStar = bonus;
+            star.SecondsToDisapear = 5;
+            star.TweenRewardPrefab = TweenReward();
+            return go;
+        }
+
+        // CoinHandler (the coin thrown into the scene: DropSingleCoinReward, CoinBag.GiveCoins) reads its child sprite.
+        static GameObject s_coin;
+        static GameObject Coin()
+        {
+            if (s_coin != null) return s_coin;
+            s_coin = RewardPickup<CoinHandler>("Coin", true);
+            s_coin.GetComponent<CoinHandler>().TweenRewardPrefab = TweenReward();
+            return s_coin;
+        }
+
+        // CoinBag.GiveCoins disables its BoxCollider and throws CoinbagCoins.
+        static GameObject CoinBag()
+        {
+            var go = RewardPickup<CoinBag>("CoinBag", false);
+            var bag = go.GetComponent<CoinBag>();
+            bag.SecondsToDisapear = 5;
+            bag.CoinbagCoins = Coin();
+            bag.TweenRewardPrefab = TweenReward();
+            return go;
+        }
+
+        // HappyBallMiniHandler throws the fun ball by its Rigidbody and hides its child sprite when collected.
+        static GameObject s_happyBallMini;
+        static GameObject HappyBallMini()
+        {
+            if (s_happyBallMini != null) return s_happyBallMini;
+            s_happyBallMini = RewardPickup<HappyBallMiniHandler>("HappyBallMini", true);
+            s_happyBallMini.GetComponent<HappyBallMiniHandler>().TweenRewardPrefab = TweenReward();
+            return s_happyBallMini;
+        }
+
+        // A piece of litter: Trash (tapped away) with a collider and the sprite whose depth TrashController sets.
+        static GameObject TrashPiece(string name)
+        {
+            var go = RewardPickup<Trash>(name, true);
+            go.GetComponent<Trash>().TrashRemoveFx = Prefab("TrashRemoveFx");
+            return go;
+        }
+
+        // The tutorial's bundle: Bundle.Awake takes its four recognizers and Animator, SelectedMe compares the tapped
+        // collider's root; RootBone is lifted until the drop, the effects are instantiated at the frog.
+        static GameObject Bundle()
+        {
+            var go = Prefab("Pref_Bundle");
+            go.AddComponent<Animator>();
+            go.AddComponent<TapRecognizer>();
+            go.AddComponent<DragRecognizer>();
+            go.AddComponent<SwipeRecognizer>();
+            go.AddComponent<PinchRecognizer>();
+            var bundle = go.AddComponent<global::Bundle>();
+            bundle.RootBone = Child(go, "root_bone");
+            bundle.RootBone.AddComponent<BoxCollider>();
+            bundle.BundleLandingFx = Prefab("BundleLandingFx");
+            bundle.BundleIdleFx = Prefab("BundleIdleFx");
+            bundle.BundlePokeFx = Prefab("BundlePokeFx");
+            bundle.BundleOpenFx = Prefab("BundleOpenFx");
+            return go;
+        }
+
         // The player's own values: IndicatorFun reads NeedController, SponsorController/Travel/WheelOfFortuneWinAnimation
         // read Player from the object tagged "PlayerController".
         static GameObject PlayerController()
@@ -98,7 +213,10 @@ namespace Host
             player.AnimationConditionList = new List<AnimationCondition>();
             // NeedController.Instance: hunger, fun, hygiene and the mood; GetMoodCondition picks the range holding
             // the mood (0..100, bounds exclusive), GetCurrentMoodIconName falls back to the fourth entry.
-            go.AddComponent<NeedController>().MoodConditions = new[]
+            var needController = go.AddComponent<NeedController>();
+            // ThrowCoinRewardAfterWash drops WashCoin (a CoinHandler coin) after the first wash in 4 hours.
+            needController.WashCoin = Coin();
+            needController.MoodConditions = new[]
             {
                 new MoodCondition { MoodMin = 66.5f, MoodMax = 100.5f, Mood = Enums.Mood.Happy, MoodIconName = "moodHappy" },
                 new MoodCondition { MoodMin = 33.5f, MoodMax = 66.5f, Mood = Enums.Mood.Neutral, MoodIconName = "moodNeutral" },
@@ -113,7 +231,13 @@ namespace Host
         {
             var go = Prefab("FeedbackController");
             go.tag = "FeedbackController";
-            go.AddComponent<FeedbackAnimationController>();    // FeedbackAnimationController.Instance (SaveController)
+            // FeedbackAnimationController.Instance (SaveController); the gestures' rewards drop GestureCoin (a CoinHandler
+            // coin), TutorialXpStar (an XpStar, DropSingleXpReward) and HappyBallMiniPrefab (the fun balls).
+            var feedback = go.AddComponent<FeedbackAnimationController>();
+            feedback.GestureCoin = Coin();
+            feedback.TutorialXpStar = XpStar("TutorialXpStar", false);
+            feedback.HappyBallMiniPrefab = HappyBallMini();
+            feedback.FxCoin = Prefab("FxCoin");
             go.AddComponent<BubbleFeedbackAnimationController>(); // BubbleFeedbackAnimationController.Instance
             return go;
         }

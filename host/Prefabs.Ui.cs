@@ -11,6 +11,12 @@ namespace Host
         static partial void RegisterUi()
         {
             Resources.Register("Prefabs/UI Root v3.0", UiRoot());
+            // SaveController.LoadGameData opens the change log (GUIController.OpenChangeLogPanel) on the first start after
+            // a new bundle version, once the tutorial is done; ChangeLogGui writes its title label.
+            var changeLog = Prefab("Panel_ChangeLog");
+            changeLog.AddComponent<UIPanel>();
+            changeLog.AddComponent<ChangeLogGui>().LabelTitle = Child(changeLog, "LabelTitle").AddComponent<UILabel>();
+            Resources.Register("Prefabs/GUI/Panel_ChangeLog", changeLog);
         }
 
         static GameObject UiRoot()
@@ -40,11 +46,17 @@ namespace Host
             background.AddComponent<Camera>();
             var panel = Child(root, "Panel");
             panel.AddComponent<UIPanel>();
+            // The scene rewards (CoinHandler, Karma, XpStar, HappyBallMiniHandler) find the panel their flying reward
+            // is added to by the tag "TweenRewardPanel".
+            Child(panel, "TweenRewardPanel").tag = "TweenRewardPanel";
 
             // GUIController.Instance is read by 119 files (panels, buttons, controllers); its methods read
             // every anchor and button field without a null check.
             var gui = panel.AddComponent<GUIController>();
             WireAll(gui, panel);
+            // SceneRewardsController.ReduceCoinBundle/ReduceKarma punch the top counters' icons when a reward arrives.
+            gui.CoinImage.AddComponent<TweenTopButtons>();
+            gui.KarmaImage.AddComponent<TweenTopButtons>();
             // Hidden until the code shows them: ShowCompleteGui and ShowTopInfoPanel give up while DarkBackground is
             // active; the buttons and tooltips are switched on by ShowAnchorTopButtons and SetTaskQuestToolTipp.
             foreach (GameObject hidden in new[] { gui.DarkBackground, gui.DarkOverlay.gameObject, gui.PanelTaskQuestButton,

@@ -27,6 +27,7 @@ namespace Host
             while (played < frames && !Application.quitRequested)
             {
                 Engine.RunFrame();
+                AfterFrame();
                 played++;
                 // The phone plays its frames in real time.
                 int ahead = (int)(played * Engine.FrameStep * 1000 - clock.ElapsedMilliseconds);
@@ -37,6 +38,63 @@ namespace Host
             server.Stop();
             Console.WriteLine("Host: played " + played + " frames, " + Time.time.ToString("0.0") + " s of game time.");
             return 0;
+        }
+
+        // The scene's main camera (tag "MainCamera"): SoundController.Awake hangs its audio sources under Camera.main,
+        // SaveController.LoadGameData and the menus use MenuCamera.Instance (its InitAwake reads the Animator),
+        // CameraPathController/MainMenuController switch the camera's ScreenTransition and FreezeBackground effects
+        // (off until they are used); FrustumCollisionDetector and Ball read the view's edge planes by tag.
+        static void BuildMainCamera()
+        {
+            var camera = new GameObject("Main Camera");
+            camera.tag = "MainCamera";
+            camera.SetActive(false);
+            camera.AddComponent<Camera>();
+            camera.AddComponent<AudioListener>();
+            camera.AddComponent<Animator>();
+            camera.AddComponent<MenuCamera>();
+            camera.AddComponent<ScreenTransition>().enabled = false;
+            camera.AddComponent<FreezeBackground>().enabled = false;
+            foreach (string edge in new[] { "Top", "Left", "Right", "Bottom" })
+            {
+                GameObject plane = Prefabs.Child(camera, "CollisionPlane" + edge);
+                plane.tag = edge;
+                plane.AddComponent<BoxCollider>().isTrigger = true;
+            }
+            camera.SetActive(true);
+        }
+
+        // What the launcher shows (its info and progress labels) and the game's start events, as the player would see them.
+        static LaunchController s_launcher;
+        static string s_launcherText;
+        static void WatchLaunch(LaunchController launcher)
+        {
+            s_launcher = launcher;
+            int saveTime = PlayerPrefs.GetInt("SaveTime", 0);
+            Console.WriteLine("Host: PlayerPrefs " + PlayerPrefs.FilePath + ": " + (saveTime == 0 ? "no save game (clean start)"
+                : "save game of " + DateTimeOffset.FromUnixTimeSeconds(saveTime).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss")));
+            LaunchController.InitAwake += () => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher raised InitAwake");
+            LaunchController.LoadSavegame += () => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher raised LoadSavegame");
+        }
+
+        // Every 10 s of game time, one line with the frog's needs as the game's own NeedController holds them.
+        static float s_nextNeedsLine = 10f;
+        public static void AfterFrame()
+        {
+            if (s_launcher != null && s_launcher.InfoLabel != null)
+            {
+                string text = s_launcher.InfoLabel.text;
+                if (text != s_launcherText && !string.IsNullOrEmpty(text)) Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher shows: " + text);
+                s_launcherText = text;
+            }
+            if (Time.time < s_nextNeedsLine) return;
+            s_nextNeedsLine += 10f;
+            NeedController needs = NeedController.Instance;
+            if (needs == null) { Console.WriteLine("Host: t=" + Time.time.ToString("0") + "s (no NeedController yet)"); return; }
+            Console.WriteLine("Host: t=" + Time.time.ToString("0") + "s hunger=" + needs.GetHunger().ToString("0.00") + " fun=" + needs.GetFun().ToString("0.00")
+                + " hygiene=" + needs.GetHygiene().ToString("0.00") + " energy=" + needs.Energy.ToString("0.00") + " mood=" + needs.GetMood().ToString("0.0")
+                + " coins=" + (Player.Instance != null ? Player.Instance.GetCoins().ToString() : "?")
+                + " tutorialCheckpoint=" + (FirstThreeMinutesController.Instance != null ? FirstThreeMinutesController.Instance.CurrentCheckPoint.ToString() : "?"));
         }
 
         // The launcher scene: the GameObject with LaunchController and the launcher UI its inspector fields point at.
@@ -60,6 +118,8 @@ namespace Host
             controller.TippLabel = Label("TippLabel");
             controller.VersionLabel = Label("VersionLabel");
             controller.ProgressSprite = Prefabs.Child(launcherUi, "ProgressSprite").AddComponent<UITexture>();
+            BuildMainCamera();
+            WatchLaunch(controller);
             launcher.SetActive(true);
             return controller;
         }
