@@ -1,0 +1,86 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The start as the host plays it: the launcher downloads its content from the game server stand-in, the game
+// content comes up and loads the save game, and the next start (a new process, as on the phone) loads what the
+// first one saved.
+public class LaunchTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "launch-" + Guid.NewGuid().ToString("N"));
+    readonly GameServer.Server server = new GameServer.Server();
+    bool saveGameLoaded;
+
+    public LaunchTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
+        Environment.SetEnvironmentVariable("UNITY_CACHE_PATH", Path.Combine(folder, "bundles"));
+        PlayerPrefs.Reload();
+        server.Start(0);
+        server.MapHosts();
+        LaunchController.LoadSavegame += OnLoadSavegame;
+    }
+
+    public void Dispose()
+    {
+        LaunchController.LoadSavegame -= OnLoadSavegame;
+        Engine.Reset();
+        server.Stop();
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
+        Environment.SetEnvironmentVariable("UNITY_CACHE_PATH", null);
+        Directory.Delete(folder, true);
+    }
+
+    void OnLoadSavegame() { saveGameLoaded = true; }
+
+    // Builds the launcher scene as the host does and plays frames until the game has loaded its save game.
+    void StartGame()
+    {
+        Engine.Reset();
+        saveGameLoaded = false;
+        Host.Prefabs.RegisterAll();
+        Host.Program.BuildLauncherScene();
+        var clock = Stopwatch.StartNew();
+        while (!saveGameLoaded && clock.Elapsed < TimeSpan.FromSeconds(60)) Engine.RunFrame();
+        Assert.True(saveGameLoaded, "the game content never loaded its save game");
+        Engine.RunFrames(30);
+    }
+
+    [Fact]
+    public void TheNextStartLoadsTheSaveGameOfTheFirst()
+    {
+        StartGame();
+        Assert.NotNull(Player.Instance);
+        Assert.Equal(0, Player.Instance.GetCoins());
+        Player.Instance.CoinsAdd(25);
+        Engine.Quit();
+
+        string output = RunHost(330);
+        Assert.Contains("environment is already cached", output);
+        Assert.Contains("launcher raised LoadSavegame", output);
+        Assert.Contains(" coins=25 ", output);
+        Assert.DoesNotContain("[Exception]", output);
+    }
+
+    // The host program itself, in its own process, with this test's PlayerPrefs and bundle cache.
+    string RunHost(int frames)
+    {
+        var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" " + frames)
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(folder, "PlayerPrefs.json");
+        start.Environment["UNITY_CACHE_PATH"] = Path.Combine(folder, "bundles");
+        using (var host = Process.Start(start))
+        {
+            var error = host.StandardError.ReadToEndAsync();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output + error.Result;
+        }
+    }
+}
