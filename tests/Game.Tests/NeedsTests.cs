@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The frog's needs fall with the time the app was away: NeedController.LoadValues ages hunger, fun and hygiene from
+// the "timestamp" in the "Needs" PlayerPrefs entry (CalcNeedValue: up to 2 h v*m/600, up to 16 h v*m/3600 + 30 %,
+// beyond v*m/4550 + 36 %, clamped to 0..100); energy only moves offline while asleep in a timebreaker.
+public class NeedsTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "needs-" + Guid.NewGuid().ToString("N"));
+
+    public NeedsTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
+        PlayerPrefs.Reload();
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
+        Directory.Delete(folder, true);
+    }
+
+    // A first start (a host process: the in-process start of LaunchTests works once per test process) plays the
+    // tutorial's first seconds and saves on quit. The test then sets the saved needs, moves the save back by
+    // `away` (the needs' own timestamp and SaveController's SaveTime) and marks the tutorial done ("CheckPoint" 10,
+    // past checkpoint 8). A second start shows the needs NeedController holds at t=10s: hunger, fun, hygiene, energy.
+    float[] NeedsShownAfter(TimeSpan away, int hunger, int fun, int hygiene)
+    {
+        Assert.Contains("launcher raised LoadSavegame", RunHost(330));
+        PlayerPrefs.Reload();
+        string needs = PlayerPrefs.GetString("Needs");
+        var saved = new JSONObject(needs);
+        Assert.Equal(100f, saved.GetField("energy").n);
+        foreach (var field in new[] { ("hunger", hunger), ("fun", fun), ("hygiene", hygiene),
+            ("timestamp", Helpers.UnixTimestampFromDateTime(DateTime.Now - away)) })
+            needs = Regex.Replace(needs, "\"" + field.Item1 + "\":[-0-9.]+", "\"" + field.Item1 + "\":" + field.Item2);
+        PlayerPrefs.SetString("Needs", needs);
+        PlayerPrefs.SetInt("SaveTime", Helpers.UnixTimestampFromDateTime(DateTime.Now - away));
+        PlayerPrefs.SetInt("CheckPoint", 10);
+        PlayerPrefs.Save();
+
+        string output = RunHost(330);
+        Assert.DoesNotContain("[Exception]", output);
+        Match line = Regex.Match(output, @"Host: t=10s hunger=(\S+) fun=(\S+) hygiene=(\S+) energy=(\S+) .* tutorialCheckpoint=10");
+        Assert.True(line.Success, output);
+        return new[] { 1, 2, 3, 4 }.Select(i => float.Parse(line.Groups[i].Value, CultureInfo.InvariantCulture)).ToArray();
+    }
+
+    [Fact]
+    public void ThreeHoursAfterTheSaveTheNextStartShowsHungerFunAndHygieneAtSixtyFivePercent()
+    {
+        float[] shown = NeedsShownAfter(TimeSpan.FromHours(3), 80, 60, 40);
+        // 180 min lies in the 2 h..16 h band: v - 180 * v / 3600 - 0.3 * v = 0.65 v. LoadValues reads the timestamp
+        // through a float (JSONObject.n), which blurs it by up to a minute or two: hence the tolerance.
+        Assert.Equal(0.65f * 80f, shown[0], 0.1f);
+        Assert.Equal(0.65f * 60f, shown[1], 0.1f);
+        Assert.Equal(0.65f * 40f, shown[2], 0.1f);
+        // Energy is aged offline only while asleep in a timebreaker; awake it keeps the saved 100.
+        Assert.Equal(100f, shown[3]);
+    }
+
+    [Fact]
+    public void AfterFourDaysAwayTheNeedsStopAtZero()
+    {
+        float[] shown = NeedsShownAfter(TimeSpan.FromDays(4), 90, 50, 70);
+        // 5760 min: v - 5760 * v / 4550 - 0.36 * v is below 0 for any v, and CalcNeedValue clamps it to 0.
+        Assert.Equal(new[] { 0f, 0f, 0f, 100f }, shown);
+    }
+
+    string RunHost(int frames)
+    {
+        var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" " + frames)
+        {
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false
+        };
+        start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(folder, "PlayerPrefs.json");
+        start.Environment["UNITY_CACHE_PATH"] = Path.Combine(folder, "bundles");
+        using (var host = Process.Start(start))
+        {
+            var error = host.StandardError.ReadToEndAsync();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            return output + error.Result;
+        }
+    }
+}
