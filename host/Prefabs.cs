@@ -11,11 +11,17 @@ namespace Host
             RegisterGame();
             RegisterUi();
             RegisterCharacter();
+            RegisterMiniGamesA();
+            RegisterMiniGamesB();
+            RegisterLoadedByName();
         }
 
         static partial void RegisterGame();
         static partial void RegisterUi();
         static partial void RegisterCharacter();
+        static partial void RegisterMiniGamesA();
+        static partial void RegisterMiniGamesB();
+        static partial void RegisterLoadedByName();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }
