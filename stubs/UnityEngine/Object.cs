@@ -98,7 +98,23 @@ namespace UnityEngine
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
             foreach (var f in CopiedFields(from.GetType()))
-                f.SetValue(to, CopyValue(f.GetValue(from), map, 0));
+                f.SetValue(to, CopyValue(f.GetValue(from), map, 0) ?? SerializedDefault(f, 0));
+        }
+
+        // As the engine's serializer gives it back: a serialized string, array, list or [Serializable] class of the
+        // project's own scripts is never null in a copy (empty, or a new instance), up to a few levels deep.
+        static object SerializedDefault(FieldInfo f, int depth)
+        {
+            Type t = f.FieldType;
+            if (depth > 6 || f.DeclaringType.Assembly == typeof(Object).Assembly || typeof(Object).IsAssignableFrom(t)) return null;
+            if (t == typeof(string)) return string.Empty;
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            if (!t.IsClass || t.IsAbstract || !t.IsSerializable || t.Assembly == typeof(object).Assembly || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
+            object instance = Activator.CreateInstance(t, true);
+            foreach (var inner in CopiedFields(t))
+                if (inner.GetValue(instance) == null) inner.SetValue(instance, SerializedDefault(inner, depth + 1));
+            return instance;
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
