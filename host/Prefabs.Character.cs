@@ -22,6 +22,11 @@ namespace Host
             }
             // The default shelter (item 25001 of Items.xml) that EnvironmentCustomizationSlot puts into the shelter slot.
             Resources.Register("Shelter_Leaf_Pref", Prefab("Shelter_Leaf_Pref"));
+            // HedgehogController.InitAwake takes the Character bundle's hedgehogs: the rolling ball and the two standing ones;
+            // FeedbackBubble and FingerAnimationController find the spawned one by the tag "Hedgehog".
+            Resources.Register("Hedgehog_Ball_Pref", Hedgehog<HedgehogBallAnimationController>("Hedgehog_Ball_Pref"));
+            Resources.Register("Hedgehog_Pref", Hedgehog<HedgehogStandingAnimationController>("Hedgehog_Pref"));
+            Resources.Register("Hedgehog_Goalkeeper_Pref", Hedgehog<HedgehogStandingAnimationController>("Hedgehog_Goalkeeper_Pref"));
         }
 
         static readonly string[] Sides = { "left", "right" };
@@ -54,6 +59,8 @@ namespace Host
             // its AudioSource.
             root.AddComponent<AudioSource>();
             root.AddComponent<LipSync>();
+            // HedgehogController.Instance (the soccer game, the wheel of fortune, the customization) spawns the hedgehog.
+            root.AddComponent<HedgehogController>();
 
             GameObject frog = Child(root, "Frog");
             frog.tag = "Player";
@@ -67,6 +74,13 @@ namespace Host
             events.LevelUpGuiBabyLevelUp = new LevelUpGuiAnimation();
             events.LevelUpGuiLevelUp = new LevelUpGuiAnimation();
             events.LevelUpGuiEvolution = new LevelUpGuiAnimation();
+            // Walker.Instance [RequireComponent(Animator)] walks and jumps the frog (EventController, the wheel of fortune, the
+            // soccer game); InitAwake turns each step frame list into times and throws on an empty one.
+            var walker = frog.AddComponent<Walker>();
+            walker.Footsteps = new[] { "Sounds/Frog/Step_Var1" };
+            walker.TurnLeft90StepSoundFrames = new[] { 5f };
+            walker.TurnRight90StepSoundFrames = new[] { 5f };
+            walker.TurnLeft180StepSoundFrames = new[] { 5f };
             // FrogIk.Awake turns the frog's rigidbody non-kinematic without gravity.
             frog.AddComponent<Rigidbody>();
 
@@ -124,6 +138,16 @@ namespace Host
             skin.sharedMaterials = new[] { new Material(Shader.Find("MyWeatherfrog/FrogRimShader")), new Material(Shader.Find("MyWeatherfrog/FrogRimShader")) };
             mesh.AddComponent<FrogShaderDelegator>();
             return root;
+        }
+
+        // A hedgehog of the Character bundle: its animation controller reads the Animator.
+        static GameObject Hedgehog<T>(string name) where T : MonoBehaviour
+        {
+            GameObject go = Prefab(name);
+            go.tag = "Hedgehog";
+            go.AddComponent<Animator>();
+            go.AddComponent<T>();
+            return go;
         }
 
         static GameObject Bone(GameObject parent, string name, Vector3 localPosition, string tag, bool capsule)

@@ -95,7 +95,10 @@ namespace Host
             // MG_GameOverHandler finds MiniGameController by the tag "MinigameController".
             var miniGames = Child(go, "MiniGameController");
             miniGames.tag = "MinigameController";
-            miniGames.AddComponent<MiniGameController>();      // MiniGameController.Instance
+            var miniGameController = miniGames.AddComponent<MiniGameController>(); // MiniGameController.Instance
+            // ResetGUI hides PointCounterHit; MG_MissAnimationHandler adds FxLostLife at the lost heart.
+            miniGameController.PointCounterHit = Child(miniGames, "PointCounterHit");
+            miniGameController.FxLostLife = Prefab("FxLostLife");
             // RecoverGameDataController finds FacebookController by the tag "FacebookController".
             var facebook = Child(go, "FacebookController");
             facebook.tag = "FacebookController";

@@ -78,6 +78,7 @@ namespace Host
             var go = Prefab("Mole");
             go.AddComponent<BoxCollider>();
             go.AddComponent<MG2_Hole>();
+            Child(go, "Hole"); // MG2_Controller.AddMole turns the first child to a random angle
             return go;
         }
 
@@ -88,6 +89,9 @@ namespace Host
             go.AddComponent<BoxCollider>();
             go.AddComponent<Animator>();
             go.AddComponent<T>();
+            // MG2_Controller switches the worm's body and its second mesh on and off by index.
+            Child(go, "Body").AddComponent<SkinnedMeshRenderer>();
+            Child(go, "Body2").AddComponent<SkinnedMeshRenderer>();
             return go;
         }
 

@@ -44,6 +44,8 @@ namespace Host
             var background = Child(root, "BackgroundCamera");
             background.tag = "BackgroundCamera";
             background.AddComponent<Camera>();
+            // MainMenuController.SetBlur animates the background camera's BlurMobile (switched on for medium quality).
+            background.AddComponent<BlurMobile>().enabled = false;
             var panel = Child(root, "Panel");
             panel.AddComponent<UIPanel>();
             // The scene rewards (CoinHandler, Karma, XpStar, HappyBallMiniHandler) find the panel their flying reward
@@ -130,6 +132,8 @@ namespace Host
             tutorial.SelectedItemBackground = menu.SelectedItemBackgroundGO;
             WireAll(tutorial);
             tutorial.TutorialExplanationPanel.AddComponent<UIPanel>();
+            // ShowTutorialExplanationPanel calls its TutorialExplanationPanel.InitExplanationPanel, which writes the label.
+            WireAll(tutorial.TutorialExplanationPanel.AddComponent<TutorialExplanationPanel>());
             // FingerAnimationController.Instance points the tutorial finger at the buttons (FirstThreeMinutesGuiController,
             // MenuAnimationHandler, FirstThreeMinutesController): it adds its finger and circle prefabs under ParentPanel and
             // reads their UISprite and UISpriteAnimation.
@@ -141,7 +145,20 @@ namespace Host
             finger.CyclePrefab = FingerPrefab("Cycle");
             finger.FingerSwipeEffect = Prefab("FingerSwipeEffect");
             // MinigameUiEffects.Instance shows the message bars of the mini games, the video recording and events.
-            WireAll(Child(panel, "MinigameUiEffects").AddComponent<MinigameUiEffects>());
+            MinigameUiEffects(Child(panel, "MinigameUiEffects"));
+            // MiniGameController.Update raises OnGameStartAnimation every game start; MG_GameStartHandler (subscribed in
+            // Awake) counts GameStartCounter down and then calls StartMinigameAfterCounter.
+            var startHandler = Child(panel, "GameStartHandler").AddComponent<MG_GameStartHandler>();
+            startHandler.GameStartCounter = Child(startHandler.gameObject, "GameStartCounter").AddComponent<UILabel>();
+            startHandler.GameStartCounter.gameObject.SetActive(false);
+            // MinigameClapHandsGUI.Instance: MG3_Manager takes the tap colliders' MG3_TapTrigger and switches them on when the
+            // game starts (they stay off before: a trigger's OnEnable takes MG3_Manager.Instance, its Update reads it).
+            var clapHands = Child(panel, "MinigameClapHandsGUI").AddComponent<MinigameClapHandsGUI>();
+            clapHands.TapColliderLeft = TapTrigger(clapHands.gameObject, "TapColliderLeft", 1, false);
+            clapHands.TapColliderRight = TapTrigger(clapHands.gameObject, "TapColliderRight", -1, false);
+            clapHands.TapColliderBad = TapTrigger(clapHands.gameObject, "TapColliderBad", 0, true);
+            // MiniGameMemoryGUIHandler.Instance: the memory game adds its cards under it and recenters it.
+            Child(panel, "MiniGameMemoryGUI").AddComponent<MiniGameMemoryGUIHandler>();
             // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
             // Inventory.Instance is read by the menus and ItemInfoBar; OnEnable subscribes to its scroll view.
@@ -169,7 +186,71 @@ namespace Host
             var bubble = Child(panel, "FeedbackBubble").AddComponent<FeedbackBubble>();
             WireAll(bubble);
             bubble.BubblePanel.AddComponent<BoxCollider>();
+            bubble.gameObject.AddComponent<UIPanel>();         // ShowBubble/HideBubble switch the bubble's own UIPanel
             return root;
+        }
+
+        // MinigameUiEffects.Instance shows the mini games' overlay messages, message bars, point effects and the second
+        // chance offer; its Show methods read these children's labels and sprites with GetComponent.
+        static void MinigameUiEffects(GameObject go)
+        {
+            var effects = go.AddComponent<MinigameUiEffects>();
+            WireAll(effects);
+            foreach (GameObject label in new[] { effects.CenterOverlayLabel, effects.Center2LineOverlayLabelTitle, effects.Center2LineOverlayLabelText,
+                effects.MessageBarContentLabel, effects.MessageBarLabel, effects.MessageBarLabelBig })
+                label.AddComponent<UILabel>();
+            foreach (GameObject sprite in new[] { effects.CenterOverlayContentSprite, effects.Center2LineOverlayContentSprite,
+                effects.CenterOverlayBackground, effects.MessageBarBackground, effects.MessageBarContentSprite })
+                sprite.AddComponent<UISprite>();
+            effects.MessageBarContentContainer.AddComponent<UIWidget>();
+            // ShowMessageBar centres the bar's row by MinigameUiRecenterMessageBar on MessageBarRight.
+            var recenter = effects.MessageBarRight.AddComponent<MinigameUiRecenterMessageBar>();
+            recenter.Table = effects.MessageBarRight.AddComponent<UITable>();
+            recenter.ContentWidget = effects.MessageBarContentContainer.GetComponent<UIWidget>();
+            recenter.ContentLabel = effects.MessageBarContentLabel.GetComponent<UILabel>();
+            recenter.MessageLabel = effects.MessageBarLabel.GetComponent<UILabel>();
+            recenter.MessageLabelBig = effects.MessageBarLabelBig.GetComponent<UILabel>();
+            // The second chance offer: Init writes its title, price and timer.
+            WireAll(effects.MinigameSecondChance);
+            // The effect prefabs added to ItemEffectLayer: the point sprite and warnings read their UISprite/ParticleSystem,
+            // the point chain its MinigameUiEffectPointChain.
+            // The pooled popups (GetCachedItemEffectPoint): a UIWidget whose alpha they fade, and their labels/sprite.
+            var points = Prefab("MinigameUiEffectScreenPoint");
+            points.AddComponent<UIWidget>();
+            points.AddComponent<MinigameUiEffectPoints>().Amount = Child(points, "Amount").AddComponent<UILabel>();
+            effects.MinigameUiEffectScreenPoint = points;
+            var chain = Prefab("MinigameUiEffectPointChain");
+            chain.AddComponent<UIWidget>();
+            var chainEffect = chain.AddComponent<MinigameUiEffectPointChain>();
+            chainEffect.Amount = Child(chain, "Amount").AddComponent<UILabel>();
+            chainEffect.Multiplier = Child(chain, "Multiplier").AddComponent<UILabel>();
+            effects.MinigameUiEffectPointChain = chain;
+            var rise = Prefab("MinigameUiEffectItemRise");
+            rise.AddComponent<UIWidget>();
+            var riseEffect = rise.AddComponent<MinigameUiItemRise>();
+            riseEffect.Label = Child(rise, "Label");
+            riseEffect.Label.AddComponent<UILabel>();
+            riseEffect.Sprite = Child(rise, "Sprite");
+            riseEffect.Sprite.AddComponent<UISprite>();
+            effects.MinigameUiEffectItemRise = rise;
+            effects.MinigameUiEffectPointSprite = Prefab("MinigameUiEffectPointSprite");
+            effects.MinigameUiEffectPointSprite.AddComponent<UISprite>();
+            effects.MinigameUiEffectRedWarning = Prefab("MinigameUiEffectRedWarning");
+            effects.MinigameUiEffectRedWarning.AddComponent<ParticleSystem>();
+            effects.MinigameUiEffectYellowWarning = Prefab("MinigameUiEffectYellowWarning");
+            effects.MinigameUiEffectYellowWarning.AddComponent<ParticleSystem>();
+        }
+
+        // A clap hands tap collider: MG3_TapTrigger switches its BoxCollider; Direction -1 is the right hand.
+        static GameObject TapTrigger(GameObject parent, string name, int direction, bool miss)
+        {
+            var go = Child(parent, name);
+            go.AddComponent<BoxCollider>();
+            var trigger = go.AddComponent<MG3_TapTrigger>();
+            trigger.Direction = direction;
+            trigger.IsMissCollider = miss;
+            go.SetActive(false);
+            return go;
         }
 
         // A finger (or circle) prefab of FingerAnimationController: a sprite with its sprite animation.
