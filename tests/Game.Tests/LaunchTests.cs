@@ -48,19 +48,31 @@ public class LaunchTests : IDisposable
         Engine.RunFrames(30);
     }
 
+    // One start in this process (the game's static events live for the process, as on the phone), so the first
+    // start also plays the tutorial's first gesture: a swipe over the bundle that drops in opens it.
     [Fact]
-    public void TheNextStartLoadsTheSaveGameOfTheFirst()
+    public void TheFirstSwipeOpensTheBundleAndTheNextStartLoadsTheSaveGame()
     {
         StartGame();
-        Assert.NotNull(Player.Instance);
         Assert.Equal(0, Player.Instance.GetCoins());
-        Player.Instance.CoinsAdd(25);
+        Assert.Equal(0, FirstThreeMinutesController.Instance.CurrentCheckPoint);
+        for (int i = 0; i < 600 && GameObject.Find("Pref_Bundle(Clone)") == null; i++) Engine.RunFrame();
+        Engine.RunFrames(60);
+
+        var centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        Input.BeginTouch(0, centre);
+        for (int step = 1; step <= 5; step++) { Engine.RunFrame(); Input.MoveTouch(0, centre + new Vector2(step * 80, 0)); }
+        Engine.RunFrame();
+        Input.EndTouch(0);
+        Engine.RunFrames(300);
+        Assert.Equal(1, FirstThreeMinutesController.Instance.CurrentCheckPoint);
+        Assert.Equal(50, Player.Instance.GetCoins());
         Engine.Quit();
 
         string output = RunHost(330);
         Assert.Contains("environment is already cached", output);
         Assert.Contains("launcher raised LoadSavegame", output);
-        Assert.Contains(" coins=25 ", output);
+        Assert.Contains(" coins=50 tutorialCheckpoint=1", output);
         Assert.DoesNotContain("[Exception]", output);
     }
 
