@@ -40,10 +40,7 @@ namespace Host
             go.AddComponent<VisitController>();                // VisitController.Instance
             go.AddComponent<ServerCommunicationController>();  // ServerCommunicationController.Instance: backend calls
             go.AddComponent<GoogleMobileAdsController>();      // GoogleMobileAdsController.Instance
-            // IABController.Instance: billing; its package lists are walked with foreach.
-            var iab = go.AddComponent<IABController>();
-            iab.DefaultIABItems = new List<IABItem>();
-            iab.GemToCoinItems = new List<IABItem>();
+            go.AddComponent<IABController>();                  // IABController.Instance: billing
             go.AddComponent<AdjustIoController>();             // AdjustIoController.Instance
             go.AddComponent<SponsorPayOfferwall>();            // SponsorPayOfferwall.Instance
             go.AddComponent<SponsorController>();              // SponsorController.Instance
@@ -82,15 +79,9 @@ namespace Host
             go.AddComponent<ForceUpdateController>();          // ForceUpdateController.Instance (SaveController)
             go.AddComponent<Analytics>();                      // Analytics.Instance (SaveController)
             go.AddComponent<DaytimeController>();              // DaytimeController.Instance: the clock events
-            // ToyController.Instance; Toys is walked with foreach, ComputerStuff read for its delays.
-            var toys = go.AddComponent<ToyController>();
-            toys.Toys = new List<Toy>();
-            toys.ComputerStuff = new ComputerStuff();
+            go.AddComponent<ToyController>();                  // ToyController.Instance
             go.AddComponent<WishController>();                 // WishController.Instance
-            // CartoonFXController.Instance; both effect lists are walked.
-            var cartoonFx = go.AddComponent<CartoonFXController>();
-            cartoonFx.cartoonFXs = new FXObject[0];
-            cartoonFx.PotionEffects = new FxPotionEffect[0];
+            go.AddComponent<CartoonFXController>();            // CartoonFXController.Instance
             go.AddComponent<ScreenshotTaker>();                // ScreenshotTaker.Instance
             // MG_GameOverHandler finds MiniGameController by the tag "MinigameController".
             var miniGames = Child(go, "MiniGameController");
@@ -210,10 +201,9 @@ namespace Host
             var go = Prefab("PlayerController");
             go.tag = "PlayerController";
             // Player.Instance: coins, karma, xp; the drink sound is picked from AudioPathDrink by index (must not be
-            // empty), AnimationConditionList is walked with foreach.
+            // empty).
             var player = go.AddComponent<Player>();
             player.AudioPathDrink = new List<string> { "Sounds/Frog/Drink_Var1" };
-            player.AnimationConditionList = new List<AnimationCondition>();
             // NeedController.Instance: hunger, fun, hygiene and the mood; GetMoodCondition picks the range holding
             // the mood (0..100, bounds exclusive), GetCurrentMoodIconName falls back to the fourth entry.
             var needController = go.AddComponent<NeedController>();
@@ -252,7 +242,7 @@ namespace Host
             var go = Prefab("Weathersystem");
             go.tag = "WeatherSystem";
             go.AddComponent<WeatherSystem>();                  // WeatherSystem.Instance
-            go.AddComponent<Wind>().WindAudioClipPaths = new string[0]; // WeatherSystem.wind; Wind reads the paths' Length
+            go.AddComponent<Wind>();                           // WeatherSystem.wind
             // WeatherSystem.clouds; Clouds2.Awake takes CloudLayer.renderer.material.
             go.AddComponent<Clouds2>().CloudLayer = Rendered(go, "CloudLayer");
             go.AddComponent<Lightning2>().LightningFlash = Child(go, "LightningFlash"); // WeatherSystem.lightning

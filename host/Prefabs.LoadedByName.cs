@@ -289,22 +289,17 @@ namespace Host
                 else if (name.Contains("Shop") || name.Contains("MinutesName") || name.Contains("FreeCredits") || name.Contains("SponsorPayOfferwall") || name.Contains("GameOver") || name.Contains("Dashboard"))
                     go.AddComponent<TweenShopWindow>();
                 else
-                {
-                    var dialog = go.AddComponent<TweenDialogWindow>();
-                    dialog.Buttons = new Transform[0];
-                    dialog.SubButtons = new Transform[0];
-                }
+                    go.AddComponent<TweenDialogWindow>();
                 foreach (Type script in scripts) WireDeep(go.AddComponent(script), 2);
                 Resources.Register("Prefabs/GUI/" + name, go);
                 return go;
             }
 
             // WireAll, then the same for the game's own scripts it made (to the given depth); the panels' sprites get a
-            // blank atlas (the scripts ask it for their icons' sprites) and their arrays and lists start empty.
+            // blank atlas (the scripts ask it for their icons' sprites).
             static void WireDeep(Component owner, int depth)
             {
                 WireAll(owner);
-                EmptyCollections(owner);
                 foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
                 {
                     if (field.DeclaringType != owner.GetType() || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;
@@ -319,18 +314,6 @@ namespace Host
             {
                 if (s_atlas == null) s_atlas = Prefab("BlankAtlas").AddComponent<UIAtlas>();
                 return s_atlas;
-            }
-
-            // Gives each null public array or list field of the component an empty one (the scripts walk them).
-            static void EmptyCollections(Component owner)
-            {
-                foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
-                {
-                    if (field.GetValue(owner) != null) continue;
-                    Type type = field.FieldType;
-                    if (type.IsArray) field.SetValue(owner, Array.CreateInstance(type.GetElementType(), 0));
-                    else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) field.SetValue(owner, Activator.CreateInstance(type));
-                }
             }
 
             // Blank textures: FrogShaderDelegator's dirt, sting and bird-dropping overlays, WeatherInfluence's snow,
