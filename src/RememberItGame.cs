@@ -363,7 +363,7 @@ public class RememberItGame : MiniGameManager
 			DebugController.LogWarning("RememberIt: no item category has " + numberOfAnswers + " items");
 			return;
 		}
-		Shuffle(categories);
+		Helpers.Shuffle(categories);
 		int changedItems = Mathf.Clamp(GetStageValue(ChangedItemsPerStage), 1, categories.Count);
 		List<QuestionCategories> changed = categories.GetRange(0, changedItems);
 		List<Item> worn = new List<Item>();
@@ -482,7 +482,7 @@ public class RememberItGame : MiniGameManager
 			case RememberItJoker.FiftyFifty:
 				// Half of the answers go, all of them wrong ones: 4 answers keep 2, 3 and 2 answers lose 1.
 				List<int> wrong = GetVisibleWrongAnswers();
-				Shuffle(wrong);
+				Helpers.Shuffle(wrong);
 				int toHide = (answers.Count) / 2;
 				for (int i = 0; i < toHide && i < wrong.Count; i++)
 				{
@@ -522,16 +522,6 @@ public class RememberItGame : MiniGameManager
 		}
 	}
 
-	private static void Shuffle<T>(List<T> list)
-	{
-		for (int i = list.Count - 1; i > 0; i--)
-		{
-			int j = Random.Range(0, i + 1);
-			T tmp = list[i];
-			list[i] = list[j];
-			list[j] = tmp;
-		}
-	}
 
 	private List<int> GetVisibleWrongAnswers()
 	{
