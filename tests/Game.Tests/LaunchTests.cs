@@ -69,30 +69,10 @@ public class LaunchTests : IDisposable
         Assert.Equal(50, Player.Instance.GetCoins());
         Engine.Quit();
 
-        string output = RunHost(330);
+        string output = HostProcess.Run(folder, 330);
         Assert.Contains("environment is already cached", output);
         Assert.Contains("launcher raised LoadSavegame", output);
         Assert.Contains(" coins=50 tutorialCheckpoint=1", output);
         Assert.DoesNotContain("[Exception]", output);
-    }
-
-    // The host program itself, in its own process, with this test's PlayerPrefs and bundle cache.
-    string RunHost(int frames)
-    {
-        var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" " + frames)
-        {
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false
-        };
-        start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(folder, "PlayerPrefs.json");
-        start.Environment["UNITY_CACHE_PATH"] = Path.Combine(folder, "bundles");
-        using (var host = Process.Start(start))
-        {
-            var error = host.StandardError.ReadToEndAsync();
-            string output = host.StandardOutput.ReadToEnd();
-            host.WaitForExit();
-            return output + error.Result;
-        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -32,7 +31,7 @@ public class NeedsTests : IDisposable
     // past checkpoint 8). A second start shows the needs NeedController holds at t=10s: hunger, fun, hygiene, energy.
     float[] NeedsShownAfter(TimeSpan away, int hunger, int fun, int hygiene)
     {
-        Assert.Contains("launcher raised LoadSavegame", RunHost(330));
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 330));
         PlayerPrefs.Reload();
         string needs = PlayerPrefs.GetString("Needs");
         var saved = new JSONObject(needs);
@@ -45,7 +44,7 @@ public class NeedsTests : IDisposable
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.Save();
 
-        string output = RunHost(330);
+        string output = HostProcess.Run(folder, 330);
         Assert.DoesNotContain("[Exception]", output);
         Match line = Regex.Match(output, @"Host: t=10s hunger=(\S+) fun=(\S+) hygiene=(\S+) energy=(\S+) .* tutorialCheckpoint=10");
         Assert.True(line.Success, output);
@@ -71,24 +70,5 @@ public class NeedsTests : IDisposable
         float[] shown = NeedsShownAfter(TimeSpan.FromDays(4), 90, 50, 70);
         // 5760 min: v - 5760 * v / 4550 - 0.36 * v is below 0 for any v, and CalcNeedValue clamps it to 0.
         Assert.Equal(new[] { 0f, 0f, 0f, 100f }, shown);
-    }
-
-    string RunHost(int frames)
-    {
-        var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" " + frames)
-        {
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false
-        };
-        start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(folder, "PlayerPrefs.json");
-        start.Environment["UNITY_CACHE_PATH"] = Path.Combine(folder, "bundles");
-        using (var host = Process.Start(start))
-        {
-            var error = host.StandardError.ReadToEndAsync();
-            string output = host.StandardOutput.ReadToEnd();
-            host.WaitForExit();
-            return output + error.Result;
-        }
     }
 }
