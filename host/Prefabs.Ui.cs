@@ -1,6 +1,7 @@
 // The prefab "Prefabs/UI Root v3.0": the game's UI root (NGUI root, its UI camera and panels) with the GUI
 // singletons and the inspector fields that their handlers read without a null check.
 using System;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -67,6 +68,24 @@ namespace Host
                 gui.PanelLocalPromoButton, gui.CheatButton, gui.PanelMiniGameWheelOfFortune,
                 gui.PanelSkipToy, gui.PanelCancelToy })
                 hidden.SetActive(false);
+            // The Debug build's cheat button (GUIController.InitAwake shows it when IsDebugEnabled) and the panel it opens.
+            // CheatButtons tells its buttons apart by their GameObject names (the cases of its OnClick) and switches each
+            // button's collider while GUIController locks the buttons.
+            gui.CheatButton.name = "Button_Cheat";
+            var cheatPanel = Child(panel, "CheatPanel");
+            cheatPanel.SetActive(false);
+            foreach (string name in new[] { "Btn_Close", "Btn_ClearSave", "Btn_Coins_Add", "Btn_Coins_Sub", "Btn_Karma_Add",
+                "Btn_Karma_Sub", "Btn_Quest_Add", "Btn_Quest_Sub", "Btn_FrogAdult", "Btn_FrogBaby", "Btn_FrogKnirps", "Btn_LevelUp",
+                "Btn_Level5", "Btn_Level10", "Btn_Level15", "Btn_Level25", "Btn_PromoNo", "Btn_PromoCoins", "Btn_PromoGems",
+                "Btn_PromoChristmas", "Btn_PromoNikolaus", "Btn_SkipTutorial", "Btn_CSave1", "Btn_CSave2", "Btn_CLoad1",
+                "Btn_CLoad2", "Btn_Timebreaker", "Btn_FreeTasks", "Btn_StartBoostGameTiming", "Btn_StartBoostGameSpeed",
+                "Btn_UpgradeToHighestLevel" })
+                Child(cheatPanel, name);
+            foreach (GameObject button in new[] { gui.CheatButton }.Concat(cheatPanel.transform.Cast<Transform>().Select(t => t.gameObject)))
+            {
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<CheatButtons>().CheatPanel = cheatPanel;
+            }
             // TaskCounterButton.Instance is read by MenuAnimationHandler when the quest button shows; it sits on that
             // button, so its Awake (TaskQuestController's tasks) runs when the button is first shown.
             WireAll(Child(gui.PanelTaskQuestButton, "TaskCounter").AddComponent<TaskCounterButton>());

@@ -71,4 +71,22 @@ public class NeedsTests : IDisposable
         // 5760 min: v - 5760 * v / 4550 - 0.36 * v is below 0 for any v, and CalcNeedValue clamps it to 0.
         Assert.Equal(new[] { 0f, 0f, 0f, 100f }, shown);
     }
+
+    // The Debug build's cheat panel (tapped on the host's console) skips the tutorial: SkipTutorial writes checkpoint 10
+    // with the starter coins and quits. The next start is past the tutorial, where NeedController's FixedUpdate lowers
+    // the needs once a minute of real time while the game runs.
+    [Fact]
+    public void AfterTheCheatPanelSkipsTheTutorialTheNeedsFallWhileTheGameRuns()
+    {
+        string first = HostProcess.Run(folder, 3000, "tap Button_Cheat", "tap Btn_SkipTutorial");
+        Assert.Matches(@"tap Btn_SkipTutorial\r?\n", first);
+        Assert.DoesNotContain("played 3000 frames", first);
+        PlayerPrefs.Reload();
+        Assert.Equal(10, PlayerPrefs.GetInt("CheckPoint"));
+
+        string second = HostProcess.Run(folder, 2130);
+        Assert.DoesNotContain("[Exception]", second);
+        float Hunger(int t) => float.Parse(Regex.Match(second, "Host: t=" + t + @"s hunger=(\S+) .* coins=250 tutorialCheckpoint=10").Groups[1].Value, CultureInfo.InvariantCulture);
+        Assert.True(Hunger(70) < Hunger(10), second);
+    }
 }
