@@ -189,8 +189,14 @@ namespace Host
             // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
             WireAll(Child(panel, "Watermark").AddComponent<Watermark>());
             WireAll(Child(panel, "UniversalUiTimer").AddComponent<UniversalUiTimer>());
-            // ScreenshotVideoGUIController.Instance: Awake reads its buttons' positions.
-            WireAll(Child(panel, "ScreenshotVideo").AddComponent<ScreenshotVideoGUIController>());
+            // ScreenshotVideoGUIController.Instance: Awake reads its buttons' positions; GUIController.SetScreenshotVideoButton
+            // and the selection switch the buttons' colliders. The stop button shows only while a video is recorded.
+            var screenshotVideo = Child(panel, "ScreenshotVideo").AddComponent<ScreenshotVideoGUIController>();
+            WireAll(screenshotVideo);
+            foreach (GameObject button in new[] { screenshotVideo.MultimediaMenuOpenButton, screenshotVideo.ScreenshotVideoCloseButton,
+                screenshotVideo.StartRecordButton, screenshotVideo.StopRecordButton, screenshotVideo.ScreenshotButton, screenshotVideo.MediaLibraryButton })
+                button.AddComponent<BoxCollider>();
+            screenshotVideo.StopRecordButton.SetActive(false);
             // CustomizationGuiController.Instance is read by GUIController and the customization menus.
             WireAll(Child(panel, "Customization").AddComponent<CustomizationGuiController>());
             // MessageGUI.Instance and MessageAnimationController.Instance show MessageController's messages.
