@@ -23,14 +23,21 @@ public class UIGrid : MonoBehaviour
 
     protected void Update() { if (repositionNow) Reposition(); }
 
-    public List<Transform> GetChildList()
+    // The children in their order, the inactive ones left out when hideInactive (UITable collects them the same way).
+    internal static List<Transform> Children(Transform parent, bool hideInactive)
     {
         var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
+        for (int i = 0; i < parent.childCount; i++)
         {
-            Transform t = transform.GetChild(i);
+            Transform t = parent.GetChild(i);
             if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
         }
+        return list;
+    }
+
+    public List<Transform> GetChildList()
+    {
+        List<Transform> list = Children(transform, hideInactive);
         if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
         else if (sorting == Sorting.Horizontal) list.Sort((a, b) => a.localPosition.x.CompareTo(b.localPosition.x));
         else if (sorting == Sorting.Vertical) list.Sort((a, b) => b.localPosition.y.CompareTo(a.localPosition.y));
@@ -80,12 +87,7 @@ public class UITable : MonoBehaviour
 
     public List<Transform> GetChildList()
     {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++)
-        {
-            Transform t = transform.GetChild(i);
-            if (!hideInactive || t.gameObject.activeSelf) list.Add(t);
-        }
+        List<Transform> list = UIGrid.Children(transform, hideInactive);
         if (sorting == Sorting.Alphabetic) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
         return list;
     }
@@ -281,16 +283,9 @@ public class UIWrapContent : MonoBehaviour
         }
     }
 
-    List<Transform> Children()
-    {
-        var list = new List<Transform>();
-        for (int i = 0; i < transform.childCount; i++) list.Add(transform.GetChild(i));
-        return list;
-    }
-
     public void SortAlphabetically()
     {
-        List<Transform> list = Children();
+        List<Transform> list = UIGrid.Children(transform, false);
         list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
         bool horizontal = Horizontal;
         for (int i = 0; i < list.Count; i++)
@@ -303,7 +298,7 @@ public class UIWrapContent : MonoBehaviour
     public void WrapContent()
     {
         UIPanel panel = NGUITools.FindInParents<UIPanel>(gameObject);
-        List<Transform> list = Children();
+        List<Transform> list = UIGrid.Children(transform, false);
         if (panel == null || list.Count == 0) return;
         mLastOffset = panel.clipOffset;
         Vector3 center = transform.InverseTransformPoint(panel.transform.TransformPoint(panel.viewCenter));
