@@ -165,6 +165,9 @@ namespace Host
             // GUIController closes it with, and the script that runs it (found from the script that closes it).
             static void RegisterGuiPanels()
             {
+                // SaveController.LoadGameData opens the change log (GUIController.OpenChangeLogPanel) on the first start after
+                // a new bundle version, once the tutorial is done; ChangeLogGui writes its title label.
+                GuiPanel("Panel_ChangeLog", true, typeof(ChangeLogGui));
                 GuiPanel("Panel_Exit", true, typeof(ExitFeedbackGui));
                 GuiPanel("Panel_EnableMicrophone", true, typeof(EnableMicrophoneGui));
                 GuiPanel("Panel_ReenableMicrophone", true, typeof(ReenableMicrophoneGui));
@@ -295,11 +298,12 @@ namespace Host
                 return go;
             }
 
-            // WireAll, then the same for the game's own scripts it made (to the given depth); the panels' sprites get a
+            // WireAll and the buttons of its actions, then the same for the game's own scripts it made (to the given depth); the panels' sprites get a
             // blank atlas (the scripts ask it for their icons' sprites).
             static void WireDeep(Component owner, int depth)
             {
                 WireAll(owner);
+                if (owner is MonoBehaviour script && owner.GetType().Assembly == typeof(GUIController).Assembly) BindActions(script);
                 foreach (FieldInfo field in owner.GetType().GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
                 {
                     if (field.DeclaringType != owner.GetType() || (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null)) continue;

@@ -12,12 +12,6 @@ namespace Host
         static partial void RegisterUi()
         {
             Resources.Register("Prefabs/UI Root v3.0", UiRoot());
-            // SaveController.LoadGameData opens the change log (GUIController.OpenChangeLogPanel) on the first start after
-            // a new bundle version, once the tutorial is done; ChangeLogGui writes its title label.
-            var changeLog = Prefab("Panel_ChangeLog");
-            changeLog.AddComponent<UIPanel>();
-            changeLog.AddComponent<ChangeLogGui>().LabelTitle = Child(changeLog, "LabelTitle").AddComponent<UILabel>();
-            Resources.Register("Prefabs/GUI/Panel_ChangeLog", changeLog);
         }
 
         static GameObject UiRoot()
@@ -237,6 +231,7 @@ namespace Host
             recenter.MessageLabelBig = effects.MessageBarLabelBig.GetComponent<UILabel>();
             // The second chance offer: Init writes its title, price and timer.
             WireAll(effects.MinigameSecondChance);
+            BindActions(effects.MinigameSecondChance);
             // The effect prefabs added to ItemEffectLayer: the point sprite and warnings read their UISprite/ParticleSystem,
             // the point chain its MinigameUiEffectPointChain.
             // The pooled popups (GetCachedItemEffectPoint): a UIWidget whose alpha they fade, and their labels/sprite.

@@ -1,7 +1,6 @@
 // The start: does what the engine's player does for this game, and no more: starts the game server stand-in,
 // builds the launcher scene, registers the prefabs the code loads by name, and plays frames.
 using System;
-using System.Collections.Concurrent;
 using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
@@ -22,13 +21,13 @@ namespace Host
 
             Prefabs.RegisterAll();
             BuildLauncherScene();
-            ReadTaps();
+            Phone.ReadConsole();
 
             int played = 0;
             var clock = Stopwatch.StartNew();
             while (played < frames && !Application.quitRequested)
             {
-                PlayTaps();
+                Phone.BeforeFrame();
                 Engine.RunFrame();
                 AfterFrame();
                 played++;
@@ -65,26 +64,6 @@ namespace Host
                 plane.AddComponent<BoxCollider>().isTrigger = true;
             }
             camera.SetActive(true);
-        }
-
-        // The phone's touch screen: a line "tap <name>" typed on the console taps the active button of that name, as
-        // NGUI hands a touch to the button under the finger (e.g. the Debug build's "tap Button_Cheat", then
-        // "tap Btn_SkipTutorial").
-        static readonly ConcurrentQueue<string> s_taps = new ConcurrentQueue<string>();
-        static void ReadTaps()
-        {
-            new Thread(() => { string line; while ((line = Console.ReadLine()) != null) s_taps.Enqueue(line.Trim()); }) { IsBackground = true }.Start();
-        }
-
-        static void PlayTaps()
-        {
-            while (s_taps.TryDequeue(out string line))
-            {
-                if (!line.StartsWith("tap ")) continue;
-                string name = line.Substring(4).Trim();
-                bool tapped = UICamera.Tap(GameObject.Find(name));
-                Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s tap " + name + (tapped ? "" : ": no active button of that name"));
-            }
         }
 
         // What the launcher shows (its info and progress labels) and the game's start events, as the player would see them.
@@ -124,6 +103,7 @@ namespace Host
         public static LaunchController BuildLauncherScene()
         {
             var launcherUi = new GameObject("LauncherUI");
+            launcherUi.AddComponent<UIRoot>();
             UILabel Label(string name) { return Prefabs.Child(launcherUi, name).AddComponent<UILabel>(); }
 
             var launcher = new GameObject("Launcher");
@@ -133,7 +113,10 @@ namespace Host
             controller.BuildVersion = 1;
             controller.ApplyPresets(Enums.AppState.Debug);
             controller.LauncherUI = launcherUi;
-            controller.RetryButton = Prefabs.Child(launcherUi, "RetryButton");
+            // LauncherButtons tells the retry button by its name; it shows when the content could not be had.
+            controller.RetryButton = Prefabs.Child(launcherUi, "LauncherButtonRetry");
+            controller.RetryButton.AddComponent<BoxCollider>();
+            controller.RetryButton.AddComponent<LauncherButtons>();
             controller.RetryButton.SetActive(false);
             controller.ProgressLabel = Label("ProgressLabel");
             controller.SpeedLabel = Label("SpeedLabel");

@@ -377,13 +377,25 @@ public class UIImageButton : MonoBehaviour
     void OnPress(bool pressed) { if (isEnabled && target != null) target.spriteName = pressed ? pressedSprite : normalSprite; }
 }
 
-// The kit's button, as far as a drag-drop item uses it: isEnabled switches its collider.
+// The kit's button: isEnabled switches its collider; a click runs its onClick list (the methods a prefab binds to it).
 public class UIButton : MonoBehaviour
 {
+    public static UIButton current;
+
+    public List<EventDelegate> onClick = new List<EventDelegate>();
+
     public bool isEnabled
     {
         get { Collider c = collider; return enabled && (c == null || c.enabled); }
         set { Collider c = collider; if (c != null) c.enabled = value; else enabled = value; }
+    }
+
+    protected void OnClick()
+    {
+        if (!isEnabled) return;
+        current = this;
+        try { EventDelegate.Execute(onClick); }
+        finally { current = null; }
     }
 }
 

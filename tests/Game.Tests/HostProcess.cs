@@ -1,13 +1,27 @@
+using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
 
 // The host program itself, in its own process (a new start, as on the phone), with a test's PlayerPrefs and
-// bundle cache in the given folder; once the game has loaded its save, the taps are typed on its console.
-// Returns what it printed.
+// bundle cache in the given folder. Returns what it printed.
 static class HostProcess
 {
+    // Once the game has loaded its save, the taps are typed on its console.
     public static string Run(string folder, int frames, params string[] taps)
+    {
+        bool typed = false;
+        return Play(folder, frames, null, line =>
+        {
+            if (typed || !line.Contains("launcher raised LoadSavegame")) return null;
+            typed = true;
+            return taps;
+        });
+    }
+
+    // With the given settings; each line the host prints is handed to answer, whose lines are typed on its console.
+    public static string Play(string folder, int frames, IDictionary<string, string> settings, Func<string, IEnumerable<string>> answer)
     {
         var start = new ProcessStartInfo("dotnet", "\"" + typeof(Host.Program).Assembly.Location + "\" " + frames)
         {
@@ -18,6 +32,7 @@ static class HostProcess
         };
         start.Environment["UNITY_PLAYERPREFS"] = Path.Combine(folder, "PlayerPrefs.json");
         start.Environment["UNITY_CACHE_PATH"] = Path.Combine(folder, "bundles");
+        if (settings != null) foreach (var setting in settings) start.Environment[setting.Key] = setting.Value;
         using (var host = Process.Start(start))
         {
             var error = host.StandardError.ReadToEndAsync();
@@ -26,9 +41,10 @@ static class HostProcess
             while ((line = host.StandardOutput.ReadLine()) != null)
             {
                 output.AppendLine(line);
-                if (!line.Contains("launcher raised LoadSavegame")) continue;
-                foreach (string tap in taps) host.StandardInput.WriteLine(tap);
-                host.StandardInput.Close();
+                IEnumerable<string> typed = answer(line);
+                if (typed == null) continue;
+                foreach (string command in typed) host.StandardInput.WriteLine(command);
+                host.StandardInput.Flush();
             }
             host.WaitForExit();
             return output + error.Result;

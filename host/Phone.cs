@@ -1,0 +1,237 @@
+// The phone's touch screen, keys and screen at the host's console: each line typed there is a player's action,
+// played between frames (a press, drag or swipe over several frames), and `look` prints what the screen shows.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Phone
+    {
+        static readonly ConcurrentQueue<string> s_lines = new ConcurrentQueue<string>();
+        // What the current command still does, one step a frame.
+        static readonly Queue<Action> s_steps = new Queue<Action>();
+        static GameObject s_pressed;
+
+        public static void ReadConsole()
+        {
+            new System.Threading.Thread(() => { string line; while ((line = Console.ReadLine()) != null) s_lines.Enqueue(line.Trim()); }) { IsBackground = true }.Start();
+        }
+
+        // Before each frame: the next step of the command under way, else the next command typed.
+        public static void BeforeFrame()
+        {
+            if (s_steps.Count > 0) { s_steps.Dequeue()(); return; }
+            while (s_steps.Count == 0 && s_lines.TryDequeue(out string line)) Command(line);
+            if (s_steps.Count > 0) s_steps.Dequeue()();
+        }
+
+        static void Say(string text) { Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s " + text); }
+
+        static void Command(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0) return;
+            string rest = line.Substring(words[0].Length).Trim();
+            switch (words[0])
+            {
+                case "tap": Tap(rest); break;
+                case "press": Press(rest); break;
+                case "release": s_steps.Enqueue(Release); break;
+                case "hold": Hold(words); break;
+                case "drag": Drag(words); break;
+                case "swipe": Swipe(words); break;
+                case "touch": Touch(rest); break;
+                case "key": Key(rest); break;
+                case "pause": Engine.Pause(true); Say("app sent to the background"); break;
+                case "resume": Engine.Pause(false); Say("app back in the foreground"); break;
+                case "type": Type(rest); break;
+                case "look": Look(); break;
+                default: Say("unknown command: " + line + " (tap, press, release, hold, drag, swipe, touch, key back, pause, resume, type, look)"); break;
+            }
+        }
+
+        // The active object of that name, or null after saying so.
+        static GameObject Find(string name)
+        {
+            GameObject go = GameObject.Find(name);
+            if (go == null) Say("no active object " + name);
+            return go;
+        }
+
+        static bool IsUi(GameObject go) { return NGUITools.FindInParents<UIRoot>(go) != null; }
+
+        // Where the object is on the screen: through the UI camera for the UI, the main camera for the scene.
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Camera camera = IsUi(go) ? UICamera.mainCamera : Camera.main;
+            return camera != null ? (Vector2)camera.WorldToScreenPoint(go.transform.position) : new Vector2(Screen.width / 2f, Screen.height / 2f);
+        }
+
+        // NGUI's whole tap on a button: press, release, click.
+        static void Tap(string name)
+        {
+            bool tapped = UICamera.Tap(GameObject.Find(name));
+            Say("tap " + name + (tapped ? "" : ": no active button of that name"));
+        }
+
+        // A finger down on the object: NGUI's OnPress on a UI object, and the engine's touch (mouse button 0) at its screen point.
+        static void Press(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            if (IsUi(go) && !UICamera.Press(go, true)) { Say("press " + name + ": it takes no touch"); return; }
+            s_pressed = go;
+            Input.BeginTouch(0, ScreenPoint(go));
+            Say("press " + name);
+        }
+
+        // The finger up again: over the same UI object, NGUI clicks it.
+        static void Release()
+        {
+            GameObject go = s_pressed;
+            s_pressed = null;
+            Input.EndTouch(0);
+            if (go == null) { Say("release: nothing is pressed"); return; }
+            if (IsUi(go))
+            {
+                UICamera.Press(go, false);
+                UICamera.Click(go);
+            }
+            Say("release " + go.name);
+        }
+
+        static void Hold(string[] words)
+        {
+            if (words.Length < 3 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
+            {
+                Say("hold <name> <seconds>");
+                return;
+            }
+            s_steps.Enqueue(() => Press(words[1]));
+            for (int i = 1; i < seconds / Engine.FrameStep; i++) s_steps.Enqueue(() => { });
+            s_steps.Enqueue(Release);
+        }
+
+        const int MoveFrames = 10;
+
+        // NGUI's drag and drop from one object onto another, the finger moving across the screen between them.
+        static void Drag(string[] words)
+        {
+            if (words.Length < 3) { Say("drag <name> <target>"); return; }
+            GameObject item = Find(words[1]), target = Find(words[2]);
+            if (item == null || target == null) return;
+            Vector2 from = ScreenPoint(item), to = ScreenPoint(target);
+            s_steps.Enqueue(() =>
+            {
+                if (IsUi(item)) UICamera.Press(item, true);
+                Input.BeginTouch(0, from);
+            });
+            Vector2 step = (to - from) / MoveFrames;
+            for (int i = 1; i <= MoveFrames; i++)
+            {
+                Vector2 at = from + step * i;
+                s_steps.Enqueue(() =>
+                {
+                    if (IsUi(item)) UICamera.Drag(item, step);
+                    Input.MoveTouch(0, at);
+                });
+            }
+            s_steps.Enqueue(() =>
+            {
+                Input.EndTouch(0);
+                if (IsUi(item)) UICamera.Release(item, target);
+                Say("drag " + item.name + " onto " + target.name);
+            });
+        }
+
+        // A quick finger move across the object (a scroll view under NGUI, the gesture recognizers in the scene).
+        static void Swipe(string[] words)
+        {
+            Vector2 direction;
+            switch (words.Length < 3 ? "" : words[2])
+            {
+                case "left": direction = Vector2.left; break;
+                case "right": direction = Vector2.right; break;
+                case "up": direction = Vector2.up; break;
+                case "down": direction = Vector2.down; break;
+                default: Say("swipe <name> <left|right|up|down>"); return;
+            }
+            GameObject go = Find(words[1]);
+            if (go == null) return;
+            Vector2 from = ScreenPoint(go), step = direction * (Screen.width / 3f / 5);
+            s_steps.Enqueue(() =>
+            {
+                if (IsUi(go)) UICamera.Press(go, true);
+                Input.BeginTouch(0, from);
+            });
+            for (int i = 1; i <= 5; i++)
+            {
+                Vector2 at = from + step * i;
+                s_steps.Enqueue(() =>
+                {
+                    if (IsUi(go)) UICamera.Drag(go, step);
+                    Input.MoveTouch(0, at);
+                });
+            }
+            s_steps.Enqueue(() =>
+            {
+                Input.EndTouch(0);
+                if (IsUi(go)) UICamera.Press(go, false);
+                Say("swipe " + go.name + " " + words[2]);
+            });
+        }
+
+        // A finger tap on a scene object: down and up at its screen point.
+        static void Touch(string name)
+        {
+            GameObject go = Find(name);
+            if (go == null) return;
+            Vector2 at = ScreenPoint(go);
+            s_steps.Enqueue(() => Input.BeginTouch(0, at));
+            s_steps.Enqueue(() => { Input.EndTouch(0); Say("touch " + name + " at " + at); });
+        }
+
+        // The phone's back key is the engine's Escape.
+        static void Key(string name)
+        {
+            if (name != "back") { Say("key back"); return; }
+            s_steps.Enqueue(() => Input.PressKey(KeyCode.Escape));
+            s_steps.Enqueue(() => { Input.ReleaseKey(KeyCode.Escape); Say("key back"); });
+        }
+
+        // Text typed into the selected input field (a tap selects one), then the keyboard's return.
+        static void Type(string text)
+        {
+            UIInput input = UICamera.selectedObject != null ? UICamera.selectedObject.GetComponent<UIInput>() : null;
+            if (input == null || !input.enabled) { Say("type: no input field is selected"); return; }
+            input.value = text;
+            input.Submit();
+            Say("type " + text + " into " + input.name);
+        }
+
+        // A UI object is seen unless its widget is transparent or it is scaled down to nothing (as the menus hide buttons).
+        static bool Shown(GameObject go)
+        {
+            UIRoot root = NGUITools.FindInParents<UIRoot>(go);
+            if (root != null && Mathf.Abs(go.transform.lossyScale.y) < 0.01f * Mathf.Abs(root.transform.lossyScale.y)) return false;
+            UIWidget widget = go.GetComponent<UIWidget>();
+            return widget == null || widget.isVisible;
+        }
+
+        // What the screen shows: the open panels, the objects a tap reaches (with an enabled collider), the visible labels' text.
+        public static void Look()
+        {
+            var objects = UnityEngine.Object.FindObjectsOfType<GameObject>();
+            string Names(IEnumerable<GameObject> list) { return string.Join(", ", list.Select(go => go.name).Distinct()); }
+            Say("look");
+            Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().finalAlpha > 0.001f)));
+            Console.WriteLine("  buttons: " + Names(objects.Where(go => IsUi(go) && go.collider != null && go.collider.enabled && Shown(go))));
+            Console.WriteLine("  scene: " + Names(objects.Where(go => !IsUi(go) && go.collider != null && go.collider.enabled)));
+            Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()
+                .Where(label => Shown(label.gameObject) && !string.IsNullOrEmpty(label.text)).Select(label => label.name + ": " + label.text.Replace("\n", " "))));
+        }
+    }
+}
