@@ -117,6 +117,24 @@ namespace Host
             WireAll(mainMenu);
             // CategoryIndicator.Update animates its sprites.
             WireAll(mainMenu.CategoryIndicator);
+            // The need and customization buttons are the menu's panels; the tutorial fades them and switches their colliders.
+            MenuButton(menu.PanelNeedsFood, "Button_Food");
+            MenuButton(menu.PanelNeedsHygiene, "Button_Hygiene");
+            MenuButton(menu.PanelNeedsFun, "Button_Fun");
+            MenuButton(menu.PanelNeedsEnergy, "Button_Energie");
+            MenuButton(menu.PanelCustomization, "Button_Customization");
+            // ItemInfoBar.Instance is read by EnvironmentCustomizationController without a null check; it shows the selected
+            // item's buttons (the tutorial points its finger at the buy and use buttons).
+            var info = Child(panel, "ItemInfoBar").AddComponent<ItemInfoBar>();
+            WireAll(info);
+            MenuButton(info.BuyButton, "Button_Buy");
+            MenuButton(info.UseButton, "Button_Use");
+            MenuButton(info.UnlockButton, "Button_Unlock");
+            MenuButton(info.ShopButton, "Button_GoToShop");
+            MenuButton(info.LoginButton, "Button_GoToFB");
+            MenuButton(info.RemoveButton, "Button_Remove");
+            MenuButton(info.PromoBuyButton, "Button_PromoBuy");
+            MenuButton(info.UpgradeButton, "Button_Upgrade");
 
             // FirstThreeMinutesGuiController.Instance is read by the tutorial (17 files); Awake reads
             // TutorialExplanationPanel's UIPanel.
@@ -142,6 +160,8 @@ namespace Host
             tutorial.EnergyButton = menu.PanelNeedsEnergy;
             tutorial.CustomizationButton = menu.PanelCustomization;
             tutorial.SelectedItem = menu.SelectedItemGO;
+            tutorial.BuyButton = info.BuyButton;
+            tutorial.UseButton = info.UseButton;
             tutorial.SelectedItemBackground = menu.SelectedItemBackgroundGO;
             WireAll(tutorial);
             tutorial.TutorialExplanationPanel.AddComponent<UIPanel>();
@@ -174,10 +194,7 @@ namespace Host
             Child(panel, "MiniGameMemoryGUI").AddComponent<MiniGameMemoryGUIHandler>();
             // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
-            // Inventory.Instance is read by the menus and ItemInfoBar; OnEnable subscribes to its scroll view.
-            WireAll(Child(panel, "Inventory").AddComponent<Inventory>());
-            // ItemInfoBar.Instance is read by EnvironmentCustomizationController without a null check.
-            WireAll(Child(panel, "ItemInfoBar").AddComponent<ItemInfoBar>());
+            Inventory(panel);
             // ToyGUIController.Instance is read by GUIController and the toy panels (ToyGameButtons, ToySkipGui ...).
             WireAll(Child(panel, "ToyGui").AddComponent<ToyGUIController>());
             // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
@@ -207,6 +224,45 @@ namespace Host
             bubble.BubblePanel.AddComponent<BoxCollider>();
             bubble.gameObject.AddComponent<UIPanel>();         // ShowBubble/HideBubble switch the bubble's own UIPanel
             return root;
+        }
+
+        // A button of MenuButtons, which tells the buttons apart by their names (the cases of its OnClick); GUIController's
+        // LockButtons switches its collider.
+        static void MenuButton(GameObject button, string name)
+        {
+            button.name = name;
+            button.AddComponent<BoxCollider>();
+            button.AddComponent<MenuButtons>();
+        }
+
+        // Inventory.Instance is read by the menus and ItemInfoBar; OnEnable subscribes to its scroll view. InitInventory adds an
+        // InventoryItemPrefab per item to the grid InventoryItems under the scroll view; the grid's UICenterOnChild picks the
+        // item that the buttons act on, and each item's MyDragDropItem registers with it.
+        static void Inventory(GameObject panel)
+        {
+            var inventory = Child(panel, "Inventory").AddComponent<Inventory>();
+            inventory.InventoryScrollPanel = Child(inventory.gameObject, "InventoryScrollPanel").AddComponent<UIPanel>();
+            inventory.ScrollView = inventory.InventoryScrollPanel.gameObject.AddComponent<UIScrollView>();
+            inventory.InventoryItems = Child(inventory.InventoryScrollPanel.gameObject, "InventoryItems").AddComponent<UIGrid>();
+            inventory.WrapContent = inventory.InventoryItems.gameObject.AddComponent<UIWrapContent>();
+            inventory.CenterOnChild = inventory.InventoryItems.gameObject.AddComponent<UICenterOnChild>();
+            // InventoryItem switches its collider; its MyDragDropItem (the part that is dragged onto the frog) sits under
+            // Offset, with the item as its Container, and fades its sprite while a sponge is used.
+            var item = Prefab("InventoryItem");
+            item.AddComponent<BoxCollider>();
+            var itemScript = item.AddComponent<InventoryItem>();
+            itemScript.Offset = Child(item, "Offset");
+            var drag = Child(itemScript.Offset, "DragItem");
+            drag.AddComponent<UISprite>();
+            drag.AddComponent<BoxCollider>();
+            itemScript.MyDragDropItem = drag.AddComponent<MyDragDropItem>();
+            itemScript.MyDragDropItem.Container = item;
+            // MoveItemToFrog flies a copy of MoveItemPrefab, showing the item's icon, from the button to the frog's head.
+            itemScript.MoveItemPrefab = Prefab("MoveItem");
+            Child(itemScript.MoveItemPrefab, "Icon").AddComponent<UISprite>();
+            WireAll(itemScript);
+            inventory.InventoryItemPrefab = item;
+            WireAll(inventory);
         }
 
         // MinigameUiEffects.Instance shows the mini games' overlay messages, message bars, point effects and the second
