@@ -212,13 +212,13 @@ namespace Host
             Say("type " + text + " into " + input.name);
         }
 
-        // A UI object is seen unless its widget is transparent or it is scaled down to nothing (as the menus hide buttons).
+        // A UI object is seen unless it (or the widget or panel above it) is transparent, or it is scaled down to nothing (as the menus hide buttons).
         static bool Shown(GameObject go)
         {
             UIRoot root = NGUITools.FindInParents<UIRoot>(go);
             if (root != null && Mathf.Abs(go.transform.lossyScale.y) < 0.01f * Mathf.Abs(root.transform.lossyScale.y)) return false;
-            UIWidget widget = go.GetComponent<UIWidget>();
-            return widget == null || widget.isVisible;
+            UIRect rect = NGUITools.FindInParents<UIRect>(go);
+            return rect == null || rect.finalAlpha > 0.001f;
         }
 
         // What the screen shows: the open panels, the objects a tap reaches (with an enabled collider), the visible labels' text.

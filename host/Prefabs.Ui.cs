@@ -117,16 +117,24 @@ namespace Host
             WireAll(mainMenu);
             // CategoryIndicator.Update animates its sprites.
             WireAll(mainMenu.CategoryIndicator);
-            // The need and customization buttons are the menu's panels; the tutorial fades them and switches their colliders.
+            // The need and customization buttons are the menu's panels, at the bottom with the inventory panel (GUIController
+            // fades AnchorBottom, the tutorial switches it); the tutorial fades them and switches their colliders.
+            foreach (GameObject bottom in new[] { menu.PanelNeedsFood, menu.PanelNeedsHygiene, menu.PanelNeedsFun, menu.PanelNeedsEnergy,
+                menu.PanelCustomization, menu.InventoryPanel })
+                bottom.transform.SetParent(gui.AnchorBottom.transform, false);
             MenuButton(menu.PanelNeedsFood, "Button_Food");
             MenuButton(menu.PanelNeedsHygiene, "Button_Hygiene");
             MenuButton(menu.PanelNeedsFun, "Button_Fun");
             MenuButton(menu.PanelNeedsEnergy, "Button_Energie");
             MenuButton(menu.PanelCustomization, "Button_Customization");
             // ItemInfoBar.Instance is read by EnvironmentCustomizationController without a null check; it shows the selected
-            // item's buttons (the tutorial points its finger at the buy and use buttons).
-            var info = Child(panel, "ItemInfoBar").AddComponent<ItemInfoBar>();
+            // item's buttons (the tutorial points its finger at the buy and use buttons), switching on those that the item
+            // offers.
+            var info = Child(menu.InventoryPanel, "ItemInfoBar").AddComponent<ItemInfoBar>();
             WireAll(info);
+            foreach (GameObject button in new[] { info.BuyButton, info.UseButton, info.UnlockButton, info.ShopButton, info.LoginButton,
+                info.RemoveButton, info.PromoBuyButton, info.UpgradeButton })
+                button.SetActive(false);
             MenuButton(info.BuyButton, "Button_Buy");
             MenuButton(info.UseButton, "Button_Use");
             MenuButton(info.UnlockButton, "Button_Unlock");
@@ -194,7 +202,7 @@ namespace Host
             Child(panel, "MiniGameMemoryGUI").AddComponent<MiniGameMemoryGUIHandler>();
             // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
-            Inventory(panel);
+            Inventory(menu.InventoryPanel);
             // ToyGUIController.Instance is read by GUIController and the toy panels (ToyGameButtons, ToySkipGui ...).
             WireAll(Child(panel, "ToyGui").AddComponent<ToyGUIController>());
             // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
