@@ -49,7 +49,8 @@ namespace Host
                 case "resume": Engine.Pause(false); Say("app back in the foreground"); break;
                 case "type": Type(rest); break;
                 case "look": Look(); break;
-                default: Say("unknown command: " + line + " (tap, press, release, hold, drag, swipe, touch, key back, pause, resume, type, look)"); break;
+                case "wait": Wait(words); break;
+                default: Say("unknown command: " + line + " (tap, press, release, hold, drag, swipe, touch, key back, pause, resume, type, look, wait)"); break;
             }
         }
 
@@ -103,16 +104,32 @@ namespace Host
             Say("release " + go.name);
         }
 
+        static bool Seconds(string[] words, int index, out float seconds)
+        {
+            seconds = 0f;
+            return words.Length > index && float.TryParse(words[index], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out seconds);
+        }
+
+        // Frames in which the finger stays as it is (and the next commands wait).
+        static void Pass(float seconds)
+        {
+            for (int i = 1; i < seconds / Engine.FrameStep; i++) s_steps.Enqueue(() => { });
+        }
+
         static void Hold(string[] words)
         {
-            if (words.Length < 3 || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float seconds))
-            {
-                Say("hold <name> <seconds>");
-                return;
-            }
+            if (!Seconds(words, 2, out float seconds)) { Say("hold <name> <seconds>"); return; }
             s_steps.Enqueue(() => Press(words[1]));
-            for (int i = 1; i < seconds / Engine.FrameStep; i++) s_steps.Enqueue(() => { });
+            Pass(seconds);
             s_steps.Enqueue(Release);
+        }
+
+        // The next commands typed wait that many seconds of game time (for a script of commands typed at once).
+        static void Wait(string[] words)
+        {
+            if (!Seconds(words, 1, out float seconds)) { Say("wait <seconds>"); return; }
+            s_steps.Enqueue(() => { });
+            Pass(seconds);
         }
 
         const int MoveFrames = 10;

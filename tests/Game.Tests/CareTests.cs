@@ -1,0 +1,51 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The frog's care, played at the host's console from the main screen, past the tutorial.
+public class CareTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "care-" + Guid.NewGuid().ToString("N"));
+
+    public CareTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
+        PlayerPrefs.Reload();
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
+        Directory.Delete(folder, true);
+    }
+
+    // A first start writes the save game; the test then marks the tutorial done (CheckPoint 10) and this version's change
+    // log seen, and gives the player coins. The next start plays the commands once the save game is loaded.
+    string PlayPastTheTutorial(int coins, int frames, params string[] commands)
+    {
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 330));
+        PlayerPrefs.Reload();
+        PlayerPrefs.SetInt("CheckPoint", 10);
+        PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
+        PlayerPrefs.SetInt("Coins", coins);
+        PlayerPrefs.Save();
+        string output = HostProcess.Run(folder, frames, commands);
+        Assert.DoesNotContain("[Exception]", output);
+        PlayerPrefs.Reload();
+        return output;
+    }
+
+    static float Need(string name) { return new JSONObject(PlayerPrefs.GetString("Needs")).GetField(name).n; }
+
+    // Button_Food opens the food inventory on its first item, the fly (10001: 10 coins, hunger +20); Button_Buy buys it and
+    // the frog eats it.
+    [Fact]
+    public void TheFoodButtonAndTheBuyButtonFeedTheFrog()
+    {
+        string output = PlayPastTheTutorial(100, 330, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "look");
+        Assert.Contains("ItemName: Item.Fly.Title", output);
+        Assert.Equal(90, PlayerPrefs.GetInt("Coins"));
+        Assert.InRange(Need("hunger"), 65f, 70f);
+    }
+}
