@@ -39,8 +39,43 @@ namespace UnityEngine
         public bool IsTag(string tag) { return Animator.StringToHash(tag) == m_tagHash; }
     }
 
-    // Inert: no state machine runs. Parameters are kept by name hash; Play/CrossFade set a layer's current
-    // state, whose normalizedTime then grows with Time.time (times speed, over a length of one second).
+    // Not an engine type: how a declared transition's condition reads a parameter (the controller asset's
+    // AnimatorCondition): a trigger (consumed when the transition is taken), a bool, or an int or float compared
+    // with the threshold.
+    public enum AnimatorConditionMode { Trigger, If, IfNot, Greater, Less, Equals, NotEqual }
+
+    // Not an engine type: one condition of a declared transition (Animator.AddTransition), on a parameter's name hash.
+    [Serializable]
+    public class AnimatorCondition
+    {
+        public AnimatorConditionMode mode;
+        public int parameter;
+        public float threshold;
+
+        AnimatorCondition() { }
+        public AnimatorCondition(AnimatorConditionMode mode, int parameter, float threshold = 0f) { this.mode = mode; this.parameter = parameter; this.threshold = threshold; }
+
+        public static AnimatorCondition Trigger(int parameter) { return new AnimatorCondition(AnimatorConditionMode.Trigger, parameter); }
+        public static AnimatorCondition Trigger(string parameter) { return Trigger(Animator.StringToHash(parameter)); }
+        public static AnimatorCondition If(int parameter) { return new AnimatorCondition(AnimatorConditionMode.If, parameter); }
+        public static AnimatorCondition If(string parameter) { return If(Animator.StringToHash(parameter)); }
+        public static AnimatorCondition IfNot(int parameter) { return new AnimatorCondition(AnimatorConditionMode.IfNot, parameter); }
+        public static AnimatorCondition IfNot(string parameter) { return IfNot(Animator.StringToHash(parameter)); }
+        public static AnimatorCondition Greater(int parameter, float threshold) { return new AnimatorCondition(AnimatorConditionMode.Greater, parameter, threshold); }
+        public static AnimatorCondition Less(int parameter, float threshold) { return new AnimatorCondition(AnimatorConditionMode.Less, parameter, threshold); }
+        public static AnimatorCondition Equal(int parameter, float threshold) { return new AnimatorCondition(AnimatorConditionMode.Equals, parameter, threshold); }
+        public static AnimatorCondition NotEqual(int parameter, float threshold) { return new AnimatorCondition(AnimatorConditionMode.NotEqual, parameter, threshold); }
+    }
+
+    // Parameters are kept by name hash. The states, transitions and animation events that the engine reads from
+    // the animator controller asset are declared on the Animator (AddState, AddTransition, AddStateEvent; the
+    // host's prefabs declare them, and Instantiate copies them). With declared states, a small state machine runs
+    // once a frame (Engine.RunFrame): each layer starts in its first declared state; a transition is taken at the
+    // state's exit time and/or when its conditions hold (a trigger is consumed), instantly or over a duration in
+    // seconds (IsInTransition, GetNextAnimatorStateInfo); a state's events are sent to the GameObject's scripts
+    // when its time passes theirs. Play/CrossFade jump to a state. Without declared states nothing runs:
+    // Play/CrossFade set a layer's current state, whose normalizedTime then grows with Time.time (times speed,
+    // over a length of one second).
     public class Animator : Behaviour
     {
         static readonly ConcurrentDictionary<int, string> s_names = new ConcurrentDictionary<int, string>();
@@ -56,14 +91,45 @@ namespace UnityEngine
             return hash;
         }
 
+        [Serializable]
+        class DeclaredEvent
+        {
+            public float time;
+            public string function;
+            public object argument;
+        }
+
+        [Serializable]
+        class DeclaredState
+        {
+            public string path;
+            public int hash, shortHash, tagHash, layer;
+            public float length;
+            public bool loop;
+            public List<DeclaredEvent> events = new List<DeclaredEvent>();
+        }
+
+        [Serializable]
+        class DeclaredTransition
+        {
+            public int from, to; // from: 0 for any state
+            public float exitTime, duration; // exitTime: normalized, below 0 for none; duration: seconds
+            public List<AnimatorCondition> conditions = new List<AnimatorCondition>();
+        }
+
         struct LayerState
         {
             public int hash, shortHash;
-            public float startNormalized, startTime;
+            public int state; // the declared state's index, -1 for one not declared
+            public float startNormalized, startTime, lastNormalized;
+            public int next; // the transition's target state, -1 when not in transition
+            public float nextStartNormalized, nextStartTime, transitionEnd;
         }
 
         public const float StateLength = 1f;
 
+        List<DeclaredState> m_states = new List<DeclaredState>();
+        List<DeclaredTransition> m_transitions = new List<DeclaredTransition>();
         Dictionary<int, float> m_floats = new Dictionary<int, float>();
         Dictionary<int, int> m_ints = new Dictionary<int, int>();
         Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
@@ -95,12 +161,16 @@ namespace UnityEngine
                     var s = m_layers[layer];
                     s.startNormalized = StateTime(s);
                     s.startTime = Time.time;
+                    if (s.next >= 0)
+                    {
+                        s.nextStartNormalized = NextTime(s);
+                        s.nextStartTime = Time.time;
+                    }
                     m_layers[layer] = s;
                 }
                 m_speed = value;
             }
         }
-
         public Vector3 bodyPosition
         {
             get { return m_hasBodyPosition || transform == null ? m_bodyPosition : transform.position; }
@@ -131,7 +201,7 @@ namespace UnityEngine
         public void SetTrigger(int id) { m_triggers[id] = true; }
         public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
         public void ResetTrigger(int id) { m_triggers[id] = false; }
-        // Not an engine call: whether a trigger is set and not yet reset (nothing consumes triggers here).
+        // Not an engine call: whether a trigger is set and not yet reset or consumed by a declared transition.
         public bool IsTriggerSet(string name) { return IsTriggerSet(StringToHash(name)); }
         public bool IsTriggerSet(int id) { return m_triggers.TryGetValue(id, out var v) && v; }
 
@@ -140,39 +210,216 @@ namespace UnityEngine
         public void SetLayerWeight(int layerIndex, float weight) { m_layerWeights[layerIndex] = weight; if (layerIndex >= layerCount) layerCount = layerIndex + 1; }
         public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex; }
 
-        // ---- States ----
-        float StateTime(LayerState s) { return s.startNormalized + (Time.time - s.startTime) * m_speed / StateLength; }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        // ---- Declared states (not engine calls: what the engine reads from the animator controller asset) ----
+        // A state by the hash of its full path "Layer.State" (Animator.StringToHash of it, as the scripts hash it: the
+        // name before the last dot is the layer or sub-state machine) on the animator layer given; the first state
+        // declared on a layer is its default state. Its length in seconds, whether it loops, and its tag (IsTag).
+        public void AddState(int fullPathHash, float length, bool loop = false, int layer = 0, string tag = null)
         {
-            var info = new AnimatorStateInfo { m_length = StateLength, m_speed = 1f };
-            if (m_layers.TryGetValue(layerIndex, out var s))
+            if (!s_names.TryGetValue(fullPathHash, out string fullPath)) throw new ArgumentException("No name hashed to " + fullPathHash);
+            int dot = fullPath.LastIndexOf('.');
+            m_states.Add(new DeclaredState
             {
-                info.m_nameHash = s.hash;
-                info.m_shortNameHash = s.shortHash;
-                info.m_normalizedTime = StateTime(s);
+                path = fullPath, hash = fullPathHash, shortHash = StringToHash(fullPath.Substring(dot + 1)),
+                tagHash = tag == null ? 0 : StringToHash(tag), layer = layer, length = length > 0f ? length : StateLength, loop = loop
+            });
+            if (layer >= layerCount) layerCount = layer + 1;
+        }
+
+        // An animation event of a declared state's clip: at that time (seconds) into the state, the function is sent
+        // to the scripts of this GameObject, with the argument if one is given (each loop of a looping state).
+        public void AddStateEvent(int fullPathHash, float time, string functionName, object argument = null)
+        {
+            int index = FindState(fullPathHash);
+            if (index < 0) throw new ArgumentException("No state declared: " + fullPathHash);
+            m_states[index].events.Add(new DeclaredEvent { time = time, function = functionName, argument = argument });
+        }
+
+        // A transition from a declared state (0: from any state, but never to the state that plays) to another,
+        // taken once its conditions hold and, with an exit time (normalized, 0 or more), once the state has played
+        // that far; it blends over duration seconds (0: at once).
+        public void AddTransition(int from, int to, float exitTime, float duration, params AnimatorCondition[] conditions)
+        {
+            if (FindState(to) < 0) throw new ArgumentException("No state declared: " + to);
+            if (from != 0 && FindState(from) < 0) throw new ArgumentException("No state declared: " + from);
+            var transition = new DeclaredTransition { from = from, to = to, exitTime = exitTime, duration = duration };
+            transition.conditions.AddRange(conditions);
+            m_transitions.Add(transition);
+        }
+
+        int FindState(int hash)
+        {
+            for (int i = 0; i < m_states.Count; i++) if (m_states[i].hash == hash) return i;
+            return -1;
+        }
+
+        float Length(int state) { return state >= 0 ? m_states[state].length : StateLength; }
+
+        // A layer entering a state at the given normalized time.
+        LayerState Enter(int stateHash, int state, float normalizedTime)
+        {
+            int shortHash = 0;
+            if (state >= 0) shortHash = m_states[state].shortHash;
+            else if (s_names.TryGetValue(stateHash, out string name))
+            {
+                int dot = name.LastIndexOf('.');
+                shortHash = dot >= 0 ? StringToHash(name.Substring(dot + 1)) : stateHash;
+            }
+            return new LayerState { hash = stateHash, shortHash = shortHash, state = state, startNormalized = normalizedTime, startTime = Time.time, lastNormalized = normalizedTime, next = -1 };
+        }
+
+        // Once a frame from Engine.RunFrame, after the scripts' Update: every active Animator with declared states.
+        internal static void UpdateAll()
+        {
+            foreach (var go in Engine.SceneObjects())
+            {
+                if (!go.activeInHierarchy) continue;
+                foreach (var c in go.m_components.ToArray())
+                    if (c is Animator animator && animator.enabled && !animator.m_destroyed && animator.m_states.Count > 0) animator.Tick();
+            }
+        }
+
+        void Tick()
+        {
+            var layers = new List<int>();
+            foreach (var state in m_states) if (!layers.Contains(state.layer)) layers.Add(state.layer);
+            foreach (int layer in layers)
+            {
+                if (!m_layers.TryGetValue(layer, out var s))
+                {
+                    int first = m_states.FindIndex(d => d.layer == layer);
+                    s = Enter(m_states[first].hash, first, 0f);
+                }
+                if (s.next >= 0 && Time.time >= s.transitionEnd)
+                {
+                    var next = m_states[s.next];
+                    s = new LayerState { hash = next.hash, shortHash = next.shortHash, state = s.next, startNormalized = s.nextStartNormalized, startTime = s.nextStartTime, lastNormalized = s.nextStartNormalized, next = -1 };
+                }
+                float now = StateTime(s);
+                DeclaredTransition taken = null;
+                if (s.next < 0)
+                {
+                    foreach (var t in m_transitions) if (t.from == 0 && Ready(t, s, now)) { taken = t; break; }
+                    if (taken == null) foreach (var t in m_transitions) if (t.from != 0 && Ready(t, s, now)) { taken = t; break; }
+                }
+                int played = s.state;
+                float from = s.lastNormalized;
+                s.lastNormalized = now;
+                if (taken != null)
+                {
+                    foreach (var c in taken.conditions) if (c.mode == AnimatorConditionMode.Trigger) m_triggers[c.parameter] = false;
+                    int target = FindState(taken.to);
+                    if (taken.duration <= 0f) s = Enter(taken.to, target, 0f);
+                    else
+                    {
+                        s.next = target;
+                        s.nextStartNormalized = 0f;
+                        s.nextStartTime = Time.time;
+                        s.transitionEnd = Time.time + taken.duration;
+                    }
+                }
+                m_layers[layer] = s;
+                SendEvents(played, from, now);
+            }
+        }
+
+        bool Ready(DeclaredTransition t, LayerState s, float now)
+        {
+            if (t.from == 0 ? t.to == s.hash : t.from != s.hash) return false;
+            if (t.exitTime >= 0f)
+            {
+                bool loop = s.state >= 0 && m_states[s.state].loop;
+                // A looping state reaches its exit time once a loop: the time has passed exitTime + a whole number.
+                if (loop ? Mathf.Floor(now - t.exitTime) <= Mathf.Floor(s.lastNormalized - t.exitTime) || now < t.exitTime : now < t.exitTime) return false;
+            }
+            else if (t.conditions.Count == 0) return false;
+            foreach (var c in t.conditions)
+            {
+                int id = c.parameter;
+                float value = m_ints.TryGetValue(id, out int i) ? i : GetFloat(id);
+                bool holds;
+                switch (c.mode)
+                {
+                    case AnimatorConditionMode.Trigger: holds = IsTriggerSet(id); break;
+                    case AnimatorConditionMode.If: holds = GetBool(id); break;
+                    case AnimatorConditionMode.IfNot: holds = !GetBool(id); break;
+                    case AnimatorConditionMode.Greater: holds = value > c.threshold; break;
+                    case AnimatorConditionMode.Less: holds = value < c.threshold; break;
+                    case AnimatorConditionMode.Equals: holds = value == c.threshold; break;
+                    default: holds = value != c.threshold; break;
+                }
+                if (!holds) return false;
+            }
+            return true;
+        }
+
+        // The events of a declared state whose time lies in [from, to) of its normalized time (each loop of a looping state).
+        void SendEvents(int state, float from, float to)
+        {
+            if (state < 0 || to <= from) return;
+            var declared = m_states[state];
+            foreach (var e in declared.events.ToArray())
+            {
+                float at = e.time / declared.length;
+                int last = declared.loop ? (int)Math.Floor(to - at) : 0;
+                for (int k = Math.Max(0, (int)Math.Ceiling(from - at)); k <= last; k++)
+                {
+                    if (at + k < from || at + k >= to) continue;
+                    if (!gameObject.Deliver(e.function, e.argument))
+                        Debug.LogError("AnimationEvent '" + e.function + "' on state '" + declared.path + "' has no receiver!");
+                }
+            }
+        }
+
+        // ---- States ----
+        float StateTime(LayerState s) { return s.startNormalized + (Time.time - s.startTime) * m_speed / Length(s.state); }
+        float NextTime(LayerState s) { return s.nextStartNormalized + (Time.time - s.nextStartTime) * m_speed / Length(s.next); }
+
+        AnimatorStateInfo Info(int hash, int shortHash, int state, float normalizedTime)
+        {
+            var info = new AnimatorStateInfo { m_nameHash = hash, m_shortNameHash = shortHash, m_normalizedTime = normalizedTime, m_length = Length(state), m_speed = 1f };
+            if (state >= 0)
+            {
+                info.m_tagHash = m_states[state].tagHash;
+                info.m_loop = m_states[state].loop;
             }
             return info;
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-        public bool IsInTransition(int layerIndex) { return false; }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            if (m_layers.TryGetValue(layerIndex, out var s)) return Info(s.hash, s.shortHash, s.state, StateTime(s));
+            return new AnimatorStateInfo { m_length = StateLength, m_speed = 1f };
+        }
+        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
+        {
+            if (m_layers.TryGetValue(layerIndex, out var s) && s.next >= 0) return Info(m_states[s.next].hash, m_states[s.next].shortHash, s.next, NextTime(s));
+            return new AnimatorStateInfo();
+        }
+        public bool IsInTransition(int layerIndex) { return m_layers.TryGetValue(layerIndex, out var s) && s.next >= 0; }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(StringToHash(stateName), layer, normalizedTime); }
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
-            int l = layer < 0 ? 0 : layer;
-            string name;
-            int shortHash = 0;
-            if (s_names.TryGetValue(stateNameHash, out name))
-            {
-                int dot = name.LastIndexOf('.');
-                shortHash = dot >= 0 ? StringToHash(name.Substring(dot + 1)) : stateNameHash;
-            }
+            int state = FindState(stateNameHash);
+            int l = layer >= 0 ? layer : state >= 0 ? m_states[state].layer : 0;
             float start = float.IsNegativeInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
-            m_layers[l] = new LayerState { hash = stateNameHash, shortHash = shortHash, startNormalized = start, startTime = Time.time };
+            m_layers[l] = Enter(stateNameHash, state, start);
         }
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateName, layer, normalizedTime); }
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { Play(stateNameHash, layer, normalizedTime); }
+        // A declared state is blended to over transitionDuration (normalized to the current state's length); any
+        // other state is jumped to as Play does.
+        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) { CrossFade(StringToHash(stateName), transitionDuration, layer, normalizedTime); }
+        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
+        {
+            int state = FindState(stateNameHash);
+            int l = layer >= 0 ? layer : state >= 0 ? m_states[state].layer : 0;
+            if (state < 0 || transitionDuration <= 0f || !m_layers.TryGetValue(l, out var s)) { Play(stateNameHash, layer, normalizedTime); return; }
+            s.next = state;
+            s.nextStartNormalized = float.IsNegativeInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
+            s.nextStartTime = Time.time;
+            s.transitionEnd = Time.time + transitionDuration * Length(s.state) / (m_speed > 0f ? m_speed : 1f);
+            m_layers[l] = s;
+        }
 
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
         public void StartPlayback() { m_playback = true; }

@@ -64,6 +64,7 @@ namespace UnityEngine
             foreach (var mb in LiveBehaviours()) { Start(mb); if (Running(mb)) CallMessage(mb, "Update", null, false); }
             RunInvokes();
             foreach (var mb in LiveBehaviours()) mb.ResumeCoroutines(Phase.Update);
+            Animator.UpdateAll(); // the animators' state machines, after the scripts' Update as the engine runs them
             foreach (var mb in LiveBehaviours()) if (Running(mb)) CallMessage(mb, "LateUpdate", null, false);
             foreach (var mb in LiveBehaviours()) if (Running(mb)) CallMessage(mb, "OnGUI", null, false);
             foreach (var mb in LiveBehaviours()) mb.ResumeCoroutines(Phase.EndOfFrame);
