@@ -15,6 +15,7 @@ namespace Host
             RegisterMiniGamesA();
             RegisterMiniGamesB();
             RegisterLoadedByName();
+            RegisterAnimators();
         }
 
         static partial void RegisterGame();
@@ -23,6 +24,7 @@ namespace Host
         static partial void RegisterMiniGamesA();
         static partial void RegisterMiniGamesB();
         static partial void RegisterLoadedByName();
+        static partial void RegisterAnimators();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }

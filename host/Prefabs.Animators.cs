@@ -1,0 +1,130 @@
+// The animator controllers of the prefabs whose Animator the code waits on, as the engine's player reads them from
+// the controller assets: the states (full path, length in seconds, looping), the transitions on the parameters that
+// the code sets, and the animation events of the clips, named by the code's own hashes (AnimatorStates,
+// AnimatorParams, HedgehogStandingAnimationController). And the frog's behaviour animation settings for the level-up
+// (AnimationController.BehaviourAnimations, inspector data), which the level-up screen reads.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        // Seconds that a transition between two states blends.
+        const float Blend = 0.15f;
+
+        static partial void RegisterAnimators()
+        {
+            var character = (GameObject)Resources.Load("CharacterController");
+            GameObject frog = character.transform.Find("Frog").gameObject;
+            FrogAnimator(frog.GetComponent<Animator>());
+            LevelUpAnimations(character.GetComponent<AnimationController>(), frog.GetComponent<AnimationEventHandler>());
+            foreach (string name in new[] { "Hedgehog_Pref", "Hedgehog_Goalkeeper_Pref" })
+            {
+                HedgehogAnimator(((GameObject)Resources.Load(name)).GetComponent<Animator>());
+            }
+        }
+
+        // The frog's controller: all its state machines are on the base layer (layer 0), where the code looks for them.
+        static void FrogAnimator(Animator animator)
+        {
+            int idle = AnimatorStates.IdleState;
+            animator.AddState(idle, 3f, true);
+
+            // Clap hands (MG3_Manager): the game's idle while DoPlayClapHands holds; a clap on each GoToClap… trigger,
+            // back to the game's idle at its end, where the next round starts.
+            int clapIdle = AnimatorStates.ClapHandsIdleState;
+            animator.AddState(clapIdle, 1f, true);
+            animator.AddTransition(idle, clapIdle, -1f, Blend, AnimatorCondition.If(AnimatorParams.DoPlayClapHandsHash));
+            animator.AddTransition(clapIdle, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.DoPlayClapHandsHash));
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsLeftState, 1f, AnimatorParams.GoToClapHandsLeftHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsRightState, 1f, AnimatorParams.GoToClapHandsRightHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsBothState, 1f, AnimatorParams.GoToClapHandsBothHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal01State, 1f, AnimatorParams.GoToClapHandsDiag01Hash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal02State, 1f, AnimatorParams.GoToClapHandsDiag02Hash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapNoHandsState, 1f, AnimatorParams.GoToClapNoHandsHash);
+
+            // Catch the fly on the skateboard (MiniGameController.PlayMinigame, MG5_Manager): the jumping idle while
+            // PlayJumpGame holds.
+            int jumpIdle = AnimatorStates.JumpIdleState;
+            animator.AddState(jumpIdle, 1f, true);
+            animator.AddTransition(idle, jumpIdle, -1f, Blend, AnimatorCondition.If(AnimatorParams.PlayJumpGameHash));
+            animator.AddTransition(jumpIdle, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.PlayJumpGameHash));
+
+            // Jump rope (JumpRopeGame): the rope's idle while PlayJumpRope holds; a jump on StartJumpUp, whose landing
+            // sends PlayLandSound (CharacterEventHandler); a fall to the front or back on its trigger.
+            int ropeIdle = AnimatorStates.JumpRopeIdleState;
+            animator.AddState(ropeIdle, 1f, true);
+            animator.AddTransition(idle, ropeIdle, -1f, Blend, AnimatorCondition.If(AnimatorParams.PlayJumpRopeHash));
+            animator.AddTransition(ropeIdle, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.PlayJumpRopeHash));
+            OneShot(animator, ropeIdle, AnimatorStates.JumpRopeJumpUpState, 0.8f, AnimatorParams.StartJumpUpHash);
+            animator.AddStateEvent(AnimatorStates.JumpRopeJumpUpState, 0.6f, "PlayLandSound");
+            OneShot(animator, ropeIdle, AnimatorStates.JumpRopeFallFrontState, 2f, AnimatorParams.StartJumpRopeFallFrontHash);
+            OneShot(animator, ropeIdle, AnimatorStates.JumpRopeFallBackState, 2f, AnimatorParams.StartJumpRopeFallBackHash);
+
+            // The level-up (AnimationController.StartLevelUpAnimation cross-fades to it by its behaviour animation
+            // settings, below); back to idle at its end.
+            foreach (int levelUp in new[] { AnimatorStates.LevelUpState, AnimatorStates.LevelUpBabyState })
+            {
+                animator.AddState(levelUp, LevelUpLength);
+                animator.AddTransition(levelUp, idle, 1f, Blend);
+            }
+        }
+
+        // A state played once from another on a trigger, back to it at its end.
+        static void OneShot(Animator animator, int from, int state, float length, int trigger)
+        {
+            animator.AddState(state, length);
+            animator.AddTransition(from, state, -1f, Blend, AnimatorCondition.Trigger(trigger));
+            animator.AddTransition(state, from, 1f, Blend);
+        }
+
+        const float LevelUpLength = 4f;
+
+        // AnimationController plays the level-up by these settings (the state, the clip's length); AnimationEventHandler
+        // opens the level-up screen at the clip's frame ShowGuiFrame (30 frames a second), 80 % into the animation.
+        static void LevelUpAnimations(AnimationController controller, AnimationEventHandler events)
+        {
+            controller.BehaviourAnimations.Add(LevelUpSettings("Level up", Enums.AnimationType.LevelUp, "Frog_level_up", "StartLevelUp"));
+            controller.BehaviourAnimations.Add(LevelUpSettings("Baby level up", Enums.AnimationType.LevelUpBaby, "Frog_baby_level_up", "StartLevelUpBaby"));
+            events.LevelUpGuiLevelUp.ShowGuiFrame = 96;
+            events.LevelUpGuiBabyLevelUp.ShowGuiFrame = 96;
+        }
+
+        static AnimationSettings LevelUpSettings(string description, Enums.AnimationType type, string state, string startBool)
+        {
+            return new AnimationSettings
+            {
+                Description = description,
+                AnimationType = type,
+                AnimationCategory = Enums.AnimationCategory.Special,
+                AnimationClip = new AnimationClip { length = LevelUpLength, frameRate = 30f },
+                AnimationLength = LevelUpLength,
+                StartBoolName = startBool,
+                MyAnimatorStateInfo = new List<MyAnimatorStateInfo> { new MyAnimatorStateInfo(0, "Base Layer", state) }
+            };
+        }
+
+        // The standing hedgehog's controller (the Character bundle's Hedgehog_Pref and Hedgehog_Goalkeeper_Pref): its
+        // idle, and while DoPlaySoccer holds the goalkeeper's idle, from which it jumps on its triggers and comes back
+        // (the soccer game's next shot waits for the keeper's idle); the jump into the ball on StartJumpToGo, which it
+        // holds until HedgehogStandingAnimationController swaps it for the rolling ball.
+        static void HedgehogAnimator(Animator animator)
+        {
+            int idle = HedgehogStandingAnimationController.IdleState;
+            int soccerIdle = HedgehogStandingAnimationController.SoccerIdleState;
+            animator.AddState(idle, 2f, true);
+            animator.AddState(soccerIdle, 2f, true);
+            animator.AddTransition(idle, soccerIdle, -1f, Blend, AnimatorCondition.If("DoPlaySoccer"));
+            animator.AddTransition(soccerIdle, idle, -1f, Blend, AnimatorCondition.IfNot("DoPlaySoccer"));
+            animator.AddState(HedgehogStandingAnimationController.JumpToGoState, 0.8f);
+            animator.AddTransition(idle, HedgehogStandingAnimationController.JumpToGoState, -1f, Blend, AnimatorCondition.Trigger(HedgehogStandingAnimationController.StartJumpToGoHash));
+            animator.AddState(HedgehogStandingAnimationController.SoccerJumpGoToState, 0.8f);
+            animator.AddTransition(soccerIdle, HedgehogStandingAnimationController.SoccerJumpGoToState, -1f, Blend, AnimatorCondition.Trigger(HedgehogStandingAnimationController.StartJumpToGoHash));
+            OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerSideJumpLeftState, 1f, Animator.StringToHash("StartJumpLeft"));
+            OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerSideJumpRightState, 1f, Animator.StringToHash("StartJumpRight"));
+            OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerJumpUpState, 1f, Animator.StringToHash("StartJumpUp"));
+            OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerFrontalHeaderState, 1f, Animator.StringToHash("StartFrontalHeader"));
+        }
+    }
+}
