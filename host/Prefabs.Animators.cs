@@ -117,9 +117,9 @@ namespace Host
             animator.AddState(soccerIdle, 2f, true);
             animator.AddTransition(idle, soccerIdle, -1f, Blend, AnimatorCondition.If("DoPlaySoccer"));
             animator.AddTransition(soccerIdle, idle, -1f, Blend, AnimatorCondition.IfNot("DoPlaySoccer"));
-            animator.AddState(HedgehogStandingAnimationController.JumpToGoState, 0.8f);
+            animator.AddState(HedgehogStandingAnimationController.JumpToGoState, 0.5f);
             animator.AddTransition(idle, HedgehogStandingAnimationController.JumpToGoState, -1f, Blend, AnimatorCondition.Trigger(HedgehogStandingAnimationController.StartJumpToGoHash));
-            animator.AddState(HedgehogStandingAnimationController.SoccerJumpGoToState, 0.8f);
+            animator.AddState(HedgehogStandingAnimationController.SoccerJumpGoToState, 0.5f);
             animator.AddTransition(soccerIdle, HedgehogStandingAnimationController.SoccerJumpGoToState, -1f, Blend, AnimatorCondition.Trigger(HedgehogStandingAnimationController.StartJumpToGoHash));
             OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerSideJumpLeftState, 1f, Animator.StringToHash("StartJumpLeft"));
             OneShot(animator, soccerIdle, HedgehogStandingAnimationController.SoccerSideJumpRightState, 1f, Animator.StringToHash("StartJumpRight"));
