@@ -73,9 +73,9 @@ namespace UnityEngine
     // once a frame (Engine.RunFrame): each layer starts in its first declared state; a transition is taken at the
     // state's exit time and/or when its conditions hold (a trigger is consumed), instantly or over a duration in
     // seconds (IsInTransition, GetNextAnimatorStateInfo); a state's events are sent to the GameObject's scripts
-    // when its time passes theirs. Play/CrossFade jump to a state. Without declared states nothing runs:
-    // Play/CrossFade set a layer's current state, whose normalizedTime then grows with Time.time (times speed,
-    // over a length of one second).
+    // when its time passes theirs. Play jumps to a state, CrossFade blends to a declared one. Without declared
+    // states nothing runs: Play/CrossFade set a layer's current state, whose normalizedTime then grows with
+    // Time.time (times speed, over a length of one second).
     public class Animator : Behaviour
     {
         static readonly ConcurrentDictionary<int, string> s_names = new ConcurrentDictionary<int, string>();
