@@ -127,6 +127,26 @@ namespace Host
             MenuButton(menu.PanelNeedsFun, "Button_Fun");
             MenuButton(menu.PanelNeedsEnergy, "Button_Energie");
             MenuButton(menu.PanelCustomization, "Button_Customization");
+            // A need button opens its pre-inventory: its buttons fan out above it (MenuAnimationHandler shows them and pops
+            // their label panels), and a close button takes the need button's place (MainMenuController switches it with the
+            // background button). Each script tells its buttons apart by their names.
+            PreInventoryButton<HygieneButtons>(menu.ButtonHygieneSponge, "Button_HygieneSponge", gui.AnchorBottom.transform);
+            PreInventoryButton<HygieneButtons>(menu.ButtonHygieneMedicine, "Button_HygieneMedicine", gui.AnchorBottom.transform);
+            PreInventoryButton<HygieneButtons>(menu.ButtonHygienePotion, "Button_HygienePotion", gui.AnchorBottom.transform);
+            PreInventoryButton<FunButtons>(menu.ButtonFunToys, "Button_FunToys", gui.AnchorBottom.transform);
+            PreInventoryButton<FunButtons>(menu.ButtonFunMiniGames, "Button_FunMiniGames", gui.AnchorBottom.transform);
+            PreInventoryButton<EnergyButtons>(menu.ButtonEnergyPotion, "Button_EnergyPotion", gui.AnchorBottom.transform);
+            PreInventoryButton<EnergyButtons>(menu.ButtonEnergyShelter, "Button_EnergyShelter", gui.AnchorBottom.transform);
+            PreInventoryButton<CustomizationButtons>(menu.ButtonCustomizationFrog, "Button_CustomizationFrog", gui.AnchorBottom.transform);
+            PreInventoryButton<CustomizationButtons>(menu.ButtonCustomizationLevel, "Button_CustomizationLevel", gui.AnchorBottom.transform);
+            PreInventoryButton<HygieneButtons>(mainMenu.HygieneCloseButton, "Button_CloseHygiene", menu.PanelNeedsHygiene.transform);
+            PreInventoryButton<FunButtons>(mainMenu.FunCloseButton, "Button_CloseFun", menu.PanelNeedsFun.transform);
+            PreInventoryButton<EnergyButtons>(mainMenu.EnergyCloseButton, "Button_EnergyClose", menu.PanelNeedsEnergy.transform);
+            PreInventoryButton<CustomizationButtons>(mainMenu.CustomizationCloseButton, "Button_CloseCustomization", menu.PanelCustomization.transform);
+            mainMenu.HygieneBackgroundButton.transform.SetParent(menu.PanelNeedsHygiene.transform, false);
+            mainMenu.FunBackgroundButton.transform.SetParent(menu.PanelNeedsFun.transform, false);
+            mainMenu.EnergyBackgroundButton.transform.SetParent(menu.PanelNeedsEnergy.transform, false);
+            mainMenu.CustomizationBackgroundButton.transform.SetParent(menu.PanelCustomization.transform, false);
             // ItemInfoBar.Instance is read by EnvironmentCustomizationController without a null check; it shows the selected
             // item's buttons (the tutorial points its finger at the buy and use buttons), switching on those that the item
             // offers.
@@ -241,6 +261,19 @@ namespace Host
             button.name = name;
             button.AddComponent<BoxCollider>();
             button.AddComponent<MenuButtons>();
+        }
+
+        // A pre-inventory button (or a close button) of a need, hidden until the menu shows it: its label panel pops open
+        // with its label.
+        static void PreInventoryButton<T>(GameObject button, string name, Transform parent) where T : MonoBehaviour
+        {
+            button.name = name;
+            button.transform.SetParent(parent, false);
+            button.AddComponent<BoxCollider>();
+            WireAll(button.AddComponent<T>());
+            foreach (PreInventoryAnimation labelPanel in button.GetComponentsInChildren<PreInventoryAnimation>(true))
+                Child(labelPanel.gameObject, "Label").AddComponent<UILabel>();
+            button.SetActive(false);
         }
 
         // Inventory.Instance is read by the menus and ItemInfoBar; OnEnable subscribes to its scroll view. InitInventory adds an

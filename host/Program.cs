@@ -23,6 +23,8 @@ namespace Host
             BuildLauncherScene();
             Phone.ReadConsole();
 
+            // HOST_PACE=fast (the tests): once the game has loaded its save, frames are played without waiting for real time.
+            bool fast = Environment.GetEnvironmentVariable("HOST_PACE") == "fast";
             int played = 0;
             var clock = Stopwatch.StartNew();
             while (played < frames && !Application.quitRequested)
@@ -31,7 +33,8 @@ namespace Host
                 Engine.RunFrame();
                 AfterFrame();
                 played++;
-                // The phone plays its frames in real time.
+                // The phone plays its frames in real time (the launcher's downloads take real time too).
+                if (fast && s_loaded) continue;
                 int ahead = (int)(played * Engine.FrameStep * 1000 - clock.ElapsedMilliseconds);
                 if (ahead > 0) Thread.Sleep(ahead);
             }
@@ -68,6 +71,7 @@ namespace Host
 
         // What the launcher shows (its info and progress labels) and the game's start events, as the player would see them.
         static LaunchController s_launcher;
+        static bool s_loaded;
         static string s_launcherText;
         static void WatchLaunch(LaunchController launcher)
         {
@@ -76,7 +80,11 @@ namespace Host
             Console.WriteLine("Host: PlayerPrefs " + PlayerPrefs.FilePath + ": " + (saveTime == 0 ? "no save game (clean start)"
                 : "save game of " + DateTimeOffset.FromUnixTimeSeconds(saveTime).ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss")));
             LaunchController.InitAwake += () => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher raised InitAwake");
-            LaunchController.LoadSavegame += () => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher raised LoadSavegame");
+            LaunchController.LoadSavegame += () =>
+            {
+                s_loaded = true;
+                Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s launcher raised LoadSavegame");
+            };
         }
 
         // Every 10 s of game time, one line with the frog's needs as the game's own NeedController holds them.

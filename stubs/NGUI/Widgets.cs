@@ -149,7 +149,7 @@ public abstract class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     [SerializeField] UIAtlas mAtlas;
-    [SerializeField] string mSpriteName;
+    [SerializeField] string mSpriteName = ""; // serialized: never null, as the engine gives it
 
     public UIAtlas atlas { get { return mAtlas; } set { mAtlas = value; } }
     public string spriteName { get { return mSpriteName; } set { mSpriteName = value; } }

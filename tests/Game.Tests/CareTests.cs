@@ -24,13 +24,13 @@ public class CareTests : IDisposable
     // log seen, and gives the player coins. The next start plays the commands once the save game is loaded.
     string PlayPastTheTutorial(int coins, int frames, params string[] commands)
     {
-        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 330));
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
         PlayerPrefs.Reload();
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         PlayerPrefs.SetInt("Coins", coins);
         PlayerPrefs.Save();
-        string output = HostProcess.Run(folder, frames, commands);
+        string output = HostProcess.Fast(folder, frames, commands);
         Assert.DoesNotContain("[Exception]", output);
         PlayerPrefs.Reload();
         return output;

@@ -9,10 +9,19 @@ using System.Text;
 static class HostProcess
 {
     // Once the game has loaded its save, the taps are typed on its console.
-    public static string Run(string folder, int frames, params string[] taps)
+    public static string Run(string folder, int frames, params string[] taps) { return Run(folder, frames, null, taps); }
+
+    // The same, with the frames after the load played without waiting for real time (what the game times by the
+    // clock, such as the needs falling once a minute, then waits for real time).
+    public static string Fast(string folder, int frames, params string[] taps)
+    {
+        return Run(folder, frames, new Dictionary<string, string> { ["HOST_PACE"] = "fast" }, taps);
+    }
+
+    static string Run(string folder, int frames, IDictionary<string, string> settings, string[] taps)
     {
         bool typed = false;
-        return Play(folder, frames, null, line =>
+        return Play(folder, frames, settings, line =>
         {
             if (typed || !line.Contains("launcher raised LoadSavegame")) return null;
             typed = true;

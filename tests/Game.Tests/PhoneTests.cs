@@ -25,7 +25,7 @@ public class PhoneTests : IDisposable
     {
         HostProcess.Run(folder, 3000, "tap Button_Cheat", "tap Btn_SkipTutorial");
 
-        string second = HostProcess.Play(folder, 630, null, line =>
+        string second = HostProcess.Play(folder, 630, new Dictionary<string, string> { ["HOST_PACE"] = "fast" }, line =>
             line.StartsWith("Host: t=10s") ? new[] { "look", "tap Button_Close" }
             : line.StartsWith("Host: t=20s") ? new[] { "look" } : null);
         Assert.DoesNotContain("[Exception]", second);
@@ -35,7 +35,7 @@ public class PhoneTests : IDisposable
         Assert.DoesNotContain("Panel_ChangeLog", Seen(second, "tap Button_Close", "panels:"));
         Assert.Contains("PanelCoinButton", Seen(second, "tap Button_Close", "buttons:"));
 
-        string third = HostProcess.Run(folder, 330, "look");
+        string third = HostProcess.Fast(folder, 330, "wait 1", "look");
         Assert.DoesNotContain("Panel_ChangeLog", Seen(third, "s look", "panels:"));
     }
 
