@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -21,14 +22,19 @@ public class CareTests : IDisposable
     }
 
     // A first start writes the save game; the test then marks the tutorial done (CheckPoint 10) and this version's change
-    // log seen, and gives the player coins. The next start plays the commands once the save game is loaded.
-    string PlayPastTheTutorial(int coins, int frames, params string[] commands)
+    // log seen, gives the player coins and karma ("Gems") and sets the saved energy. The next start plays the commands
+    // once the save game is loaded.
+    string PlayPastTheTutorial(int coins, int frames, params string[] commands) { return PlayPastTheTutorial(coins, 0, 50, frames, commands); }
+
+    string PlayPastTheTutorial(int coins, int karma, int energy, int frames, params string[] commands)
     {
         Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
         PlayerPrefs.Reload();
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         PlayerPrefs.SetInt("Coins", coins);
+        PlayerPrefs.SetInt("Gems", karma);
+        PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
         PlayerPrefs.Save();
         string output = HostProcess.Fast(folder, frames, commands);
         Assert.DoesNotContain("[Exception]", output);
@@ -46,6 +52,23 @@ public class CareTests : IDisposable
         string output = PlayPastTheTutorial(100, 330, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "look");
         Assert.Contains("ItemName: Item.Fly.Title", output);
         Assert.Equal(90, PlayerPrefs.GetInt("Coins"));
-        Assert.InRange(Need("hunger"), 65f, 70f);
+        Assert.InRange(Need("hunger"), 68f, 72f);
+    }
+
+    // The energy menu's potion (24016: 2 karma, energy +100) fills the energy at once.
+    [Fact]
+    public void TheEnergyPotionFillsTheEnergy()
+    {
+        PlayPastTheTutorial(0, 5, 40, 330, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyPotion", "wait 3");
+        Assert.Equal(3, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(100f, Need("energy"));
+    }
+
+    // The energy menu's shelter (25001, the one in use) puts the frog to sleep in it, which the save game keeps.
+    [Fact]
+    public void TheShelterPutsTheFrogToSleep()
+    {
+        PlayPastTheTutorial(0, 0, 40, 330, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyShelter", "wait 3", "tap Button_Use", "wait 2");
+        Assert.Equal(1, PlayerPrefs.GetInt("IsSleeping"));
     }
 }
