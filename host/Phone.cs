@@ -238,7 +238,7 @@ namespace Host
             return rect == null || rect.finalAlpha > 0.001f;
         }
 
-        // What the screen shows: the open panels, the objects a tap reaches (with an enabled collider), the visible labels' text.
+        // What the screen shows: the open panels, the objects a tap reaches (with an enabled collider), the bars' fill, the visible labels' text.
         public static void Look()
         {
             var objects = UnityEngine.Object.FindObjectsOfType<GameObject>();
@@ -247,6 +247,9 @@ namespace Host
             Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().finalAlpha > 0.001f)));
             Console.WriteLine("  buttons: " + Names(objects.Where(go => IsUi(go) && go.collider != null && go.collider.enabled && Shown(go))));
             Console.WriteLine("  scene: " + Names(objects.Where(go => !IsUi(go) && go.collider != null && go.collider.enabled)));
+            Console.WriteLine("  bars: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UISprite>()
+                .Where(sprite => sprite.type == UIBasicSprite.Type.Filled && Shown(sprite.gameObject))
+                .Select(sprite => sprite.transform.parent.parent.name + ": " + Mathf.RoundToInt(sprite.fillAmount * 100) + "%")));
             Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()
                 .Where(label => Shown(label.gameObject) && !string.IsNullOrEmpty(label.text)).Select(label => label.name + ": " + label.text.Replace("\n", " "))));
         }

@@ -127,6 +127,18 @@ namespace Host
             MenuButton(menu.PanelNeedsFun, "Button_Fun");
             MenuButton(menu.PanelNeedsEnergy, "Button_Energie");
             MenuButton(menu.PanelCustomization, "Button_Customization");
+            // The need bars: each need button's bar (a filled sprite) follows NeedController's events, and the inventory's
+            // category indicator shows the needs on sliders.
+            NeedBar<FillSpriteIndicatorHunger>(menu.PanelNeedsFood);
+            NeedBar<FillSpriteIndicatorHygiene>(menu.PanelNeedsHygiene);
+            NeedBar<FillSpriteIndicatorFun>(menu.PanelNeedsFun);
+            NeedBar<FillSpriteIndicatorEnergy>(menu.PanelNeedsEnergy);
+            foreach (Type indicator in new[] { typeof(IndicatorHunger), typeof(IndicatorHygiene), typeof(IndicatorFun) })
+            {
+                var slider = Child(mainMenu.CategoryIndicator.gameObject, indicator.Name);
+                slider.AddComponent<UISlider>();
+                slider.AddComponent(indicator);
+            }
             // A need button opens its pre-inventory: its buttons fan out above it (MenuAnimationHandler shows them and pops
             // their label panels), and a close button takes the need button's place (MainMenuController switches it with the
             // background button). Each script tells its buttons apart by their names.
@@ -261,6 +273,15 @@ namespace Host
             button.name = name;
             button.AddComponent<BoxCollider>();
             button.AddComponent<MenuButtons>();
+        }
+
+        // A need bar: the script's FillSprite is filled by the need's value.
+        static void NeedBar<T>(GameObject panel) where T : MonoBehaviour
+        {
+            var bar = Child(panel, "NeedBar");
+            bar.AddComponent<UISprite>();
+            WireAll(bar.AddComponent<T>());
+            bar.transform.Find("FillSprite").GetComponent<UISprite>().type = UIBasicSprite.Type.Filled;
         }
 
         // A pre-inventory button (or a close button) of a need, hidden until the menu shows it: its label panel pops open
