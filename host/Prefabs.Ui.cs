@@ -35,6 +35,12 @@ namespace Host
             gestures.AddComponent<TapRecognizer>();
             gestures.AddComponent<DragRecognizer>();
             gestures.AddComponent<GestureController>();
+            // The gestures on the frog, read from the same detectors and recognizers: a tap pokes it, a long press tickles
+            // or pets it, a swipe across the body spins it.
+            gestures.AddComponent<SwipeRecognizer>();
+            gestures.AddComponent<PokeTheFrog>();
+            gestures.AddComponent<TickleTheFrog>();
+            gestures.AddComponent<SpinTheFrog>();
             // MainMenuController.Awake reads GameObject.FindGameObjectWithTag("BackgroundCamera").camera.
             var background = Child(root, "BackgroundCamera");
             background.tag = "BackgroundCamera";

@@ -171,6 +171,7 @@ public class FeedbackAnimationController : MonoBehaviour, ISaveController {
 			IncreaseRewardPayoutCounter(gesture);
 			
 			ThrowFunBallsIntoScene(gesture);
+			NeedController.Instance.ChangeNeed(EffectType.Energy, -GetGestureEnergyLost(gesture));
 		}
 		
 		if (coinCounter > 0) {
