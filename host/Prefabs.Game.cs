@@ -79,7 +79,17 @@ namespace Host
             go.AddComponent<ForceUpdateController>();          // ForceUpdateController.Instance (SaveController)
             go.AddComponent<Analytics>();                      // Analytics.Instance (SaveController)
             go.AddComponent<DaytimeController>();              // DaytimeController.Instance: the clock events
-            go.AddComponent<ToyController>();                  // ToyController.Instance
+            // ToyController.Instance: PlayWithToy takes the toy of the item's type from Toys, instantiates its prefab (an
+            // Animator) at the frog and sets the animation's flag on both animators (the flags of AnimatorParams).
+            // The console (DoPlayGames) brings up ComputerStuff's computer and game pad instead.
+            var toys = go.AddComponent<ToyController>();
+            toys.Toys = new List<Toy>
+            {
+                Toy(Enums.ToyType.Pacifier, "DoPlayWithPacifierSuck"), Toy(Enums.ToyType.Rattle, "DoPlayWithRattleShake"),
+                Toy(Enums.ToyType.Teddy, "DoPlayWithTeddyCuddly"), Toy(Enums.ToyType.Bricks, "DoPlayWithBricksStack"),
+                Toy(Enums.ToyType.Ball, "DoPlayWithBallThrow"), Toy(Enums.ToyType.Console, "DoPlayGames")
+            };
+            toys.ComputerStuff = new ComputerStuff { ComputerPrefab = Prefab("Computer"), GamePadPrefab = Prefab("GamePad") };
             go.AddComponent<WishController>();                 // WishController.Instance
             go.AddComponent<CartoonFXController>();            // CartoonFXController.Instance
             go.AddComponent<ScreenshotTaker>();                // ScreenshotTaker.Instance
@@ -137,6 +147,26 @@ namespace Host
 
         // CoinHandler (the coin thrown into the scene: DropSingleCoinReward, CoinBag.GiveCoins) reads its child sprite.
         static GameObject s_coin;
+        // A toy: its Animator plays with the frog's; when the play ends ToyController drops it by its Rigidbody and collider
+        // (the pacifier is spat out from its ExplosionPoint, and its Pacifier script goes physical).
+        static Toy Toy(Enums.ToyType type, string animatorFlag)
+        {
+            var prefab = Prefab(type + "Toy");
+            prefab.AddComponent<Animator>();
+            var body = prefab.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.useGravity = false;
+            prefab.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
+            Child(prefab, "ExplosionPoint");
+            Child(prefab, "Mesh").AddComponent<SkinnedMeshRenderer>();
+            if (type == Enums.ToyType.Pacifier) WireAll(prefab.AddComponent<Pacifier>());
+            return new Toy
+            {
+                ToyName = type.ToString(), ToyType = type, ToyPrefab = prefab, ToyPhysicSettings = new ToyPhysicSettings(),
+                ToyAnimations = new List<ToyAnimation> { new ToyAnimation { Name = animatorFlag, AnimatorFlag = animatorFlag, GoToAnimatorFlag = "", ToyEvoSettings = new List<ToyEvoSetting>() } }
+            };
+        }
+
         static GameObject Coin()
         {
             if (s_coin != null) return s_coin;
@@ -158,7 +188,7 @@ namespace Host
 
         // HappyBallMiniHandler throws the fun ball by its Rigidbody and hides its child sprite when collected.
         static GameObject s_happyBallMini;
-        static GameObject HappyBallMini()
+        internal static GameObject HappyBallMini()
         {
             if (s_happyBallMini != null) return s_happyBallMini;
             s_happyBallMini = RewardPickup<HappyBallMiniHandler>("HappyBallMini", true);

@@ -242,7 +242,21 @@ namespace Host
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
             Inventory(menu.InventoryPanel);
             // ToyGUIController.Instance is read by GUIController and the toy panels (ToyGameButtons, ToySkipGui ...).
-            WireAll(Child(panel, "ToyGui").AddComponent<ToyGUIController>());
+            // Its buttons carry ToyGameButtons, which tells them apart by their names; the fun of a finished play is thrown as
+            // the scene rewards' fun balls.
+            var toyGui = Child(panel, "ToyGui").AddComponent<ToyGUIController>();
+            toyGui.HappyBallMiniPrefab = HappyBallMini();
+            WireAll(toyGui);
+            // They sit on the play panel, which shows while the frog plays with a toy.
+            foreach (var (button, name) in new[] { (toyGui.ButtonClose, "Button_Close"), (toyGui.ButtonSkip, "Button_Skip"), (toyGui.ButtonOk, "Button_FinishOk") })
+            {
+                button.name = name;
+                button.transform.SetParent(toyGui.PanelToygamePlay.transform, false);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<ToyGameButtons>();
+            }
+            toyGui.PanelToygamePlay.SetActive(false);
+            toyGui.PanelToygameFunIndicator.SetActive(false);
             // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
             WireAll(Child(panel, "Watermark").AddComponent<Watermark>());
             WireAll(Child(panel, "UniversalUiTimer").AddComponent<UniversalUiTimer>());
@@ -262,8 +276,19 @@ namespace Host
             message.AddComponent<MessageAnimationController>();
             // TimebreakerUI.Instance: Awake reads timebreakerVideoSkipButton.
             WireAll(Child(panel, "Timebreaker").AddComponent<TimebreakerUI>());
-            // ToyUi.Instance is read by GUIController and ToyController.
-            WireAll(Child(panel, "ToyUi").AddComponent<ToyUi>());
+            // ToyUi.Instance is read by GUIController and ToyController; while the frog plays with a toy it drops the fun
+            // balls (the scene rewards' HappyBallMini).
+            var toyUi = Child(panel, "ToyUi").AddComponent<ToyUi>();
+            toyUi.HappyBallMiniPrefab = HappyBallMini();
+            WireAll(toyUi);
+            // Its game UI shows while the frog plays, with the close button until the fun is full and then the ok button.
+            foreach (var (button, action) in new[] { (toyUi.ButtonClose, "ActionAbortPressed"), (toyUi.ButtonOk, "ActionOkPressed") })
+            {
+                button.transform.SetParent(toyUi.ToyGameUi.transform, false);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<UIButton>().onClick.Add(new EventDelegate(toyUi, action));
+            }
+            toyUi.ToyGameUi.SetActive(false);
             // FeedbackBubble.Awake reads BubblePanel's BoxCollider.
             var bubble = Child(panel, "FeedbackBubble").AddComponent<FeedbackBubble>();
             WireAll(bubble);

@@ -151,7 +151,7 @@ public class CameraPathController : MonoBehaviour
 		var stageInfo = this.GetInfoForStageNeedSlotType(this.stagePosition);
 
         if (stageNeedPosition == Enums.StageNeedSlotType.Fun)
-            MenuCamera.Instance.SetCameraToMenuMode(true, EffectType.Fun);
+            MenuCamera.Instance.SetCameraToMenuMode(true, EffectType.Fun, true);
 
         // When Fun is already on its own stage, no camera move is needed. The method returns with
         // only root retransformation enabled.
