@@ -43,7 +43,8 @@ namespace Host
             root.AddComponent<AnimatorController>();
             // IdleController.Awake walks IdleAnimations and SetNewIdleIndexForMood picks an entry of the current mood.
             root.AddComponent<IdleController>().IdleAnimations = IdleAnimations();
-            root.AddComponent<FrogInputHandler>();
+            // Its body-part raycasts see the layer "Frog" of the bones.
+            root.AddComponent<FrogInputHandler>().RayCastFrogLayer = LayerMask.GetMask("Frog");
             // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
             root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
             // SitLayerController.Instance (FirstThreeMinutesController, AnimationController): the feet animations of the
@@ -102,6 +103,9 @@ namespace Host
             GameObject hips = Bone(frog, "hips_bone", new Vector3(0f, 0.35f, 0f), "Body", true);
             GameObject spine = Bone(hips, "spine_bone", new Vector3(0f, 0.15f, 0f), "Body", false);
             GameObject head = Bone(spine, "head_bone", new Vector3(0f, 0.2f, 0f), "Head", true);
+            hips.GetComponent<CapsuleCollider>().radius = head.GetComponent<CapsuleCollider>().radius = 0.15f;
+            hips.GetComponent<CapsuleCollider>().height = 0.4f;
+            head.GetComponent<CapsuleCollider>().center = new Vector3(0f, 0.1f, 0f);
             // CustomizationFrogInventoryBubble finds these face bones by name.
             Child(head, "lower_mouth_right_bone");
             Child(head, "eyebrow_down_right_04");
@@ -120,7 +124,9 @@ namespace Host
                 GameObject upperLeg = Bone(hips, "upper_leg_" + side + "_bone", new Vector3(0.1f * x, -0.05f, 0f), legTag, true);
                 GameObject lowerLeg = Bone(upperLeg, "lower_leg_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, true);
                 GameObject foot = Bone(lowerLeg, "foot_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, false);
-                foot.AddComponent<BoxCollider>();
+                var sole = foot.AddComponent<BoxCollider>();
+                sole.size = new Vector3(0.1f, 0.05f, 0.15f);
+                sole.center = new Vector3(0f, 0.025f, 0.03f);
                 // ItemController and AnimationEventHandler find the item mount points by tag.
                 string upper = side == "left" ? "Left" : "Right";
                 Child(hand, "SlotHand" + upper).tag = "SlotHand" + upper;
@@ -155,7 +161,15 @@ namespace Host
             GameObject bone = Child(parent, name);
             bone.transform.localPosition = localPosition;
             bone.tag = tag;
-            if (capsule) bone.AddComponent<CapsuleCollider>();
+            bone.layer = LayerMask.NameToLayer("Frog");
+            // A limb-sized capsule along the bone (the head and the body get bigger ones); the foot's box sits on the ground.
+            if (capsule)
+            {
+                var c = bone.AddComponent<CapsuleCollider>();
+                c.radius = 0.06f;
+                c.height = 0.2f;
+                c.direction = localPosition.y == 0f ? 0 : 1;
+            }
             return bone;
         }
 
@@ -239,7 +253,10 @@ namespace Host
             // FrogIk.InitPlatform takes the ground height (and its BoxCollider) from the object tagged "Platform".
             GameObject platform = Child(level, "Platform");
             platform.tag = "Platform";
-            platform.AddComponent<BoxCollider>();
+            // Its top is the ground (FrogIk's groundZeroHeight is its y).
+            var ground = platform.AddComponent<BoxCollider>();
+            ground.size = new Vector3(20f, 1f, 20f);
+            ground.center = new Vector3(0f, -0.5f, 0f);
 
             // CameraPathController's StageSettings point at the level's camera and character positions
             // ("Camera_pos_<direction>", "Character_pos_<need>"), so it lives with them.

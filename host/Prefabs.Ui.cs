@@ -18,6 +18,8 @@ namespace Host
         {
             var root = Prefab("UI Root v3.0");
             root.AddComponent<UIRoot>();
+            // Away from the scene, so that the scene camera's rays meet no UI collider (its own camera moves with it).
+            root.transform.position = new Vector3(0f, -1000f, 0f);
             // UICamera.mainCamera and the widgets' screen maths look for the UI camera; GestureController.InitAwake
             // finds it by the tag "GUI Camera".
             var camera = Child(root, "Camera");

@@ -60,6 +60,9 @@ namespace UnityEngine
 
             foreach (var mb in LiveBehaviours()) Start(mb);
             foreach (var mb in LiveBehaviours()) if (Running(mb)) CallMessage(mb, "FixedUpdate", null, false);
+            // One physics step per frame, of the frame's deltaTime (not Time.fixedDeltaTime): FixedUpdate also runs
+            // once a frame, so forces added there act for exactly the time that the step covers.
+            PhysicsWorld.Step(Time.deltaTime);
             foreach (var mb in LiveBehaviours()) mb.ResumeCoroutines(Phase.Fixed);
             foreach (var mb in LiveBehaviours()) { Start(mb); if (Running(mb)) CallMessage(mb, "Update", null, false); }
             RunInvokes();
@@ -91,6 +94,7 @@ namespace UnityEngine
         {
             foreach (var go in s_objects.ToList()) if (go.transform.parent == null) go.DestroyNow();
             s_objects.Clear(); s_invokes.Clear(); s_toDestroy.Clear();
+            PhysicsWorld.Reset();
             Time.time = Time.unscaledTime = 0f; Time.frameCount = 0;
         }
 

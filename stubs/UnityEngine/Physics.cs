@@ -1,12 +1,13 @@
 // Stand-in for the game engine's physics (colliders, rigidbodies, raycasts, layers) (UnityEngine), written for this project's scripts.
+// The simulation, contacts and ray casts are Jitter2's (PhysicsWorld.cs).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
     public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
 
-    // Inert: nothing collides and no ray hits a collider.
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
@@ -27,7 +28,12 @@ namespace UnityEngine
 
         public virtual Bounds bounds { get { return transform == null ? new Bounds() : new Bounds(transform.position, Vector3.zero); } }
 
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = new RaycastHit(); return false; }
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            List<RaycastHit> hits = PhysicsWorld.RayCast(ray, maxDistance, Physics.AllLayers, this);
+            hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+            return hits.Count > 0;
+        }
 
         protected Bounds LocalBox(Vector3 center, Vector3 size)
         {
@@ -74,60 +80,107 @@ namespace UnityEngine
         }
     }
 
+    // Collides as its bounds box: the unit mesh scaled by its transform, as Renderer.bounds has it.
     public class MeshCollider : Collider
     {
         public bool convex { get; set; }
+        public override Bounds bounds { get { return LocalBox(Vector3.zero, Vector3.one); } }
     }
 
-    // Physics is inert: velocities hold what is set or added, the transform moves only by position/MovePosition.
+    // A Jitter2 body (PhysicsWorld) once its object is in the scene: velocity, angularVelocity, position and rotation
+    // read and write that body; before it has one they keep what is set.
     public class Rigidbody : Component
     {
-        public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
+        [NonSerialized] internal Jitter2.Dynamics.RigidBody m_body;
+        Vector3 m_velocity, m_angularVelocity;
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
+        public float maxAngularVelocity { get; set; } = 7f;
+        public float sleepThreshold { get; set; } = 0.005f;
         public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public bool freezeRotation { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 centerOfMass { get; set; }
-        bool m_sleeping;
 
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        Jitter2.Dynamics.RigidBody Body { get { return PhysicsWorld.BodyOf(this); } }
 
-        public void MovePosition(Vector3 position) { transform.position = position; }
-        public void MoveRotation(Quaternion rot) { transform.rotation = rot; }
-
-        Vector3 Change(Vector3 force, ForceMode mode)
+        public Vector3 velocity
         {
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: return force * (Time.fixedDeltaTime / m);
-                case ForceMode.Acceleration: return force * Time.fixedDeltaTime;
-                case ForceMode.Impulse: return force / m;
-                default: return force;
-            }
+            get { var b = Body; return b != null ? PhysicsWorld.ToVector(b.Velocity) : m_velocity; }
+            set { m_velocity = value; var b = Body; if (b != null) b.Velocity = PhysicsWorld.ToJ(value); }
+        }
+        public Vector3 angularVelocity
+        {
+            get { var b = Body; return b != null ? PhysicsWorld.ToVector(b.AngularVelocity) : m_angularVelocity; }
+            set { m_angularVelocity = value; var b = Body; if (b != null) b.AngularVelocity = PhysicsWorld.ToJ(value); }
         }
 
+        // The body's velocities kept when it leaves the world, and given to it when it (re)enters.
+        internal void KeepState() { m_velocity = PhysicsWorld.ToVector(m_body.Velocity); m_angularVelocity = PhysicsWorld.ToVector(m_body.AngularVelocity); }
+        internal void TakeState() { m_body.Velocity = PhysicsWorld.ToJ(m_velocity); m_body.AngularVelocity = PhysicsWorld.ToJ(m_angularVelocity); }
+
+        // The transform and the body stay together: writing one teleports the other at once.
+        public Vector3 position
+        {
+            get { var b = Body; return b != null ? PhysicsWorld.ToVector(b.Position) : transform.position; }
+            set { transform.position = value; var b = Body; if (b != null) b.Position = PhysicsWorld.ToJ(value); }
+        }
+        public Quaternion rotation
+        {
+            get { var b = Body; return b != null ? new Quaternion(b.Orientation.X, b.Orientation.Y, b.Orientation.Z, b.Orientation.W) : transform.rotation; }
+            set { transform.rotation = value; var b = Body; if (b != null) b.Orientation = new Jitter2.LinearMath.JQuaternion(value.x, value.y, value.z, value.w); }
+        }
+
+        public void MovePosition(Vector3 position) { this.position = position; }
+        public void MoveRotation(Quaternion rot) { rotation = rot; }
+
+        // Force and Acceleration act over the next step (Jitter's force and torque accumulators); Impulse and
+        // VelocityChange change the velocity at once.
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-        public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) { velocity += Change(force, mode); m_sleeping = false; } }
+        public void AddForce(Vector3 force, ForceMode mode)
+        {
+            if (isKinematic) return;
+            float m = mass > 0f ? mass : 1f;
+            var b = Body;
+            if (b == null) { m_velocity += force * (mode == ForceMode.Force ? Time.fixedDeltaTime / m : mode == ForceMode.Acceleration ? Time.fixedDeltaTime : mode == ForceMode.Impulse ? 1f / m : 1f); return; }
+            switch (mode)
+            {
+                case ForceMode.Force: b.Force += PhysicsWorld.ToJ(force * (b.Mass / m)); break;
+                case ForceMode.Acceleration: b.Force += PhysicsWorld.ToJ(force * b.Mass); break;
+                case ForceMode.Impulse: b.Velocity += PhysicsWorld.ToJ(force / m); break;
+                default: b.Velocity += PhysicsWorld.ToJ(force); break;
+            }
+        }
         public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddForce(float x, float y, float z, ForceMode mode) { AddForce(new Vector3(x, y, z), mode); }
         public void AddRelativeForce(Vector3 force) { AddRelativeForce(force, ForceMode.Force); }
         public void AddRelativeForce(float x, float y, float z) { AddRelativeForce(new Vector3(x, y, z), ForceMode.Force); }
         public void AddRelativeForce(float x, float y, float z, ForceMode mode) { AddRelativeForce(new Vector3(x, y, z), mode); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
+        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(rotation * force, mode); }
+        // Torque turns the body through Jitter's inverse inertia (Force, Impulse) or directly (Acceleration, VelocityChange).
         public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
-        public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) { angularVelocity += Change(torque, mode); m_sleeping = false; } }
+        public void AddTorque(Vector3 torque, ForceMode mode)
+        {
+            if (isKinematic) return;
+            var b = Body;
+            if (b == null) { m_angularVelocity += torque * (mode == ForceMode.Force || mode == ForceMode.Acceleration ? Time.fixedDeltaTime : 1f); return; }
+            var t = PhysicsWorld.ToJ(torque);
+            switch (mode)
+            {
+                case ForceMode.Force: b.Torque += t; break;
+                case ForceMode.Acceleration: b.AngularVelocity += t * Time.deltaTime; break;
+                case ForceMode.Impulse: b.AngularVelocity += Jitter2.LinearMath.JVector.Transform(t, b.Data.InverseInertiaWorld); break;
+                default: b.AngularVelocity += t; break;
+            }
+        }
         public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
         public void AddTorque(float x, float y, float z, ForceMode mode) { AddTorque(new Vector3(x, y, z), mode); }
         public void AddRelativeTorque(Vector3 torque) { AddRelativeTorque(torque, ForceMode.Force); }
         public void AddRelativeTorque(float x, float y, float z) { AddRelativeTorque(new Vector3(x, y, z), ForceMode.Force); }
         public void AddRelativeTorque(float x, float y, float z, ForceMode mode) { AddRelativeTorque(new Vector3(x, y, z), mode); }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.rotation * torque, mode); }
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(rotation * torque, mode); }
         public void AddForceAtPosition(Vector3 force, Vector3 position) { AddForce(force, ForceMode.Force); }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode) { AddForce(force, mode); }
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
@@ -143,9 +196,9 @@ namespace UnityEngine
             AddForce(dir * (explosionForce * falloff), mode);
         }
 
-        public void Sleep() { m_sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { m_sleeping = false; }
-        public bool IsSleeping() { return m_sleeping; }
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+        public bool IsSleeping() { return velocity == Vector3.zero && angularVelocity == Vector3.zero; }
     }
 
     public class Joint : Component
@@ -169,7 +222,7 @@ namespace UnityEngine
         public ContactPoint(Vector3 point, Vector3 normal) : this() { this.point = point; this.normal = normal; }
     }
 
-    // Built by the host or a test to deliver OnCollisionEnter and friends.
+    // What OnCollisionEnter/Stay/Exit receive (PhysicsWorld), or what a test builds.
     public class Collision
     {
         public Collider collider { get; set; }
@@ -200,18 +253,30 @@ namespace UnityEngine
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
-        public static bool SphereCast(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
-        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = new RaycastHit(); return false; }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out _, maxDistance, layerMask); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask); }
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out _, maxDistance, layerMask); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            List<RaycastHit> hits = PhysicsWorld.RayCast(ray, maxDistance, layerMask, null);
+            hitInfo = hits.Count > 0 ? hits[0] : new RaycastHit();
+            return hits.Count > 0;
+        }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return PhysicsWorld.RayCast(ray, maxDistance, layerMask, null).ToArray(); }
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return RaycastAll(new Ray(origin, direction), maxDistance, layerMask); }
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask); }
+        public static bool SphereCast(Ray ray, float radius, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return SphereCast(ray, radius, out _, maxDistance, layerMask); }
+        public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return PhysicsWorld.SphereCast(ray, radius, out hitInfo, maxDistance, layerMask); }
         public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers) { return new Collider[0]; }
-        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
-        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true) { }
+        public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
+        {
+            if (collider1 == null || collider2 == null) return;
+            if (ignore) PhysicsWorld.s_ignoredPairs.Add(PhysicsWorld.Pair(collider1, collider2)); else PhysicsWorld.s_ignoredPairs.Remove(PhysicsWorld.Pair(collider1, collider2));
+        }
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (ignore) PhysicsWorld.s_ignoredLayers.Add(PhysicsWorld.LayerPair(layer1, layer2)); else PhysicsWorld.s_ignoredLayers.Remove(PhysicsWorld.LayerPair(layer1, layer2));
+        }
     }
 
     public struct LayerMask
