@@ -106,7 +106,8 @@ namespace Host
             {
                 var go = Prefab("WheelOfFortune");
                 go.tag = "WheelOfFortune";
-                go.AddComponent<Rigidbody>();
+                // The wheel turns in place: no gravity.
+                go.AddComponent<Rigidbody>().useGravity = false;
                 var wheel = go.AddComponent<global::WheelOfFortune>();
                 wheel.WheelComplete = Child(go, "WheelComplete");
                 wheel.Tree = Child(wheel.WheelComplete, "Tree");
