@@ -50,7 +50,9 @@ namespace Host
             soccer.GameDifficulties = new List<SoccerMiniGameDifficulty> { new SoccerMiniGameDifficulty { PointsForNextLevel = 300 }, new SoccerMiniGameDifficulty { PointsForNextLevel = 800 }, new SoccerMiniGameDifficulty { PointsForNextLevel = 100000 } };
             // The ball: the goal parts and the fly know it by the name "Pref_Ball_Game"; MiniGameSoccerBall switches its Rigidbody.
             var ball = Child(go, "Pref_Ball_Game");
-            ball.AddComponent<SphereCollider>();
+            // Where GetBallPosForShotAngle puts it for the centre shot (4.55 in front of the goal, y -0.3), out of the goal's triggers.
+            ball.transform.localPosition = new Vector3(0f, -0.3f, -4.55f);
+            ball.AddComponent<SphereCollider>().radius = 0.2f;
             ball.AddComponent<Rigidbody>().isKinematic = true;
             ball.AddComponent<MiniGameSoccerBall>();
             soccer.Ball = ball;
@@ -73,14 +75,16 @@ namespace Host
             postRight.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2.2f, 0.2f);
             postRight.AddComponent<MiniGameSoccerGoalBorder>();
             var trigger = Child(goal, "GoalTriggerZone");
-            trigger.transform.localPosition = new Vector3(0f, 1.1f, 0.5f);
+            // The goal mouth just behind the goal line; the pre-goal zone (where the ball's flight turns to physics) covers
+            // the goal line and its sides, so that a shot into the mouth meets both at once.
+            trigger.transform.localPosition = new Vector3(0f, 1.1f, 0.25f);
             var triggerBox = trigger.AddComponent<BoxCollider>();
             triggerBox.isTrigger = true;
             triggerBox.size = new Vector3(5.6f, 2.1f, 0.5f);
             trigger.AddComponent<MiniGameSoccerGoal>();
             soccer.GoalTriggerZone = trigger;
             var preGoal = Child(goal, "PreGoalZone");
-            preGoal.transform.localPosition = new Vector3(0f, 1.1f, -1f);
+            preGoal.transform.localPosition = new Vector3(0f, 1.1f, 0.25f);
             var preGoalBox = preGoal.AddComponent<BoxCollider>();
             preGoalBox.isTrigger = true;
             preGoalBox.size = new Vector3(8f, 4f, 0.5f);

@@ -256,7 +256,38 @@ namespace UnityEngine
                 t.position = ToVector(body.Position);
                 if (!rb.freezeRotation) t.rotation = ToQuaternion(body.Orientation);
             }
+            KinematicTriggers();
             SendMessages();
+        }
+
+        // Jitter leaves out the pairs without a dynamic body, but the engine sends trigger messages when a kinematic
+        // rigidbody meets a trigger (or its trigger meets a collider): those pairs are tested here with Jitter's overlap test.
+        static void KinematicTriggers()
+        {
+            foreach (var k in s_bodies.Values)
+            {
+                if (k.rigidbody == null || !k.rigidbody.isKinematic) continue;
+                foreach (var shapeA in k.body.Shapes)
+                {
+                    if (!s_colliders.TryGetValue(shapeA, out var a)) continue;
+                    foreach (var pair in s_colliders)
+                    {
+                        var shapeB = (RigidBodyShape)pair.Key;
+                        JBody other = shapeB.RigidBody;
+                        Collider b = pair.Value;
+                        if (other == k.body || other.MotionType == MotionType.Dynamic || (!a.isTrigger && !b.isTrigger)) continue;
+                        if (other.MotionType == MotionType.Kinematic && other.RigidBodyId < k.body.RigidBodyId) continue;
+                        if (s_ignoredLayers.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer)) || s_ignoredPairs.Contains(Pair(a, b))) continue;
+                        var key = Pair(a, b);
+                        if (s_touching.ContainsKey(key)) continue;
+                        JQuaternion qa = k.body.Orientation, qb = other.Orientation;
+                        JVector pa = k.body.Position, pb = other.Position;
+                        RigidBodyShape sa = shapeA;
+                        if (NarrowPhase.Overlap(ref sa, ref shapeB, ref qa, ref qb, ref pa, ref pb))
+                            s_touching[key] = new Touch { a = key.Item1, b = key.Item2, trigger = true, point = ToVector(pa), normal = Vector3.zero };
+                    }
+                }
+            }
         }
 
         // The engine's drag (v *= 1 - drag dt), its maximum angular velocity, and its sleep: a body whose kinetic
