@@ -82,8 +82,8 @@ namespace Host
             walker.TurnLeft90StepSoundFrames = new[] { 5f };
             walker.TurnRight90StepSoundFrames = new[] { 5f };
             walker.TurnLeft180StepSoundFrames = new[] { 5f };
-            // FrogIk.Awake turns the frog's rigidbody non-kinematic without gravity.
-            frog.AddComponent<Rigidbody>();
+            // No Rigidbody: the froggy jump (MiniGameFroggyJumpObjectFrog.OnEnable) adds its own to the Player, which the
+            // engine refuses when there is one already; FrogIk.Awake only sets it up when there is one.
 
             // FrogIk.Awake instantiates EffectorsFrogPrefab as "Effectors_Frog"; IkBodyParts.Init finds the bones by name
             // under the FrogIk object and the effectors by name in the scene; CreateRotationHelper instantiates GoOrangeGizmo.

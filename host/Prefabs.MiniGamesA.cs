@@ -130,7 +130,11 @@ namespace Host
         static GameObject SkateFly(string name)
         {
             var go = Prefab(name);
-            go.AddComponent<BoxCollider>();
+            // A fly-sized trigger on a kinematic rigidbody: MG5_Fly moves it and counts its OnTriggerEnter with the frog's "Body".
+            var box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.size = new Vector3(0.3f, 0.3f, 0.3f);
+            go.AddComponent<Rigidbody>().isKinematic = true;
             go.AddComponent<Animator>();
             go.AddComponent<WaspAnimationController>();    // MG5_Fly.SetFlyParameters: every fly not named "...Good..."
             var fly = go.AddComponent<MG5_Fly>();

@@ -46,8 +46,10 @@ namespace UnityEngine
                 if (penetration > (trigger ? 0f : -0.01f) && Messaged(a, b, trigger))
                 {
                     var key = Pair(a, b);
+                    // Jitter's normal points from shape A to shape B; kept here from key.Item1 to key.Item2.
+                    Vector3 n = key.Item1 == a ? ToVector(normal) : -ToVector(normal);
                     if (!s_touching.ContainsKey(key))
-                        s_touching[key] = new Touch { a = key.Item1, b = key.Item2, trigger = trigger, point = ToVector((pointA + pointB) * 0.5f), normal = ToVector(normal) };
+                        s_touching[key] = new Touch { a = key.Item1, b = key.Item2, trigger = trigger, point = ToVector((pointA + pointB) * 0.5f), normal = n };
                 }
                 return !trigger;
             }
@@ -315,8 +317,9 @@ namespace UnityEngine
 
         static void Send(Touch touch, string phase)
         {
-            Send(touch.a, touch.b, touch, phase, 1f);
-            Send(touch.b, touch.a, touch, phase, -1f);
+            // The engine's contact normal points from the other collider to the receiver.
+            Send(touch.a, touch.b, touch, phase, -1f);
+            Send(touch.b, touch.a, touch, phase, 1f);
         }
 
         // The message to the receiver's object and to its rigidbody's object, if that is another one.
