@@ -278,6 +278,8 @@ namespace Host
         static void FroggyJumpGui(GameObject go)
         {
             var gui = go.AddComponent<MiniGameFroggyJumpGuiController>();
+            // Away from the scene like the UI root, so that its buttons' colliders don't meet the jumping frog.
+            go.transform.localPosition = new Vector3(0f, -1000f, 0f);
             gui.PlayUi = Child(go, "PlayUi");
             gui.PanelTouchButtons = Child(gui.PlayUi, "PanelTouchButtons");
             // GuiElementsToHide: seven widgets faded by index; 0, 2 and 4 sit in buttons (the control switch, left, right)
