@@ -117,10 +117,15 @@ namespace Host
         static GameObject RewardPickup<T>(string name, bool sprite) where T : MonoBehaviour
         {
             var go = Prefab(name);
-            go.AddComponent<BoxCollider>();
-            go.AddComponent<Rigidbody>();
+            // On the layer "Coin" (11) that Karma, XpStar and CoinBag test their hits against, through RayCastRewardLayer.
+            go.layer = LayerMask.NameToLayer("Coin");
+            go.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+            // The throws (XpStar: 42 up at once, CoinHandler: an impulse of 30 to 35) float down slowly in the scene.
+            go.AddComponent<Rigidbody>().drag = 10f;
             if (sprite) Child(go, "Sprite").AddComponent<UISprite>();
-            go.AddComponent<T>();
+            T component = go.AddComponent<T>();
+            var mask = typeof(T).GetField("RayCastRewardLayer");
+            if (mask != null) mask.SetValue(component, (LayerMask)LayerMask.GetMask("Coin"));
             return go;
         }
 
