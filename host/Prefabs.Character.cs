@@ -127,6 +127,7 @@ namespace Host
                 var sole = foot.AddComponent<BoxCollider>();
                 sole.size = new Vector3(0.1f, 0.05f, 0.15f);
                 sole.center = new Vector3(0f, 0.025f, 0.03f);
+                KinematicBody(foot);
                 // ItemController and AnimationEventHandler find the item mount points by tag.
                 string upper = side == "left" ? "Left" : "Right";
                 Child(hand, "SlotHand" + upper).tag = "SlotHand" + upper;
@@ -156,6 +157,15 @@ namespace Host
             return go;
         }
 
+        // FrogSetup.AddRigidbodys gives every collider of the character a kinematic Rigidbody without gravity: the
+        // animation moves the bones, and their triggers (the flies, the camera's frog colliders) get their messages.
+        static void KinematicBody(GameObject bone)
+        {
+            var body = bone.AddComponent<Rigidbody>();
+            body.isKinematic = true;
+            body.useGravity = false;
+        }
+
         static GameObject Bone(GameObject parent, string name, Vector3 localPosition, string tag, bool capsule)
         {
             GameObject bone = Child(parent, name);
@@ -169,6 +179,7 @@ namespace Host
                 c.radius = 0.06f;
                 c.height = 0.2f;
                 c.direction = localPosition.y == 0f ? 0 : 1;
+                KinematicBody(bone);
             }
             return bone;
         }
