@@ -65,6 +65,9 @@ namespace Host
 
             GameObject frog = Child(root, "Frog");
             frog.tag = "Player";
+            // The frog stands where the games send their things and look from: MG5_Manager's flies start at z -5.6, the
+            // froggy jump's platforms lie at z -5.3, the rewards land near z -5.5, MenuCamera's poses are near z -8.
+            frog.transform.localPosition = new Vector3(0f, 0f, -5.6f);
             // FrogIk [RequireComponent(Animator)]; LipSync, StageController, MG2/MG3 read the Player's Animator.
             frog.AddComponent<Animator>();
             FrogIk ik = frog.AddComponent<FrogIk>();
