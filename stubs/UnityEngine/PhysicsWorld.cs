@@ -386,9 +386,11 @@ namespace UnityEngine
             JVector origin = ToJ(ray.origin), direction = ToJ(dir);
             DynamicTree.SweepCastFilterPre pre = proxy =>
                 proxy is Shape shape && s_colliders.TryGetValue(shape, out var c) && ((1 << c.gameObject.layer) & layerMask) != 0;
-            if (!s_world.DynamicTree.SweepCastSphere(radius, ref origin, ref direction, max, pre, null, out var proxy, out _, out var pointB, out var normal, out float lambda))
+            // Colliders that the sphere starts in are not hit, as in the engine.
+            DynamicTree.SweepCastFilterPost post = result => result.Lambda > 0f;
+            if (!s_world.DynamicTree.SweepCastSphere(radius, ref origin, ref direction, max, pre, post, out var proxy, out _, out var pointB, out var normal, out float lambda))
                 return false;
-            hitInfo = new RaycastHit { collider = s_colliders[(Shape)proxy], distance = lambda, point = ToVector(pointB), normal = ToVector(normal) };
+            hitInfo = new RaycastHit { collider = s_colliders[(Shape)proxy], distance = lambda, point = ToVector(pointB), normal = -ToVector(normal).normalized };
             return true;
         }
 
