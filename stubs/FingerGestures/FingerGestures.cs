@@ -72,7 +72,7 @@ public class FingerGestures : MonoBehaviour
         }
     }
 
-    // What the fingers touch: the host or a test may set it (the engine stand-in's physics never hits).
+    // What the fingers touch: the host or a test may set it; by default the engine's raycast from Camera.main (Raycast below).
     public static Func<Vector2, GameObject> PickObject;
     public static float ScreenDpi = 160f;
 
