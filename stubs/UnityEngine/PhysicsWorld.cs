@@ -284,8 +284,7 @@ namespace UnityEngine
                         if (s_touching.ContainsKey(key)) continue;
                         JQuaternion qa = k.body.Orientation, qb = other.Orientation;
                         JVector pa = k.body.Position, pb = other.Position;
-                        RigidBodyShape sa = shapeA;
-                        if (NarrowPhase.Overlap(ref sa, ref shapeB, ref qa, ref qb, ref pa, ref pb))
+                        if (NarrowPhase.Overlap(in shapeA, in shapeB, in qa, in qb, in pa, in pb))
                             s_touching[key] = new Touch { a = key.Item1, b = key.Item2, trigger = true, point = ToVector(pa), normal = Vector3.zero };
                     }
                 }
@@ -388,7 +387,7 @@ namespace UnityEngine
                 proxy is Shape shape && s_colliders.TryGetValue(shape, out var c) && ((1 << c.gameObject.layer) & layerMask) != 0;
             // Colliders that the sphere starts in are not hit, as in the engine.
             DynamicTree.SweepCastFilterPost post = result => result.Lambda > 0f;
-            if (!s_world.DynamicTree.SweepCastSphere(radius, ref origin, ref direction, max, pre, post, out var proxy, out _, out var pointB, out var normal, out float lambda))
+            if (!s_world.DynamicTree.SweepCastSphere(radius, in origin, in direction, max, pre, post, out var proxy, out _, out var pointB, out var normal, out float lambda))
                 return false;
             hitInfo = new RaycastHit { collider = s_colliders[(Shape)proxy], distance = lambda, point = ToVector(pointB), normal = -ToVector(normal).normalized };
             return true;
