@@ -178,7 +178,8 @@ namespace Host
             }
             GameObject go = Find(words[1]);
             if (go == null) return;
-            Vector2 from = ScreenPoint(go), step = direction * (Screen.width / 3f / 5);
+            // The finger crosses the object: it starts two steps before its screen point and passes over it.
+            Vector2 step = direction * (Screen.width / 3f / 5), from = ScreenPoint(go) - step * 2f;
             s_steps.Enqueue(() =>
             {
                 if (IsUi(go)) UICamera.Press(go, true);

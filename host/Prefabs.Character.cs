@@ -43,8 +43,12 @@ namespace Host
             root.AddComponent<AnimatorController>();
             // IdleController.Awake walks IdleAnimations and SetNewIdleIndexForMood picks an entry of the current mood.
             root.AddComponent<IdleController>().IdleAnimations = IdleAnimations();
-            // Its body-part raycasts see the layer "Frog" of the bones.
-            root.AddComponent<FrogInputHandler>().RayCastFrogLayer = LayerMask.GetMask("Frog");
+            // Its body-part raycasts see the layer "Frog" of the bones; a grabbed body part follows a touch origin (a
+            // renderer that it hides on the phone).
+            var input = root.AddComponent<FrogInputHandler>();
+            input.RayCastFrogLayer = LayerMask.GetMask("Frog");
+            input.TouchOriginPrefab = Prefab("TouchOrigin");
+            input.TouchOriginPrefab.AddComponent<MeshRenderer>();
             // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
             root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
             // SitLayerController.Instance (FirstThreeMinutesController, AnimationController): the feet animations of the

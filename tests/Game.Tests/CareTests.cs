@@ -71,4 +71,14 @@ public class CareTests : IDisposable
         PlayPastTheTutorial(0, 0, 40, 330, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyShelter", "wait 3", "tap Button_Use", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt("IsSleeping"));
     }
+
+    // A swipe across the frog's body spins it (SpinTheFrog); the gesture's reward (GestureFeedback.xml: a coin, a fun ball)
+    // is paid, and the energy it costs is taken.
+    [Fact]
+    public void ASwipeAcrossTheBodySpinsTheFrogForItsRewardAndEnergy()
+    {
+        PlayPastTheTutorial(10, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 12");
+        Assert.Equal(11, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(99f, Need("energy"));
+    }
 }
