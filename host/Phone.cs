@@ -54,10 +54,11 @@ namespace Host
             }
         }
 
-        // The active object of that name, or null after saying so.
+        // The active object of that name (one that a touch reaches, with an enabled collider, first), or null after saying so.
         static GameObject Find(string name)
         {
-            GameObject go = GameObject.Find(name);
+            GameObject go = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == name)
+                .OrderBy(o => o.collider != null && o.collider.enabled ? 0 : 1).FirstOrDefault();
             if (go == null) Say("no active object " + name);
             return go;
         }
@@ -140,20 +141,22 @@ namespace Host
             if (words.Length < 3) { Say("drag <name> <target>"); return; }
             GameObject item = Find(words[1]), target = Find(words[2]);
             if (item == null || target == null) return;
-            Vector2 from = ScreenPoint(item), to = ScreenPoint(target);
+            // The finger goes to where the target is on the screen at each step (the camera may be moving).
+            Vector2 from = ScreenPoint(item), at = from;
             s_steps.Enqueue(() =>
             {
                 if (IsUi(item)) UICamera.Press(item, true);
                 Input.BeginTouch(0, from);
             });
-            Vector2 step = (to - from) / MoveFrames;
             for (int i = 1; i <= MoveFrames; i++)
             {
-                Vector2 at = from + step * i;
+                float part = (float)i / MoveFrames;
                 s_steps.Enqueue(() =>
                 {
-                    if (IsUi(item)) UICamera.Drag(item, step);
-                    Input.MoveTouch(0, at);
+                    Vector2 next = Vector2.Lerp(from, ScreenPoint(target), part);
+                    if (IsUi(item)) UICamera.Drag(item, next - at);
+                    Input.MoveTouch(0, next);
+                    at = next;
                 });
             }
             s_steps.Enqueue(() =>

@@ -21,10 +21,14 @@ namespace Host
             // Away from the scene, so that the scene camera's rays meet no UI collider (its own camera moves with it).
             root.transform.position = new Vector3(0f, -1000f, 0f);
             // UICamera.mainCamera and the widgets' screen maths look for the UI camera; GestureController.InitAwake
-            // finds it by the tag "GUI Camera".
+            // finds it by the tag "GUI Camera". It looks at the root's widgets orthographically, one unit a pixel of the
+            // root's height, as NGUI's UI camera does.
             var camera = Child(root, "Camera");
             camera.tag = "GUI Camera";
-            camera.AddComponent<Camera>();
+            var uiCamera = camera.AddComponent<Camera>();
+            uiCamera.orthographic = true;
+            uiCamera.orthographicSize = root.GetComponent<UIRoot>().manualHeight / 2f;
+            uiCamera.nearClipPlane = -10f;
             camera.AddComponent<UICamera>();
             // FrogInputHandler.InitAwake (and Ball) find "Gestures" by name and read its detectors and recognizers
             // without a null check; GestureController.InitAwake reads three of them from its own object.

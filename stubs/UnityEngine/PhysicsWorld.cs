@@ -201,9 +201,12 @@ namespace UnityEngine
                 created = true;
             }
             Transform t = b.Transform;
-            // A transform moved by the code: the body is teleported there.
-            if (ToVector(b.body.Position) != t.position) b.body.Position = ToJ(t.position);
-            if (ToQuaternion(b.body.Orientation) != t.rotation) b.body.Orientation = ToJ(t.rotation);
+            // A transform moved by the code: the body is teleported there, and its shapes' boxes in the tree follow at once
+            // (the tree moves only active bodies' boxes, and only when the world steps).
+            bool moved = false;
+            if (ToVector(b.body.Position) != t.position) { b.body.Position = ToJ(t.position); moved = true; }
+            if (ToQuaternion(b.body.Orientation) != t.rotation) { b.body.Orientation = ToJ(t.rotation); moved = true; }
+            if (moved && !created) foreach (var shape in b.body.Shapes) JWorld.DynamicTree.Update(shape);
             var shapes = new List<RigidBodyShape>();
             var keys = new List<string>();
             foreach (var c in colliders) { shapes.Add(MakeShape(c, t, out string key)); keys.Add(key); }

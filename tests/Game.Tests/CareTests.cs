@@ -49,7 +49,7 @@ public class CareTests : IDisposable
     [Fact]
     public void TheFoodButtonAndTheBuyButtonFeedTheFrog()
     {
-        string output = PlayPastTheTutorial(100, 330, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "look");
+        string output = PlayPastTheTutorial(100, 330, "wait 1", "tap Button_Food", "wait 2", "look", "tap Button_Buy", "wait 3");
         Assert.Contains("ItemName: Item.Fly.Title", output);
         Assert.Equal(90, PlayerPrefs.GetInt("Coins"));
         Assert.InRange(Need("hunger"), 68f, 72f);
