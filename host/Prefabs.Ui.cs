@@ -349,6 +349,7 @@ namespace Host
             // Offset, with the item as its Container, and fades its sprite while a sponge is used.
             var item = Prefab("InventoryItem");
             item.AddComponent<BoxCollider>();
+            item.AddComponent<UICenterOnClick>();   // a tap on an item selects it
             var itemScript = item.AddComponent<InventoryItem>();
             itemScript.Offset = Child(item, "Offset");
             var drag = Child(itemScript.Offset, "DragItem");

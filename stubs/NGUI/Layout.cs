@@ -1,4 +1,4 @@
-// Stand-in for the NGUI kit's layout and scrolling parts (UIGrid, UITable, UIScrollView, UICenterOnChild, UIWrapContent, SpringPanel, SpringPosition), written for this project's scripts.
+// Stand-in for the NGUI kit's layout and scrolling parts (UIGrid, UITable, UIScrollView, UICenterOnChild, UICenterOnClick, UIWrapContent, SpringPanel, SpringPosition), written for this project's scripts.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -262,6 +262,16 @@ public class UICenterOnChild : MonoBehaviour
         panel.clipOffset += new Vector2(offset.x, offset.y);
         centeredObject = target.gameObject;
         if (onCenter != null) onCenter(centeredObject);
+    }
+}
+
+// A tap on the object centres the scroll view on it (through the UICenterOnChild above it).
+public class UICenterOnClick : MonoBehaviour
+{
+    void OnClick()
+    {
+        UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>(gameObject);
+        if (center != null && center.enabled) center.CenterOn(transform);
     }
 }
 

@@ -28,8 +28,15 @@ public class CareTests : IDisposable
 
     string PlayPastTheTutorial(int coins, int karma, int energy, int frames, params string[] commands)
     {
+        return PlayPastTheTutorial(() => { }, coins, karma, energy, frames, commands);
+    }
+
+    // The same, with more of the save game set by the test.
+    string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
+    {
         Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
         PlayerPrefs.Reload();
+        save();
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         PlayerPrefs.SetInt("Coins", coins);
@@ -80,5 +87,18 @@ public class CareTests : IDisposable
         PlayPastTheTutorial(10, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 12");
         Assert.Equal(11, PlayerPrefs.GetInt("Coins"));
         Assert.Equal(99f, Need("energy"));
+    }
+
+    // A frog ill with a stomach ache (the saved "Illness" of kind Stomach) is healed by its medicine (11204, 30 coins), chosen
+    // with a tap in the hygiene menu's medicine inventory: the illness ends and the hygiene rises.
+    [Fact]
+    public void TheMedicineForTheIllnessHealsTheFrog()
+    {
+        PlayPastTheTutorial(() => PlayerPrefs.SetString("Illness", Regex.Replace(PlayerPrefs.GetString("Illness"), "\"kind\":[0-9]+", "\"kind\":4")),
+            100, 0, 50, 450, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneMedicine", "wait 3", "tap 04", "wait 2",
+            "tap Button_Buy", "wait 4");
+        Assert.Equal(70, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(0f, new JSONObject(PlayerPrefs.GetString("Illness")).GetField("kind").n);
+        Assert.True(Need("hygiene") > 90f);
     }
 }
