@@ -133,13 +133,16 @@ namespace Host
 
             // Sponge: Awake takes GestureController's DragRecognizer, Start picks the "Bubble Effect" and "Foam Effect"
             // particle systems and the collider in its children.
+            // Its collider is tagged "Sponge" (CheckSpongeTap); it is dragged from the moment it comes out of the inventory, and
+            // each finger drag then moves it over the frog.
             static GameObject Sponge(string name)
             {
                 var go = Prefab(name);
-                go.AddComponent<BoxCollider>();
+                go.tag = "Sponge";
+                go.AddComponent<BoxCollider>().size = Vector3.one * 0.2f;
                 Child(go, "Bubble Effect").AddComponent<ParticleSystem>();
                 Child(go, "Foam Effect").AddComponent<ParticleSystem>();
-                go.AddComponent<global::Sponge>();
+                go.AddComponent<global::Sponge>().DragOnAwakeOn = true;
                 return go;
             }
 

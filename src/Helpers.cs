@@ -299,7 +299,7 @@ public static class Helpers
 		}
 	}
 
-	// A raycast mask that hits every layer except the given one.
+	// A raycast mask that masks out every layer except the given one: only that layer is hit.
 	public static int MaskEverythingExceptTheLayer(string layerName)
 	{
 		return MaskEverythingExceptTheLayer(LayerMask.NameToLayer(layerName));
@@ -307,7 +307,7 @@ public static class Helpers
 
 	public static int MaskEverythingExceptTheLayer(int layer)
 	{
-		return ~(1 << layer);
+		return 1 << layer;
 	}
 
 	// Sets one axis of the local euler angles and keeps the other two.

@@ -908,8 +908,7 @@ public class Pet : MonoBehaviour
 
         RayCastReturn ret = new RayCastReturn();
         RaycastHit hit;
-        // The ray only hits objects on the Frog layer, unless the helper builds its mask
-        // otherwise.
+        // The ray only hits objects on the Frog layer.
         ret.HasHit = Physics.Raycast(rcRayDir, rayDir, out hit, rayLenght, Helpers.MaskEverythingExceptTheLayer("Frog"));
         ret.Hit = hit;
 

@@ -129,8 +129,7 @@ public class Rattle : MonoBehaviour
             Ray ray = mainCamera.camera.ViewportPointToRay(new Vector2(Input.mousePosition.x / Screen.width,
                                                                     Input.mousePosition.y / Screen.height));
 
-            // The mask excludes the Toy layer, so this hit is any object but a toy and does not
-            // check that the rattle was touched.
+            // Only the Toy layer is hit, so the rattle was touched.
             if (Physics.Raycast(ray, out hit, float.PositiveInfinity, Helpers.MaskEverythingExceptTheLayer("Toy")))
             {
                 //! grab it on screen if physical
