@@ -89,7 +89,9 @@ namespace Host
                 Toy(Enums.ToyType.Teddy, "DoPlayWithTeddyCuddly"), Toy(Enums.ToyType.Bricks, "DoPlayWithBricksStack"),
                 Toy(Enums.ToyType.Ball, "DoPlayWithBallThrow"), Toy(Enums.ToyType.Console, "DoPlayGames")
             };
+            // The computer leaves by its Animator's "Remove" flag.
             toys.ComputerStuff = new ComputerStuff { ComputerPrefab = Prefab("Computer"), GamePadPrefab = Prefab("GamePad") };
+            toys.ComputerStuff.ComputerPrefab.AddComponent<Animator>();
             go.AddComponent<WishController>();                 // WishController.Instance
             go.AddComponent<CartoonFXController>();            // CartoonFXController.Instance
             go.AddComponent<ScreenshotTaker>();                // ScreenshotTaker.Instance

@@ -101,4 +101,16 @@ public class CareTests : IDisposable
         Assert.Equal(0f, new JSONObject(PlayerPrefs.GetString("Illness")).GetField("kind").n);
         Assert.True(Need("hygiene") > 90f);
     }
+
+    // The fun menu's toys: the frog plays with the pacifier (19001) and the fun rises while it plays; the close button
+    // ends the play.
+    [Fact]
+    public void PlayingWithAToyRaisesTheFun()
+    {
+        string output = PlayPastTheTutorial(0, 0, 100, 900, "wait 1", "tap Button_Fun", "wait 3", "tap Button_FunToys", "wait 3",
+            "look", "tap Button_Use", "wait 20", "tap ButtonClose", "wait 3");
+        Assert.Contains("ItemName: Item.Pacifier.Title", output);
+        Assert.True(Need("fun") > 20f, output);
+        Assert.Equal(0, PlayerPrefs.GetInt("IsPlayingToy"));
+    }
 }
