@@ -113,4 +113,12 @@ public class CareTests : IDisposable
         Assert.True(Need("fun") > 20f, output);
         Assert.Equal(0, PlayerPrefs.GetInt("IsPlayingToy"));
     }
+
+    // The need buttons' bars show the needs that NeedController holds (here the saved energy of 40 %).
+    [Fact]
+    public void TheNeedBarsShowTheNeeds()
+    {
+        string output = PlayPastTheTutorial(0, 0, 40, 150, "wait 3", "look");
+        Assert.Contains("bars: Button_Food: 50% | Button_Hygiene: 50% | Button_Fun: 0% | Button_Energie: 40%", output);
+    }
 }
