@@ -1,6 +1,8 @@
 // The game's controller prefabs: "Prefabs/GameController", "Prefabs/PlayerController", "Prefabs/FeedbackController"
 // and "Prefabs/Weathersystem", which LaunchController.Instantiate loads with Resources.Load.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -93,7 +95,10 @@ namespace Host
             toys.ComputerStuff = new ComputerStuff { ComputerPrefab = Prefab("Computer"), GamePadPrefab = Prefab("GamePad") };
             toys.ComputerStuff.ComputerPrefab.AddComponent<Animator>();
             go.AddComponent<WishController>();                 // WishController.Instance
-            go.AddComponent<CartoonFXController>();            // CartoonFXController.Instance
+            // CartoonFXController.Instance: a drunk potion shows its effect's prefab (a particle effect) instead of the medicine's.
+            go.AddComponent<CartoonFXController>().PotionEffects = ((PotionEffect[])Enum.GetValues(typeof(PotionEffect)))
+                .Where(effect => effect != PotionEffect.None)
+                .Select(effect => new FxPotionEffect { Description = effect.ToString(), EffectTyp = effect, FxPrefab = PotionFx("FxPotion" + effect) }).ToArray();
             go.AddComponent<ScreenshotTaker>();                // ScreenshotTaker.Instance
             // MG_GameOverHandler finds MiniGameController by the tag "MinigameController".
             var miniGames = Child(go, "MiniGameController");
@@ -156,6 +161,13 @@ namespace Host
         static GameObject s_coin;
         // A toy: its Animator plays with the frog's; when the play ends ToyController drops it by its Rigidbody and collider
         // (the pacifier is spat out from its ExplosionPoint, and its Pacifier script goes physical).
+        static GameObject PotionFx(string name)
+        {
+            var fx = Prefab(name);
+            fx.AddComponent<ParticleSystem>();
+            return fx;
+        }
+
         static Toy Toy(Enums.ToyType type, string animatorFlag)
         {
             var prefab = Prefab(type + "Toy");

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -120,5 +121,18 @@ public class CareTests : IDisposable
     {
         string output = PlayPastTheTutorial(0, 0, 40, 150, "wait 3", "look");
         Assert.Contains("bars: Button_Food: 50% | Button_Hygiene: 50% | Button_Fun: 0% | Button_Energie: 40%", output);
+    }
+
+    // A timed potion from the hygiene menu (24010: the XP boost, 2 karma, 30 minutes) is drunk; a second one while it is
+    // active opens Panel_OverridePotion, whose override button drinks it anyway.
+    [Fact]
+    public void ASecondPotionWhileOneIsActiveAsksToOverrideIt()
+    {
+        string[] drink = { "tap Button_Hygiene", "wait 3", "tap Button_HygienePotion", "wait 3", "tap 02", "wait 2", "tap Button_Buy" };
+        string output = PlayPastTheTutorial(0, 10, 100, 1200, new[] { "wait 1" }.Concat(drink).Concat(new[] { "wait 6" }).Concat(drink)
+            .Concat(new[] { "wait 4", "look", "tap Button_Override", "wait 4" }).ToArray());
+        Assert.Contains("Panel_OverridePotion(Clone)", output);
+        Assert.Equal(6, PlayerPrefs.GetInt("Gems"));
+        Assert.True(new JSONObject(PlayerPrefs.GetString("XpPotion")).GetField("XpPotionActive").b);
     }
 }
