@@ -1,57 +1,11 @@
-using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // The frog's care, played at the host's console from the main screen, past the tutorial.
-public class CareTests : IDisposable
+public class CareTests : PastTheTutorial
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "care-" + Guid.NewGuid().ToString("N"));
-
-    public CareTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
-        PlayerPrefs.Reload();
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
-        Directory.Delete(folder, true);
-    }
-
-    // A first start writes the save game; the test then marks the tutorial done (CheckPoint 10) and this version's change
-    // log seen, gives the player coins and karma ("Gems") and sets the saved energy. The next start plays the commands
-    // once the save game is loaded.
-    string PlayPastTheTutorial(int coins, int frames, params string[] commands) { return PlayPastTheTutorial(coins, 0, 50, frames, commands); }
-
-    string PlayPastTheTutorial(int coins, int karma, int energy, int frames, params string[] commands)
-    {
-        return PlayPastTheTutorial(() => { }, coins, karma, energy, frames, commands);
-    }
-
-    // The same, with more of the save game set by the test.
-    string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
-    {
-        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
-        PlayerPrefs.Reload();
-        save();
-        PlayerPrefs.SetInt("CheckPoint", 10);
-        PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
-        PlayerPrefs.SetInt("Coins", coins);
-        PlayerPrefs.SetInt("Gems", karma);
-        PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
-        PlayerPrefs.Save();
-        string output = HostProcess.Fast(folder, frames, commands);
-        Assert.DoesNotContain("[Exception]", output);
-        PlayerPrefs.Reload();
-        return output;
-    }
-
-    static float Need(string name) { return new JSONObject(PlayerPrefs.GetString("Needs")).GetField(name).n; }
-
     // Button_Food opens the food inventory on its first item, the fly (10001: 10 coins, hunger +20); Button_Buy buys it and
     // the frog eats it.
     [Fact]

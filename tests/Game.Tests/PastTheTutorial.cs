@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// A save game past the tutorial, and the host's next start played from the main screen at its console, with the test's
+// PlayerPrefs read back afterwards.
+public abstract class PastTheTutorial : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
+
+    protected PastTheTutorial()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
+        PlayerPrefs.Reload();
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
+        Directory.Delete(folder, true);
+    }
+
+    // A first start writes the save game; the test then marks the tutorial done (CheckPoint 10) and this version's change
+    // log seen, gives the player coins and karma ("Gems") and sets the saved energy. The next start plays the commands
+    // once the save game is loaded.
+    protected string PlayPastTheTutorial(int coins, int frames, params string[] commands) { return PlayPastTheTutorial(coins, 0, 50, frames, commands); }
+
+    protected string PlayPastTheTutorial(int coins, int karma, int energy, int frames, params string[] commands)
+    {
+        return PlayPastTheTutorial(() => { }, coins, karma, energy, frames, commands);
+    }
+
+    // The same, with more of the save game set by the test.
+    protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
+    {
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
+        PlayerPrefs.Reload();
+        save();
+        PlayerPrefs.SetInt("CheckPoint", 10);
+        PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
+        PlayerPrefs.SetInt("Coins", coins);
+        PlayerPrefs.SetInt("Gems", karma);
+        PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
+        PlayerPrefs.Save();
+        string output = HostProcess.Fast(folder, frames, commands);
+        Assert.DoesNotContain("[Exception]", output);
+        PlayerPrefs.Reload();
+        return output;
+    }
+
+    protected static float Need(string name) { return new JSONObject(PlayerPrefs.GetString("Needs")).GetField(name).n; }
+}
