@@ -66,6 +66,9 @@ namespace Host
             // SceneRewardsController.ReduceCoinBundle/ReduceKarma punch the top counters' icons when a reward arrives.
             gui.CoinImage.AddComponent<TweenTopButtons>();
             gui.KarmaImage.AddComponent<TweenTopButtons>();
+            // The evolution button counts down the frog's growth (EvolutionButton) and opens the skip panel.
+            WireAll(gui.PanelEvolutionButton.AddComponent<EvolutionButton>());
+            gui.PanelEvolutionButton.AddComponent<BoxCollider>();
             // Hidden until the code shows them: ShowCompleteGui and ShowTopInfoPanel give up while DarkBackground is
             // active; the buttons and tooltips are switched on by ShowAnchorTopButtons and SetTaskQuestToolTipp.
             foreach (GameObject hidden in new[] { gui.DarkBackground, gui.DarkOverlay.gameObject, gui.PanelTaskQuestButton,
