@@ -18,6 +18,8 @@ namespace Host
             var character = (GameObject)Resources.Load("CharacterController");
             GameObject frog = character.transform.Find("Frog").gameObject;
             FrogAnimator(frog.GetComponent<Animator>());
+            // The frog's avatar: its body is the hips bone, which FrogIk's IK pass moves to the body effector.
+            frog.GetComponent<Animator>().bodyBone = frog.transform.Find("hips_bone");
             LevelUpAnimations(character.GetComponent<AnimationController>(), frog.GetComponent<AnimationEventHandler>());
             foreach (string name in new[] { "Hedgehog_Pref", "Hedgehog_Goalkeeper_Pref" })
             {

@@ -213,7 +213,10 @@ namespace Host
                 effector.AddComponent<MeshRenderer>();
             }
             GameObject body = effectors.transform.Find("Body_Effector").gameObject;
-            body.transform.localPosition = new Vector3(0f, 0.35f, 0f);
+            // FrogIk.Awake instantiates them at the origin: the body effector starts at the frog's hips (the Frog at z -5.6
+            // on the ground at y 0.2, its hips 0.35 above), as it leads the IK pass's body from the first frame in the
+            // interaction mode that FrogIk.InitAwake sets.
+            body.transform.localPosition = new Vector3(0f, 0.55f, -5.6f);
             // FrogInputHandler.InitAwake reads the body effector's FrustumCollisionDetector; Pet rotates it by IKEffectorRotator.
             body.AddComponent<FrustumCollisionDetector>();
             body.AddComponent<IKEffectorRotator>();

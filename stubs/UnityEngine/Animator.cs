@@ -171,14 +171,30 @@ namespace UnityEngine
                 m_speed = value;
             }
         }
+        // Not an engine member: the humanoid avatar's body bone (its hips), which the IK pass places at bodyPosition and
+        // bodyRotation (the controller's IK Pass); null for an animator without one.
+        public Transform bodyBone;
+        Vector3 m_bodyRestPosition;
+        Quaternion m_bodyRestRotation;
+        bool m_hasBodyRest;
+
         public Vector3 bodyPosition
         {
-            get { return m_hasBodyPosition || transform == null ? m_bodyPosition : transform.position; }
+            get
+            {
+                if (m_hasBodyPosition || transform == null) return m_bodyPosition;
+                // Outside the IK pass: where the pose puts the body (the body bone's own place).
+                return m_hasBodyRest ? bodyBone.parent.TransformPoint(m_bodyRestPosition) : transform.position;
+            }
             set { m_bodyPosition = value; m_hasBodyPosition = true; }
         }
         public Quaternion bodyRotation
         {
-            get { return m_hasBodyRotation || transform == null ? m_bodyRotation : transform.rotation; }
+            get
+            {
+                if (m_hasBodyRotation || transform == null) return m_bodyRotation;
+                return m_hasBodyRest ? bodyBone.parent.rotation * m_bodyRestRotation : transform.rotation;
+            }
             set { m_bodyRotation = value; m_hasBodyRotation = true; }
         }
 
@@ -275,8 +291,31 @@ namespace UnityEngine
             {
                 if (!go.activeInHierarchy) continue;
                 foreach (var c in go.m_components.ToArray())
-                    if (c is Animator animator && animator.enabled && !animator.m_destroyed && animator.m_states.Count > 0) animator.Tick();
+                    if (c is Animator animator && animator.enabled && !animator.m_destroyed)
+                    {
+                        if (animator.m_states.Count > 0) animator.Tick();
+                        if (animator.bodyBone != null) animator.IkPass();
+                    }
             }
+        }
+
+        // The IK pass: the body bone starts from its pose (its own place under its parent, as no clip moves it), the
+        // scripts' OnAnimatorIK set bodyPosition/bodyRotation, and the body bone (with the bones under it) goes there.
+        void IkPass()
+        {
+            if (!m_hasBodyRest)
+            {
+                m_bodyRestPosition = bodyBone.localPosition;
+                m_bodyRestRotation = bodyBone.localRotation;
+                m_hasBodyRest = true;
+            }
+            bodyBone.localPosition = m_bodyRestPosition;
+            bodyBone.localRotation = m_bodyRestRotation;
+            m_hasBodyPosition = m_hasBodyRotation = false;
+            gameObject.SendMessage("OnAnimatorIK", 0, SendMessageOptions.DontRequireReceiver);
+            if (m_hasBodyPosition) bodyBone.position = m_bodyPosition;
+            if (m_hasBodyRotation) bodyBone.rotation = m_bodyRotation;
+            m_hasBodyPosition = m_hasBodyRotation = false;
         }
 
         void Tick()
