@@ -278,15 +278,20 @@ namespace Host
         static void FroggyJumpGui(GameObject go)
         {
             var gui = go.AddComponent<MiniGameFroggyJumpGuiController>();
-            // Away from the scene like the UI root, so that its buttons' colliders don't meet the jumping frog.
+            // Away from the scene like the UI root, so that its buttons' colliders don't meet the jumping frog; its own UI
+            // root, so that a press on its buttons reaches them as NGUI's OnPress.
             go.transform.localPosition = new Vector3(0f, -1000f, 0f);
+            go.AddComponent<UIRoot>();
             gui.PlayUi = Child(go, "PlayUi");
             gui.PanelTouchButtons = Child(gui.PlayUi, "PanelTouchButtons");
             // GuiElementsToHide: seven widgets faded by index; 0, 2 and 4 sit in buttons (the control switch, left, right)
             // whose own UIWidget and collider are switched through their parent.
+            // MiniGameFroggyJumpControlButtons tells them by name: a press on TouchButtonLeft/Right moves the frog (and ends
+            // the tutorial's first step), a click on ChangeControlButton switches to the tilt control (its second step).
             var switchButton = FroggyButton(gui.PlayUi, "ChangeControlButton");
-            var left = FroggyButton(gui.PanelTouchButtons, "ButtonLeft");
-            var right = FroggyButton(gui.PanelTouchButtons, "ButtonRight");
+            var left = FroggyButton(gui.PanelTouchButtons, "TouchButtonLeft");
+            var right = FroggyButton(gui.PanelTouchButtons, "TouchButtonRight");
+            foreach (var button in new[] { switchButton, left, right }) button.AddComponent<MiniGameFroggyJumpControlButtons>();
             gui.ChangeControlButton = switchButton;
             gui.ChangeControlAccelerometer = Child(gui.PlayUi, "ChangeControlAccelerometer");
             gui.GuiElementsToHide = new[]
