@@ -69,6 +69,7 @@ namespace Host
 
             GameObject frog = Child(root, "Frog");
             frog.tag = "Player";
+            frog.layer = LayerMask.NameToLayer("Frog");
             // The frog stands where the games send their things and look from: MG5_Manager's flies start at z -5.6, the
             // froggy jump's platforms lie at z -5.3, the rewards land near z -5.5, MenuCamera's poses are near z -8.
             frog.transform.localPosition = new Vector3(0f, 0f, -5.6f);
@@ -278,6 +279,11 @@ namespace Host
             var ground = platform.AddComponent<BoxCollider>();
             ground.size = new Vector3(20f, 1f, 20f);
             ground.center = new Vector3(0f, -0.5f, 0f);
+            // The ground is the stage's scenery (layer Stage), which the frog's own collider does not meet: the froggy jump
+            // lays its first platforms below the ground (MiniGameFroggyJumpController.platformStartHeight -0.55 under the
+            // frog standing at y 0), and a GameOver platform's trigger, not the ground, catches a frog that falls.
+            platform.layer = LayerMask.NameToLayer("Stage");
+            Physics.IgnoreLayerCollision(LayerMask.NameToLayer("Frog"), LayerMask.NameToLayer("Stage"));
 
             // CameraPathController's StageSettings point at the level's camera and character positions
             // ("Camera_pos_<direction>", "Character_pos_<need>"), so it lives with them.

@@ -213,6 +213,7 @@ namespace Host
             game.Fly = FroggyPickup<MiniGameFroggyJumpObjectFly>("FroggyJump_Fly");
             game.Wasp = FroggyPickup<MiniGameFroggyJumpObjectWasp>("FroggyJump_Wasp");
             game.SpecialCoin = FroggyPickup<MiniGameFroggyJumpObjectCoin>("FroggyJump_SpecialCoin");
+            FroggyCoinEffects(game.SpecialCoin.GetComponent<MiniGameFroggyJumpObjectCoin>());
             game.TeleportFX = Prefab("FroggyJump_TeleportFX");
             // MiniGameFroggyJumpGuiController.Instance: the game's own UI (play ui, control buttons, height meter); its Awake
             // subscribes to OnChangePlayState, which InitGame raises without a null check.
@@ -244,7 +245,7 @@ namespace Host
             platform.CloudBounceSounds = new[] { "" };
             platform.PlatformCoin = Child(go, "PlatformCoin");
             platform.PlatformCoin.AddComponent<SphereCollider>().isTrigger = true;
-            platform.PlatformCoin.AddComponent<MiniGameFroggyJumpObjectCoin>();
+            FroggyCoinEffects(platform.PlatformCoin.AddComponent<MiniGameFroggyJumpObjectCoin>());
             platform.PlatformCoin.SetActive(false);
             return go;
         }
@@ -255,6 +256,15 @@ namespace Host
             button.AddComponent<UIWidget>();
             button.AddComponent<BoxCollider>();
             return button;
+        }
+
+        // A coin's effects, switched on when the frog takes it (CoinHitEffect) or the coin magnet pulls it (CoinToFrogEffect).
+        static void FroggyCoinEffects(MiniGameFroggyJumpObjectCoin coin)
+        {
+            coin.CoinHitEffect = Child(coin.gameObject, "CoinHitEffect");
+            coin.CoinHitEffect.SetActive(false);
+            coin.CoinToFrogEffect = Child(coin.gameObject, "CoinToFrogEffect");
+            coin.CoinToFrogEffect.SetActive(false);
         }
 
         static GameObject FroggyWidget(GameObject parent, string name)
