@@ -234,7 +234,12 @@ namespace Host
                 GuiPanel("Panel_ScreenshotShare", true, typeof(PhotoPoseScreenShotGui));
                 GuiPanel("Panel_ScreenshotComposing", true, typeof(PhotoPoseGui));
                 GuiPanel("Panel_FacebookLogin", true, typeof(FacebookLoginGui));
-                GuiPanel("Panel_LevelUp", true, typeof(LevelUpGui));
+                // LevelUpGui adds a LevelUpItem tile to its Grid for each item the level unlocks.
+                var levelUpItem = Prefab("LevelUpItem");
+                WireDeep(levelUpItem.AddComponent<LevelUpItem>(), 0);
+                var levelUp = GuiPanel("Panel_LevelUp", true, typeof(LevelUpGui)).GetComponent<LevelUpGui>();
+                levelUp.LevelUpItem = levelUpItem;
+                levelUp.Grid.AddComponent<UIGrid>();   // repositioned once the tiles are in
                 // CompensationGui repositions its Grid (UIGrid).
                 GuiPanel("Panel_Compensation", true, typeof(CompensationGui)).GetComponent<CompensationGui>().Grid.AddComponent<UIGrid>();
                 GuiPanel("Panel_Promo", true);
