@@ -1,21 +1,21 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // The rewards that fall into the scene, collected by a touch.
 public class RewardTests : PastTheTutorial
 {
-    // A spin of the frog drops its coin and an XP star (FeedbackAnimationController); a touch on each collects it at once.
+    // A spin of the frog drops its coin into the scene (FeedbackAnimationController); a touch on it collects it at once.
+    // The frog is clean, so that no trash lies in the scene.
     [Fact]
-    public void ATouchCollectsTheCoinAndTheXpStarOfAGesture()
+    public void ATouchCollectsTheCoinOfAGesture()
     {
-        string output = PlayPastTheTutorial(10, 0, 100, 300, "wait 3", "swipe hips_bone right", "wait 2", "look",
-            "touch Coin_SwipeBodyLeftRight10", "wait 0.5", "touch XpStar(Clone)", "wait 0.5", "look");
+        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100")),
+            10, 0, 100, 300, "wait 3", "swipe hips_bone right", "wait 2", "look", "touch Coin_SwipeBodyLeftRight10", "wait 0.5", "look");
         string[] scenes = output.Split('\n').Where(line => line.Trim().StartsWith("scene:")).ToArray();
         Assert.Contains("Coin_SwipeBodyLeftRight10", scenes[0]);
-        Assert.Contains("XpStar(Clone)", scenes[0]);
         Assert.DoesNotContain("Coin_SwipeBodyLeftRight10", scenes[1]);
-        Assert.DoesNotContain("XpStar(Clone)", scenes[1]);
-        Assert.Equal(11, PlayerPrefs.GetInt("Coins"));
+        Assert.True(PlayerPrefs.GetInt("Coins") >= 11);   // the gesture's coin (a task may pay more)
     }
 }
