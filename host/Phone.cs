@@ -142,26 +142,9 @@ namespace Host
             GameObject item = Find(words[1]), target = Find(words[2]);
             if (item == null || target == null) return;
             // The finger goes to where the target is on the screen at each step (the camera may be moving).
-            Vector2 from = ScreenPoint(item), at = from;
-            s_steps.Enqueue(() =>
+            Vector2 from = ScreenPoint(item);
+            Stroke(item, from, MoveFrames, i => Vector2.Lerp(from, ScreenPoint(target), (float)i / MoveFrames), () =>
             {
-                if (IsUi(item)) UICamera.Press(item, true);
-                Input.BeginTouch(0, from);
-            });
-            for (int i = 1; i <= MoveFrames; i++)
-            {
-                float part = (float)i / MoveFrames;
-                s_steps.Enqueue(() =>
-                {
-                    Vector2 next = Vector2.Lerp(from, ScreenPoint(target), part);
-                    if (IsUi(item)) UICamera.Drag(item, next - at);
-                    Input.MoveTouch(0, next);
-                    at = next;
-                });
-            }
-            s_steps.Enqueue(() =>
-            {
-                Input.EndTouch(0);
                 if (IsUi(item)) UICamera.Release(item, target);
                 Say("drag " + item.name + " onto " + target.name);
             });
@@ -183,25 +166,38 @@ namespace Host
             if (go == null) return;
             // The finger crosses the object: it starts two steps before its screen point and passes over it.
             Vector2 step = direction * (Screen.width / 3f / 5), from = ScreenPoint(go) - step * 2f;
+            Stroke(go, from, 5, i => from + step * i, () =>
+            {
+                if (IsUi(go)) UICamera.Press(go, false);
+                Say("swipe " + go.name + " " + words[2]);
+            });
+        }
+
+        // A finger down on the object at a screen point, moved one position a frame (NGUI's OnDrag on a UI object too), and
+        // lifted; then the end of the gesture.
+        static void Stroke(GameObject go, Vector2 from, int moves, Func<int, Vector2> position, Action end)
+        {
+            Vector2 at = from;
             s_steps.Enqueue(() =>
             {
                 if (IsUi(go)) UICamera.Press(go, true);
                 Input.BeginTouch(0, from);
             });
-            for (int i = 1; i <= 5; i++)
+            for (int i = 1; i <= moves; i++)
             {
-                Vector2 at = from + step * i;
+                int move = i;
                 s_steps.Enqueue(() =>
                 {
-                    if (IsUi(go)) UICamera.Drag(go, step);
-                    Input.MoveTouch(0, at);
+                    Vector2 next = position(move);
+                    if (IsUi(go)) UICamera.Drag(go, next - at);
+                    Input.MoveTouch(0, next);
+                    at = next;
                 });
             }
             s_steps.Enqueue(() =>
             {
                 Input.EndTouch(0);
-                if (IsUi(go)) UICamera.Press(go, false);
-                Say("swipe " + go.name + " " + words[2]);
+                end();
             });
         }
 

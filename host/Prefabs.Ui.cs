@@ -258,12 +258,7 @@ namespace Host
             WireAll(toyGui);
             // They sit on the play panel, which shows while the frog plays with a toy.
             foreach (var (button, name) in new[] { (toyGui.ButtonClose, "Button_Close"), (toyGui.ButtonSkip, "Button_Skip"), (toyGui.ButtonOk, "Button_FinishOk") })
-            {
-                button.name = name;
-                button.transform.SetParent(toyGui.PanelToygamePlay.transform, false);
-                button.AddComponent<BoxCollider>();
-                button.AddComponent<ToyGameButtons>();
-            }
+                NamedButton<ToyGameButtons>(button, name, toyGui.PanelToygamePlay.transform);
             toyGui.PanelToygamePlay.SetActive(false);
             toyGui.PanelToygameFunIndicator.SetActive(false);
             // Watermark.Instance and UniversalUiTimer.Instance are read by LipSync's video recording.
@@ -306,14 +301,17 @@ namespace Host
             return root;
         }
 
-        // A button of MenuButtons, which tells the buttons apart by their names (the cases of its OnClick); GUIController's
-        // LockButtons switches its collider.
-        static void MenuButton(GameObject button, string name)
+        // A button of a script that tells its buttons apart by their names (MenuButtons, the pre-inventory and toy buttons:
+        // the cases of their OnClick), with the collider that GUIController's LockButtons switches; under the given parent.
+        static T NamedButton<T>(GameObject button, string name, Transform parent = null) where T : Component
         {
             button.name = name;
+            if (parent != null) button.transform.SetParent(parent, false);
             button.AddComponent<BoxCollider>();
-            button.AddComponent<MenuButtons>();
+            return button.AddComponent<T>();
         }
+
+        static void MenuButton(GameObject button, string name) { NamedButton<MenuButtons>(button, name); }
 
         // A need bar: the script's FillSprite is filled by the need's value.
         static void NeedBar<T>(GameObject panel) where T : MonoBehaviour
@@ -328,10 +326,7 @@ namespace Host
         // with its label.
         static void PreInventoryButton<T>(GameObject button, string name, Transform parent) where T : MonoBehaviour
         {
-            button.name = name;
-            button.transform.SetParent(parent, false);
-            button.AddComponent<BoxCollider>();
-            WireAll(button.AddComponent<T>());
+            WireAll(NamedButton<T>(button, name, parent));
             foreach (PreInventoryAnimation labelPanel in button.GetComponentsInChildren<PreInventoryAnimation>(true))
                 Child(labelPanel.gameObject, "Label").AddComponent<UILabel>();
             button.SetActive(false);
