@@ -1,0 +1,143 @@
+// The economy's parts of the prefabs: the top buttons that open the shops, the task quest and achievement panels
+// (MenuButtons, told apart by their names), the in-app shop's product lists (IABController's inspector lists) and the
+// shop's package tiles.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterEconomy()
+        {
+            var gui = ((GameObject)Resources.Load("Prefabs/UI Root v3.0")).transform.Find("Panel").GetComponent<GUIController>();
+            // The top panels are MenuButtons named after their cases (the tutorial switches their BoxColliders).
+            MenuButton(gui.PanelCoinButton, "Button_Coins");
+            MenuButton(gui.PanelKarmaButton, "Button_Karma");
+            MenuButton(gui.PanelTaskQuestButton, "Button_TaskQuest");
+            MenuButton(gui.PanelAchievementsButton, "Button_Achievements");
+            // MultimediaFeatureController.Instance: the task quest and achievement buttons close the media menu first; its
+            // buttons are the screenshot and video menu's.
+            var screenshotVideo = gui.transform.Find("ScreenshotVideo").GetComponent<ScreenshotVideoGUIController>();
+            var media = Child(gui.gameObject, "MultimediaFeature").AddComponent<MultimediaFeatureController>();
+            media.MediaLibraryButton = screenshotVideo.MediaLibraryButton;
+            media.VideoRecordButton = screenshotVideo.StartRecordButton;
+            RegisterIabProducts();
+            RegisterLevelUp();
+            RegisterAchievements(gui);
+        }
+
+        // An achievement reached: MessageAnimationController flies its icon (AchievementTweenAnimation) to the achievements
+        // button. Panel_Achievements (AchievementCategoryGui) shows a card per kind (AchievementCategoryPrefab, a tap opens
+        // its list) and a tile per achievement (AchievementPrefab, named by its ID), whose reward button pays the reward.
+        static void RegisterAchievements(GUIController gui)
+        {
+            var message = gui.transform.Find("Message").GetComponent<MessageAnimationController>();
+            message.AchievementTweenAnimationParent = Child(gui.gameObject, "AchievementTweenAnimationParent");
+            message.AchievementTweenAnimationPrefab = Prefab("AchievementTweenAnimation");
+            WireAll(message.AchievementTweenAnimationPrefab.AddComponent<AchievementTweenAnimation>());
+            message.AchievementTweenAnimationPrefab.GetComponent<AchievementTweenAnimation>().FollowingFx.SetActive(false);
+            Atlas(message.AchievementTweenAnimationPrefab);
+
+            var panel = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Achievements")).AddComponent<AchievementCategoryGui>();
+            panel.AchievementCategoryPrefab = Prefab("AchievementCategory").AddComponent<AchievementCategoryPrefab>();
+            WireAll(panel.AchievementCategoryPrefab);
+            panel.AchievementCategoryPrefab.gameObject.AddComponent<BoxCollider>();
+            panel.AchievementCategoryPrefab.NewPanel.SetActive(false);
+            panel.AchievementCategoryPrefab.CounterPanel.SetActive(false);
+            Atlas(panel.AchievementCategoryPrefab.gameObject);
+            var achievement = Prefab("Achievement").AddComponent<AchievementPrefab>();
+            WireAll(achievement);
+            ButtonIn(achievement.PanelGetRewardButton, achievement, "ActionGiveRewardAndUpdatePrefab", "Button_GetReward");
+            ButtonIn(achievement.PanelShareButton, achievement, "ActionShareAchievementOnFacebook", "Button_Share");
+            achievement.GetRewardFx.SetActive(false);
+            Atlas(achievement.gameObject);
+            panel.AchievementPrefab = achievement;
+            WireAll(panel);
+            BindActions(panel);
+        }
+
+        // A button under the given panel (shown with it) whose tap runs the script's action.
+        static void ButtonIn(GameObject parent, MonoBehaviour script, string action, string name)
+        {
+            var button = Child(parent, name);
+            button.AddComponent<BoxCollider>();
+            button.AddComponent<UIButton>().onClick.Add(new EventDelegate(script, action));
+        }
+
+        // RoadMapStar.ShowItems adds a RoadMapItem tile (the item's icon, its checkmark; a tap goes to the item in the
+        // inventory) to the star's grid for each item of its level.
+        static void RegisterLevelUp()
+        {
+            var item = Prefab("RoadMapItem");
+            var script = item.AddComponent<RoadMapItem>();
+            WireAll(script);
+            BindActions(script);
+            Atlas(item);
+            var roadMap = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Dashboard_V2")).GetComponent<DashBoard>().RoadMapPref.GetComponent<RoadMap>();
+            foreach (GameObject star in new[] { roadMap.RoadMapStarLeft, roadMap.RoadMapStarRight })
+            {
+                var roadMapStar = star.GetComponent<RoadMapStar>();
+                Object.DestroyImmediate(roadMapStar.RoadMapItem);
+                roadMapStar.RoadMapItem = item;
+            }
+        }
+
+        // The (blank) atlas that a prefab's sprites ask for their icons.
+        static void Atlas(GameObject go)
+        {
+            var atlas = Prefab(go.name + "Atlas").AddComponent<UIAtlas>();
+            foreach (UISprite sprite in go.GetComponentsInChildren<UISprite>(true)) sprite.atlas = atlas;
+        }
+
+        // IABController's products: the coin packs bought with karma (GemToCoinItems, the names CoinManagerGui knows; the
+        // description leads with the amount) and the store's products (DefaultIABItems: karma packs and the special packs
+        // that the shop and BonusBoostController name). IABShopGui adds a tile per product, named "0<Position>": a tap on
+        // it runs its IabPackageGui.ActionBuy.
+        static void RegisterIabProducts()
+        {
+            var iab = ((GameObject)Resources.Load("Prefabs/GameController")).GetComponent<IABController>();
+            iab.GemToCoinItems = new System.Collections.Generic.List<IABItem>
+            {
+                Product("hifrog.coinpack.small", Enums.IABCategory.Coinpack, "500 Coins", 1, 5),
+                Product("hifrog.coinpack.medium", Enums.IABCategory.Coinpack, "1200 Coins", 2, 10),
+                Product("hifrog.coinpack.big", Enums.IABCategory.Coinpack, "3000 Coins", 4, 20),
+            };
+            iab.DefaultIABItems = new System.Collections.Generic.List<IABItem>
+            {
+                Product("hifrog.diamondpack.small", Enums.IABCategory.Diamondpack, "10 Diamonds", 1, 0, 0.99f),
+                Product("hifrog.diamondpack.big", Enums.IABCategory.Diamondpack, "50 Diamonds", 2, 0, 3.99f),
+                Product("hifrog.special.freshman", Enums.IABCategory.Special, "Freshman", 1, 0, 1.99f, "non-consumable"),
+                Product("hifrog.special.minigames", Enums.IABCategory.Special, "Minigames", 2, 0, 2.99f, "non-consumable"),
+            };
+            var shop = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Shop")).GetComponent<IABShopGui>();
+            shop.CoinPackage = IabPackage("CoinPackage");
+            shop.CoinPromoPackage = IabPackage("CoinPromoPackage");
+            shop.GemPackage = IabPackage("GemPackage");
+            shop.GemPromoPackage = IabPackage("GemPromoPackage");
+            shop.SpecialPackage = IabPackage("SpecialPackage");
+            shop.SpecialFreshManPackage = IabPackage("SpecialFreshManPackage");
+            shop.DeactivatedSpecialPackage = Prefab("DeactivatedSpecialPackage");
+            WireAll(shop.DeactivatedSpecialPackage.AddComponent<IabPackageGui>());
+            shop.SpecialFreshManPackageDeactivated = Prefab("SpecialFreshManPackageDeactivated");
+            WireAll(shop.SpecialFreshManPackageDeactivated.AddComponent<IabPackageGui>());
+        }
+
+        static IABItem Product(string id, Enums.IABCategory category, string description, int position, int gemPrice, float price = 0f, string type = "consumable")
+        {
+            return new IABItem { ProductID = id, IabCategory = category, Title = id, Description = description, Price = price, Type = type,
+                Currency = "€", PackageIconName = "POS" + category, Position = position, GemPrice = gemPrice };
+        }
+
+        // A shop tile: its collider and button run ActionBuy; its sprites ask a (blank) atlas for the product's icon.
+        static GameObject IabPackage(string name)
+        {
+            var go = Prefab(name);
+            go.AddComponent<BoxCollider>();
+            var package = go.AddComponent<IabPackageGui>();
+            go.AddComponent<UIButton>().onClick.Add(new EventDelegate(package, "ActionBuy"));
+            WireAll(package);
+            Atlas(go);
+            return go;
+        }
+    }
+}
