@@ -30,10 +30,10 @@ public class PhoneTests : IDisposable
             : line.StartsWith("Host: t=20s") ? new[] { "look" } : null);
         Assert.DoesNotContain("[Exception]", second);
         Assert.Contains("Panel_ChangeLog(Clone)", Seen(second, "s look", "panels:"));
-        Assert.DoesNotContain("PanelCoinButton", Seen(second, "s look", "buttons:"));
+        Assert.DoesNotContain("Button_Coins", Seen(second, "s look", "buttons:"));
         Assert.Contains("tap Button_Close\n", second.Replace("\r", ""));
         Assert.DoesNotContain("Panel_ChangeLog", Seen(second, "tap Button_Close", "panels:"));
-        Assert.Contains("PanelCoinButton", Seen(second, "tap Button_Close", "buttons:"));
+        Assert.Contains("Button_Coins", Seen(second, "tap Button_Close", "buttons:"));
 
         string third = HostProcess.Fast(folder, 330, "wait 1", "look");
         Assert.DoesNotContain("Panel_ChangeLog", Seen(third, "s look", "panels:"));

@@ -1,0 +1,78 @@
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The shops, levels, evolution, achievements and quests, played at the host's console from the main screen, past the tutorial.
+public class EconomyTests : PastTheTutorial
+{
+    // Without the karma for the energy potion (2 karma), Panel_NotEnoughKarma's shop button opens the karma shop; a karma pack
+    // is bought through IABController and the billing stand-in, which answers unpaid, and Panel_IABFeedback says so.
+    [Fact]
+    public void WithoutKarmaTheKarmaShopOpensAndItsPurchaseIsUnpaid()
+    {
+        string output = PlayPastTheTutorial(0, 0, 50, 450, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyPotion", "wait 3",
+            "tap Button_GoToShop", "wait 3", "look", "tap 01", "wait 3", "look");
+        Assert.Contains("LabelCategoryTitle: InAppShop.Diamondpack", output);
+        Assert.Contains("Panel_IABFeedback(Clone)", output);
+        Assert.Contains("TitleLabel: In App Feedback Error Title", output);
+        Assert.Equal(0, PlayerPrefs.GetInt("Gems"));
+    }
+
+    // The coin button opens the shop's coin packs, which are bought with karma: the first (500 coins for 5 karma).
+    [Fact]
+    public void ACoinPackIsBoughtWithKarma()
+    {
+        PlayPastTheTutorial(0, 10, 50, 250, "wait 1", "tap Button_Coins", "wait 2", "tap 01", "wait 2");
+        Assert.Equal(500, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(5, PlayerPrefs.GetInt("Gems"));
+    }
+
+    // The full energy drops an XP star (NeedController: 5 XP for a full need); a touch on it fills the last XP of level 1: the road map and the level-up screen open, and its close button
+    // places the level's reward (Levels.xml: 50 coins, 1 karma) in the scene, where a touch collects it (the bag's coins
+    // fly to the counter after their timeout).
+    [Fact]
+    public void TheLevelUpScreenPaysTheLevelsReward()
+    {
+        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 1); PlayerPrefs.SetInt("CurrentXp", 49); }, 100, 0, 100, 920,
+            "wait 2", "touch XpStar(Clone)", "wait 14", "look", "tap Button_Close", "wait 5", "touch CoinBag(Clone)", "touch KarmaHeart(Clone)", "wait 9");
+        Assert.Contains("Panel_LevelUp(Clone)", output);
+        Assert.Equal(2, PlayerPrefs.GetInt("FrogLevel"));
+        Assert.Equal(150, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Gems"));
+    }
+
+    // A frog growing into a Knirps (its evolution timer running) shows the evolution button; its panel skips the wait for
+    // 2 karma (Levels.xml) and the frog grows at once.
+    [Fact]
+    public void TheEvolutionIsSkippedForKarma()
+    {
+        PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 2); PlayerPrefs.SetString("FrogEvolution", "{\"InEvolution\":true,\"Start\":" + Helpers.UnixTimestampFromDateTime(System.DateTime.Now) + ",\"State\":2}"); },
+            0, 5, 50, 450, "wait 1", "tap Button_Food", "wait 2", "key back", "wait 3", "tap PanelEvolutionButton", "wait 3", "tap Button_Skip", "wait 4");
+        Assert.Equal(3, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal((int)Evolution.Knirbs, PlayerPrefs.GetInt("EvolutionState"));
+    }
+
+    // A frog of level 1 has reached its first achievement (100000); the achievements panel's FrogLife card lists it and its
+    // reward button pays it out.
+    [Fact]
+    public void AnAchievementsRewardIsCollected()
+    {
+        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 1); PlayerPrefs.SetInt("ShowAchievementButton", 1); }, 0, 0, 50, 400,
+            "wait 1", "tap Button_Food", "wait 2", "key back", "wait 3", "tap Button_Achievements", "wait 2", "tap AchievementCategory(Clone)", "wait 1",
+            "tap Button_GetReward", "wait 2");
+        Assert.Contains("tap Button_GetReward\n", output.Replace("\r", ""));
+        Assert.Matches("\"id\":100000,\"achieved\":true,\"received\":true", PlayerPrefs.GetString("Achievements"));
+    }
+
+    // With the tutorial quest's tickle done, feeding the fly solves its last task; the quest button then opens the quest's end
+    // panel, whose button pays the quest and loads the next one (quest 0 -> 1).
+    [Fact]
+    public void AQuestMovesOnWhenItsTasksAreDone()
+    {
+        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("SavedQuest", Regex.Replace(PlayerPrefs.GetString("SavedQuest"), "\"id\":1002,\"is_done\":false", "\"id\":1002,\"is_done\":true")),
+            100, 0, 50, 450, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 3", "look",
+            "tap Button_CloseQuestEnd", "wait 3");
+        Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
+        Assert.Equal(1, PlayerPrefs.GetInt("Quest"));
+    }
+}
