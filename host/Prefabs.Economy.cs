@@ -24,6 +24,42 @@ namespace Host
             RegisterIabProducts();
             RegisterLevelUp();
             RegisterAchievements(gui);
+            RegisterTimebreaker(gui);
+        }
+
+        // The timebreaker (the frog out of energy): SleepController plays the tired frog's yawn (AnimationController's
+        // behaviour animation settings for Sleepy, inspector data, with the length of its clip); TimebreakerUI's skip buttons
+        // (by karma, by video) and its wake-up button run its actions; they and its energy bar show with its screen.
+        static void RegisterTimebreaker(GUIController gui)
+        {
+            var controller = ((GameObject)Resources.Load("CharacterController")).GetComponent<AnimationController>();
+            controller.BehaviourAnimations.Add(new AnimationSettings
+            {
+                Description = "Sleepy",
+                AnimationType = Enums.AnimationType.Sleepy,
+                AnimationCategory = Enums.AnimationCategory.Special,
+                AnimationClip = new AnimationClip { length = 3f, frameRate = 30f },
+                AnimationLength = 3f,
+                MyAnimatorStateInfo = new System.Collections.Generic.List<MyAnimatorStateInfo> { new MyAnimatorStateInfo(0, "Base Layer", "Frog_sleepy") }
+            });
+            var ui = gui.transform.Find("Timebreaker").GetComponent<TimebreakerUI>();
+            var screen = ui.transform.Find("timebreakerUI").gameObject;
+            foreach (var (name, action) in new[] { ("timebreakerKarmaSkipButton", "ActionSkipWithDiamond"), ("timebreakerVideoSkipButton", "ActionSkipWithVideo") })
+            {
+                var button = ui.transform.Find(name).gameObject;
+                button.transform.SetParent(screen.transform, false);
+                button.AddComponent<BoxCollider>();
+                button.AddComponent<UIButton>().onClick.Add(new EventDelegate(ui, action));
+            }
+            foreach (string name in new[] { "timebreakerFillAmount", "timebreakerAmountLabel" })
+                ui.transform.Find(name).SetParent(screen.transform, false);
+            ButtonIn(screen, ui, "ActionWakeUp", "Button_WakeUp");
+            screen.SetActive(false);
+            // A need filled up (the energy by the skip) shows its need bar's rising label (FullNeedsAnimationTween).
+            var energy = gui.GetComponentInChildren<FillSpriteIndicatorEnergy>(true);
+            Object.DestroyImmediate(energy.EnergyFullAnimation);
+            energy.EnergyFullAnimation = Prefab("EnergyFullAnimation");
+            WireAll(energy.EnergyFullAnimation.AddComponent<FullNeedsAnimationTween>());
         }
 
         // An achievement reached: MessageAnimationController flies its icon (AchievementTweenAnimation) to the achievements

@@ -75,4 +75,16 @@ public class EconomyTests : PastTheTutorial
         Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
         Assert.Equal(1, PlayerPrefs.GetInt("Quest"));
     }
+
+    // A frog out of energy is in the timebreaker; sent to sleep in its shelter, the timebreaker's screen offers the skip by
+    // karma (3 karma for the energy it lacks), which fills the energy and ends the timebreaker.
+    [Fact]
+    public void TheTimebreakerIsSkippedForKarma()
+    {
+        PlayPastTheTutorial(0, 5, 0, 500, "wait 4", "tap Button_Energie", "wait 2", "tap Button_EnergyShelter", "wait 3", "tap Button_Use", "wait 4",
+            "tap timebreakerKarmaSkipButton", "wait 3");
+        Assert.Equal(2, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(100f, Need("energy"));
+        Assert.Contains("\"Timebreak\":false", PlayerPrefs.GetString("Timebreaker"));
+    }
 }
