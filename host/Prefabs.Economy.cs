@@ -40,6 +40,7 @@ namespace Host
                 AnimationCategory = Enums.AnimationCategory.Special,
                 AnimationClip = new AnimationClip { length = 3f, frameRate = 30f },
                 AnimationLength = 3f,
+                StartBoolName = "StartSleepy",
                 MyAnimatorStateInfo = new System.Collections.Generic.List<MyAnimatorStateInfo> { new MyAnimatorStateInfo(0, "Base Layer", "Frog_sleepy") }
             });
             var ui = gui.transform.Find("Timebreaker").GetComponent<TimebreakerUI>();

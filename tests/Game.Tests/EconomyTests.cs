@@ -77,7 +77,7 @@ public class EconomyTests : PastTheTutorial
     }
 
     // A frog out of energy is in the timebreaker; sent to sleep in its shelter, the timebreaker's screen offers the skip by
-    // karma (3 karma for the energy it lacks), which fills the energy and ends the timebreaker.
+    // karma (3 karma), which fills the energy and ends the timebreaker.
     [Fact]
     public void TheTimebreakerIsSkippedForKarma()
     {
@@ -86,5 +86,19 @@ public class EconomyTests : PastTheTutorial
         Assert.Equal(2, PlayerPrefs.GetInt("Gems"));
         Assert.Equal(100f, Need("energy"));
         Assert.Contains("\"Timebreak\":false", PlayerPrefs.GetString("Timebreaker"));
+    }
+
+    // With hunger and hygiene full, the fun that a spin of the frog pays (its fun ball) fills the third need: the bonus boost
+    // starts (BonusBoostController), and once the screen is free it is active, which the save game keeps.
+    [Fact]
+    public void FillingTheNeedsStartsTheBonusBoost()
+    {
+        PlayPastTheTutorial(() =>
+        {
+            PlayerPrefs.SetInt("FrogLevel", 3);
+            PlayerPrefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(PlayerPrefs.GetString("Needs"),
+                "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
+        }, 0, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 14");
+        Assert.Contains("\"actualBonusBoostMode\":3", PlayerPrefs.GetString("BonusBoostMode"));
     }
 }
