@@ -25,6 +25,9 @@ namespace Host
             RegisterLevelUp();
             RegisterAchievements(gui);
             RegisterTimebreaker(gui);
+            // BonusBoostModeMiniGameCharge.Instance: the boost's charge mini game (the Debug build's cheat panel starts its
+            // intro, which waits for the camera to be handed to its animator).
+            Child(gui.gameObject, "BonusBoostModeMiniGameCharge").AddComponent<BonusBoostModeMiniGameCharge>();
         }
 
         // The timebreaker (the frog out of energy): SleepController plays the tired frog's yawn (AnimationController's
