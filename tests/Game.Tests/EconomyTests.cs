@@ -18,6 +18,17 @@ public class EconomyTests : PastTheTutorial
         Assert.Equal(0, PlayerPrefs.GetInt("Gems"));
     }
 
+    // The dragonfly (10003) is locked until level 5; its unlock button unlocks it early for its unlock value (3 karma), and the
+    // frog eats it: the item is saved unlocked.
+    [Fact]
+    public void TheUnlockButtonUnlocksALockedItemForKarma()
+    {
+        PlayPastTheTutorial(100, 5, 50, 400, "wait 1", "tap Button_Food", "wait 3", "tap 03", "wait 2", "tap Button_Unlock", "wait 4");
+        Assert.Equal(2, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
+        Assert.Contains("{\"id\":10003,\"amount\":1,\"locked\":false", PlayerPrefs.GetString("Items"));
+    }
+
     // The coin button opens the shop's coin packs, which are bought with karma: the first (500 coins for 5 karma).
     [Fact]
     public void ACoinPackIsBoughtWithKarma()
