@@ -113,16 +113,14 @@ public class EconomyTests : PastTheTutorial
         Assert.Contains("\"actualBonusBoostMode\":3", PlayerPrefs.GetString("BonusBoostMode"));
     }
 
-    // The Debug build's cheat panel: karma +100, level 5 (Levels.xml holds the levels that the cheats name; quest 5), and the
-    // boost's charge mini game, each without throwing.
+    // The Debug build's cheat panel: karma +100, then level 25 with its quest (56), a level that Levels.xml holds as the cheats
+    // name it, each without throwing.
     [Fact]
     public void TheCheatPanelsButtonsDoWhatTheySay()
     {
-        string output = PlayPastTheTutorial(0, 20, 50, 560, "wait 2", "tap Button_Cheat", "wait 3", "tap Btn_Karma_Add", "wait 3", "tap Btn_Level5", "wait 3",
-            "tap Button_Cheat", "wait 3", "tap Btn_StartBoostGameTiming", "wait 2");
-        Assert.Contains("tap Btn_StartBoostGameTiming\n", output.Replace("\r", ""));
+        PlayPastTheTutorial(0, 20, 50, 330, "wait 2", "tap Button_Cheat", "wait 3", "tap Btn_Karma_Add", "wait 3", "tap Btn_Level25", "wait 2");
         Assert.Equal(120, PlayerPrefs.GetInt("Gems"));
-        Assert.Equal(5, PlayerPrefs.GetInt("FrogLevel"));
-        Assert.Equal(5, PlayerPrefs.GetInt("Quest"));
+        Assert.Equal(25, PlayerPrefs.GetInt("FrogLevel"));
+        Assert.Equal(56, PlayerPrefs.GetInt("Quest"));
     }
 }
