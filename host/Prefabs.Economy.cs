@@ -1,6 +1,7 @@
 // The economy's parts of the prefabs: the top buttons that open the shops, the task quest and achievement panels
 // (MenuButtons, told apart by their names), the in-app shop's product lists (IABController's inspector lists) and the
-// shop's package tiles.
+// shop's package tiles, the road map's item tiles of the level-up, the achievement message and panel, the timebreaker's
+// screen, and the boost's charge mini game.
 using UnityEngine;
 
 namespace Host

@@ -28,7 +28,7 @@ namespace Host
                 Resources.Register("Prefabs/BadBonusBubble", BoostBubble("BadBonusBubble"));
                 // DailyBonusController.GiveDailyBonus instantiates the wheel.
                 Resources.Register("Prefabs/WheelOfFortune", WheelOfFortune());
-                // RoadMapStar.ShowFeaturedItem adds the level's featured item when there is one (levels 0..4 of Levels.xml).
+                // RoadMapStar.ShowFeaturedItem adds the level's featured item when there is one (levels 0..4).
                 for (int level = 0; level <= 4; level++)
                     Resources.Register("Prefabs/RoadMap/FeaturedItemLevel" + level, Prefab("FeaturedItemLevel" + level));
                 // MyDragDropItem loads the sponge of the sponge item (11001 in Items.xml) and instantiates it on the first press.
