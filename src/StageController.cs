@@ -13,7 +13,7 @@ public class StageController : MonoBehaviour, ISaveController {
 	public delegate void OnStageChangedHandler(Stage stage);
 	public static event OnStageChangedHandler OnStageChanged;
 
-	private const int MaxStages = 3;
+	private const int MaxStages = 4;
 
 	public static StageController Instance;
 
@@ -66,7 +66,7 @@ public class StageController : MonoBehaviour, ISaveController {
 
 	private IEnumerator InitStage()
 	{
-		// Every start or re-init begins at stage 0 in Static mode, whatever stage was saved.
+		// Every start or re-init begins at stage 0 in Static mode; LoadValues then turns to the saved stage.
 		actualStage = Stages[0];
 		actualStageMode = StageMode.Static;
 		environment = GameObject.FindGameObjectWithTag("Environment");
@@ -322,8 +322,8 @@ public class StageController : MonoBehaviour, ISaveController {
 		
 		yield return new WaitForSeconds(0.1f);		
 		// Recovers the stage before the switch because actualStage was already updated. Example:
-		// current 2 after direction 1 gives 1. C# % keeps the sign, so 0 - 1 gives -1.
-		var realCurrentStageId = ((GetActualStageIndex() - direction) % MaxStages);
+		// current 2 after direction 1 gives 1, current 0 after direction 1 gives 3.
+		var realCurrentStageId = ((GetActualStageIndex() - direction) % MaxStages + MaxStages) % MaxStages;
 		var nextStageId = GetActualStageIndex();
 		
 		var currentStageCustomizationSlots = EnvironmentCustomizationController.Instance.GetStageCustomizationSlotsForStageId(realCurrentStageId);
@@ -473,6 +473,8 @@ public class StageController : MonoBehaviour, ISaveController {
 			ReadXmlValues();
 		}
 		WaterfallHills.Instance.DeactivateInvisibleEnvironmentSlots();
+		JSONObject saved = new JSONObject(PlayerPrefs.GetString("Stage", "{}"));
+		if (saved.HasField("currentStage")) SetStageInstantly((int)saved.GetField("currentStage").n);
 	}
 
 	public void SerializeValues(ref JSONObject json)

@@ -1,0 +1,77 @@
+// The world's parts of the UI root and the panels (the stage, the weather, customisation, free credits, events,
+// promotions): what the engine's prefab files hold beside what Prefabs.Ui.cs and Prefabs.LoadedByName.cs build.
+using System;
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterWorld()
+        {
+            var root = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
+            var gui = root.GetComponentInChildren<GUIController>(true);
+            var menu = root.GetComponentInChildren<MenuAnimationHandler>(true);
+            // The top buttons that MenuButtons tells apart by their names: the dashboard (the road map and the weather),
+            // free credits and the promotion.
+            MenuButton(menu.PanelDashboard, "Button_Stage");
+            MenuButton(gui.FreeCreditsButton, "Button_FreeCredits");
+            MenuButton(gui.PanelPromoButton, "Button_Promo");
+            // The dashboard's weather view: the protection the weather asks for, and the way to switch on the GPS.
+            var dashboard = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Dashboard_V2")).GetComponent<DashBoard>();
+            dashboard.WeatherPref = Prefab("WeatherPref");
+            var weather = dashboard.WeatherPref.AddComponent<DashboardWeatherGui>();
+            WireAll(weather);
+            BindActions(weather);
+            // The view anchors its panel to the dashboard's widget that holds it.
+            dashboard.Panels.AddComponent<UIWidget>();
+            // The frog's customisation bubbles: each grows out of its part of the frog, and its button opens that category.
+            var customization = root.GetComponentInChildren<CustomizationGuiController>(true);
+            FrogBubble(customization.EyeColor, "EyeColor", ItemCategory.CustomizeEyeColor, ItemCategory.EventEyeColor);
+            FrogBubble(customization.BodyColor, "BodyColor", ItemCategory.CustomizeColor, ItemCategory.EventBodyColor);
+            FrogBubble(customization.Clothes, "Clothes", ItemCategory.CustomizeSuits, ItemCategory.EventSuit);
+            FrogBubble(customization.Hat, "Hat", ItemCategory.Hat, ItemCategory.EventHat);
+            FrogBubble(customization.Glasses, "Glasses", ItemCategory.Glasses, ItemCategory.EventGlasses);
+            // The clothes of Items.xml in the item bundle, which ItemController hangs into the frog's slots.
+            foreach (string cloth in new[] { "Pref_StrawHat", "Pref_WoolCap", "Pref_SkiGoggles", "Pref_RainCoat_Spine", "Pref_RainCoat_Hip" })
+                Resources.Register(cloth, Prefab(cloth));
+            // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
+            var stageGui = root.GetComponentInChildren<StageGuiController>(true);
+            StageButton(stageGui.StageExchangeButtonLeft, -1);
+            StageButton(stageGui.StageExchangeButtonRight, 1);
+            // The compass above them shows the way the stage faces.
+            stageGui.StageDirectionGui.AddComponent<UIWidget>();
+            stageGui.StageDirectionGui.AddComponent<StageDirectionGui>().CompassNeedle = Child(stageGui.StageDirectionGui, "CompassNeedle").transform;
+            stageGui.StageDirectionGui.SetActive(false);
+            // The world turned to another stage, as the player sees it.
+            StageController.OnStageChanged += stage => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s stage " + stage.StageID + " (" + stage.Direction + ")");
+        }
+
+        // A customisation bubble of the frog (hidden until the customisation menu shows it): its button Button_CustomizationFrog<part>,
+        // the line to the frog and the target sprite at the frog's part.
+        static void FrogBubble(GameObject go, string part, ItemCategory category, ItemCategory eventCategory)
+        {
+            go.SetActive(false);
+            go.AddComponent<LineRenderer>();
+            var bubble = go.AddComponent<CustomizationFrogInventoryBubble>();
+            bubble.Category = category;
+            bubble.EventCategory = eventCategory;
+            bubble.Button = Child(go, "Button_CustomizationFrog" + part);
+            bubble.Button.AddComponent<BoxCollider>();
+            bubble.Button.AddComponent<CustomizationButtons>();
+            bubble.Button.AddComponent<TweenBubbles>();
+            bubble.Background = Child(bubble.Button, "Background").AddComponent<UISprite>();
+            bubble.Target = Child(go, "Target");
+        }
+
+        // A stage exchange button; each tap shows its effect at the finger.
+        static void StageButton(GameObject button, int direction)
+        {
+            button.AddComponent<BoxCollider>();
+            var stage = button.AddComponent<StageButtons>();
+            stage.Direction = direction;
+            stage.StageTapFx = Prefab("StageTapFx");
+            stage.StageTapFx.AddComponent<ParticleSystem>();
+        }
+    }
+}
