@@ -32,6 +32,19 @@ namespace Host
             FrogBubble(customization.Clothes, "Clothes", ItemCategory.CustomizeSuits, ItemCategory.EventSuit);
             FrogBubble(customization.Hat, "Hat", ItemCategory.Hat, ItemCategory.EventHat);
             FrogBubble(customization.Glasses, "Glasses", ItemCategory.Glasses, ItemCategory.EventGlasses);
+            // The illness challenge's countdown (WeatherClothProtectionTimerGUI): on the customisation button while the menu is
+            // closed (from where the illness icon flies to the hygiene button when it is lost), and on the frog's button
+            // while the customisation pre-inventory is open.
+            ClothProtectionTimer(menu.PanelCustomization, false).SpawnIllnessToHygieneAnimation = true;
+            ClothProtectionTimer(menu.ButtonCustomizationFrog, true);
+            // The weather notification: a panel shown for a few seconds when the weather turns.
+            var notification = gui.WeatherNotificationInstance;
+            notification.NotificationPanel = Child(notification.gameObject, "WeatherNotification");
+            notification.NotificationPanel.AddComponent<UIPanel>();
+            notification.NotificationPanel.SetActive(false);
+            // The weather the frog lives in, as the player sees it.
+            WeatherSystem.OnWeatherChanged += (weather, instant) => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s weather "
+                + weather.CurrentWeather.Condition + ", " + weather.CurrentWeather.Temperature + " °C");
             // The clothes of Items.xml in the item bundle, which ItemController hangs into the frog's slots.
             foreach (string cloth in new[] { "Pref_StrawHat", "Pref_WoolCap", "Pref_SkiGoggles", "Pref_RainCoat_Spine", "Pref_RainCoat_Hip" })
                 Resources.Register(cloth, Prefab(cloth));
@@ -62,6 +75,17 @@ namespace Host
             bubble.Button.AddComponent<TweenBubbles>();
             bubble.Background = Child(bubble.Button, "Background").AddComponent<UISprite>();
             bubble.Target = Child(go, "Target");
+        }
+
+        static WeatherClothProtectionTimerGUI ClothProtectionTimer(GameObject button, bool preInventory)
+        {
+            var timer = button.AddComponent<WeatherClothProtectionTimerGUI>();
+            timer.FlagIsConnectedToPreInventory = preInventory;
+            timer.Indicator = Child(button, "WeatherTimer");
+            timer.TimeLabel = Child(timer.Indicator, "TimeLabel").AddComponent<UILabel>();
+            timer.ProtectedIndicator = Child(button, "ProtectedIndicator");
+            timer.NotProtectedIndicator = Child(button, "NotProtectedIndicator");
+            return timer;
         }
 
         // A stage exchange button; each tap shows its effect at the finger.

@@ -1,0 +1,41 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The frog's world, played at the host's console from the main screen, past the tutorial: the stages, the weather,
+// customisation, free credits, events, promotions.
+public class WorldTests : PastTheTutorial
+{
+    // A double tap on a stage exchange button turns the world to the next stage; the saved stage (3, the east) is where the
+    // game starts, and the right button turns it on to the south.
+    [Fact]
+    public void ADoubleTapTurnsTheWorldFromTheSavedStage()
+    {
+        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("Stage", "{\"currentStage\":3}"), 0, 0, 50, 200,
+            "wait 2", "tap StageExchangeButtonRight", "tap StageExchangeButtonRight", "wait 2");
+        Assert.Contains("stage 3 (East)", output);
+        Assert.Equal(0f, new JSONObject(PlayerPrefs.GetString("Stage")).GetField("currentStage").n);
+    }
+
+    // The dashboard's weather view asks for the GPS; switched on, the forecast for the frog's place is fetched, kept and
+    // becomes the weather.
+    [Fact]
+    public void SwitchingOnTheGpsInTheDashboardBringsTheForecast()
+    {
+        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 2", "tap Button_OpenWeather", "wait 1",
+            "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2");
+        Assert.Equal(1, PlayerPrefs.GetInt("LocationService"));
+        Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("CachedWeather"));
+        Assert.Contains("s weather CONDITION_", output.Substring(output.LastIndexOf("tap Button_Enable")));
+    }
+
+    // The frog's hat bubble opens the hats; the wool cap (12003: 40 coins, against the cold) is bought and worn.
+    [Fact]
+    public void TheFrogWearsTheHatBoughtInItsCustomisation()
+    {
+        PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Customization", "wait 2", "tap Button_CustomizationFrog", "wait 3",
+            "tap Button_CustomizationFrogHat", "wait 2", "tap 02", "wait 2", "tap Button_Buy", "wait 3");
+        Assert.Equal(60, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(12003f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("hat_id").n);
+    }
+}
