@@ -48,6 +48,29 @@ namespace Host
             // The clothes of Items.xml in the item bundle, which ItemController hangs into the frog's slots.
             foreach (string cloth in new[] { "Pref_StrawHat", "Pref_WoolCap", "Pref_SkiGoggles", "Pref_RainCoat_Spine", "Pref_RainCoat_Hip" })
                 Resources.Register(cloth, Prefab(cloth));
+            // The surroundings' bubbles, one for each size at each universal slot of the stage: their buttons
+            // (Button_CustomizationLevelMiddle/Big, named by the bubble) open that size's items for the slot.
+            var levelBubble = Prefab("CustomizationLevelBubble");
+            levelBubble.AddComponent<LineRenderer>();
+            var bubble = levelBubble.AddComponent<CustomizationLevelPrefabBubble>();
+            bubble.Button = Child(levelBubble, "Button_CustomizationLevel");
+            bubble.Button.AddComponent<BoxCollider>();
+            bubble.Button.AddComponent<CustomizationButtons>();
+            bubble.Button.AddComponent<TweenBubbles>();
+            bubble.IconSprite = Child(bubble.Button, "Icon").AddComponent<UISprite>();
+            // Its "new" badge (NewIndicator) is told the bubble's category.
+            var badge = Child(bubble.Button, "NewIndicator").AddComponent<NewIndicator>();
+            badge.CurrentCategories = new ItemCategory[0];
+            badge.ChildObjects = new[] { Child(badge.gameObject, "New").transform };
+            bubble.Target = Child(levelBubble, "Target");
+            customization.BubblePrefab = levelBubble;
+            // The scenery of the surroundings' items (Items.xml) in the environment bundle, which their slot puts up.
+            foreach (string scenery in new[] { "Mushroom_Pref", "Tree_Pref" })
+                Resources.Register(scenery, Prefab(scenery));
+            // The effects at a slot that takes a middle or big item.
+            var environment = ((GameObject)Resources.Load("Prefabs/GameController")).GetComponent<EnvironmentCustomizationController>();
+            environment.CustomizeSlotMiddleFx = Prefab("CustomizeSlotMiddleFx");
+            environment.CustomizeSlotBigFx = Prefab("CustomizeSlotBigFx");
             // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
             var stageGui = root.GetComponentInChildren<StageGuiController>(true);
             StageButton(stageGui.StageExchangeButtonLeft, -1);

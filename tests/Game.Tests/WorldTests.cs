@@ -38,4 +38,19 @@ public class WorldTests : PastTheTutorial
         Assert.Equal(60, PlayerPrefs.GetInt("Coins"));
         Assert.Equal(12003f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("hat_id").n);
     }
+
+    // From level 2 (its achievement's reward taken) the surroundings are customised: the big bubble of the stage's slot (1)
+    // opens the big items, and the tree (22001: 100 coins) is bought and put up there.
+    [Fact]
+    public void TheTreeBoughtForTheStagesSlotStandsThere()
+    {
+        PlayPastTheTutorial(() =>
+        {
+            PlayerPrefs.SetInt("FrogLevel", 2);
+            PlayerPrefs.SetString("Achievements", PlayerPrefs.GetString("Achievements").Replace("100001,\"achieved\":false,\"received\":false", "100001,\"achieved\":true,\"received\":true"));
+        }, 150, 0, 50, 450, "wait 1", "tap Button_Customization", "wait 2",
+            "tap Button_CustomizationLevel", "wait 3", "tap Button_CustomizationLevelBig", "wait 3", "tap Button_Buy", "wait 3");
+        Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
+        Assert.Contains("{\"slotID\":1,\"itemID\":22001}", PlayerPrefs.GetString("EnvCustomizations"));
+    }
 }
