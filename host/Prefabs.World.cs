@@ -1,6 +1,7 @@
 // The world's parts of the UI root and the panels (the stage, the weather, customisation, free credits, events,
 // promotions): what the engine's prefab files hold beside what Prefabs.Ui.cs and Prefabs.LoadedByName.cs build.
 using System;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -71,6 +72,13 @@ namespace Host
             var environment = ((GameObject)Resources.Load("Prefabs/GameController")).GetComponent<EnvironmentCustomizationController>();
             environment.CustomizeSlotMiddleFx = Prefab("CustomizeSlotMiddleFx");
             environment.CustomizeSlotBigFx = Prefab("CustomizeSlotBigFx");
+            // Each free credits package holds the button of its own action only (the package's script has them all).
+            var freeCredits = ((GameObject)Resources.Load("Prefabs/GUI/Panel_FreeCredits")).GetComponent<FreeCreditsGui>();
+            foreach (var (package, action) in new[] { (freeCredits.DailyBonusPackage, "DailyBonus"), (freeCredits.FacebookLikePackage, "FacebookLike"),
+                (freeCredits.FacebookConnectPackage, "FacebookConnect"), (freeCredits.FacebookInvitePackage, "Invite"),
+                (freeCredits.AppOfTheDayPackage, "AppOfTheDay"), (freeCredits.SponsorPayPackage, "SponsorPay"), (freeCredits.RewardedVideoPackage, "RewardedVideo") })
+                foreach (Transform child in package.transform.Cast<Transform>().ToList())
+                    if (child.name.StartsWith("Button_") && child.name != "Button_" + action) UnityEngine.Object.DestroyImmediate(child.gameObject);
             // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
             var stageGui = root.GetComponentInChildren<StageGuiController>(true);
             StageButton(stageGui.StageExchangeButtonLeft, -1);

@@ -53,4 +53,14 @@ public class WorldTests : PastTheTutorial
         Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
         Assert.Contains("{\"slotID\":1,\"itemID\":22001}", PlayerPrefs.GetString("EnvCustomizations"));
     }
+
+    // The free credits' daily bonus brings the wheel of fortune, once a day: reopened, the panel no longer offers it.
+    [Fact]
+    public void TheDailyBonusIsTakenOnceADay()
+    {
+        string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_DailyBonus", "wait 3",
+            "tap Button_FreeCredits", "wait 2", "look");
+        Assert.DoesNotContain("Button_DailyBonus", output.Substring(output.LastIndexOf("look")));
+        Assert.NotEqual(0f, new JSONObject(PlayerPrefs.GetString("DailyBonus")).GetField("lastTimeReceived").n);
+    }
 }
