@@ -79,6 +79,8 @@ namespace Host
                 (freeCredits.AppOfTheDayPackage, "AppOfTheDay"), (freeCredits.SponsorPayPackage, "SponsorPay"), (freeCredits.RewardedVideoPackage, "RewardedVideo") })
                 foreach (Transform child in package.transform.Cast<Transform>().ToList())
                     if (child.name.StartsWith("Button_") && child.name != "Button_" + action) UnityEngine.Object.DestroyImmediate(child.gameObject);
+            // EventGuiController.Instance keeps whether the player has seen the event's start (HoliBird).
+            Child(gui.gameObject, "EventGui").AddComponent<EventGuiController>();
             // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
             var stageGui = root.GetComponentInChildren<StageGuiController>(true);
             StageButton(stageGui.StageExchangeButtonLeft, -1);

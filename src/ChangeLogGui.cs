@@ -19,6 +19,11 @@ public class ChangeLogGui : GUIPanelView
 
     public void ActionClose()
     {
+        // A running event (the change log's showEvent) starts with its intro bird while this version is still unseen.
+        if (LaunchController.Instance.ShowEvent && EventController.Instance.IsInEventTimeCheck(false))
+        {
+            EventController.Instance.StartEvent();
+        }
         // Records the current bundle version as seen before the panel closes.
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         CloseView(true);

@@ -605,14 +605,14 @@ public class EventController : MonoBehaviour, ISaveController
 
 	public void SerializeValues(ref JSONObject json)
 	{
-		json.AddField("GameEventType", WWW.EscapeURL(PlayerPrefs.GetString("GameEventType", string.Empty)));
+		json.AddField("GameEvent", WWW.EscapeURL(PlayerPrefs.GetString("GameEvent", string.Empty)));
 	}
 
 	public void DeserializeValues(JSONObject json)
 	{
-		if (json.HasField("GameEventType"))
+		if (json.HasField("GameEvent"))
 		{
-			PlayerPrefs.SetString("GameEventType", WWW.UnEscapeURL(json.GetField("GameEventType").str));
+			PlayerPrefs.SetString("GameEvent", WWW.UnEscapeURL(json.GetField("GameEvent").str));
 		}
 	}
 

@@ -199,6 +199,7 @@ public class SaveController : MonoBehaviour {
             if (!afterPause) {
                 FirstThreeMinutesController.Instance.LoadValues();
                 StageController.Instance.LoadValues();
+                EventController.Instance.LoadValues();
                 if (!FirstThreeMinutesController.Instance.IsInTutorial()) {
                     Analytics.Instance.StartCoins = PlayerPrefs.GetInt("Coins");
                     Analytics.Instance.StartKarma = PlayerPrefs.GetInt("Gems");
@@ -291,6 +292,7 @@ public class SaveController : MonoBehaviour {
                 InviteController.Instance.SaveValues();
             }
             RandomEventsController.Instance.SaveValues();
+            EventController.Instance.SaveValues();
             BonusBoostController.Instance.SaveValues();
             AppOfTheDayController.Instance.SaveValues();
             SceneRewardsController.Instance.SaveValues();

@@ -32,17 +32,17 @@ public abstract class PastTheTutorial : IDisposable
         return PlayPastTheTutorial(() => { }, coins, karma, energy, frames, commands);
     }
 
-    // The same, with more of the save game set by the test.
+    // The same, with more of the save game set (or the above overridden) by the test.
     protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
     {
         Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
         PlayerPrefs.Reload();
-        save();
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         PlayerPrefs.SetInt("Coins", coins);
         PlayerPrefs.SetInt("Gems", karma);
         PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
+        save();
         PlayerPrefs.Save();
         string output = HostProcess.Fast(folder, frames, commands);
         Assert.DoesNotContain("[Exception]", output);

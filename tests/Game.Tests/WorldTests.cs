@@ -63,4 +63,14 @@ public class WorldTests : PastTheTutorial
         Assert.DoesNotContain("Button_DailyBonus", output.Substring(output.LastIndexOf("look")));
         Assert.NotEqual(0f, new JSONObject(PlayerPrefs.GetString("DailyBonus")).GetField("lastTimeReceived").n);
     }
+
+    // A new version's start during the game event (GameEvents.xml, the change log's showEvent): closing the change log brings
+    // the event's bird, and a touch on it starts the event.
+    [Fact]
+    public void TheEventStartsWithItsBirdAfterTheChangeLog()
+    {
+        PlayPastTheTutorial(() => PlayerPrefs.SetInt("ChangeLogSeen", 0), 0, 0, 50, 250, "wait 1", "tap Button_Close", "wait 2",
+            "touch Holi_Event_Bird(Clone)", "wait 2");
+        Assert.Equal("Started", new JSONObject(PlayerPrefs.GetString("GameEvent")).GetField("state").str);
+    }
 }
