@@ -81,6 +81,26 @@ namespace Host
                     if (child.name.StartsWith("Button_") && child.name != "Button_" + action) UnityEngine.Object.DestroyImmediate(child.gameObject);
             // EventGuiController.Instance keeps whether the player has seen the event's start (HoliBird).
             Child(gui.gameObject, "EventGui").AddComponent<EventGuiController>();
+            // The promotion panels' script (PromoGui: the items on offer, each a LocalOfferItem, the close and show buttons) and their
+            // countdown to the promotion's end (PromoRemainingTime).
+            var offerItem = Prefab("OfferItem");
+            WireAll(offerItem.AddComponent<LocalOfferItem>());
+            foreach (var (name, local) in new[] { ("Panel_Promo", false), ("Panel_LocalOffer", true) })
+            {
+                var panel = (GameObject)Resources.Load("Prefabs/GUI/" + name);
+                var promo = panel.AddComponent<PromoGui>();
+                promo.UseLocalPromotion = local;
+                promo.OfferItemPrefab = offerItem;
+                WireAll(promo);
+                BindActions(promo);
+                var time = Child(panel, "PromoRemainingTime");
+                time.SetActive(false);
+                var remaining = time.AddComponent<PromoRemainingTime>();
+                remaining.PromoType = PromotionType.Items;
+                remaining.UseLocalPromotion = local;
+                remaining.PromoTime = Child(time, "PromoTime").AddComponent<UILabel>();
+                time.SetActive(true);
+            }
             // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
             var stageGui = root.GetComponentInChildren<StageGuiController>(true);
             StageButton(stageGui.StageExchangeButtonLeft, -1);

@@ -83,7 +83,7 @@ public class PromotionController : MonoBehaviour, ISaveController
     void OnInappItemPurchased(string productid)
     {
         // Prefix match, so any product ID starting with this string ends the offer.
-        if (productid.StartsWith("seldarix.special.freshman"))
+        if (productid.StartsWith("hifrog.special.freshman"))
             RemoveLocalPromotion(GameEventType.Promo_Local_Freshman);
     }
 

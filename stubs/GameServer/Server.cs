@@ -12,7 +12,7 @@ namespace GameServer
 {
     // A small HTTP server on 127.0.0.1: the files of DataPath (ChangeLog.json, bundles) and the backend calls of the scripts.
     // Requests are routed by path only; the host names of the code reach it through UnityEngine.WWW.HostMappings (MapHosts).
-    public class Server
+    public partial class Server
     {
         // Every host that the scripts send requests to at run time.
         public static readonly string[] Hosts =
@@ -251,7 +251,7 @@ namespace GameServer
                     case "iap/updated":
                         return Status(1510);
                     case "promo/get":
-                        return Status(1551);
+                        return Listed("Promotions.json", 1550, 1551);
                     case "compensation/get":
                         return Status(1306);
                     case "compensation/delete":

@@ -73,4 +73,16 @@ public class WorldTests : PastTheTutorial
             "touch Holi_Event_Bird(Clone)", "wait 2");
         Assert.Equal("Started", new JSONObject(PlayerPrefs.GetString("GameEvent")).GetField("state").str);
     }
+
+    // The server's item promotion (data/server/Promotions.json: the ski goggles, 12501, for 20 coins instead of 40) shows the
+    // promotion button; its panel shows the goggles and takes the player to them, bought at the promotion's price.
+    [Fact]
+    public void ThePromotionsItemIsBoughtAtItsPrice()
+    {
+        string output = PlayPastTheTutorial(100, 400, "wait 2", "tap Button_Promo", "wait 2", "look", "tap Button_Show", "wait 3",
+            "tap Button_Buy", "wait 3");
+        Assert.Contains("LabelItemname: Item.SkiGoggles.Title", output);
+        Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(12501f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("glasses_id").n);
+    }
 }
