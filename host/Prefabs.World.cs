@@ -101,6 +101,14 @@ namespace Host
                 remaining.PromoTime = Child(time, "PromoTime").AddComponent<UILabel>();
                 time.SetActive(true);
             }
+            // The app of the day's package: its button (AppOfTheDayButton) is the one of its action, and the package's own collider
+            // and the button's are switched while no app is there.
+            var appPackage = freeCredits.AppOfTheDayPackage.GetComponent<FreeCreditsPackageGui>();
+            UnityEngine.Object.DestroyImmediate(appPackage.transform.Find("Button_AppOfTheDay").gameObject);
+            appPackage.gameObject.AddComponent<BoxCollider>();
+            appPackage.AppOfTheDayButton.name = "Button_AppOfTheDay";
+            appPackage.AppOfTheDayButton.AddComponent<BoxCollider>();
+            appPackage.AppOfTheDayButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(appPackage, "ActionAppOfTheDay"));
             // The stage exchange buttons at the screen's sides: a double tap turns the world to the next stage.
             var stageGui = root.GetComponentInChildren<StageGuiController>(true);
             StageButton(stageGui.StageExchangeButtonLeft, -1);

@@ -281,6 +281,7 @@ namespace GameServer
                     case "force-update/force-update.json":
                         return new JsonObject { ["status"] = 6000, ["data"] = new JsonObject { ["showForceUpdate"] = new JsonArray(), ["showSoftUpdate"] = new JsonArray() } };
                 }
+                if (route.StartsWith("advert/")) return Advert(route, fields);
                 if (route.StartsWith("save_games/"))
                 {
                     // RecoverGameDataController: a POST keeps the body (the JSON {"save_game":{"options":{...}}}) under the key, a GET gives it back in "data".

@@ -7,6 +7,21 @@ namespace GameServer
 {
     public partial class Server
     {
+        readonly System.Collections.Generic.HashSet<string> advertsClicked = new System.Collections.Generic.HashSet<string>();
+
+        // The app of the day (AppOfTheDayController): advert/latest gives the one of AppOfTheDay.json; once the player has opened
+        // it (advert/<id>/clicked), advert/latest/open answers that the app was installed, so that its reward is paid.
+        JsonObject Advert(string route, System.Collections.Generic.Dictionary<string, string> fields)
+        {
+            string path = Path.Combine(DataPath, "AppOfTheDay.json");
+            if (route == "advert/latest") return File.Exists(path) ? (JsonObject)JsonNode.Parse(File.ReadAllText(path)) : new JsonObject();
+            if (route == "advert/latest/open")
+                return new JsonObject { ["response"] = advertsClicked.Contains(Field(fields, "advert_id") ?? string.Empty) ? "success" : "pending" };
+            string[] parts = route.Split('/');
+            if (parts.Length == 3 && parts[2] == "clicked") advertsClicked.Add(parts[1]);
+            return new JsonObject { ["response"] = "success" };
+        }
+
         // The file's list as the answer's data with the status found, or the status none when it holds none.
         JsonObject Listed(string file, int found, int none)
         {

@@ -85,4 +85,16 @@ public class WorldTests : PastTheTutorial
         Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
         Assert.Equal(12501f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("glasses_id").n);
     }
+
+    // The app of the day (data/server/AppOfTheDay.json, the change log's showAppOfTheDay) in the free credits: opened, and the
+    // player back in the game, its reward (25 coins) is announced and dropped into the scene.
+    [Fact]
+    public void TheAppOfTheDayPaysItsRewardWhenThePlayerComesBack()
+    {
+        string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_AppOfTheDay", "wait 1",
+            "pause", "wait 1", "resume", "wait 4", "look");
+        string look = output.Substring(output.LastIndexOf("look"));
+        Assert.Contains("Label_Title: AppOfTheDayReward.Title | RewardLabel0: +25", look);
+        Assert.Contains("CoinBag(Clone)", look);
+    }
 }
