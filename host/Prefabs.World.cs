@@ -26,6 +26,13 @@ namespace Host
             BindActions(weather);
             // The view anchors its panel to the dashboard's widget that holds it.
             dashboard.Panels.AddComponent<UIWidget>();
+            // The dashboard's toggles at the bottom open their views (in place of the action buttons BindActions made).
+            foreach (var (toggle, action) in new[] { (dashboard.StartRoadMapButton, "ActionOpenRoadmap"), (dashboard.StartSocialButton, "ActionOpenFacebook"),
+                (dashboard.StartSettingsButton, "ActionOpenSettings"), (dashboard.StartCreditsButton, "ActionOpenCredits"), (dashboard.StartWeatherButton, "ActionOpenWeather") })
+            {
+                UnityEngine.Object.DestroyImmediate(dashboard.transform.Find("Button_" + action.Substring("Action".Length)).gameObject);
+                toggle.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(dashboard, action));
+            }
             // The frog's customisation bubbles: each grows out of its part of the frog, and its button opens that category.
             var customization = root.GetComponentInChildren<CustomizationGuiController>(true);
             FrogBubble(customization.EyeColor, "EyeColor", ItemCategory.CustomizeEyeColor, ItemCategory.EventEyeColor);

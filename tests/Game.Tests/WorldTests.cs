@@ -22,7 +22,7 @@ public class WorldTests : PastTheTutorial
     [Fact]
     public void SwitchingOnTheGpsInTheDashboardBringsTheForecast()
     {
-        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 2", "tap Button_OpenWeather", "wait 1",
+        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1",
             "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2");
         Assert.Equal(1, PlayerPrefs.GetInt("LocationService"));
         Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("CachedWeather"));
