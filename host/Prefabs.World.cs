@@ -51,8 +51,11 @@ namespace Host
             notification.NotificationPanel.AddComponent<UIPanel>();
             notification.NotificationPanel.SetActive(false);
             // The weather the frog lives in, as the player sees it.
-            WeatherSystem.OnWeatherChanged += (weather, instant) => Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s weather "
-                + weather.CurrentWeather.Condition + ", " + weather.CurrentWeather.Temperature + " °C");
+            WeatherSystem.OnWeatherChanged += (weather, instant) =>
+            {
+                if (weather != null && weather.CurrentWeather != null) Console.WriteLine("Host: t=" + Time.time.ToString("0.0") + "s weather "
+                    + weather.CurrentWeather.Condition + ", " + weather.CurrentWeather.Temperature + " °C");
+            };
             // The clothes of Items.xml in the item bundle, which ItemController hangs into the frog's slots.
             foreach (string cloth in new[] { "Pref_StrawHat", "Pref_WoolCap", "Pref_SkiGoggles", "Pref_RainCoat_Spine", "Pref_RainCoat_Hip" })
                 Resources.Register(cloth, Prefab(cloth));
@@ -145,6 +148,7 @@ namespace Host
             bubble.Target = Child(go, "Target");
         }
 
+        // The countdown of the illness challenge on a button: its indicator with the time label, and the protected badges.
         static WeatherClothProtectionTimerGUI ClothProtectionTimer(GameObject button, bool preInventory)
         {
             var timer = button.AddComponent<WeatherClothProtectionTimerGUI>();
