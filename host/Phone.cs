@@ -135,15 +135,18 @@ namespace Host
 
         const int MoveFrames = 10;
 
-        // NGUI's drag and drop from one object onto another, the finger moving across the screen between them.
+        // NGUI's drag and drop from one object onto another, the finger moving across the screen between them; with seconds,
+        // the finger then stays on the target that long, rubbing to and fro across it (a sponge scrubbed over the frog).
         static void Drag(string[] words)
         {
-            if (words.Length < 3) { Say("drag <name> <target>"); return; }
+            if (words.Length < 3) { Say("drag <name> <target> [seconds]"); return; }
             GameObject item = Find(words[1]), target = Find(words[2]);
             if (item == null || target == null) return;
+            int rub = Seconds(words, 3, out float seconds) ? (int)(seconds / Engine.FrameStep) : 0;
             // The finger goes to where the target is on the screen at each step (the camera may be moving).
             Vector2 from = ScreenPoint(item);
-            Stroke(item, from, MoveFrames, i => Vector2.Lerp(from, ScreenPoint(target), (float)i / MoveFrames), () =>
+            Stroke(item, from, MoveFrames + rub, i => i <= MoveFrames ? Vector2.Lerp(from, ScreenPoint(target), (float)i / MoveFrames)
+                : ScreenPoint(target) + Vector2.right * (Screen.width / 40f) * Mathf.Sin(i * 0.6f), () =>
             {
                 if (IsUi(item)) UICamera.Release(item, target);
                 Say("drag " + item.name + " onto " + target.name);

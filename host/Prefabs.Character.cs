@@ -49,6 +49,12 @@ namespace Host
             input.RayCastFrogLayer = LayerMask.GetMask("Frog");
             input.TouchOriginPrefab = Prefab("TouchOrigin");
             input.TouchOriginPrefab.AddComponent<MeshRenderer>();
+            // The touch origin is the lifted frog's camera path (layer CameraPath), which StageFrogCollider's trigger meets.
+            input.TouchOriginPrefab.layer = (int)Enums.Layer.CameraPath;
+            var origin = input.TouchOriginPrefab.AddComponent<SphereCollider>();
+            origin.radius = 0.1f;
+            origin.isTrigger = true;
+            KinematicBody(input.TouchOriginPrefab);
             // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
             root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
             // SitLayerController.Instance (FirstThreeMinutesController, AnimationController): the feet animations of the
@@ -72,7 +78,7 @@ namespace Host
             frog.layer = LayerMask.NameToLayer("Frog");
             // The frog stands where the games send their things and look from: MG5_Manager's flies start at z -5.6, the
             // froggy jump's platforms lie at z -5.3, the rewards land near z -5.5, MenuCamera's poses are near z -8.
-            frog.transform.localPosition = new Vector3(0f, 0f, -5.6f);
+            frog.transform.localPosition = FrogPosition;
             // FrogIk [RequireComponent(Animator)]; LipSync, StageController, MG2/MG3 read the Player's Animator.
             frog.AddComponent<Animator>();
             FrogIk ik = frog.AddComponent<FrogIk>();
@@ -153,6 +159,36 @@ namespace Host
             skin.sharedMaterials = new[] { new Material(Shader.Find("MyWeatherfrog/FrogRimShader")), new Material(Shader.Find("MyWeatherfrog/FrogRimShader")) };
             mesh.AddComponent<FrogShaderDelegator>();
             return root;
+        }
+
+        // The lifted frog's triggers under the GameController (MenuCamera.SetCameraFrogCollider switches them off in the games):
+        // the frog's head lifted into CameraFrogColliderUp (above the head at rest) has the camera follow it, coming down into
+        // CameraFrogColliderDown (between the two) sets it back; StageController holds both. While the frog is lifted, its touch
+        // origin (layer CameraPath) drawn to a side of the screen enters that side's StageFrogCollider, which turns the level a
+        // stage on: the stage that lies to that side (the next in StageDirection's order lies to the left).
+        static void LiftColliders(GameObject gameController)
+        {
+            var stage = gameController.GetComponent<StageController>();
+            stage.CameraTriggerUp = Trigger(gameController, "CameraFrogColliderUp", new Vector3(0f, 1.6f, -5.6f), new Vector3(6f, 0.2f, 2f));
+            stage.CameraTriggerUp.AddComponent<CameraFrogCollider>();
+            stage.CameraTriggerDown = Trigger(gameController, "CameraFrogColliderDown", new Vector3(0f, 1.3f, -5.6f), new Vector3(6f, 0.2f, 2f));
+            stage.CameraTriggerDown.AddComponent<CameraFrogCollider>();
+            foreach (string side in Sides)
+            {
+                float x = side == "left" ? -1f : 1f;
+                GameObject go = Trigger(gameController, "StageFrogCollider" + (side == "left" ? "Left" : "Right"), new Vector3(2f * x, 2f, -5.6f), new Vector3(1f, 4f, 2f));
+                go.AddComponent<StageFrogCollider>().Direction = side == "left" ? 1 : -1;
+            }
+        }
+
+        static GameObject Trigger(GameObject parent, string name, Vector3 position, Vector3 size)
+        {
+            GameObject go = Child(parent, name);
+            go.transform.localPosition = position;
+            var box = go.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = true;
+            return go;
         }
 
         // A hedgehog of the Character bundle: its animation controller reads the Animator.
@@ -270,11 +306,15 @@ namespace Host
         {
             GameObject level = Prefab("WaterfallHills");
             level.tag = "Environment";
+            // The level's up is its z axis (x at 270): StageController turns the stages about the level's z and the weather
+            // system about y together, MG5_Manager reads the turn back from the angles' y.
+            level.transform.localEulerAngles = new Vector3(270f, 0f, 0f);
             // WaterfallHills.Instance switches the four sides' stage and scenery objects.
             var hills = level.AddComponent<global::WaterfallHills>();
             // FrogIk.InitPlatform takes the ground height (and its BoxCollider) from the object tagged "Platform".
             GameObject platform = Child(level, "Platform");
             platform.tag = "Platform";
+            platform.transform.localEulerAngles = new Vector3(90f, 0f, 0f);
             // Its top is the ground (FrogIk's groundZeroHeight is its y).
             var ground = platform.AddComponent<BoxCollider>();
             ground.size = new Vector3(20f, 1f, 20f);
@@ -307,13 +347,22 @@ namespace Host
                     : pair.Value == Enums.StageNeedSlotType.Hygiene ? EnvironmentCustomizationSlotType.HygieneUpgradeSlot
                     : pair.Value == Enums.StageNeedSlotType.Fun ? EnvironmentCustomizationSlotType.FunUpgradeSlot : EnvironmentCustomizationSlotType.ShelterSlot;
                 Slot(stage, "UpgradeSlot" + direction, upgrade, sceneId * 10 + 2, sceneId);
+                // Each stage's positions are where the camera and the frog are once StageController has turned the stage to
+                // the front (its z angle for the stage, from South): the frog where it starts, the camera at MenuCamera's start
+                // pose, the menu camera at MenuCamera's menu pose of the need (hygiene and medicine alike; energy at the start
+                // pose), looking at the frog.
+                float turn = -90f * (int)pair.Key;
+                Vector3 menu = pair.Value == Enums.StageNeedSlotType.Food ? new Vector3(20.4f, 0f, 0f) : pair.Value == Enums.StageNeedSlotType.Hygiene
+                    ? new Vector3(16.9f, 0f, 0f) : pair.Value == Enums.StageNeedSlotType.Fun ? new Vector3(22f, 0f, 0f) : StartRotation;
+                Vector3 menuAt = pair.Value == Enums.StageNeedSlotType.Fun ? new Vector3(0f, 1.25f, -8.4f) : pair.Value == Enums.StageNeedSlotType.Energy
+                    ? StartPosition : new Vector3(0f, 1f, -8.1f);
                 path.StageSettings.Add(new StageInfo
                 {
                     Name = direction, StageDirection = pair.Key, StageNeedSlotType = pair.Value,
-                    NormalCameraPosition = Child(level, "Camera_pos_" + direction.ToLower()),
-                    NormalCharacterPosition = Child(level, "Character_pos_" + direction.ToLower()),
-                    StageCustomizationCameraPosition = Child(level, "Camera_pos_" + need),
-                    StageCustomizationCharacterPosition = Child(level, "Character_pos_" + need)
+                    NormalCameraPosition = Place(level, "Camera_pos_" + direction.ToLower(), turn, StartPosition, StartRotation),
+                    NormalCharacterPosition = Place(level, "Character_pos_" + direction.ToLower(), turn, FrogPosition, Vector3.zero),
+                    StageCustomizationCameraPosition = Place(level, "Camera_pos_" + need, turn, menuAt, menu),
+                    StageCustomizationCharacterPosition = Place(level, "Character_pos_" + need, turn, FrogPosition, Vector3.zero)
                 });
                 sceneId++;
             }
@@ -329,6 +378,20 @@ namespace Host
             hills.FoliageSoccer = Child(level, "FoliageSoccer");
             hills.WorldGuiSpawnPanel = Child(level, "WorldGuiSpawnPanel");
             return level;
+        }
+
+        // MenuCamera's start pose (startPositionBaby, startRotationBaby) and where the frog stands.
+        internal static readonly Vector3 StartPosition = new Vector3(0f, 0.79f, -8.3f), StartRotation = new Vector3(3.8f, 0f, 0f);
+        static readonly Vector3 FrogPosition = new Vector3(0f, 0f, -5.6f);
+
+        // A point of the level that is at the world position and rotation given when the level is turned by that z angle.
+        static GameObject Place(GameObject level, string name, float turn, Vector3 position, Vector3 rotation)
+        {
+            GameObject go = Child(level, name);
+            Quaternion back = Quaternion.Inverse(Quaternion.Euler(270f, 0f, turn));
+            go.transform.localPosition = back * position;
+            go.transform.localRotation = back * Quaternion.Euler(rotation);
+            return go;
         }
 
         // A side's stage and scenery objects, which WaterfallHills switches on and off.

@@ -57,6 +57,7 @@ namespace Host
             go.AddComponent<PromotionController>();            // PromotionController.Instance (SaveController)
             go.AddComponent<FirstThreeMinutesController>();    // FirstThreeMinutesController.Instance: the tutorial
             go.AddComponent<StageController>();                // StageController.Instance (SaveController)
+            LiftColliders(go);                                 // its camera triggers and the stage colliders of a lifted frog
             go.AddComponent<EnvironmentCustomizationController>(); // EnvironmentCustomizationController.Instance (SaveController)
             // SceneRewardsController.Instance (SaveController); LoadValues puts the saved coin, karma and xp rewards back
             // into the scene from its inspector prefabs.

@@ -54,6 +54,9 @@ namespace Host
             var camera = new GameObject("Main Camera");
             camera.tag = "MainCamera";
             camera.SetActive(false);
+            // It starts where MenuCamera's start pose has it, looking at the frog.
+            camera.transform.position = Prefabs.StartPosition;
+            camera.transform.eulerAngles = Prefabs.StartRotation;
             camera.AddComponent<Camera>();
             camera.AddComponent<AudioListener>();
             camera.AddComponent<Animator>();

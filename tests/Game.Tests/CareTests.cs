@@ -7,14 +7,15 @@ using Xunit;
 public class CareTests : PastTheTutorial
 {
     // Button_Food opens the food inventory on its first item, the fly (10001: 10 coins, hunger +20); Button_Buy buys it and
-    // the frog eats it.
+    // the frog eats it, and so does a drag of the item onto the frog's head.
     [Fact]
     public void TheFoodButtonAndTheBuyButtonFeedTheFrog()
     {
-        string output = PlayPastTheTutorial(100, 330, "wait 1", "tap Button_Food", "wait 2", "look", "tap Button_Buy", "wait 3");
+        string output = PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Food", "wait 2", "look", "tap Button_Buy", "wait 3",
+            "drag DragItem head_bone", "wait 3");
         Assert.Contains("ItemName: Item.Fly.Title", output);
-        Assert.Equal(90, PlayerPrefs.GetInt("Coins"));
-        Assert.InRange(Need("hunger"), 68f, 72f);
+        Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
+        Assert.InRange(Need("hunger"), 88f, 92f);
     }
 
     // The energy menu's potion (24016: 2 karma, energy +100) fills the energy at once.
@@ -44,6 +45,27 @@ public class CareTests : PastTheTutorial
         Assert.Equal(99f, Need("energy"));
     }
 
+    // A long press on the frog's head pets it (TickleTheFrog) and a tap on its arm pokes it (PokeTheFrog); each pays its
+    // GestureFeedback.xml reward: the pet a coin and two fun, the poke a coin and a fun for an energy point.
+    [Fact]
+    public void PettingAndPokingTheFrogPayTheirRewards()
+    {
+        PlayPastTheTutorial(10, 0, 100, 500, "wait 3", "hold head_bone 2", "wait 2", "touch upper_arm_left_bone", "wait 8");
+        Assert.True(PlayerPrefs.GetInt("Coins") >= 12);   // the gestures' coins (a task may pay more)
+        Assert.Equal(3f, Need("fun"));
+        Assert.Equal(99f, Need("energy"));
+    }
+
+    // The frog, woken to touches by a pet, lifted by its head (its head meets CameraFrogColliderUp, the camera follows it) and
+    // drawn to the left of the screen: its touch origin meets the left StageFrogCollider and the level turns a stage on, to
+    // West, which the save game keeps.
+    [Fact]
+    public void LiftingTheFrogToTheLeftChangesTheStage()
+    {
+        PlayPastTheTutorial(0, 350, "wait 3", "hold head_bone 2", "wait 3", "drag head_bone StageFrogColliderLeft", "wait 2");
+        Assert.Equal(1f, new JSONObject(PlayerPrefs.GetString("Stage")).GetField("currentStage").n);
+    }
+
     // A frog ill with a stomach ache (the saved "Illness" of kind Stomach) is healed by its medicine (11204, 30 coins), chosen
     // with a tap in the hygiene menu's medicine inventory: the illness ends and the hygiene rises.
     [Fact]
@@ -67,6 +89,16 @@ public class CareTests : PastTheTutorial
         Assert.Contains("ItemName: Item.Pacifier.Title", output);
         Assert.True(Need("fun") > 20f, output);
         Assert.Equal(0, PlayerPrefs.GetInt("IsPlayingToy"));
+    }
+
+    // The hygiene menu's sponge (11001: hygiene +25 a second of scrubbing), pressed in its inventory and rubbed over the frog's
+    // body for three seconds, washes the frog clean, which the save game keeps.
+    [Fact]
+    public void ScrubbingTheFrogWithTheSpongeWashesIt()
+    {
+        PlayPastTheTutorial(100, 0, 50, 400, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3",
+            "drag DragItem hips_bone 3", "wait 1");
+        Assert.Equal(100f, Need("hygiene"));
     }
 
     // The need buttons' bars show the needs that NeedController holds (here the saved energy of 40 %).
