@@ -879,7 +879,7 @@ public class AnimationController : MonoBehaviour
 		CancelInvoke("StopWashAnimation");
 	}
 
-	// After a long enough wash the frog shakes the water off.
+	// After a long enough wash the frog shakes the water off, and the wash coin drops.
 	private void StopWashAnimation()
 	{
 		Animator animator = GetAnimator();
@@ -887,6 +887,7 @@ public class AnimationController : MonoBehaviour
 		if (lastCleaningTime >= FrogBehaviour.MinCleaningTimeForShake)
 		{
 			animator.SetTrigger(AnimatorParams.StartShakingHash);
+			NeedController.Instance.ThrowCoinRewardIntoSceneAfterWash();
 		}
 		lastCleaningTime = 0f;
 	}

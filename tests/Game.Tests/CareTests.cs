@@ -92,13 +92,15 @@ public class CareTests : PastTheTutorial
     }
 
     // The hygiene menu's sponge (11001: hygiene +25 a second of scrubbing), pressed in its inventory and rubbed over the frog's
-    // body for three seconds, washes the frog clean, which the save game keeps.
+    // body for three seconds, washes the frog clean, which the save game keeps; the frog shakes the water off and the wash coin
+    // drops into the scene.
     [Fact]
     public void ScrubbingTheFrogWithTheSpongeWashesIt()
     {
-        PlayPastTheTutorial(100, 0, 50, 400, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3",
-            "drag DragItem hips_bone 3", "wait 1");
+        string output = PlayPastTheTutorial(100, 0, 50, 450, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3",
+            "drag DragItem hips_bone 3", "wait 2", "look");
         Assert.Equal(100f, Need("hygiene"));
+        Assert.Contains("WashCoin", output);
     }
 
     // The need buttons' bars show the needs that NeedController holds (here the saved energy of 40 %).
