@@ -16,6 +16,7 @@ namespace Host
             RegisterMiniGamesB();
             RegisterLoadedByName();
             RegisterAnimators();
+            RegisterWorld();
             RegisterEconomy();
         }
 
@@ -26,6 +27,7 @@ namespace Host
         static partial void RegisterMiniGamesB();
         static partial void RegisterLoadedByName();
         static partial void RegisterAnimators();
+        static partial void RegisterWorld();
         static partial void RegisterEconomy();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
