@@ -33,18 +33,25 @@ namespace Host
             int idle = AnimatorStates.IdleState;
             animator.AddState(idle, 3f, true);
 
+            // The menu pose (CameraPathController plays it when the camera reaches the menu position) while DoOpenMenu holds;
+            // back to idle when a menu closes, as before a mini game starts.
+            animator.AddState(AnimatorStates.MenuOpenState, 2f, true);
+            animator.AddTransition(idle, AnimatorStates.MenuOpenState, -1f, Blend, AnimatorCondition.If(AnimatorParams.DoOpenMenuHash));
+            animator.AddTransition(AnimatorStates.MenuOpenState, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.DoOpenMenuHash));
+
             // Clap hands (MG3_Manager): the game's idle while DoPlayClapHands holds; a clap on each GoToClap… trigger,
-            // back to the game's idle at its end, where the next round starts.
+            // back to the game's idle at its end, where the next round starts. A clap lasts 1.3 s (MG3_Manager.animationLength),
+            // in which the round is scored.
             int clapIdle = AnimatorStates.ClapHandsIdleState;
             animator.AddState(clapIdle, 1f, true);
             animator.AddTransition(idle, clapIdle, -1f, Blend, AnimatorCondition.If(AnimatorParams.DoPlayClapHandsHash));
             animator.AddTransition(clapIdle, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.DoPlayClapHandsHash));
-            OneShot(animator, clapIdle, AnimatorStates.ClapHandsLeftState, 1f, AnimatorParams.GoToClapHandsLeftHash);
-            OneShot(animator, clapIdle, AnimatorStates.ClapHandsRightState, 1f, AnimatorParams.GoToClapHandsRightHash);
-            OneShot(animator, clapIdle, AnimatorStates.ClapHandsBothState, 1f, AnimatorParams.GoToClapHandsBothHash);
-            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal01State, 1f, AnimatorParams.GoToClapHandsDiag01Hash);
-            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal02State, 1f, AnimatorParams.GoToClapHandsDiag02Hash);
-            OneShot(animator, clapIdle, AnimatorStates.ClapNoHandsState, 1f, AnimatorParams.GoToClapNoHandsHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsLeftState, ClapLength, AnimatorParams.GoToClapHandsLeftHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsRightState, ClapLength, AnimatorParams.GoToClapHandsRightHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsBothState, ClapLength, AnimatorParams.GoToClapHandsBothHash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal01State, ClapLength, AnimatorParams.GoToClapHandsDiag01Hash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapHandsDiagonal02State, ClapLength, AnimatorParams.GoToClapHandsDiag02Hash);
+            OneShot(animator, clapIdle, AnimatorStates.ClapNoHandsState, ClapLength, AnimatorParams.GoToClapNoHandsHash);
 
             // Catch the fly on the skateboard (MiniGameController.PlayMinigame, MG5_Manager): the jumping idle while
             // PlayJumpGame holds.
@@ -82,6 +89,7 @@ namespace Host
         }
 
         const float LevelUpLength = 4f;
+        const float ClapLength = 1.3f;
 
         // AnimationController plays the level-up by these settings (the state, the clip's length); AnimationEventHandler
         // opens the level-up screen at the clip's frame ShowGuiFrame (30 frames a second), 80 % into the animation.

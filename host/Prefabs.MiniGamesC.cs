@@ -1,0 +1,81 @@
+// The mini games' common parts in the prefabs built elsewhere: the buttons of the play, pause and game-over screens
+// (MiniGameButtons tells them by name), the game-over panel's effects, and the slots the clap hands game looks for.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterMiniGamesC()
+        {
+            var gui = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
+            // MiniGameGui's pause button: MiniGameButtons' case BtnPause, switched on and off through MiniGamePauseButton.
+            var playGui = FindDeep(gui, "MiniGameGui").GetComponent<MiniGameGui>();
+            MiniGameButton(playGui.MiniGamePauseButton, "BtnPause");
+            playGui.MiniGamePauseButton.SetActive(false);
+            // The points of the game under way, on the play panel that the game shows: MG_ChangePointAmount counts them up.
+            playGui.PointCounter.transform.SetParent(playGui.PanelMinigamePlay.transform, false);
+            playGui.PointCounter.gameObject.AddComponent<MG_ChangePointAmount>();
+            playGui.PanelMinigamePlay.SetActive(false);
+            // The same button, which the tutorial's GUI shows once the countdown is over (MiniGameController.StartMinigameAfterCounter).
+            var tutorial = gui.GetComponentInChildren<FirstThreeMinutesGuiController>(true);
+            UnityEngine.Object.DestroyImmediate(tutorial.MinigamePauseButton);
+            tutorial.MinigamePauseButton = playGui.MiniGamePauseButton;
+            // The second chance offer sits on its bar, which MinigameUiEffects shows after a game's last miss.
+            var effects = FindDeep(gui, "MinigameUiEffects").GetComponent<MinigameUiEffects>();
+            effects.MinigameSecondChance.transform.SetParent(effects.SecondChanceBarRight.transform, false);
+            effects.SecondChanceBarRight.SetActive(false);
+            effects.SecondChanceBarLeft.SetActive(false);
+
+            // The pause panel: Resume, Retry and Exit.
+            var pause = (GameObject)Resources.Load("Prefabs/GUI/Minigame_Pause");
+            foreach (string name in new[] { "Button_Resume", "Button_Retry", "Button_Exit" }) MiniGameButton(pause, name);
+
+            // The game-over panel: its retry, home and wheel buttons (which it shows or hides by the wheel's state) are
+            // MiniGameButtons' Retry, Exit and GoToWheelOfFortune; the next crown's fill plays its particle effect; the
+            // panel's TweenScreenshot shows the game's screenshot, whose plane TweenShopWindow hides on exit.
+            var gameOver = ((GameObject)Resources.Load("Prefabs/GUI/Minigame_GameOver")).GetComponent<MiniGameGameOverMenu>();
+            MiniGameButton(gameOver.RetryButton, "Button_Retry");
+            MiniGameButton(gameOver.HomeButton, "Button_Exit");
+            MiniGameButton(gameOver.GoToWheelOfFortuneButton, "Button_GoToWheelOfFortune");
+            gameOver.NextCrownFillFx.AddComponent<ParticleSystem>();
+            var screenshot = gameOver.gameObject.AddComponent<TweenScreenshot>();
+            screenshot.OverlayFx = Child(gameOver.gameObject, "ScreenshotOverlayFx");
+            screenshot.ScreenShotPanel = Child(gameOver.gameObject, "ScreenShotPanel");
+            screenshot.ScreenShot = Child(screenshot.ScreenShotPanel, "ScreenShot").AddComponent<UITexture>();
+            screenshot.ScreenShotBackground = Child(screenshot.ScreenShotPanel, "ScreenShotBackground").AddComponent<UISprite>();
+
+            // Clap hands: the frog's hand slots (tags SlotHandLeft/Right), where MG3_TapTrigger shows a clap's effect.
+            var frog = ((GameObject)Resources.Load("CharacterController")).transform.Find("Frog").gameObject;
+            Child(FindDeep(frog, "hand_left_bone"), "SlotHandLeft").tag = "SlotHandLeft";
+            Child(FindDeep(frog, "hand_right_bone"), "SlotHandRight").tag = "SlotHandRight";
+            foreach (string name in new[] { "TapColliderLeft", "TapColliderRight", "TapColliderBad" })
+            {
+                var trigger = FindDeep(gui, name).GetComponent<MG3_TapTrigger>();
+                trigger.FxClapHandLeft = Prefab("FxClapHandLeft");
+                trigger.FxClapHandRight = Prefab("FxClapHandRight");
+            }
+        }
+
+        // A button of MiniGameButtons: the object itself (renamed to its case) or, under a panel, a child of that name.
+        static void MiniGameButton(GameObject go, string name)
+        {
+            if (go.GetComponent<MiniGameGameOverMenu>() != null || go.GetComponent<MiniGamePauseMenu>() != null) go = Child(go, name);
+            go.name = name;
+            go.AddComponent<BoxCollider>();
+            go.AddComponent<MiniGameButtons>();
+        }
+
+        // The first object of that name under a prefab, at any depth.
+        static GameObject FindDeep(GameObject root, string name)
+        {
+            if (root.name == name) return root;
+            foreach (Transform child in root.transform)
+            {
+                var found = FindDeep(child.gameObject, name);
+                if (found != null) return found;
+            }
+            return null;
+        }
+    }
+}
