@@ -1,0 +1,51 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The mini games, started from the fun menu past the tutorial (the n-th game of the mini-game inventory) and played at the
+// console; the pause panel's exit opens the game-over panel, whose exit pays the rewards. The high score is saved by game id.
+public class MiniGameTests : PastTheTutorial
+{
+    string PlayMiniGame(int item, int frames, params string[] play)
+    {
+        return PlayPastTheTutorial(0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
+            "tap 0" + item, "tap Button_Use", "wait 7" }.Concat(play)
+            .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
+    }
+
+    static float HighScore(MiniGame game)
+    {
+        JSONObject scores = new JSONObject(PlayerPrefs.GetString("HighScores"));
+        return scores.list.First(score => score.GetField("game_id").n == (int)game).GetField("highscore").n;
+    }
+
+    static string[] Repeat(int times, params string[] commands) { return Enumerable.Repeat(commands, times).SelectMany(c => c).ToArray(); }
+
+    // Clap hands: a tap on the hand the frog holds out scores; a tap on the other one is a miss.
+    [Fact]
+    public void ClapHands()
+    {
+        string output = PlayMiniGame(1, 1000, Repeat(6, "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(HighScore(MiniGame.ClapHands) > 0, output);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // Jump rope: a touch on the screen jumps; the rope passing under the jumping frog scores.
+    [Fact]
+    public void JumpRope()
+    {
+        PlayMiniGame(5, 1000, Repeat(8, "touch head_bone", "wait 0.75"));
+        Assert.True(HighScore(MiniGame.JumpRope) >= 10);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // Memory: two cards of a pair, tapped one after the other, score.
+    [Fact]
+    public void Memory()
+    {
+        PlayMiniGame(3, 1200, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
+        Assert.True(HighScore(MiniGame.Memory) >= 10);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+}
