@@ -45,6 +45,19 @@ namespace Host
             screenshot.ScreenShot = Child(screenshot.ScreenShotPanel, "ScreenShot").AddComponent<UITexture>();
             screenshot.ScreenShotBackground = Child(screenshot.ScreenShotPanel, "ScreenShotBackground").AddComponent<UISprite>();
 
+            // The free credits button at the top (MenuButtons' case Button_FreeCredits), which opens the free credits panel with the
+            // daily bonus' wheel of fortune.
+            var freeCredits = Child(FindDeep(gui, "FreeCreditsButton"), "Button_FreeCredits");
+            freeCredits.AddComponent<BoxCollider>();
+            freeCredits.AddComponent<MenuButtons>();
+
+            // The wheel's six fields around its axle (the wheel turns about its x axis), the stopper above it: the field that
+            // stops next to the stopper wins (WheelOfFortune.CheckField).
+            var wheel = ((GameObject)Resources.Load("Prefabs/WheelOfFortune")).GetComponent<WheelOfFortune>();
+            for (int i = 0; i < wheel.Fields.Count; i++)
+                wheel.Fields[i].transform.localPosition = Quaternion.Euler(60f * i, 0f, 0f) * Vector3.up;
+            wheel.StopperTransform.localPosition = new Vector3(0f, 1.2f, 0f);
+
             // Clap hands: the frog's hand slots (tags SlotHandLeft/Right), where MG3_TapTrigger shows a clap's effect.
             var frog = ((GameObject)Resources.Load("CharacterController")).transform.Find("Frog").gameObject;
             Child(FindDeep(frog, "hand_left_bone"), "SlotHandLeft").tag = "SlotHandLeft";
