@@ -48,4 +48,26 @@ public class MiniGameTests : PastTheTutorial
         Assert.True(HighScore(MiniGame.Memory) >= 10);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
+
+    // Catch the worm: the tutorial's good worm is touched once, its helmeted worm twice and its hedgehog not at all; then
+    // each good worm touched scores.
+    [Fact]
+    public void CatchTheWorm()
+    {
+        PlayMiniGame(2, 1300, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)", "wait 8" }
+            .Concat(Repeat(8, "touch WormGood(Clone)", "wait 0.5")).ToArray());
+        Assert.True(HighScore(MiniGame.Worm) > 0);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // The daily bonus of the free credits panel: a swipe spins the wheel of fortune, which slows down, stops and pays its
+    // field's rewards (every field 10 XP, this one 10 coins too), collected from the scene.
+    [Fact]
+    public void TheDailyWheelOfFortune()
+    {
+        string output = PlayPastTheTutorial(0, 1300, "wait 1", "tap Button_FreeCredits", "wait 3", "tap Button_DailyBonus", "wait 5", "swipe Wheel up",
+            "wait 20", "touch CoinBag(Clone)", "touch XpStar(Clone)", "wait 10");
+        Assert.Contains("WinIndex", output);
+        Assert.True(PlayerPrefs.GetInt("CurrentXp") >= 10, output);
+    }
 }
