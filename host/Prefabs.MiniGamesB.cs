@@ -119,7 +119,7 @@ namespace Host
             return go;
         }
 
-        // MG7_GUIManager: Awake reads ButtonAnswer1's scale; the round fills the question, answer, joker and timer widgets.
+        // MG7_GUIManager: Awake reads the first answer button's scale; the round fills the question, answer, joker and timer widgets.
         static void RememberItGui(GameObject go)
         {
             var gui = go.AddComponent<MG7_GUIManager>();
@@ -133,9 +133,11 @@ namespace Host
             var buttons = new GameObject[4];
             for (int i = 0; i < 4; i++)
             {
-                var button = Child(gui.ContainerAnswers, "ButtonAnswer" + (i + 1));
+                // MG7_AnswerButtons tells the answers and jokers by their names.
+                var button = Child(gui.ContainerAnswers, "Button_Answer" + (i + 1));
                 button.AddComponent<UIWidget>();
                 button.AddComponent<BoxCollider>();
+                button.AddComponent<MG7_AnswerButtons>();
                 buttons[i] = button;
             }
             gui.ButtonAnswer1 = buttons[0];
@@ -165,10 +167,10 @@ namespace Host
             gui.JokerEckieBubble = Child(go, "JokerEckieBubble");
             gui.JokerEckieAnswer = Child(gui.JokerEckieBubble, "Answer").AddComponent<UILabel>();
             // The joker buttons: SetJokerAvailable switches each one's Collider and fades its UIWidget.
-            gui.JokerEckie = RememberItJoker(go, "JokerEckie");
-            gui.Joker50 = RememberItJoker(go, "Joker50");
-            gui.JokerTime = RememberItJoker(go, "JokerTime");
-            gui.JokerBlur = RememberItJoker(go, "JokerBlur");
+            gui.JokerEckie = RememberItJoker(go, "Joker_Eckie");
+            gui.Joker50 = RememberItJoker(go, "Joker_50");
+            gui.JokerTime = RememberItJoker(go, "Joker_Time");
+            gui.JokerBlur = RememberItJoker(go, "Joker_Blur");
             gui.JockerEckieLable = Child(gui.JokerEckie, "Label").AddComponent<UILabel>();
             gui.JokerTimeLable = Child(gui.JokerTime, "Label").AddComponent<UILabel>();
             gui.SparkExplosionFx = Prefab("MG7_SparkExplosionFx");
@@ -183,6 +185,7 @@ namespace Host
             var joker = Child(parent, name);
             joker.AddComponent<UIWidget>();
             joker.AddComponent<BoxCollider>();
+            joker.AddComponent<MG7_AnswerButtons>();
             return joker;
         }
 

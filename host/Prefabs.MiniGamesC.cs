@@ -58,6 +58,13 @@ namespace Host
                 wheel.Fields[i].transform.localPosition = Quaternion.Euler(60f * i, 0f, 0f) * Vector3.up;
             wheel.StopperTransform.localPosition = new Vector3(0f, 1.2f, 0f);
 
+            // Remember it: the next question button and the memorize timer (a tap skips the rest of the time) call the GUI's
+            // ReadyForNextQuestion and SkipTimer.
+            var rememberIt = ((GameObject)Resources.Load("Prefabs/MiniGames/MiniGame7_RememberIt")).GetComponentInChildren<MG7_GUIManager>(true);
+            rememberIt.NextQuestionButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(rememberIt, "ReadyForNextQuestion"));
+            rememberIt.RememberTimerContainer.AddComponent<BoxCollider>();
+            rememberIt.RememberTimerContainer.AddComponent<UIButton>().onClick.Add(new EventDelegate(rememberIt, "SkipTimer"));
+
             // Clap hands: the frog's hand slots (tags SlotHandLeft/Right), where MG3_TapTrigger shows a clap's effect.
             var frog = ((GameObject)Resources.Load("CharacterController")).transform.Find("Frog").gameObject;
             Child(FindDeep(frog, "hand_left_bone"), "SlotHandLeft").tag = "SlotHandLeft";

@@ -70,4 +70,14 @@ public class MiniGameTests : PastTheTutorial
         Assert.Contains("WinIndex", output);
         Assert.True(PlayerPrefs.GetInt("CurrentXp") >= 10, output);
     }
+
+    // Remember it: a tap on the memorize timer skips to the question; the 50:50 joker hides the wrong one of the two answers,
+    // so that of the taps on both answers only the right one's is taken.
+    [Fact]
+    public void RememberIt()
+    {
+        PlayMiniGame(7, 1000, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
+        Assert.True(HighScore(MiniGame.RememberIt) > 0);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
 }
