@@ -8,6 +8,12 @@ namespace Host
     {
         static partial void RegisterMiniGamesC()
         {
+            // MiniGameController, where PlayMinigame instantiates the games, stands apart from the object tagged GameController:
+            // MenuCamera.SetCameraToMiniGame switches off every BoxCollider under that one (its camera colliders) as a game
+            // starts, which would take the game's own buttons, flies and goal with them.
+            var miniGames = ((GameObject)Resources.Load("Prefabs/GameController")).transform.Find("MiniGameController");
+            miniGames.SetParent(((GameObject)Resources.Load("Prefabs/PlayerController")).transform, false);
+
             var gui = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
             // MiniGameGui's pause button: MiniGameButtons' case BtnPause, switched on and off through MiniGamePauseButton.
             var playGui = FindDeep(gui, "MiniGameGui").GetComponent<MiniGameGui>();
@@ -64,6 +70,11 @@ namespace Host
             rememberIt.NextQuestionButton.AddComponent<UIButton>().onClick.Add(new EventDelegate(rememberIt, "ReadyForNextQuestion"));
             rememberIt.RememberTimerContainer.AddComponent<BoxCollider>();
             rememberIt.RememberTimerContainer.AddComponent<UIButton>().onClick.Add(new EventDelegate(rememberIt, "SkipTimer"));
+
+            // The frog's places on the stage (CameraPathController puts it there when a menu opens or closes): where it stands,
+            // z -5.6, on the line of the mini games' objects (the froggy jump's platforms, the skateboard's flies).
+            foreach (Transform place in ((GameObject)Resources.Load("WaterfallHills")).transform)
+                if (place.name.StartsWith("Character_pos_")) place.localPosition = new Vector3(0f, 0f, -5.6f);
 
             // Clap hands: the frog's hand slots (tags SlotHandLeft/Right), where MG3_TapTrigger shows a clap's effect.
             var frog = ((GameObject)Resources.Load("CharacterController")).transform.Find("Frog").gameObject;
