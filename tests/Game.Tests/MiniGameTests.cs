@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -6,9 +7,11 @@ using Xunit;
 // console; the pause panel's exit opens the game-over panel, whose exit pays the rewards. The high score is saved by game id.
 public class MiniGameTests : PastTheTutorial
 {
-    string PlayMiniGame(int item, int frames, params string[] play)
+    string PlayMiniGame(int item, int frames, params string[] play) { return PlayMiniGame(() => { }, item, frames, play); }
+
+    string PlayMiniGame(Action save, int item, int frames, params string[] play)
     {
-        return PlayPastTheTutorial(0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
+        return PlayPastTheTutorial(save, 0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
             "tap 0" + item, "tap Button_Use", "wait 7" }.Concat(play)
             .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
     }
@@ -79,5 +82,44 @@ public class MiniGameTests : PastTheTutorial
         PlayMiniGame(7, 1000, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
         Assert.True(HighScore(MiniGame.RememberIt) > 0);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // A game played before to a score of 200 starts without its tutorial (the skateboard's also by its own flag).
+    static Action PlayedBefore(MiniGame game, int version)
+    {
+        return () =>
+        {
+            PlayerPrefs.SetString("HighScores", "[{\"game_id\":" + (int)game + ",\"highscore\":200,\"version\":" + version + "}]");
+            PlayerPrefs.SetInt("TutorialSkateboardSeen", 1);
+        };
+    }
+
+    // Soccer: a swipe shoots the ball towards where the finger ends; a shot past the keeper into the goal scores.
+    [Fact]
+    public void Soccer()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1250, "wait 2", "swipe GoalpostLeft right", "wait 4", "swipe GoalpostRight left", "wait 4",
+            "swipe GoalpostLeft right", "wait 4");
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
+    }
+
+    // Froggy jump: the frog bounces up the platforms, steered by the touch buttons; the platforms reached score.
+    [Fact]
+    public void FroggyJump()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1000, Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
+    }
+
+    // Catch the fly on the skateboard: a finger held down charges the jump, lifted it jumps; a fly that meets the frog is
+    // caught.
+    [Fact]
+    public void CatchTheFlyOnTheSkateboard()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1300, Repeat(6, "hold head_bone 0.6", "wait 1.5"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
     }
 }
