@@ -250,6 +250,10 @@ namespace Host
             Console.WriteLine("  bars: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UISprite>()
                 .Where(sprite => sprite.type == UIBasicSprite.Type.Filled && Shown(sprite.gameObject))
                 .Select(sprite => sprite.transform.parent.parent.name + ": " + Mathf.RoundToInt(sprite.fillAmount * 100) + "%")));
+            // The frog's animation, as the player sees it (the clap hands game's frog holds out the hand to tap).
+            GameObject frog = GameObject.FindGameObjectWithTag("Player");
+            if (frog != null && frog.GetComponent<Animator>() != null)
+                Console.WriteLine("  frog: " + Animator.NameOf(frog.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).nameHash));
             Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()
                 .Where(label => Shown(label.gameObject) && !string.IsNullOrEmpty(label.text)).Select(label => label.name + ": " + label.text.Replace("\n", " "))));
         }

@@ -425,6 +425,9 @@ namespace UnityEngine
             return info;
         }
 
+        // The name that was hashed to a state's hash (for the host's console), or the number when none was.
+        public static string NameOf(int hash) { return s_names.TryGetValue(hash, out string name) ? name : hash.ToString(); }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (m_layers.TryGetValue(layerIndex, out var s)) return Info(s.hash, s.shortHash, s.state, StateTime(s));
