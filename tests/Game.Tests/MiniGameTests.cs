@@ -12,7 +12,7 @@ public class MiniGameTests : PastTheTutorial
     string PlayMiniGame(Action save, int item, int frames, params string[] play)
     {
         return PlayPastTheTutorial(save, 0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
-            "tap 0" + item, "tap Button_Use", "wait 7" }.Concat(play)
+            "tap 0" + item, "wait 1", "tap Button_Use", "wait 7" }.Concat(play)
             .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
     }
 
