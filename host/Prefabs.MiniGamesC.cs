@@ -57,12 +57,13 @@ namespace Host
             freeCredits.AddComponent<BoxCollider>();
             freeCredits.AddComponent<MenuButtons>();
 
-            // The wheel's six fields around its axle (the wheel turns about its x axis), the stopper above it: the field that
-            // stops next to the stopper wins (WheelOfFortune.CheckField).
+            // The wheel's six fields around its axle (its Rigidbody turns it about its x axis), and the stopper, which stands
+            // still above it, outside the turning wheel: the field that stops next to the stopper wins (WheelOfFortune.CheckField).
             var wheel = ((GameObject)Resources.Load("Prefabs/WheelOfFortune")).GetComponent<WheelOfFortune>();
             for (int i = 0; i < wheel.Fields.Count; i++)
                 wheel.Fields[i].transform.localPosition = Quaternion.Euler(60f * i, 0f, 0f) * Vector3.up;
-            wheel.StopperTransform.localPosition = new Vector3(0f, 1.2f, 0f);
+            wheel.StopperTransform = Prefab("WheelStopper").transform;
+            wheel.StopperTransform.position = wheel.transform.position + new Vector3(0f, 1.2f, 0f);
 
             // Remember it: the next question button and the memorize timer (a tap skips the rest of the time) call the GUI's
             // ReadyForNextQuestion and SkipTimer.

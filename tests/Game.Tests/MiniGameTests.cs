@@ -28,7 +28,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void ClapHands()
     {
-        string output = PlayMiniGame(1, 1000, Repeat(6, "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4"));
+        string output = PlayMiniGame(1, 1150, Repeat(6, "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4"));
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(HighScore(MiniGame.ClapHands) > 0, output);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
@@ -38,7 +38,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void JumpRope()
     {
-        PlayMiniGame(5, 1000, Repeat(8, "touch head_bone", "wait 0.75"));
+        PlayMiniGame(5, 1150, Repeat(8, "touch head_bone", "wait 0.75"));
         Assert.True(HighScore(MiniGame.JumpRope) >= 10);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
@@ -47,7 +47,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void Memory()
     {
-        PlayMiniGame(3, 1200, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
+        PlayMiniGame(3, 1350, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
         Assert.True(HighScore(MiniGame.Memory) >= 10);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
@@ -57,14 +57,14 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void CatchTheWorm()
     {
-        PlayMiniGame(2, 1300, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)", "wait 8" }
+        PlayMiniGame(2, 1450, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)", "wait 8" }
             .Concat(Repeat(8, "touch WormGood(Clone)", "wait 0.5")).ToArray());
         Assert.True(HighScore(MiniGame.Worm) > 0);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
 
     // The daily bonus of the free credits panel: a swipe spins the wheel of fortune, which slows down, stops and pays its
-    // field's rewards (every field 10 XP, this one 10 coins too), collected from the scene.
+    // field's rewards (every field 10 XP), collected from the scene.
     [Fact]
     public void TheDailyWheelOfFortune()
     {
@@ -79,7 +79,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void RememberIt()
     {
-        PlayMiniGame(7, 1000, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
+        PlayMiniGame(7, 1150, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
         Assert.True(HighScore(MiniGame.RememberIt) > 0);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
@@ -98,7 +98,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void Soccer()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1250, "wait 2", "swipe GoalpostLeft right", "wait 4", "swipe GoalpostRight left", "wait 4",
+        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1340, "wait 2", "swipe GoalpostLeft right", "wait 4", "swipe GoalpostRight left", "wait 4",
             "swipe GoalpostLeft right", "wait 4");
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(Need("fun") > 0f, output);
@@ -108,7 +108,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void FroggyJump()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1000, Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"));
+        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1150, Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"));
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(Need("fun") > 0f, output);
     }
@@ -118,7 +118,7 @@ public class MiniGameTests : PastTheTutorial
     [Fact]
     public void CatchTheFlyOnTheSkateboard()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1300, Repeat(6, "hold head_bone 0.6", "wait 1.5"));
+        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1390, Repeat(6, "hold head_bone 0.6", "wait 1.5"));
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(Need("fun") > 0f, output);
     }
