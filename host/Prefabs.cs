@@ -18,6 +18,7 @@ namespace Host
             RegisterAnimators();
             RegisterWorld();
             RegisterEconomy();
+            RegisterMiniGamesC();
         }
 
         static partial void RegisterGame();
@@ -29,6 +30,7 @@ namespace Host
         static partial void RegisterAnimators();
         static partial void RegisterWorld();
         static partial void RegisterEconomy();
+        static partial void RegisterMiniGamesC();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }

@@ -1,0 +1,125 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The mini games, started from the fun menu past the tutorial (the n-th game of the mini-game inventory) and played at the
+// console; the pause panel's exit opens the game-over panel, whose exit pays the rewards. The high score is saved by game id.
+public class MiniGameTests : PastTheTutorial
+{
+    string PlayMiniGame(int item, int frames, params string[] play) { return PlayMiniGame(() => { }, item, frames, play); }
+
+    string PlayMiniGame(Action save, int item, int frames, params string[] play)
+    {
+        return PlayPastTheTutorial(save, 0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
+            "tap 0" + item, "wait 1", "tap Button_Use", "wait 7" }.Concat(play)
+            .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
+    }
+
+    static float HighScore(MiniGame game)
+    {
+        JSONObject scores = new JSONObject(PlayerPrefs.GetString("HighScores"));
+        return scores.list.First(score => score.GetField("game_id").n == (int)game).GetField("highscore").n;
+    }
+
+    static string[] Repeat(int times, params string[] commands) { return Enumerable.Repeat(commands, times).SelectMany(c => c).ToArray(); }
+
+    // Clap hands: a tap on the hand the frog holds out scores; a tap on the other one is a miss.
+    [Fact]
+    public void ClapHands()
+    {
+        string output = PlayMiniGame(1, 1150, Repeat(6, "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(HighScore(MiniGame.ClapHands) > 0, output);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // Jump rope: a touch on the screen jumps; the rope passing under the jumping frog scores.
+    [Fact]
+    public void JumpRope()
+    {
+        PlayMiniGame(5, 1150, Repeat(8, "touch head_bone", "wait 0.75"));
+        Assert.True(HighScore(MiniGame.JumpRope) >= 10);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // Memory: two cards of a pair, tapped one after the other, score.
+    [Fact]
+    public void Memory()
+    {
+        PlayMiniGame(3, 1350, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
+        Assert.True(HighScore(MiniGame.Memory) >= 10);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // Catch the worm: the tutorial's good worm is touched once, its helmeted worm twice and its hedgehog not at all; then
+    // each good worm touched scores.
+    [Fact]
+    public void CatchTheWorm()
+    {
+        PlayMiniGame(2, 1450, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)", "wait 8" }
+            .Concat(Repeat(8, "touch WormGood(Clone)", "wait 0.5")).ToArray());
+        Assert.True(HighScore(MiniGame.Worm) > 0);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // The daily bonus of the free credits panel: a swipe spins the wheel of fortune, which slows down, stops and pays its
+    // field's rewards (every field 10 XP), collected from the scene.
+    [Fact]
+    public void TheDailyWheelOfFortune()
+    {
+        string output = PlayPastTheTutorial(0, 1300, "wait 1", "tap Button_FreeCredits", "wait 3", "tap Button_DailyBonus", "wait 5", "swipe Wheel up",
+            "wait 20", "touch CoinBag(Clone)", "touch XpStar(Clone)", "wait 10");
+        Assert.Contains("WinIndex", output);
+        Assert.True(PlayerPrefs.GetInt("CurrentXp") >= 10, output);
+    }
+
+    // Remember it: a tap on the memorize timer skips to the question; the 50:50 joker hides the wrong one of the two answers,
+    // so that of the taps on both answers only the right one's is taken.
+    [Fact]
+    public void RememberIt()
+    {
+        PlayMiniGame(7, 1150, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
+        Assert.True(HighScore(MiniGame.RememberIt) > 0);
+        Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
+    }
+
+    // A game played before to a score of 200 starts without its tutorial (the skateboard's also by its own flag).
+    static Action PlayedBefore(MiniGame game, int version)
+    {
+        return () =>
+        {
+            PlayerPrefs.SetString("HighScores", "[{\"game_id\":" + (int)game + ",\"highscore\":200,\"version\":" + version + "}]");
+            PlayerPrefs.SetInt("TutorialSkateboardSeen", 1);
+        };
+    }
+
+    // Soccer: a swipe shoots the ball towards where the finger ends; a shot past the keeper into the goal scores.
+    [Fact]
+    public void Soccer()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1340, "wait 2", "swipe GoalpostLeft right", "wait 4", "swipe GoalpostRight left", "wait 4",
+            "swipe GoalpostLeft right", "wait 4");
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
+    }
+
+    // Froggy jump: the frog bounces up the platforms, steered by the touch buttons; the platforms reached score.
+    [Fact]
+    public void FroggyJump()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1150, Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
+    }
+
+    // Catch the fly on the skateboard: a finger held down charges the jump, lifted it jumps; a fly that meets the frog is
+    // caught.
+    [Fact]
+    public void CatchTheFlyOnTheSkateboard()
+    {
+        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1390, Repeat(6, "hold head_bone 0.6", "wait 1.5"));
+        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(Need("fun") > 0f, output);
+    }
+}
