@@ -66,11 +66,6 @@ namespace Host
             rememberIt.RememberTimerContainer.AddComponent<BoxCollider>();
             rememberIt.RememberTimerContainer.AddComponent<UIButton>().onClick.Add(new EventDelegate(rememberIt, "SkipTimer"));
 
-            // The frog's places on the stage (CameraPathController puts it there when a menu opens or closes): where it stands,
-            // z -5.6, on the line of the mini games' objects (the froggy jump's platforms, the skateboard's flies).
-            foreach (Transform place in ((GameObject)Resources.Load("WaterfallHills")).transform)
-                if (place.name.StartsWith("Character_pos_")) place.localPosition = new Vector3(0f, 0f, -5.6f);
-
             // Clap hands: the frog's hand slots (tags SlotHandLeft/Right), where MG3_TapTrigger shows a clap's effect.
             var frog = ((GameObject)Resources.Load("CharacterController")).transform.Find("Frog").gameObject;
             Child(FindDeep(frog, "hand_left_bone"), "SlotHandLeft").tag = "SlotHandLeft";

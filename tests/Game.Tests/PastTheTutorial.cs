@@ -35,7 +35,7 @@ public abstract class PastTheTutorial : IDisposable
     // The same, with more of the save game set (or the above overridden) by the test.
     protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
     {
-        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 330));
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 40));
         PlayerPrefs.Reload();
         PlayerPrefs.SetInt("CheckPoint", 10);
         PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
