@@ -16,6 +16,7 @@ namespace Host
             RegisterMiniGamesB();
             RegisterLoadedByName();
             RegisterAnimators();
+            RegisterSocial();
         }
 
         static partial void RegisterGame();
@@ -25,6 +26,7 @@ namespace Host
         static partial void RegisterMiniGamesB();
         static partial void RegisterLoadedByName();
         static partial void RegisterAnimators();
+        static partial void RegisterSocial();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }

@@ -1,0 +1,25 @@
+// The parts of the UI root and of the panels loaded by name that the tutorial, the dashboard and the social jobs
+// reach: added to the prefabs that the other Prefabs files build.
+using UnityEngine;
+
+namespace Host
+{
+    public static partial class Prefabs
+    {
+        static partial void RegisterSocial()
+        {
+            // The frog crawls (Crawler: the tutorial's walks, which Walker hands to it while the tutorial runs).
+            ((GameObject)Resources.Load("CharacterController")).GetComponentInChildren<FrogIk>(true).gameObject.AddComponent<Crawler>();
+            var root = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
+            var tutorial = root.GetComponentInChildren<FirstThreeMinutesGuiController>(true);
+            var menu = root.GetComponentInChildren<MenuAnimationHandler>(true);
+            // The inventory's navigation bar (the tutorial scales it away and back, and points its finger at it) holds the
+            // back button that closes the open menu (InfoBarButtons, the case Button_Back).
+            tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
+            NamedButton<InfoBarButtons>(Child(tutorial.NavigationPanel, "Button_Back"), "Button_Back");
+            // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
+            var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
+            bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
+        }
+    }
+}
