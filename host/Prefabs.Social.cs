@@ -20,6 +20,14 @@ namespace Host
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
+            // The tutorial's name panel: a tap selects its input, the keyboard's return names the frog.
+            var namePanel = ((GameObject)Resources.Load("Prefabs/GUI/Panel_FirstThreeMinutesName")).GetComponent<FirstThreeMinutesNamePanel>();
+            namePanel.FrognameInput.gameObject.AddComponent<BoxCollider>();
+            // The input sits in the window's centre panel, which moves out of the screen once the frog is named.
+            namePanel.GetComponent<TweenShopWindow>().PanelCenter = Child(namePanel.gameObject, "PanelCenter");
+            namePanel.FrognameInput.transform.SetParent(namePanel.GetComponent<TweenShopWindow>().PanelCenter.transform, false);
+            namePanel.FrognameInput.onSubmit.Add(new EventDelegate(namePanel, "SetFrogNameAndHideNamePanel")
+                { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
         }
     }
 }

@@ -4,14 +4,35 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-// A call to make later: a delegate, or a method (without parameters) of a MonoBehaviour by name.
+// A call to make later: a delegate, or a method of a MonoBehaviour by name, its parameters (if any) read when it is called
+// from a field or property of an object (as the inspector binds an input's value to a method's string parameter).
 [Serializable]
 public class EventDelegate
 {
     public delegate void Callback();
 
+    [Serializable]
+    public class Parameter
+    {
+        public UnityEngine.Object obj;
+        public string field;
+        public Parameter() { }
+        public Parameter(UnityEngine.Object obj, string field) { this.obj = obj; this.field = field; }
+        public object value
+        {
+            get
+            {
+                Type t = obj.GetType();
+                string name = this.field;
+                PropertyInfo p = t.GetProperty(name);
+                return p != null ? p.GetValue(obj) : t.GetField(name).GetValue(obj);
+            }
+        }
+    }
+
     [SerializeField] MonoBehaviour mTarget;
     [SerializeField] string mMethodName;
+    [SerializeField] Parameter[] mParameters;
     public bool oneShot;
 
     [NonSerialized] Callback mCallback;
@@ -22,6 +43,7 @@ public class EventDelegate
 
     public MonoBehaviour target { get { return mTarget; } set { mTarget = value; mCallback = null; } }
     public string methodName { get { return mMethodName; } set { mMethodName = value; mCallback = null; } }
+    public Parameter[] parameters { get { return mParameters; } set { mParameters = value; } }
     public bool isValid { get { return mCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); } }
 
     bool Matches(Callback call) { return mCallback != null && mCallback.Equals(call); }
@@ -32,9 +54,11 @@ public class EventDelegate
         if (mTarget == null || string.IsNullOrEmpty(mMethodName)) return false;
         for (Type t = mTarget.GetType(); t != null; t = t.BaseType)
         {
-            MethodInfo m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            int count = mParameters != null ? mParameters.Length : 0;
+            MethodInfo m = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+                mi => mi.Name == mMethodName && mi.GetParameters().Length == count);
             if (m == null) continue;
-            object result = m.Invoke(mTarget, null);
+            object result = m.Invoke(mTarget, count == 0 ? null : Array.ConvertAll(mParameters, p => p.value));
             if (result is System.Collections.IEnumerator routine && mTarget.gameObject.activeInHierarchy) mTarget.StartCoroutine(routine);
             return true;
         }
