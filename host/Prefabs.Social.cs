@@ -17,6 +17,9 @@ namespace Host
             // back button that closes the open menu (InfoBarButtons, the case Button_Back).
             tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
             NamedButton<InfoBarButtons>(Child(tutorial.NavigationPanel, "Button_Back"), "Button_Back");
+            // The customization button shows the weather protection's timer (WeatherClothProtectionTimerGUI: it follows the
+            // illness challenges and the customization pre-inventory opening and closing).
+            WireAll(Child(menu.PanelCustomization, "WeatherClothProtectionTimer").AddComponent<WeatherClothProtectionTimerGUI>());
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));

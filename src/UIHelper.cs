@@ -74,9 +74,9 @@ public class UIHelper : MonoBehaviour
 	}
 
 	// Sets the alpha of every widget on and below go, at once or with isTween faded over
-	// TweenTime. With changeCollider the collider on go itself is turned off for an alpha below 1
-	// (the widget can't be tapped) and on again at 1.
-	public void SetTransparencyAndColliderForWidget(GameObject go, float targetAlpha = 1f, bool changeCollider = false, bool isTween = false)
+	// TweenTime. Unless changeCollider is false the collider on go itself is turned off for an alpha
+	// below 1 (the widget can't be tapped) and on again at 1.
+	public void SetTransparencyAndColliderForWidget(GameObject go, float targetAlpha = 1f, bool changeCollider = true, bool isTween = false)
 	{
 		IEnumerator running;
 		if (fades.TryGetValue(go, out running))

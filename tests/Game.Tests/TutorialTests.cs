@@ -1,0 +1,53 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The tutorial played at the host's console by a new player, and from a checkpoint that a save game resumes.
+public class TutorialTests : IDisposable
+{
+    readonly string folder = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
+
+    public TutorialTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
+        PlayerPrefs.Reload();
+    }
+
+    public void Dispose()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
+        Directory.Delete(folder, true);
+    }
+
+    string Play(int frames, params string[] commands)
+    {
+        string output = HostProcess.Fast(folder, frames, commands);
+        Assert.DoesNotContain("[Exception]", output);
+        PlayerPrefs.Reload();
+        return output;
+    }
+
+    // From a clean start: a swipe opens the bundle (checkpoint 1), a press and release cuddles the frog (2), the food
+    // button, the buy button and the menu's back button feed the hungry frog (3).
+    [Fact]
+    public void ANewPlayerOpensTheBundleCuddlesAndFeedsTheFrog()
+    {
+        Play(2100, "wait 12", "swipe Pref_Bundle(Clone) right", "wait 8", "press head_bone", "wait 3", "release", "wait 30",
+            "tap Button_Food", "wait 2", "tap Button_Buy", "wait 6", "tap Button_Back");
+        Assert.Equal(3, PlayerPrefs.GetInt("CheckPoint"));
+    }
+
+    // Resumed at checkpoint 7: the name typed into the name panel names the frog, and the photo taken and saved ends the
+    // step (checkpoint 8, with its 50 coins).
+    [Fact]
+    public void TheFrogIsNamedAndPhotographedAtCheckpointSeven()
+    {
+        Play(330);
+        PlayerPrefs.SetInt("CheckPoint", 7);
+        PlayerPrefs.Save();
+        Play(600, "wait 5", "tap FrognameInput", "type Hopper", "wait 3", "tap Button_TakePhoto", "wait 5", "tap Button_SaveScreenshot", "wait 3");
+        Assert.Equal("Hopper", PlayerPrefs.GetString("Frogname"));
+        Assert.Equal(8, PlayerPrefs.GetInt("CheckPoint"));
+    }
+}
