@@ -13,6 +13,15 @@ namespace Host
             var root = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
             var tutorial = root.GetComponentInChildren<FirstThreeMinutesGuiController>(true);
             var menu = root.GetComponentInChildren<MenuAnimationHandler>(true);
+            // The top bar's level button (MenuAnimationHandler's PanelDashboard, shown and hidden with the coins and karma) opens
+            // the dashboard, the free credits button the free credits: MenuButtons' cases Button_Stage and Button_FreeCredits.
+            var gui = root.GetComponentInChildren<GUIController>(true);
+            UnityEngine.Object.DestroyImmediate(menu.PanelDashboard);
+            menu.PanelDashboard = gui.PanelLevelButton;
+            gui.PanelLevelButton.name = "Button_Stage";
+            gui.PanelLevelButton.AddComponent<MenuButtons>();
+            gui.FreeCreditsButton.name = "Button_FreeCredits";
+            gui.FreeCreditsButton.AddComponent<MenuButtons>();
             // The inventory's navigation bar (the tutorial scales it away and back, and points its finger at it) holds the
             // back button that closes the open menu (InfoBarButtons, the case Button_Back).
             tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
@@ -23,6 +32,7 @@ namespace Host
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
+            Dashboard();
             // The tutorial's name panel: a tap selects its input, the keyboard's return names the frog.
             var namePanel = ((GameObject)Resources.Load("Prefabs/GUI/Panel_FirstThreeMinutesName")).GetComponent<FirstThreeMinutesNamePanel>();
             namePanel.FrognameInput.gameObject.AddComponent<BoxCollider>();
@@ -31,6 +41,40 @@ namespace Host
             namePanel.FrognameInput.transform.SetParent(namePanel.GetComponent<TweenShopWindow>().PanelCenter.transform, false);
             namePanel.FrognameInput.onSubmit.Add(new EventDelegate(namePanel, "SetFrogNameAndHideNamePanel")
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
+        }
+
+        // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to): the settings (sound and
+        // notification toggles, quality, 3D sensitivity, name, report), the credits scrolling and the social view's
+        // Facebook button.
+        static void Dashboard()
+        {
+            var dashboard = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Dashboard_V2")).GetComponent<DashBoard>();
+            dashboard.Panels.AddComponent<UIWidget>();
+
+            dashboard.SettingsPref = Prefab("DashboardSettings");
+            var settings = dashboard.SettingsPref.AddComponent<DashboardSettingsGui>();
+            WireAll(settings);
+            BindActions(settings);
+            foreach (var (toggle, name, action) in new[] { (settings.SoundCheckbox, "Toggle_Sound", "ActionMute"),
+                (settings.NotifyCheckbox, "Toggle_Notifications", "ActionSetNotifications") })
+            {
+                toggle.name = name;
+                toggle.gameObject.AddComponent<BoxCollider>();
+                toggle.onChange.Add(new EventDelegate(settings, action) { parameters = new[] { new EventDelegate.Parameter(toggle, "value") } });
+            }
+
+            dashboard.CreditsPref = Prefab("DashboardCredits");
+            WireAll(dashboard.CreditsPref.AddComponent<DashboardCreditsGui>());
+            WireAll(dashboard.CreditsPref.AddComponent<CreditsAnimationHandler>());
+            Child(dashboard.CreditsPref.GetComponent<CreditsAnimationHandler>().CreditPanel, "Label").AddComponent<UILabel>().text = "Credits";
+
+            dashboard.FacebookPref = Prefab("DashboardSocial");
+            var social = dashboard.FacebookPref.AddComponent<DashboardSocialGui>();
+            WireAll(social);
+            social.FbButton.name = "Button_Facebook";
+            social.FbButton.gameObject.AddComponent<BoxCollider>();
+            social.FbButton.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(social, "ActionFacebook"));
+            social.CrossSprite.atlas = Prefab("SocialAtlas").AddComponent<UIAtlas>();
         }
     }
 }
