@@ -33,6 +33,7 @@ namespace Host
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
+            InviteFriends();
             // The tutorial's name panel: a tap selects its input, the keyboard's return names the frog.
             var namePanel = ((GameObject)Resources.Load("Prefabs/GUI/Panel_FirstThreeMinutesName")).GetComponent<FirstThreeMinutesNamePanel>();
             namePanel.FrognameInput.gameObject.AddComponent<BoxCollider>();
@@ -41,6 +42,28 @@ namespace Host
             namePanel.FrognameInput.transform.SetParent(namePanel.GetComponent<TweenShopWindow>().PanelCenter.transform, false);
             namePanel.FrognameInput.onSubmit.Add(new EventDelegate(namePanel, "SetFrogNameAndHideNamePanel")
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
+        }
+
+        // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its two buttons (InviteCodeGui switches their colliders and labels) answer the taps, and the code
+        // input (a tap selects it while a code is entered) passes its edits and the keyboard's return to the panel.
+        static void InviteFriends()
+        {
+            var invite = ((GameObject)Resources.Load("Prefabs/GUI/Panel_InviteFriends")).GetComponent<InviteCodeGui>();
+            foreach (string generated in new[] { "Button_LeftButtonClicked", "Button_RightButtonClicked", "Button_InputFieldSubmitted", "Button_InputFieldChanged" })
+                UnityEngine.Object.DestroyImmediate(invite.transform.Find(generated).gameObject);
+            InviteCode(invite);
+        }
+
+        static void InviteCode(InviteCodeGui invite)
+        {
+            invite.LeftButtonGo.AddComponent<UIButton>().onClick.Add(new EventDelegate(invite, "ActionLeftButtonClicked"));
+            invite.RightButtonGo.AddComponent<UIButton>().onClick.Add(new EventDelegate(invite, "ActionRightButtonClicked"));
+            var input = invite.InviteCodeInputGo.AddComponent<UIInput>();
+            invite.InviteCodeInputGo.AddComponent<BoxCollider>();
+            invite.InviteCodeLabel.transform.SetParent(invite.InviteCodeInputGo.transform, false);
+            input.label = invite.InviteCodeLabel;
+            input.onChange.Add(new EventDelegate(invite, "ActionInputFieldChanged"));
+            input.onSubmit.Add(new EventDelegate(invite, "ActionInputFieldSubmitted"));
         }
 
         // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to): the settings (sound and
@@ -75,6 +98,10 @@ namespace Host
             social.FbButton.gameObject.AddComponent<BoxCollider>();
             social.FbButton.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(social, "ActionFacebook"));
             social.CrossSprite.atlas = Prefab("SocialAtlas").AddComponent<UIAtlas>();
+            var invite = Child(dashboard.FacebookPref, "InviteCode").AddComponent<InviteCodeGui>();
+            WireAll(invite);
+            foreach (GameObject button in new[] { invite.LeftButtonGo, invite.RightButtonGo }) button.AddComponent<BoxCollider>();
+            InviteCode(invite);
         }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The player's Facebook connection: login state, the signed-in user, the one-time rewards for
 /// the first connection and for liking the game's page, and sharing. Sign-in goes through the
-/// Facebook SDK (FB); its stand-in stays logged out unless a test signs a user in (FB.TestLogin).
+/// Facebook SDK (FB); its stand-in signs in the user that its setting names (or a test's FB.TestLogin).
 /// Saved in PlayerPrefs "Facebook" as {"UserId": str, "FirstConnectionReward": b, "LikedPage": b};
 /// SaveController never calls LoadValues here, so it loads on InitAwake and after every save game
 /// load (SaveController.OnSaveGameLoaded).

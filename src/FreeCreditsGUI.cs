@@ -75,6 +75,7 @@ public class FreeCreditsGui : GUIPanelView
         
         if (Application.internetReachability != NetworkReachability.NotReachable && FacebookController.Instance.IsConnectedToFacebook)
         {            
+            CreateFreeCreditsPackage(Enums.FreeCreditsCategory.FacebookInvite);
         }
         
         // Positions can only be fixed after NGUI has laid out the new children, hence the

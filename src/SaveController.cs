@@ -49,6 +49,7 @@ public class SaveController : MonoBehaviour {
 
     private void LoadSaveGame() {
         LoadGameData();
+        IsCloudStoreEnabled = RecoverGameDataController.Instance.IsInSyncWithServer;
         if (IsCloudStoreEnabled) {
             RecoverGameDataController.Instance.RecoverGameData(0);
         }
@@ -129,6 +130,7 @@ public class SaveController : MonoBehaviour {
         }
         
         Save(Enums.AppExitMode.ApplicationQuit);
+        IsCloudStoreEnabled = RecoverGameDataController.Instance.IsInSyncWithServer;
         if (IsCloudStoreEnabled) {
             UploadToCloudServer();
         }

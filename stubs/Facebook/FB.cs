@@ -1,5 +1,8 @@
-// Stand-in for the Facebook SDK's sign-in (FB): stays logged out; only a test's FB.TestLogin signs a user in.
+// Stand-in for the Facebook SDK's sign-in (FB): the login dialog signs in the user that the setting FACEBOOK_USER names
+// (a user ID) and is cancelled when none is named; the session is kept in the app's PlayerPrefs ("FacebookSession"), so
+// that the next start's Init finds it, as the SDK keeps its token. A test may also sign a user in with FB.TestLogin.
 using System;
+using UnityEngine;
 
 public class FBResult
 {
@@ -16,12 +19,21 @@ public static class FB
     public static void Init(Action onInitComplete = null)
     {
         IsInitialized = true;
+        string session = PlayerPrefs.GetString("FacebookSession", string.Empty);
+        if (!IsLoggedIn && session.Length > 0) { IsLoggedIn = true; UserId = session; }
         if (onInitComplete != null) onInitComplete();
     }
 
-    // The login dialog is cancelled unless a test has logged a user in.
+    // The login dialog: the user named by FACEBOOK_USER signs in; without one the player cancels it.
     public static void Login(string scope, Action<FBResult> callback)
     {
+        string user = Environment.GetEnvironmentVariable("FACEBOOK_USER");
+        if (!IsLoggedIn && !string.IsNullOrEmpty(user))
+        {
+            TestLogin(user);
+            PlayerPrefs.SetString("FacebookSession", user);
+        }
+        Debug.Log("Facebook login dialog: " + (IsLoggedIn ? "signed in as " + UserId : "cancelled"));
         if (callback != null) callback(new FBResult { Cancelled = !IsLoggedIn });
     }
 
@@ -29,6 +41,7 @@ public static class FB
     {
         IsLoggedIn = false;
         UserId = string.Empty;
+        PlayerPrefs.DeleteKey("FacebookSession");
     }
 
     public static void TestLogin(string userId)

@@ -55,8 +55,38 @@ namespace GameServer
             return Path.Combine(AppContext.BaseDirectory, "data", "server");
         }
 
+        // Its users and the cloud save games are kept in this file of its data folder, so that they outlast a run: one
+        // player's invite code is found by another player's later start.
+        string UsersFile { get { return Path.Combine(DataPath, "users.json"); } }
+
+        void LoadUsers()
+        {
+            if (!File.Exists(UsersFile)) return;
+            var kept = JsonNode.Parse(File.ReadAllText(UsersFile));
+            users.Clear();
+            foreach (JsonNode u in kept["users"].AsArray())
+                users.Add(new User { Id = (int)u["Id"], Token = (string)u["Token"], Email = (string)u["Email"], Password = (string)u["Password"],
+                    FacebookId = (string)u["FacebookId"], InviteCode = (string)u["InviteCode"], Save = (string)u["Save"], BugreportSave = (string)u["BugreportSave"],
+                    Invited = (int)u["Invited"], Confirmed = (int)u["Confirmed"], Redeemed = (bool)u["Redeemed"] });
+            saveGames.Clear();
+            foreach (var entry in kept["saveGames"].AsObject()) saveGames[entry.Key] = (string)entry.Value;
+        }
+
+        void SaveUsers()
+        {
+            var list = new JsonArray();
+            foreach (User u in users)
+                list.Add(new JsonObject { ["Id"] = u.Id, ["Token"] = u.Token, ["Email"] = u.Email, ["Password"] = u.Password, ["FacebookId"] = u.FacebookId,
+                    ["InviteCode"] = u.InviteCode, ["Save"] = u.Save, ["BugreportSave"] = u.BugreportSave, ["Invited"] = u.Invited,
+                    ["Confirmed"] = u.Confirmed, ["Redeemed"] = u.Redeemed });
+            var games = new JsonObject();
+            foreach (var entry in saveGames) games[entry.Key] = entry.Value;
+            File.WriteAllText(UsersFile, new JsonObject { ["users"] = list, ["saveGames"] = games }.ToJsonString());
+        }
+
         public void Start(int port = 0)
         {
+            lock (sync) LoadUsers();
             if (port == 0)
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -193,6 +223,15 @@ namespace GameServer
         JsonObject Backend(string route, string query, Dictionary<string, string> fields, string token, byte[] body)
         {
             lock (sync)
+            {
+                JsonObject answer = BackendAnswer(route, query, fields, token, body);
+                if (answer != null && Directory.Exists(DataPath)) SaveUsers();
+                return answer;
+            }
+        }
+
+        JsonObject BackendAnswer(string route, string query, Dictionary<string, string> fields, string token, byte[] body)
+        {
             {
                 User user = FindUser(token);
                 switch (route)
