@@ -32,6 +32,7 @@ public static class EtceteraAndroid
     {
         cancelNotification(requestCode);
         ScheduledNotifications.Add(new Notification { Id = requestCode, SecondsFromNow = secondsFromNow, Title = title, Subtitle = subtitle, TickerText = tickerText, ExtraData = extraData });
+        UnityEngine.Debug.Log("Notification " + requestCode + " scheduled in " + secondsFromNow + " s (" + DateTime.Now.AddSeconds(secondsFromNow).ToString("yyyy-MM-dd HH:mm") + "): " + title + " | " + subtitle);
         return requestCode;
     }
 

@@ -1,0 +1,68 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The dashboard, the social jobs and leaving the app, played at the host's console past the tutorial.
+public class SocialTests : PastTheTutorial
+{
+    // The back key asks before leaving (Panel_Exit); its exit button saves and quits the game.
+    [Fact]
+    public void TheBackKeyAsksAndTheExitButtonQuits()
+    {
+        string output = PlayPastTheTutorial(0, 600, "wait 1", "key back", "wait 1", "look", "tap Button_Exit");
+        Assert.Contains("Panel_Exit(Clone)", output);
+        Assert.DoesNotContain("played 600 frames", output);
+        Assert.Contains("Host: played", output);
+    }
+
+    // The dashboard's settings: the sound toggle mutes the game, the 3D button steps the sensitivity; the options are saved
+    // when the app goes to the background.
+    [Fact]
+    public void TheSettingsAreSavedInTheOptions()
+    {
+        PlayPastTheTutorial(0, 330, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenSettings", "wait 1", "tap Toggle_Sound",
+            "tap Button_Change3DSensitivity", "tap Button_CloseShowGUI", "wait 1", "pause");
+        Assert.Contains("\"IsMuted\":true", PlayerPrefs.GetString("Options"));
+        Assert.Equal(2, PlayerPrefs.GetInt("AccelerationMeter3DSensitvity"));
+    }
+
+    // The free credits' Facebook package signs in the user that the setting names, and the first connection's reward panel
+    // opens; the user is kept in the save game.
+    [Fact]
+    public void TheFacebookPackageSignsInTheNamedUser()
+    {
+        Environment.SetEnvironmentVariable("FACEBOOK_USER", "4711");
+        try
+        {
+            string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_FacebookConnect", "wait 3", "look", "pause");
+            Assert.Contains("Panel_FacebookLogin(Clone)", output);
+            Assert.Contains("\"UserId\":\"4711\"", PlayerPrefs.GetString("Facebook"));
+        }
+        finally { Environment.SetEnvironmentVariable("FACEBOOK_USER", null); }
+    }
+
+    // Another player's invite code (from the game server stand-in, which keeps its users), entered in the dashboard's social
+    // view, is checked by the server and pays the welcome reward.
+    [Fact]
+    public void AnotherPlayersInviteCodeIsRedeemed()
+    {
+        string friend = Path.Combine(Path.GetTempPath(), "friend-" + Guid.NewGuid().ToString("N"));
+        HostProcess.Fast(friend, 330);
+        string code = Regex.Match(File.ReadAllText(Path.Combine(friend, "PlayerPrefs.json")), "FROG\\d+").Value;
+        Directory.Delete(friend, true);
+        string output = PlayPastTheTutorial(0, 600, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenFacebook", "wait 1", "tap LeftButtonGo",
+            "tap InviteCodeInputGo", "type " + code.ToLower(), "tap RightButtonGo", "wait 4", "look");
+        Assert.Equal(1, PlayerPrefs.GetInt("InviteCodeRedeemed"));
+        Assert.Contains("Label_Title: InviteCode.Welcome.Reward.Title", output);
+    }
+
+    // Sent to the background, the game schedules its local notifications (the stand-in logs each with its time).
+    [Fact]
+    public void PausingSchedulesTheNotifications()
+    {
+        string output = PlayPastTheTutorial(0, 200, "wait 1", "pause", "wait 1", "resume");
+        Assert.Contains("Notification 5 scheduled in", output);
+    }
+}
