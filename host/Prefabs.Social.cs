@@ -34,6 +34,19 @@ namespace Host
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
             InviteFriends();
+            // An achievement's message flies its badge (AchievementTweenAnimation: its sprites, its trail and centre effects)
+            // from the message into the achievements button.
+            var messages = root.GetComponentInChildren<MessageAnimationController>(true);
+            messages.AchievementTweenAnimationParent = messages.transform.parent.gameObject;
+            messages.AchievementTweenAnimationPrefab = Prefab("AchievementTweenAnimation");
+            WireAll(messages.AchievementTweenAnimationPrefab.AddComponent<AchievementTweenAnimation>());
+            // The message's close button (messages that don't close by themselves wait for it); the message panel shows only
+            // while MessageController displays a message.
+            var messagePanel = root.GetComponentInChildren<MessageGUI>(true).PanelMessage;
+            messagePanel.SetActive(false);
+            var close = Child(messagePanel, "Button_CloseMessage");
+            close.AddComponent<BoxCollider>();
+            close.AddComponent<UIButton>().onClick.Add(new EventDelegate(messages, "StartAnimationToHideMessageByCloseClick"));
             // The tutorial's name panel: a tap selects its input, the keyboard's return names the frog.
             var namePanel = ((GameObject)Resources.Load("Prefabs/GUI/Panel_FirstThreeMinutesName")).GetComponent<FirstThreeMinutesNamePanel>();
             namePanel.FrognameInput.gameObject.AddComponent<BoxCollider>();
