@@ -75,6 +75,7 @@ namespace Host
         // NGUI's whole tap on a button: press, release, click.
         static void Tap(string name)
         {
+            if (EtceteraAndroid.AnswerAlert(name)) { Say("tap " + name + " (the dialog's button)"); return; }
             bool tapped = UICamera.Tap(GameObject.Find(name));
             Say("tap " + name + (tapped ? "" : ": no active button of that name"));
         }
@@ -250,6 +251,8 @@ namespace Host
             Console.WriteLine("  bars: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UISprite>()
                 .Where(sprite => sprite.type == UIBasicSprite.Type.Filled && Shown(sprite.gameObject))
                 .Select(sprite => sprite.transform.parent.parent.name + ": " + Mathf.RoundToInt(sprite.fillAmount * 100) + "%")));
+            if (EtceteraAndroid.Alert != null)
+                Console.WriteLine("  dialog: " + EtceteraAndroid.Alert[0] + " | " + EtceteraAndroid.Alert[1] + " | buttons: " + string.Join(", ", EtceteraAndroid.Alert.Skip(2)));
             Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()
                 .Where(label => Shown(label.gameObject) && !string.IsNullOrEmpty(label.text)).Select(label => label.name + ": " + label.text.Replace("\n", " "))));
         }

@@ -8,6 +8,8 @@ namespace Host
     {
         static partial void RegisterSocial()
         {
+            // BugReporter.Instance (the settings' report button) asks by the phone's native dialog and writes the report.
+            ((GameObject)Resources.Load("Prefabs/GameController")).AddComponent<BugReporter>();
             // The frog crawls (Crawler: the tutorial's walks, which Walker hands to it while the tutorial runs).
             ((GameObject)Resources.Load("CharacterController")).GetComponentInChildren<FrogIk>(true).gameObject.AddComponent<Crawler>();
             var root = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
@@ -33,6 +35,13 @@ namespace Host
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
+            // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons.
+            foreach (string name in new[] { "Panel_ForceUpdate", "Panel_ShowUpdate" })
+            {
+                var update = ((GameObject)Resources.Load("Prefabs/GUI/" + name)).AddComponent<ShowUpdateGUI>();
+                update.ForceUpdate = name == "Panel_ForceUpdate";
+                BindActions(update);
+            }
             InviteFriends();
             // An achievement's message flies its badge (AchievementTweenAnimation: its sprites, its trail and centre effects)
             // from the message into the achievements button.

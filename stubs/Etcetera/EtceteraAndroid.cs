@@ -1,4 +1,5 @@
-// Stand-in for the Etcetera plug-in's Android part (EtceteraAndroid, EtceteraAndroidManager): dialogs are dismissed at once, notifications are kept in a list.
+// Stand-in for the Etcetera plug-in's Android part (EtceteraAndroid, EtceteraAndroidManager): a dialog stays shown (Alert) until one of
+// its buttons answers it (AnswerAlert: the host's look shows it, a tap answers it); notifications are kept in a list and logged.
 using System;
 using System.Collections.Generic;
 
@@ -15,16 +16,30 @@ public static class EtceteraAndroid
     // code replaces the old.
     public static readonly List<Notification> ScheduledNotifications = new List<Notification>();
 
-    // The alert is dismissed with its negative button (or its only button).
+    // The native dialog on the screen: its title, message and buttons; null when none is shown.
+    public static string[] Alert { get; private set; }
+
     public static void showAlert(string title, string message, string positiveButton, string negativeButton = null)
     {
-        EtceteraAndroidManager.RaiseAlertButtonClicked(negativeButton ?? positiveButton);
+        Alert = negativeButton == null ? new[] { title, message, positiveButton } : new[] { title, message, positiveButton, negativeButton };
+    }
+
+    // A tap on one of the shown dialog's buttons closes it and tells the game which one.
+    public static bool AnswerAlert(string button)
+    {
+        if (Alert == null || Array.IndexOf(Alert, button, 2) < 0) return false;
+        Alert = null;
+        EtceteraAndroidManager.RaiseAlertButtonClicked(button);
+        return true;
     }
 
     public static void showProgressDialog(string title, string message) { }
     public static void hideProgressDialog() { }
-    public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML, string attachmentFilePath) { }
-    public static void openReviewPageInPlayStore(bool useAmazonAppStore) { }
+    public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML, string attachmentFilePath)
+    {
+        UnityEngine.Debug.Log("Email composer: to " + toAddress + ", subject " + subject + ", attachment " + attachmentFilePath);
+    }
+    public static void openReviewPageInPlayStore(bool useAmazonAppStore) { UnityEngine.Debug.Log("Store page opened"); }
     public static void shareImageWithNativeShareIntent(string pathToImage, string chooserText) { }
     public static bool saveImageToGallery(string pathToPhoto, string title) { return true; }
 

@@ -318,6 +318,9 @@ namespace GameServer
                     case "weather/forecast":
                         return Forecast.Days(Number(fields, "latitude", 51.05), Number(fields, "longitude", 13.733), (int)Number(fields, "days", 3), DateTime.Today);
                     case "force-update/force-update.json":
+                        // The versions that must or should update: force-update.json of the data folder when there is one.
+                        string asked = Path.Combine(DataPath, "force-update.json");
+                        if (File.Exists(asked)) return new JsonObject { ["status"] = 6000, ["data"] = JsonNode.Parse(File.ReadAllText(asked)) };
                         return new JsonObject { ["status"] = 6000, ["data"] = new JsonObject { ["showForceUpdate"] = new JsonArray(), ["showSoftUpdate"] = new JsonArray() } };
                 }
                 if (route.StartsWith("save_games/"))
