@@ -65,4 +65,30 @@ public class SocialTests : PastTheTutorial
         string output = PlayPastTheTutorial(0, 200, "wait 1", "pause", "wait 1", "resume");
         Assert.Contains("Notification 5 scheduled in", output);
     }
+
+    // With the game server's data asking this bundle version to update, the start shows the forced update panel, whose
+    // button opens the store page.
+    [Fact]
+    public void TheServerAsksForAnUpdate()
+    {
+        string asked = Path.Combine(GameServer.Server.FindDataPath(), "force-update.json");
+        File.WriteAllText(asked, "{\"showForceUpdate\":[" + CurrentBundleVersion.Version + "],\"showSoftUpdate\":[]}");
+        try
+        {
+            string output = PlayPastTheTutorial(0, 200, "wait 3", "look", "tap Button_GoToMarket");
+            Assert.Contains("Panel_ForceUpdate(Clone)", output);
+            Assert.Contains("Store page opened", output);
+        }
+        finally { File.Delete(asked); }
+    }
+
+    // The settings' report button asks by the phone's dialog; its positive button writes the report and opens the email.
+    [Fact]
+    public void TheBugReportIsSentAfterTheDialogsAnswer()
+    {
+        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenSettings", "wait 1", "tap Button_SendReport",
+            "wait 1", "look", "tap Bug Reporter Dialog Ask For Bug Report Button Positive", "wait 1");
+        Assert.Contains("dialog: Bug Reporter Dialog Ask For Bug Report Title", output);
+        Assert.Contains("Email composer: to support@game-support.example", output);
+    }
 }
