@@ -35,6 +35,7 @@ namespace Host
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
+            Multimedia(root);
             // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons.
             foreach (string name in new[] { "Panel_ForceUpdate", "Panel_ShowUpdate" })
             {
@@ -86,6 +87,30 @@ namespace Host
             input.label = invite.InviteCodeLabel;
             input.onChange.Add(new EventDelegate(invite, "ActionInputFieldChanged"));
             input.onSubmit.Add(new EventDelegate(invite, "ActionInputFieldSubmitted"));
+        }
+
+        // The photo and video menu: the multimedia button opens it (MenuButtons' case Button_Main_MultimediaFeature), its
+        // buttons go to MultimediaFeatureController (photo, video, media library, close); while a video is recorded
+        // VideoRecordUI shows its recording bar with the stop button.
+        static void Multimedia(GameObject root)
+        {
+            var selection = root.GetComponentInChildren<ScreenshotVideoGUIController>(true);
+            selection.MultimediaMenuOpenButton.name = "Button_Main_MultimediaFeature";
+            selection.MultimediaMenuOpenButton.AddComponent<MenuButtons>();
+            var media = selection.gameObject.AddComponent<MultimediaFeatureController>();
+            media.MediaLibraryButton = selection.MediaLibraryButton;
+            media.VideoRecordButton = selection.StartRecordButton;
+            foreach (var (button, action) in new[] { (selection.ScreenshotVideoCloseButton, "ActionCloseMediaMenu"),
+                (selection.ScreenshotButton, "ActionPhotoFeatureButtonClicked"), (selection.StartRecordButton, "ActionVideoFeatureButtonClicked"),
+                (selection.MediaLibraryButton, "ActionMediaLibraryButtonClicked") })
+                button.AddComponent<UIButton>().onClick.Add(new EventDelegate(media, action));
+            var recording = Child(selection.transform.parent.gameObject, "VideoRecordUI").AddComponent<VideoRecordUI>();
+            WireAll(recording);
+            recording.AnimationButtons = new VideoRecordButton[0];
+            BindActions(recording);
+            recording.transform.Find("Button_StopVideoRecord").SetParent(recording.AnchorBottomRecording.transform, false);
+            recording.AnchorTopRecording.SetActive(false);
+            recording.AnchorBottomRecording.SetActive(false);
         }
 
         // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to): the settings (sound and

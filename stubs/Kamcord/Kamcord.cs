@@ -1,4 +1,5 @@
-// Stand-in for the Kamcord video recording plug-in (Kamcord, KamcordHUDLessCamera): recording starts and stops, nothing is captured or uploaded.
+// Stand-in for the Kamcord video recording plug-in (Kamcord, KamcordHUDLessCamera): recording starts and stops (logged, with the sound it
+// would take: the game's own, or the voice the game feeds it when it turns the automatic audio off), nothing is captured or uploaded.
 using System;
 using UnityEngine;
 
@@ -12,7 +13,7 @@ public static class Kamcord
     public static event Action<string, bool> videoFinishedUploading, videoSharedToFacebook, videoSharedToTwitter, videoSharedToYoutube;
     public static event Action<string, string, bool> videoSharedTo;
 
-    static bool recording;
+    static bool recording, ownAudio;
 
     public static bool IsEnabled() { return true; }
     public static bool IsRecording() { return recording; }
@@ -21,6 +22,7 @@ public static class Kamcord
     {
         if (recording) return;
         recording = true;
+        Debug.Log("Kamcord: recording the video with " + (ownAudio ? "the voice" : "the game's sound"));
         if (kamcordDidStartRecording != null) kamcordDidStartRecording();
     }
 
@@ -28,6 +30,7 @@ public static class Kamcord
     {
         if (!recording) return;
         recording = false;
+        Debug.Log("Kamcord: recording stopped");
         if (kamcordDidStopRecording != null) kamcordDidStopRecording();
     }
 
@@ -37,7 +40,7 @@ public static class Kamcord
 
     public static void SetFacebookAppID(string appId) { }
     public static void WhitelistDevice(string deviceName) { }
-    public static void TurnOffAutomaticAudioRecording(bool turnOff) { }
+    public static void TurnOffAutomaticAudioRecording(bool turnOff) { ownAudio = turnOff; }
     public static void SetVideoFPS(int fps) { }
     public static void SetAudioSettings(int sampleRate, int channels) { }
     public static void WriteAudioData(float[] data, int frames) { }
