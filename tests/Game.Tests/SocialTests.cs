@@ -91,4 +91,37 @@ public class SocialTests : PastTheTutorial
         Assert.Contains("dialog: Bug Reporter Dialog Ask For Bug Report Title", output);
         Assert.Contains("Email composer: to support@game-support.example", output);
     }
+
+    // The multimedia menu's photo button poses the frog; the photo taken and saved shows the saved message.
+    [Fact]
+    public void APhotoIsTakenAndSaved()
+    {
+        string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_Main_MultimediaFeature", "wait 1", "tap ScreenshotButton", "wait 2",
+            "tap Button_TakePhoto", "wait 2", "tap Button_SaveScreenshot", "wait 2", "look");
+        Assert.Contains("Label_Title: Exception.SaveImageSucceeded.Title", output);
+    }
+
+    // The video button asks for the microphone the first time; the microphone (hearing the sound file the setting names: a
+    // tone) is found to work, so the video is recorded with the voice until the stop button.
+    [Fact]
+    public void AVideoIsRecordedWithTheMicrophonesVoice()
+    {
+        string voice = Path.Combine(Path.GetTempPath(), "voice-" + Guid.NewGuid().ToString("N") + ".wav");
+        using (var writer = new BinaryWriter(File.Create(voice)))
+        {
+            writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF")); writer.Write(36 + 8000 * 2); writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+            writer.Write(16); writer.Write((short)1); writer.Write((short)1); writer.Write(8000); writer.Write(16000); writer.Write((short)2); writer.Write((short)16);
+            writer.Write(System.Text.Encoding.ASCII.GetBytes("data")); writer.Write(8000 * 2);
+            for (int i = 0; i < 8000; i++) writer.Write((short)(10000 * Math.Sin(i * 0.2)));
+        }
+        Environment.SetEnvironmentVariable("MICROPHONE_FILE", voice);
+        try
+        {
+            string output = PlayPastTheTutorial(0, 500, "wait 1", "tap Button_Main_MultimediaFeature", "wait 1", "tap StartRecordButton", "wait 1",
+                "tap Button_Okay", "wait 8", "tap Button_StopVideoRecord", "wait 1");
+            Assert.Contains("Kamcord: recording the video with the voice", output);
+            Assert.Contains("Kamcord: recording stopped", output);
+        }
+        finally { Environment.SetEnvironmentVariable("MICROPHONE_FILE", null); File.Delete(voice); }
+    }
 }
