@@ -35,6 +35,7 @@ namespace Host
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
+            FrogCustomizationBubbles(root);
             Multimedia(root);
             // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons.
             foreach (string name in new[] { "Panel_ForceUpdate", "Panel_ShowUpdate" })
@@ -111,6 +112,28 @@ namespace Host
             recording.transform.Find("Button_StopVideoRecord").SetParent(recording.AnchorBottomRecording.transform, false);
             recording.AnchorTopRecording.SetActive(false);
             recording.AnchorBottomRecording.SetActive(false);
+        }
+
+        // The frog customization's bubbles (CustomizationFrogInventoryBubble: one per part of the frog, linked to its bone by
+        // a line); each bubble's button opens its category (CustomizationButtons' cases Button_CustomizationFrog<part>).
+        static void FrogCustomizationBubbles(GameObject root)
+        {
+            var customization = root.GetComponentInChildren<CustomizationGuiController>(true);
+            foreach (var (bubble, category, part) in new[] { (customization.EyeColor, ItemCategory.CustomizeEyeColor, "EyeColor"),
+                (customization.BodyColor, ItemCategory.CustomizeColor, "BodyColor"), (customization.Clothes, ItemCategory.CustomizeSuits, "Clothes"),
+                (customization.Hat, ItemCategory.Hat, "Hat"), (customization.Glasses, ItemCategory.Glasses, "Glasses") })
+            {
+                bubble.transform.SetParent(customization.CustomizationFrogButtons.transform, false);
+                bubble.AddComponent<LineRenderer>();
+                var script = bubble.AddComponent<CustomizationFrogInventoryBubble>();
+                script.Category = category;
+                WireAll(script);
+                script.Button.name = "Button_CustomizationFrog" + part;
+                script.Button.AddComponent<BoxCollider>();
+                script.Button.AddComponent<TweenBubbles>();
+                script.Button.AddComponent<CustomizationButtons>();
+                bubble.SetActive(false);
+            }
         }
 
         // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to): the settings (sound and
