@@ -15,27 +15,14 @@ namespace Host
             var root = (GameObject)Resources.Load("Prefabs/UI Root v3.0");
             var tutorial = root.GetComponentInChildren<FirstThreeMinutesGuiController>(true);
             var menu = root.GetComponentInChildren<MenuAnimationHandler>(true);
-            // The top bar's level button (MenuAnimationHandler's PanelDashboard, shown and hidden with the coins and karma) opens
-            // the dashboard, the free credits button the free credits: MenuButtons' cases Button_Stage and Button_FreeCredits.
-            var gui = root.GetComponentInChildren<GUIController>(true);
-            UnityEngine.Object.DestroyImmediate(menu.PanelDashboard);
-            menu.PanelDashboard = gui.PanelLevelButton;
-            gui.PanelLevelButton.name = "Button_Stage";
-            gui.PanelLevelButton.AddComponent<MenuButtons>();
-            gui.FreeCreditsButton.name = "Button_FreeCredits";
-            gui.FreeCreditsButton.AddComponent<MenuButtons>();
             // The inventory's navigation bar (the tutorial scales it away and back, and points its finger at it) holds the
             // back button that closes the open menu (InfoBarButtons, the case Button_Back).
             tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
             NamedButton<InfoBarButtons>(Child(tutorial.NavigationPanel, "Button_Back"), "Button_Back");
-            // The customization button shows the weather protection's timer (WeatherClothProtectionTimerGUI: it follows the
-            // illness challenges and the customization pre-inventory opening and closing).
-            WireAll(Child(menu.PanelCustomization, "WeatherClothProtectionTimer").AddComponent<WeatherClothProtectionTimerGUI>());
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
-            FrogCustomizationBubbles(root);
             Multimedia(root);
             // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons.
             foreach (string name in new[] { "Panel_ForceUpdate", "Panel_ShowUpdate" })
@@ -114,35 +101,12 @@ namespace Host
             recording.AnchorBottomRecording.SetActive(false);
         }
 
-        // The frog customization's bubbles (CustomizationFrogInventoryBubble: one per part of the frog, linked to its bone by
-        // a line); each bubble's button opens its category (CustomizationButtons' cases Button_CustomizationFrog<part>).
-        static void FrogCustomizationBubbles(GameObject root)
-        {
-            var customization = root.GetComponentInChildren<CustomizationGuiController>(true);
-            foreach (var (bubble, category, part) in new[] { (customization.EyeColor, ItemCategory.CustomizeEyeColor, "EyeColor"),
-                (customization.BodyColor, ItemCategory.CustomizeColor, "BodyColor"), (customization.Clothes, ItemCategory.CustomizeSuits, "Clothes"),
-                (customization.Hat, ItemCategory.Hat, "Hat"), (customization.Glasses, ItemCategory.Glasses, "Glasses") })
-            {
-                bubble.transform.SetParent(customization.CustomizationFrogButtons.transform, false);
-                bubble.AddComponent<LineRenderer>();
-                var script = bubble.AddComponent<CustomizationFrogInventoryBubble>();
-                script.Category = category;
-                WireAll(script);
-                script.Button.name = "Button_CustomizationFrog" + part;
-                script.Button.AddComponent<BoxCollider>();
-                script.Button.AddComponent<TweenBubbles>();
-                script.Button.AddComponent<CustomizationButtons>();
-                bubble.SetActive(false);
-            }
-        }
-
-        // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to): the settings (sound and
+        // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to; its toggles open them): the settings (sound and
         // notification toggles, quality, 3D sensitivity, name, report), the credits scrolling and the social view's
         // Facebook button.
         static void Dashboard()
         {
             var dashboard = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Dashboard_V2")).GetComponent<DashBoard>();
-            dashboard.Panels.AddComponent<UIWidget>();
 
             dashboard.SettingsPref = Prefab("DashboardSettings");
             var settings = dashboard.SettingsPref.AddComponent<DashboardSettingsGui>();

@@ -22,7 +22,7 @@ public class SocialTests : PastTheTutorial
     [Fact]
     public void TheSettingsAreSavedInTheOptions()
     {
-        PlayPastTheTutorial(0, 330, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenSettings", "wait 1", "tap Toggle_Sound",
+        PlayPastTheTutorial(0, 330, "wait 1", "tap Button_Stage", "wait 1", "tap StartSettingsButton", "wait 1", "tap Toggle_Sound",
             "tap Button_Change3DSensitivity", "tap Button_CloseShowGUI", "wait 1", "pause");
         Assert.Contains("\"IsMuted\":true", PlayerPrefs.GetString("Options"));
         Assert.Equal(2, PlayerPrefs.GetInt("AccelerationMeter3DSensitvity"));
@@ -52,7 +52,7 @@ public class SocialTests : PastTheTutorial
         HostProcess.Fast(friend, 330);
         string code = Regex.Match(File.ReadAllText(Path.Combine(friend, "PlayerPrefs.json")), "FROG\\d+").Value;
         Directory.Delete(friend, true);
-        string output = PlayPastTheTutorial(0, 600, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenFacebook", "wait 1", "tap LeftButtonGo",
+        string output = PlayPastTheTutorial(0, 600, "wait 1", "tap Button_Stage", "wait 1", "tap StartSocialButton", "wait 1", "tap LeftButtonGo",
             "tap InviteCodeInputGo", "type " + code.ToLower(), "tap RightButtonGo", "wait 4", "look");
         Assert.Equal(1, PlayerPrefs.GetInt("InviteCodeRedeemed"));
         Assert.Contains("Label_Title: InviteCode.Welcome.Reward.Title", output);
@@ -86,7 +86,7 @@ public class SocialTests : PastTheTutorial
     [Fact]
     public void TheBugReportIsSentAfterTheDialogsAnswer()
     {
-        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 1", "tap Button_OpenSettings", "wait 1", "tap Button_SendReport",
+        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 1", "tap StartSettingsButton", "wait 1", "tap Button_SendReport",
             "wait 1", "look", "tap Bug Reporter Dialog Ask For Bug Report Button Positive", "wait 1");
         Assert.Contains("dialog: Bug Reporter Dialog Ask For Bug Report Title", output);
         Assert.Contains("Email composer: to support@game-support.example", output);
