@@ -29,13 +29,15 @@ public class TutorialTests : IDisposable
     }
 
     // From a clean start: a swipe opens the bundle (checkpoint 1), a press and release cuddles the frog (2), the food
-    // button, the buy button and the menu's back button feed the hungry frog (3).
+    // button, the buy button and the menu's back button feed the hungry frog (3), a tap on the bubble brings the hygiene
+    // button, and the sponge scrubbed over the frog and the back button wash it (4).
     [Fact]
-    public void ANewPlayerOpensTheBundleCuddlesAndFeedsTheFrog()
+    public void ANewPlayerOpensTheBundleCuddlesFeedsAndWashesTheFrog()
     {
-        Play(2100, "wait 12", "swipe Pref_Bundle(Clone) right", "wait 8", "press head_bone", "wait 3", "release", "wait 30",
-            "tap Button_Food", "wait 2", "tap Button_Buy", "wait 6", "tap Button_Back");
-        Assert.Equal(3, PlayerPrefs.GetInt("CheckPoint"));
+        Play(3700, "wait 12", "swipe Pref_Bundle(Clone) right", "wait 8", "press head_bone", "wait 3", "release", "wait 30",
+            "tap Button_Food", "wait 2", "tap Button_Buy", "wait 6", "tap Button_Back", "wait 20", "tap BubblePanel", "wait 14",
+            "tap Button_Hygiene", "wait 2", "tap Button_HygieneSponge", "wait 2", "drag DragItem hips_bone 6", "wait 2", "tap Button_Back");
+        Assert.Equal(4, PlayerPrefs.GetInt("CheckPoint"));
     }
 
     // Resumed at checkpoint 7: the name typed into the name panel names the frog, and the photo taken and saved ends the
