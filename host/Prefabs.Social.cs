@@ -55,8 +55,9 @@ namespace Host
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
         }
 
-        // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its two buttons (InviteCodeGui switches their colliders and labels) answer the taps, and the code
-        // input (a tap selects it while a code is entered) passes its edits and the keyboard's return to the panel.
+        // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its
+        // two buttons (InviteCodeGui switches their colliders and labels) answer the taps, and the code input (a tap selects
+        // it while a code is entered) passes its edits and the keyboard's return to the panel.
         static void InviteFriends()
         {
             var invite = ((GameObject)Resources.Load("Prefabs/GUI/Panel_InviteFriends")).GetComponent<InviteCodeGui>();
@@ -101,9 +102,9 @@ namespace Host
             recording.AnchorBottomRecording.SetActive(false);
         }
 
-        // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to; its toggles open them): the settings (sound and
-        // notification toggles, quality, 3D sensitivity, name, report), the credits scrolling and the social view's
-        // Facebook button.
+        // The dashboard's views (DashBoard adds them under Panels, whose widget they anchor to; its toggles open them): the
+        // settings (sound and notification toggles, quality, 3D sensitivity, name, report), the credits scrolling and the
+        // social view's Facebook button and invite view.
         static void Dashboard()
         {
             var dashboard = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Dashboard_V2")).GetComponent<DashBoard>();
