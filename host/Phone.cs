@@ -75,6 +75,7 @@ namespace Host
         // NGUI's whole tap on a button: press, release, click.
         static void Tap(string name)
         {
+            if (EtceteraAndroid.AnswerAlert(name)) { Say("tap " + name + " (the dialog's button)"); return; }
             bool tapped = UICamera.Tap(GameObject.Find(name));
             Say("tap " + name + (tapped ? "" : ": no active button of that name"));
         }
@@ -257,6 +258,8 @@ namespace Host
             GameObject frog = GameObject.FindGameObjectWithTag("Player");
             if (frog != null && frog.GetComponent<Animator>() != null)
                 Console.WriteLine("  frog: " + Animator.NameOf(frog.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).nameHash));
+            if (EtceteraAndroid.Alert != null)
+                Console.WriteLine("  dialog: " + EtceteraAndroid.Alert[0] + " | " + EtceteraAndroid.Alert[1] + " | buttons: " + string.Join(", ", EtceteraAndroid.Alert.Skip(2)));
             Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()
                 .Where(label => Shown(label.gameObject) && !string.IsNullOrEmpty(label.text)).Select(label => label.name + ": " + label.text.Replace("\n", " "))));
         }

@@ -19,6 +19,7 @@ namespace Host
             RegisterWorld();
             RegisterEconomy();
             RegisterMiniGamesC();
+            RegisterSocial();
         }
 
         static partial void RegisterGame();
@@ -31,6 +32,7 @@ namespace Host
         static partial void RegisterWorld();
         static partial void RegisterEconomy();
         static partial void RegisterMiniGamesC();
+        static partial void RegisterSocial();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }
