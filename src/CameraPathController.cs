@@ -499,7 +499,7 @@ public class CameraPathController : MonoBehaviour
 		else
 		{
             this.EnableRootRetransformation();
-			MenuCamera.Instance.SetCameraToMenuMode(false, EffectType.None);
+			MenuCamera.Instance.SetCameraToMenuMode(false, EffectType.None, true);
             AnimationController.Instance.IsBusy = false;
         }
 

@@ -75,13 +75,13 @@ public class EconomyTests : PastTheTutorial
         Assert.Matches("\"id\":100000,\"achieved\":true,\"received\":true", PlayerPrefs.GetString("Achievements"));
     }
 
-    // With the tutorial quest's tickle done, feeding the fly solves its last task; the quest button then opens the quest's end
+    // With the tutorial quest's tickle done, feeding the fly twice solves its last task; the quest button then opens the quest's end
     // panel, whose button pays the quest and loads the next one (quest 0 -> 1).
     [Fact]
     public void AQuestMovesOnWhenItsTasksAreDone()
     {
         string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("SavedQuest", Regex.Replace(PlayerPrefs.GetString("SavedQuest"), "\"id\":1002,\"is_done\":false", "\"id\":1002,\"is_done\":true")),
-            100, 0, 50, 450, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 3", "look",
+            100, 0, 50, 560, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "tap Button_Buy", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 3", "look",
             "tap Button_CloseQuestEnd", "wait 3");
         Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
         Assert.Equal(1, PlayerPrefs.GetInt("Quest"));
