@@ -113,12 +113,13 @@ public class MiniGameTests : PastTheTutorial
         Assert.True(Need("fun") > 0f, output);
     }
 
-    // Catch the fly on the skateboard: a finger held down charges the jump, lifted it jumps; a fly that meets the frog is
-    // caught.
+    // Catch the fly on the skateboard: a finger held down charges the jump, lifted it jumps; a fly that meets the frog's body
+    // is caught. One short jump as each of the first two waves comes (every 5.57 s; the two first patterns alternate, so one
+    // brings its fly, not a wasp, first): the frog's body rises through the fly's height as it passes.
     [Fact]
     public void CatchTheFlyOnTheSkateboard()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1390, Repeat(6, "hold head_bone 0.6", "wait 1.5"));
+        string output = PlayMiniGame(PlayedBefore(MiniGame.SkateboardJump, 2), 4, 1390, Repeat(2, "hold head_bone 0.2", "wait 5.37"));
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(Need("fun") > 0f, output);
     }
