@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -9,22 +8,8 @@ using Xunit;
 // The frog's needs fall with the time the app was away: NeedController.LoadValues ages hunger, fun and hygiene from
 // the "timestamp" in the "Needs" PlayerPrefs entry (CalcNeedValue: up to 2 h v*m/600, up to 16 h v*m/3600 + 30 %,
 // beyond v*m/4550 + 36 %, clamped to 0..100); energy only moves offline while asleep in a timebreaker.
-public class NeedsTests : IDisposable
+public class NeedsTests : SaveGameTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "needs-" + Guid.NewGuid().ToString("N"));
-
-    public NeedsTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
-        PlayerPrefs.Reload();
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
-        Directory.Delete(folder, true);
-    }
-
     // A first start (a host process: the in-process start of LaunchTests works once per test process) plays the
     // tutorial's first seconds and saves on quit. The test then sets the saved needs, moves the save back by
     // `away` (the needs' own timestamp and SaveController's SaveTime) and marks the tutorial done ("CheckPoint" 10,

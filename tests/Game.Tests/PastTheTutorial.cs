@@ -1,27 +1,12 @@
 using System;
-using System.IO;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 // A save game past the tutorial, and the host's next start played from the main screen at its console, with the test's
 // PlayerPrefs read back afterwards.
-public abstract class PastTheTutorial : IDisposable
+public abstract class PastTheTutorial : SaveGameTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
-
-    protected PastTheTutorial()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
-        PlayerPrefs.Reload();
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
-        Directory.Delete(folder, true);
-    }
-
     // A first start writes the save game; the test then marks the tutorial done (CheckPoint 10) and this version's change
     // log seen, gives the player coins and karma ("Gems") and sets the saved energy. The next start plays the commands
     // once the save game is loaded.
@@ -44,10 +29,7 @@ public abstract class PastTheTutorial : IDisposable
         PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
         save();
         PlayerPrefs.Save();
-        string output = HostProcess.Fast(folder, frames, commands);
-        Assert.DoesNotContain("[Exception]", output);
-        PlayerPrefs.Reload();
-        return output;
+        return Play(frames, commands);
     }
 
     protected static float Need(string name) { return new JSONObject(PlayerPrefs.GetString("Needs")).GetField(name).n; }

@@ -1,33 +1,9 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
 // The tutorial played at the host's console by a new player, and from a checkpoint that a save game resumes.
-public class TutorialTests : IDisposable
+public class TutorialTests : SaveGameTest
 {
-    readonly string folder = Path.Combine(Path.GetTempPath(), "tutorial-" + Guid.NewGuid().ToString("N"));
-
-    public TutorialTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
-        PlayerPrefs.Reload();
-    }
-
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
-        Directory.Delete(folder, true);
-    }
-
-    string Play(int frames, params string[] commands)
-    {
-        string output = HostProcess.Fast(folder, frames, commands);
-        Assert.DoesNotContain("[Exception]", output);
-        PlayerPrefs.Reload();
-        return output;
-    }
-
     // From a clean start: a swipe opens the bundle (checkpoint 1), a press and release cuddles the frog (2), the food
     // button, the buy button and the menu's back button feed the hungry frog (3), a tap on the bubble brings the hygiene
     // button, and the sponge scrubbed over the frog and the back button wash it (4).
