@@ -61,9 +61,9 @@ public class Compensation
                             rewardType = RewardType.Item;
                             break;
                     }
-                    compensation.Reward = new Reward(rewardType, value);
-                    // The sign decides the type: a value of -50 gives a Revoke that keeps -50, a
-                    // positive value gives a Compensation.
+                    compensation.Reward = new Reward(rewardType, System.Math.Abs(value));
+                    // The sign decides the type: a value of -50 gives a Revoke of 50, a positive
+                    // value gives a Compensation.
                     if (value < 0)
                     {
                         compensation.CompensationType = CompensationType.Revoke;

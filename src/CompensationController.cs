@@ -140,7 +140,7 @@ public class CompensationController : MonoBehaviour, ISaveController {
     }
 
     /// <summary>
-    /// The stored reward value goes on unchanged, sign included.
+    /// The stored reward value goes on unchanged; the type says whether it is given or taken.
     /// </summary>
     public void CompensateOrRevokeRewardToUser(Compensation compensation)
     {

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -33,6 +34,7 @@ namespace GameServer
             public string Token, Email, Password, FacebookId, InviteCode, Save, BugreportSave;
             public int Invited, Confirmed;
             public bool Redeemed;
+            public List<string> Compensated = new List<string>();   // the keys of the compensations given (deleted) to the user
         }
 
         readonly object sync = new object();
@@ -67,7 +69,8 @@ namespace GameServer
             foreach (JsonNode u in kept["users"].AsArray())
                 users.Add(new User { Id = (int)u["Id"], Token = (string)u["Token"], Email = (string)u["Email"], Password = (string)u["Password"],
                     FacebookId = (string)u["FacebookId"], InviteCode = (string)u["InviteCode"], Save = (string)u["Save"], BugreportSave = (string)u["BugreportSave"],
-                    Invited = (int)u["Invited"], Confirmed = (int)u["Confirmed"], Redeemed = (bool)u["Redeemed"] });
+                    Invited = (int)u["Invited"], Confirmed = (int)u["Confirmed"], Redeemed = (bool)u["Redeemed"],
+                    Compensated = u["Compensated"] == null ? new List<string>() : u["Compensated"].AsArray().Select(key => (string)key).ToList() });
             saveGames.Clear();
             foreach (var entry in kept["saveGames"].AsObject()) saveGames[entry.Key] = (string)entry.Value;
         }
@@ -78,7 +81,7 @@ namespace GameServer
             foreach (User u in users)
                 list.Add(new JsonObject { ["Id"] = u.Id, ["Token"] = u.Token, ["Email"] = u.Email, ["Password"] = u.Password, ["FacebookId"] = u.FacebookId,
                     ["InviteCode"] = u.InviteCode, ["Save"] = u.Save, ["BugreportSave"] = u.BugreportSave, ["Invited"] = u.Invited,
-                    ["Confirmed"] = u.Confirmed, ["Redeemed"] = u.Redeemed });
+                    ["Confirmed"] = u.Confirmed, ["Redeemed"] = u.Redeemed, ["Compensated"] = new JsonArray(u.Compensated.Select(key => (JsonNode)key).ToArray()) });
             var games = new JsonObject();
             foreach (var entry in saveGames) games[entry.Key] = entry.Value;
             File.WriteAllText(UsersFile, new JsonObject { ["users"] = list, ["saveGames"] = games }.ToJsonString());
@@ -160,7 +163,7 @@ namespace GameServer
             var fields = Fields(request.Url.Query.TrimStart('?'));
             if (!route.StartsWith("save_games/"))
                 foreach (var f in Fields(Encoding.UTF8.GetString(body))) fields[f.Key] = f.Value;
-            string token = request.Headers["froggy-auth"];
+            string token = request.Headers["froggy-auth"] ?? Field(fields, "oauth");   // the GET calls send it as "oauth"
 
             JsonObject json = Backend(route, request.Url.Query, fields, token, body);
             if (json != null) return Encoding.UTF8.GetBytes(json.ToJsonString());
@@ -292,9 +295,9 @@ namespace GameServer
                     case "promo/get":
                         return Listed("Promotions.json", 1550, 1551);
                     case "compensation/get":
-                        return Status(1306);
+                        return Compensations(user);
                     case "compensation/delete":
-                        return new JsonObject { ["status"] = 1303, ["data"] = new JsonObject { ["key"] = Field(fields, "compensation_id") ?? string.Empty } };
+                        return CompensationDeleted(user, Field(fields, "compensation_id") ?? string.Empty);
                     case "friend/code":
                         if (user == null) return Status(1313);
                         return new JsonObject { ["status"] = 1312, ["inviteCode"] = user.InviteCode, ["data"] = new JsonObject { ["inviteCode"] = user.InviteCode } };

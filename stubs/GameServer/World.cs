@@ -1,6 +1,7 @@
 // Stand-in for the game backend's lists that its operators fill (promotions, compensations, the app of the day), written
 // for this project's scripts: each is read from a JSON file of the server's data folder.
 using System.IO;
+using System.Linq;
 using System.Text.Json.Nodes;
 
 namespace GameServer
@@ -20,6 +21,25 @@ namespace GameServer
             string[] parts = route.Split('/');
             if (parts.Length == 3 && parts[2] == "clicked") advertsClicked.Add(parts[1]);
             return new JsonObject { ["response"] = "success" };
+        }
+
+        // The compensations of Compensations.json ({"key", "rewardType", "rewardValue"} each) that the user has not been given yet:
+        // each is given once, when the game deletes it (compensation/delete).
+        JsonObject Compensations(User user)
+        {
+            JsonObject listed = Listed("Compensations.json", 1305, 1306);
+            if (user == null || listed["data"] == null) return Status(1306);
+            var open = new JsonArray(listed["data"].AsArray().Where(c => !user.Compensated.Contains((string)c["key"])).Select(c => c.DeepClone()).ToArray());
+            return open.Count == 0 ? Status(1306) : new JsonObject { ["status"] = 1305, ["data"] = open };
+        }
+
+        JsonObject CompensationDeleted(User user, string key)
+        {
+            JsonObject listed = Listed("Compensations.json", 1305, 1306);
+            bool known = listed["data"] != null && listed["data"].AsArray().Any(c => (string)c["key"] == key);
+            if (user == null || !known) return new JsonObject { ["status"] = 1303, ["data"] = new JsonObject { ["key"] = key } };
+            if (!user.Compensated.Contains(key)) user.Compensated.Add(key);
+            return new JsonObject { ["status"] = 1302, ["data"] = new JsonObject { ["key"] = key } };
         }
 
         // The file's list as the answer's data with the status found, or the status none when it holds none.
