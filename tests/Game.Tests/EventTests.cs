@@ -1,0 +1,45 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// The game server's compensations and the local offer, played at the host's console past the tutorial.
+public class EventTests : PastTheTutorial
+{
+    // A compensation that the game server's data holds (its own copy of data/server with the entry in Compensations.json) is
+    // shown at the next start, its coins paid.
+    [Fact]
+    public void TheServersCompensationIsShownAndPaid()
+    {
+        string served = Path.Combine(folder, "served"), data = GameServer.Server.FindDataPath();
+        foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
+        {
+            if (Path.GetFileName(file) == "users.json") continue;
+            string copy = Path.Combine(served, Path.GetRelativePath(data, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", served);
+        try
+        {
+            string output = PlayPastTheTutorial(() => File.WriteAllText(Path.Combine(served, "Compensations.json"),
+                "[{\"key\":\"c1\",\"rewardType\":\"coins\",\"rewardValue\":100}]"), 0, 0, 50, 150, "wait 2", "look", "tap Button_Close", "wait 1");
+            Assert.Contains("Panel_Compensation(Clone)", output);
+            Assert.Contains("CoinsLabel: +100", output);
+            Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
+        }
+        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+    }
+
+    // Reaching level 5 (an XP star's last XP of level 4) makes the local offer: after the level-up screen its panel shows the
+    // freshman pack's item, the straw hat.
+    [Fact]
+    public void LevelFiveMakesTheLocalOffer()
+    {
+        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 4); PlayerPrefs.SetInt("CurrentXp", 299); }, 0, 0, 100, 700,
+            "wait 2", "touch XpStar(Clone)", "wait 14", "tap Button_Close", "wait 5", "look");
+        string look = output.Substring(output.LastIndexOf("look"));
+        Assert.Contains("Panel_LocalOffer(Clone)", look);
+        Assert.Contains("LabelItemname: Item.StrawHat.Title", look);
+    }
+}
