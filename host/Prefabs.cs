@@ -20,6 +20,7 @@ namespace Host
             RegisterEconomy();
             RegisterMiniGamesC();
             RegisterSocial();
+            RegisterEconomyMore();
         }
 
         static partial void RegisterGame();
@@ -33,6 +34,7 @@ namespace Host
         static partial void RegisterEconomy();
         static partial void RegisterMiniGamesC();
         static partial void RegisterSocial();
+        static partial void RegisterEconomyMore();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }

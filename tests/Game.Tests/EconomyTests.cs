@@ -29,6 +29,17 @@ public class EconomyTests : PastTheTutorial
         Assert.Contains("{\"id\":10003,\"amount\":1,\"locked\":false", PlayerPrefs.GetString("Items"));
     }
 
+    // The beetle (10004) is unlocked by the hunger upgrade 30002 (100 coins): the item info bar's upgrade button buys the
+    // upgrade, which unlocks the beetle; both are saved.
+    [Fact]
+    public void AnUpgradeIsBoughtAndUnlocksItsItem()
+    {
+        PlayPastTheTutorial(120, 0, 50, 300, "wait 1", "tap Button_Food", "wait 3", "tap 04", "wait 1", "tap Button_Upgrade", "wait 4");
+        Assert.Equal(20, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal("{\"Hunger\":[30002],\"Hygiene\":[],\"Fun\":[]}", PlayerPrefs.GetString("NeedUpgradesDone"));
+        Assert.Contains("{\"id\":10004,\"amount\":1,\"locked\":false", PlayerPrefs.GetString("Items"));
+    }
+
     // The coin button opens the shop's coin packs, which are bought with karma: the first (500 coins for 5 karma).
     [Fact]
     public void ACoinPackIsBoughtWithKarma()
