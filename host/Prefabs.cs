@@ -21,6 +21,7 @@ namespace Host
             RegisterMiniGamesC();
             RegisterSocial();
             RegisterEvents();
+            RegisterEconomyMore();
         }
 
         static partial void RegisterGame();
@@ -35,6 +36,7 @@ namespace Host
         static partial void RegisterMiniGamesC();
         static partial void RegisterSocial();
         static partial void RegisterEvents();
+        static partial void RegisterEconomyMore();
 
         // A prefab: an asset the scene's lifecycle doesn't touch until LaunchController instantiates it.
         internal static GameObject Prefab(string name) { return Engine.CreatePrefab(name); }
