@@ -84,7 +84,7 @@ public class CareTests : PastTheTutorial
     [Fact]
     public void PlayingWithAToyRaisesTheFun()
     {
-        string output = PlayPastTheTutorial(0, 0, 100, 900, "wait 1", "tap Button_Fun", "wait 3", "tap Button_FunToys", "wait 3",
+        string output = PlayPastTheTutorial(0, 0, 100, 1200, "wait 1", "tap Button_Fun", "wait 3", "tap Button_FunToys", "wait 3",
             "look", "tap Button_Use", "wait 20", "tap ButtonClose", "wait 3");
         Assert.Contains("ItemName: Item.Pacifier.Title", output);
         Assert.True(Need("fun") > 20f, output);
