@@ -23,9 +23,12 @@ namespace Host
             BuildLauncherScene();
             Phone.ReadConsole();
 
-            // HOST_PACE=fast (the tests): once the game has loaded its save, frames are played without waiting for real time.
+            // HOST_PACE=fast (the tests): once the game has loaded its save, frames are played four times as fast as real time, so
+            // that what the game times by the clock (a button's lock, a double tap) still takes its share of the frames.
+            const float FastPace = 4f;
             bool fast = Environment.GetEnvironmentVariable("HOST_PACE") == "fast";
-            int played = 0;
+            int played = 0, fastFrom = -1;
+            long fastAt = 0;
             var clock = Stopwatch.StartNew();
             while (played < frames && !Application.quitRequested)
             {
@@ -34,8 +37,9 @@ namespace Host
                 AfterFrame();
                 played++;
                 // The phone plays its frames in real time (the launcher's downloads take real time too).
-                if (fast && s_loaded) continue;
-                int ahead = (int)(played * Engine.FrameStep * 1000 - clock.ElapsedMilliseconds);
+                if (fast && s_loaded && fastFrom < 0) { fastFrom = played; fastAt = clock.ElapsedMilliseconds; }
+                long due = fastFrom < 0 ? (long)(played * Engine.FrameStep * 1000) : fastAt + (long)((played - fastFrom) * Engine.FrameStep * 1000 / FastPace);
+                int ahead = (int)(due - clock.ElapsedMilliseconds);
                 if (ahead > 0) Thread.Sleep(ahead);
             }
             Engine.Quit();

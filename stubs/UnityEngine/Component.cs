@@ -58,6 +58,7 @@ namespace UnityEngine
             if (m_destroyed) return;
             base.DestroyNow();
             if (m_gameObject != null) m_gameObject.m_components.Remove(this);
+            Engine.Changed();
         }
     }
 

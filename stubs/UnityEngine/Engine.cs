@@ -35,19 +35,36 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_toDestroy = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string), MethodInfo> s_methods = new Dictionary<(Type, string), MethodInfo>();
 
-        internal static void Register(GameObject go) { if (!s_objects.Contains(go)) s_objects.Add(go); }
-        internal static void Unregister(GameObject go) { s_objects.Remove(go); }
-        internal static List<GameObject> SceneObjects() { return s_objects.Where(go => !go.m_destroyed && !go.IsAsset).ToList(); }
+        // Counts the changes that may make an object live or not (registered, activated, moved, a component added or
+        // destroyed), so that a frame's phases reuse the scene's objects and live behaviours until the next change.
+        static int s_changes;
+        static int s_liveAt = -1;
+        static List<MonoBehaviour> s_live;
+        internal static void Changed() { s_changes++; }
+
+        internal static void Register(GameObject go) { if (!s_objects.Contains(go)) s_objects.Add(go); Changed(); }
+        internal static void Unregister(GameObject go) { s_objects.Remove(go); Changed(); }
+        static int s_sceneAt = -1;
+        static List<GameObject> s_scene;
+        internal static List<GameObject> SceneObjects()
+        {
+            if (s_sceneAt != s_changes) { s_scene = s_objects.Where(go => !go.m_destroyed && !go.IsAsset).ToList(); s_sceneAt = s_changes; }
+            return s_scene;
+        }
 
         // A prefab (asset) that the host or a test builds and registers with Resources: the scene's lifecycle never runs on it.
         public static GameObject CreatePrefab(string name) { return GameObject.CreateAsset(name); }
 
         static List<MonoBehaviour> LiveBehaviours()
         {
+            if (s_liveAt == s_changes) return s_live;
             var list = new List<MonoBehaviour>();
-            foreach (var go in SceneObjects())
-                if (go.IsLive) list.AddRange(go.m_components.OfType<MonoBehaviour>());
-            return list;
+            foreach (var go in s_objects)
+                if (go.IsLive)
+                    foreach (var c in go.m_components)
+                        if (c is MonoBehaviour mb) list.Add(mb);
+            s_liveAt = s_changes;
+            return s_live = list;
         }
 
         public static void RunFrame()
@@ -94,7 +111,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in s_objects.ToList()) if (go.transform.parent == null) go.DestroyNow();
-            s_objects.Clear(); s_invokes.Clear(); s_toDestroy.Clear();
+            s_objects.Clear(); s_invokes.Clear(); s_toDestroy.Clear(); Changed();
             PhysicsWorld.Reset();
             Time.time = Time.unscaledTime = 0f; Time.frameCount = 0;
         }

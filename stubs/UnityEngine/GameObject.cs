@@ -50,7 +50,20 @@ namespace UnityEngine
             }
         }
         internal bool IsAsset { get { return m_transform.root.m_gameObject.m_isAsset; } }
-        internal bool IsLive { get { return !m_destroyed && activeInHierarchy && !IsAsset && m_inScene; } }
+        // Not destroyed, in the scene, active up to its root, and the root no asset (one walk up: a frame asks it of every object).
+        internal bool IsLive
+        {
+            get
+            {
+                if (m_destroyed || !m_inScene) return false;
+                Transform t = m_transform;
+                for (; ; t = t.m_parent)
+                {
+                    if (!t.m_gameObject.m_activeSelf) return false;
+                    if (t.m_parent == null) return !t.m_gameObject.m_isAsset;
+                }
+            }
+        }
 
         public bool CompareTag(string t) { return tag == t; }
 
@@ -59,6 +72,7 @@ namespace UnityEngine
             if (m_activeSelf == value) return;
             var before = LiveStates();
             m_activeSelf = value;
+            Engine.Changed();
             ApplyLiveChanges(before);
         }
 
@@ -135,6 +149,7 @@ namespace UnityEngine
             var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_gameObject = this;
             m_components.Add(c);
+            Engine.Changed();
             if (IsLive) { if (c is MonoBehaviour mb) mb.BecomeLive(); else c.BecameLive(); }
             return c;
         }

@@ -109,6 +109,7 @@ namespace UnityEngine
             if (m_parent != null) m_parent.m_children.Remove(this);
             m_parent = p;
             if (p != null) p.m_children.Add(this);
+            Engine.Changed();
             if (worldPositionStays)
             {
                 position = pos; rotation = rot;

@@ -48,7 +48,7 @@ public class WorldTests : PastTheTutorial
         {
             PlayerPrefs.SetInt("FrogLevel", 2);
             PlayerPrefs.SetString("Achievements", PlayerPrefs.GetString("Achievements").Replace("100001,\"achieved\":false,\"received\":false", "100001,\"achieved\":true,\"received\":true"));
-        }, 150, 0, 50, 450, "wait 1", "tap Button_Customization", "wait 2",
+        }, 150, 0, 50, 450, "wait 1", "tap Button_Customization", "wait 3",
             "tap Button_CustomizationLevel", "wait 3", "tap Button_CustomizationLevelBig", "wait 3", "tap Button_Buy", "wait 3");
         Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
         Assert.Contains("{\"slotID\":1,\"itemID\":22001}", PlayerPrefs.GetString("EnvCustomizations"));
