@@ -213,6 +213,7 @@ namespace Host
             if (s_happyBallMini != null) return s_happyBallMini;
             s_happyBallMini = RewardPickup<HappyBallMiniHandler>("HappyBallMini", true);
             s_happyBallMini.GetComponent<HappyBallMiniHandler>().TweenRewardPrefab = TweenReward();
+            s_happyBallMini.GetComponent<HappyBallMiniHandler>().RayCastBallLayer = LayerMask.GetMask("Coin"); // a tap's ray
             return s_happyBallMini;
         }
 

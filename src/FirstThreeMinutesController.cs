@@ -14,13 +14,13 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 	public static event TutorialFinishedAction OnTutorialFinished;
 	public static event CheckPointReachedAction OnCheckPointReached;
 
-	// Checkpoint numbers by what happens there (compared with CurrentCheckPoint): 2 feeding, 5 the
-	// fun/boost mini game, 6 the xp reward and first level up, 7 naming the frog, 8 the task quest
-	// button.
+	// Checkpoint numbers by what happens there (compared with CurrentCheckPoint): 2 feeding, 4 the
+	// tickle's fun ball, 5 the fun/boost mini game, 6 the xp reward and first level up, 7 naming the
+	// frog, 8 the task quest button.
 	public static class FirstThreeMinutesCheckpoint
 	{
 		public const int FeedingTutorial = 2;
-		public const int MiniGames = 5;
+		public const int MiniGames = 4;
 		public const int ShowBonusMinigame = 5;
 		public const int AskHome = 6;
 		public const int QuestNameChosen = 7;

@@ -54,8 +54,8 @@ public class HappyBallMiniHandler : MonoBehaviour
 		
 		if (checkMiniBalls)
 		{
-			// During the minigame tutorial checkpoint the ball never auto-collects; it waits for
-			// the player's tap.
+			// At the tutorial's fun ball checkpoint (the tickle's reward) the ball never
+			// auto-collects; it waits for the player's tap.
 			if (FirstThreeMinutesController.Instance.CurrentCheckPoint == FirstThreeMinutesController.FirstThreeMinutesCheckpoint.MiniGames)
             {
                 return;
