@@ -33,7 +33,9 @@ namespace Host
             go.AddComponent<AchievementController>();          // AchievementController.Instance
             go.AddComponent<EventController>();                // EventController.Instance: game events
             go.AddComponent<TimebreakerController>();          // TimebreakerController.Instance
-            go.AddComponent<BonusBoostController>();           // BonusBoostController.Instance (IllnessController.OnEnable reads it)
+            // BonusBoostController.Instance (IllnessController.OnEnable reads it); the boost's end (its outro) adds CompleteBlendFx
+            // to the GUI.
+            go.AddComponent<BonusBoostController>().CompleteBlendFx = Prefab("CompleteBlendFx");
             go.AddComponent<IllnessController>();              // IllnessController.Instance
             go.AddComponent<SoundController>();                // SoundController.Instance, and by tag (walker, MG3_Manager)
             go.AddComponent<EvolutionController>();            // EvolutionController.Instance.PreInitAwake (LaunchController)

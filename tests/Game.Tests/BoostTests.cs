@@ -1,0 +1,28 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+// The bonus boost past the tutorial: its mini game, its end and what follows it.
+public class BoostTests : PastTheTutorial
+{
+    // With hunger and hygiene full and fun at 94.5, a spin of the frog fills the needs and starts the boost; a mini game started
+    // while it is active is the boost mini game (its start shows BoostMode.MiniGame), played to its game-over panel. When the
+    // boost's five minutes are over it cools down, and at level 5 the app rating asks (Panel_AppRating).
+    [Fact]
+    public void TheBoostMiniGameIsPlayedAndTheBoostsEndAsksForARating()
+    {
+        var clap = Enumerable.Repeat(new[] { "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4" }, 4).SelectMany(c => c);
+        string output = PlayPastTheTutorial(() =>
+        {
+            PlayerPrefs.SetInt("FrogLevel", 5);
+            PlayerPrefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(PlayerPrefs.GetString("Needs"),
+                "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
+        }, 0, 0, 100, 10300, new[] { "wait 3", "swipe hips_bone right", "wait 35", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames",
+            "wait 1", "tap 01", "wait 1", "tap Button_Use", "wait 11" }.Concat(clap).Concat(new[] { "look", "tap BtnPause", "wait 1",
+            "tap Button_Exit", "wait 6", "tap Button_Exit", "wait 275", "look" }).ToArray());
+        Assert.Contains("CenterOverlayLabel: Boost Mode Mini Game", output);
+        Assert.Contains("\"game_id\":18001", PlayerPrefs.GetString("HighScores"));
+        Assert.Contains("Panel_AppRating(Clone)", output);
+    }
+}
