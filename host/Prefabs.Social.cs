@@ -32,6 +32,7 @@ namespace Host
                 BindActions(update);
             }
             InviteFriends();
+            FacebookConnect();
             // An achievement's message flies its badge (AchievementTweenAnimation: its sprites, its trail and centre effects)
             // from the message into the achievements button.
             var messages = root.GetComponentInChildren<MessageAnimationController>(true);
@@ -53,6 +54,18 @@ namespace Host
             namePanel.FrognameInput.transform.SetParent(namePanel.GetComponent<TweenShopWindow>().PanelCenter.transform, false);
             namePanel.FrognameInput.onSubmit.Add(new EventDelegate(namePanel, "SetFrogNameAndHideNamePanel")
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
+        }
+
+        // The mini game's game-over panel: its Facebook connect button (DashboardButtons' case Button_FBConnectFromMinigame) sits
+        // in the high score's panel for players not connected (MiniGameGameOverMenu shows it, dimmed, in the tutorial); it
+        // signs in and keeps the save game synced with the server (RecoverGameDataController's cloud store).
+        static void FacebookConnect()
+        {
+            var gameOver = ((GameObject)Resources.Load("Prefabs/GUI/Minigame_GameOver")).GetComponent<MiniGameGameOverMenu>();
+            gameOver.FacebookConnectButton.name = "Button_FBConnectFromMinigame";
+            gameOver.FacebookConnectButton.transform.SetParent(gameOver.HighscorePanel.PanelNotLoggedInToFacebook.transform, false);
+            gameOver.FacebookConnectButton.AddComponent<BoxCollider>();
+            gameOver.FacebookConnectButton.AddComponent<DashboardButtons>();
         }
 
         // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its

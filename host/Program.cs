@@ -40,6 +40,8 @@ namespace Host
             }
             Engine.Quit();
             PlayerPrefs.Save();
+            // The game server outlives the phone: the requests the game sent last (the cloud save's upload at its quit) reach it.
+            for (int wait = 0; wait < 100 && WWW.RequestsInFlight > 0; wait++) Thread.Sleep(50);
             server.Stop();
             Console.WriteLine("Host: played " + played + " frames, " + Time.time.ToString("0.0") + " s of game time.");
             return 0;

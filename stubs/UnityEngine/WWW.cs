@@ -28,6 +28,10 @@ namespace UnityEngine
         static readonly HttpClient client = new HttpClient(new SocketsHttpHandler { UseProxy = false, ConnectTimeout = TimeSpan.FromSeconds(10) }) { Timeout = TimeSpan.FromSeconds(60) };
 
         readonly CancellationTokenSource cancel = new CancellationTokenSource();
+        // The requests still on their way to their server (a host waits for them, the game's last upload at its quit, before it
+        // stops the server stand-in, which outlives the phone).
+        static int s_inFlight;
+        public static int RequestsInFlight { get { return s_inFlight; } }
         volatile bool done;
         float progressValue;
         byte[] data = new byte[0];
@@ -50,7 +54,8 @@ namespace UnityEngine
             Uri uri;
             if (string.IsNullOrEmpty(url) || !Uri.TryCreate(url, UriKind.Absolute, out uri)) { Finish(null, "Invalid URL: " + url); return; }
             if (uri.IsFile) { ReadFile(uri.LocalPath); return; }
-            Task.Run(() => Request(Map(uri), postData, headers));
+            Interlocked.Increment(ref s_inFlight);
+            Task.Run(async () => { try { await Request(Map(uri), postData, headers); } finally { Interlocked.Decrement(ref s_inFlight); } });
         }
 
         WWW() {}

@@ -124,4 +124,34 @@ public class SocialTests : PastTheTutorial
         }
         finally { Environment.SetEnvironmentVariable("MICROPHONE_FILE", null); File.Delete(voice); }
     }
+
+    // Connected to Facebook by the mini game's game-over panel, the save game is kept in sync with the game server: another
+    // phone's quit uploads it, and this phone, whose own save is older, connecting the same user recovers it.
+    [Fact]
+    public void AnotherPhonesCloudSaveIsRecovered()
+    {
+        string other = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
+        string[] connect = { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1", "tap 01", "wait 1", "tap Button_Use",
+            "wait 7", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "tap Button_FBConnectFromMinigame", "wait 3" };
+        Environment.SetEnvironmentVariable("FACEBOOK_USER", Guid.NewGuid().ToString("N"));
+        try
+        {
+            string output = PlayPastTheTutorial(() =>
+            {
+                PlayerPrefs.SetInt("Coins", 777);
+                PlayerPrefs.Save();
+                Directory.CreateDirectory(other);
+                File.Copy(Path.Combine(folder, "PlayerPrefs.json"), Path.Combine(other, "PlayerPrefs.json"));
+                Assert.Contains("Save game uploaded", HostProcess.Fast(other, 800, connect));
+                PlayerPrefs.SetInt("Coins", 5);
+            }, 5, 0, 50, 800, connect);
+            Assert.Contains("Save game applied", output);
+            Assert.Equal(777, PlayerPrefs.GetInt("Coins"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
+            if (Directory.Exists(other)) Directory.Delete(other, true);
+        }
+    }
 }
