@@ -233,11 +233,14 @@ namespace Host
             Say("type " + text + " into " + input.name);
         }
 
-        // A UI object is seen unless it (or the widget or panel above it) is transparent, or it is scaled down to nothing (as the menus hide buttons).
+        // A UI object is seen unless it (or the widget or panel above it) is transparent, it is scaled down to nothing (as the menus hide buttons)
+        // or it is out of the screen (as the closed inventory below its lower edge).
         static bool Shown(GameObject go)
         {
             UIRoot root = NGUITools.FindInParents<UIRoot>(go);
             if (root != null && Mathf.Abs(go.transform.lossyScale.y) < 0.01f * Mathf.Abs(root.transform.lossyScale.y)) return false;
+            Vector2 at = root != null ? ScreenPoint(go) : Vector2.zero;
+            if (at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height) return false;
             UIRect rect = NGUITools.FindInParents<UIRect>(go);
             return rect == null || rect.finalAlpha > 0.001f;
         }

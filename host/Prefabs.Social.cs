@@ -19,6 +19,8 @@ namespace Host
             // back button that closes the open menu (InfoBarButtons, the case Button_Back).
             tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
             NamedButton<InfoBarButtons>(Child(tutorial.NavigationPanel, "Button_Back"), "Button_Back");
+            // The inventory panel rests below the screen's lower edge: MenuAnimationHandler raises it by 320 to open it and lowers it there again.
+            menu.InventoryPanel.transform.localPosition = new Vector3(0f, -560f, 0f);
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
@@ -106,6 +108,10 @@ namespace Host
                 (selection.ScreenshotButton, "ActionPhotoFeatureButtonClicked"), (selection.StartRecordButton, "ActionVideoFeatureButtonClicked"),
                 (selection.MediaLibraryButton, "ActionMediaLibraryButtonClicked") })
                 button.AddComponent<UIButton>().onClick.Add(new EventDelegate(media, action));
+            // Until the menu opens (ScreenshotVideoGUIController switches its buttons on and scales them up), they are off.
+            foreach (GameObject button in new[] { selection.ScreenshotVideoCloseButton, selection.StartRecordButton, selection.ScreenshotButton,
+                selection.MediaLibraryButton })
+                button.SetActive(false);
             var recording = Child(selection.transform.parent.gameObject, "VideoRecordUI").AddComponent<VideoRecordUI>();
             WireAll(recording);
             recording.AnimationButtons = new VideoRecordButton[0];

@@ -11,7 +11,7 @@ public class CareTests : PastTheTutorial
     [Fact]
     public void TheFoodButtonAndTheBuyButtonFeedTheFrog()
     {
-        string output = PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Food", "wait 2", "look", "tap Button_Buy", "wait 3",
+        string output = PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Food", "wait 4", "look", "tap Button_Buy", "wait 3",
             "drag DragItem head_bone", "wait 3");
         Assert.Contains("ItemName: Item.Fly.Title", output);
         Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
