@@ -34,7 +34,7 @@ namespace Host
                 BindActions(update);
             }
             InviteFriends();
-            FacebookConnect();
+            FacebookConnect(menu.InventoryPanel);
             // An achievement's message flies its badge (AchievementTweenAnimation: its sprites, its trail and centre effects)
             // from the message into the achievements button.
             var messages = root.GetComponentInChildren<MessageAnimationController>(true);
@@ -58,16 +58,28 @@ namespace Host
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
         }
 
-        // The mini game's game-over panel: its Facebook connect button (DashboardButtons' case Button_FBConnectFromMinigame) sits
-        // in the high score's panel for players not connected (MiniGameGameOverMenu shows it, dimmed, in the tutorial); it
-        // signs in and keeps the save game synced with the server (RecoverGameDataController's cloud store).
-        static void FacebookConnect()
+        // The high score panels' Facebook connect button (DashboardButtons), in their part for players not connected: it signs in and
+        // keeps the save game synced with the server (RecoverGameDataController's cloud store). The mini game's game-over panel
+        // holds it as Button_FBConnectFromMinigame (MiniGameGameOverMenu shows it, dimmed, in the tutorial); the mini games'
+        // inventory shows the selected game's high scores (FunInventoryGui), where Button_FBConnect closes the menu first.
+        static void FacebookConnect(GameObject inventory)
         {
             var gameOver = ((GameObject)Resources.Load("Prefabs/GUI/Minigame_GameOver")).GetComponent<MiniGameGameOverMenu>();
-            gameOver.FacebookConnectButton.name = "Button_FBConnectFromMinigame";
-            gameOver.FacebookConnectButton.transform.SetParent(gameOver.HighscorePanel.PanelNotLoggedInToFacebook.transform, false);
-            gameOver.FacebookConnectButton.AddComponent<BoxCollider>();
-            gameOver.FacebookConnectButton.AddComponent<DashboardButtons>();
+            ConnectButton(gameOver.FacebookConnectButton, gameOver.HighscorePanel, "Button_FBConnectFromMinigame");
+            var fun = inventory.AddComponent<FunInventoryGui>();
+            fun.HighScorePanel = Child(inventory, "HighScorePanel");
+            var highScores = fun.HighScorePanel.AddComponent<HighScoreGUI>();
+            WireAll(highScores);
+            ConnectButton(Child(highScores.PanelNotLoggedInToFacebook, "Button_FBConnect"), highScores, "Button_FBConnect");
+            fun.HighScorePanel.SetActive(false);
+        }
+
+        static void ConnectButton(GameObject button, HighScoreGUI highScores, string name)
+        {
+            button.name = name;
+            button.transform.SetParent(highScores.PanelNotLoggedInToFacebook.transform, false);
+            button.AddComponent<BoxCollider>();
+            button.AddComponent<DashboardButtons>();
         }
 
         // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its

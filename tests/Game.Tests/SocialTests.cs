@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
@@ -125,14 +126,16 @@ public class SocialTests : PastTheTutorial
         finally { Environment.SetEnvironmentVariable("MICROPHONE_FILE", null); File.Delete(voice); }
     }
 
-    // Connected to Facebook by the mini game's game-over panel, the save game is kept in sync with the game server: another
-    // phone's quit uploads it, and this phone, whose own save is older, connecting the same user recovers it.
+    // Connected to Facebook by a high score panel's button, the save game is kept in sync with the game server: another phone
+    // (connected in the mini games' inventory) uploads it at its quit, and this phone, whose own save is older, connecting the
+    // same user in a mini game's game-over panel recovers it.
     [Fact]
     public void AnotherPhonesCloudSaveIsRecovered()
     {
         string other = Path.Combine(Path.GetTempPath(), "phone-" + Guid.NewGuid().ToString("N"));
-        string[] connect = { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1", "tap 01", "wait 1", "tap Button_Use",
-            "wait 7", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "tap Button_FBConnectFromMinigame", "wait 3" };
+        string[] games = { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 4", "tap 01", "wait 1" };
+        string[] connect = games.Concat(new[] { "tap Button_Use", "wait 7", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6",
+            "tap Button_FBConnectFromMinigame", "wait 3" }).ToArray();
         Environment.SetEnvironmentVariable("FACEBOOK_USER", Guid.NewGuid().ToString("N"));
         try
         {
@@ -142,7 +145,7 @@ public class SocialTests : PastTheTutorial
                 PlayerPrefs.Save();
                 Directory.CreateDirectory(other);
                 File.Copy(Path.Combine(folder, "PlayerPrefs.json"), Path.Combine(other, "PlayerPrefs.json"));
-                Assert.Contains("Save game uploaded", HostProcess.Fast(other, 800, connect));
+                Assert.Contains("Save game uploaded", HostProcess.Fast(other, 500, games.Concat(new[] { "tap Button_FBConnect", "wait 3" }).ToArray()));
                 PlayerPrefs.SetInt("Coins", 5);
             }, 5, 0, 50, 800, connect);
             Assert.Contains("Save game applied", output);
