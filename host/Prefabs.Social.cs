@@ -19,6 +19,8 @@ namespace Host
             // back button that closes the open menu (InfoBarButtons, the case Button_Back).
             tutorial.NavigationPanel.transform.SetParent(menu.InventoryPanel.transform, false);
             NamedButton<InfoBarButtons>(Child(tutorial.NavigationPanel, "Button_Back"), "Button_Back");
+            // The inventory panel rests below the screen's lower edge: MenuAnimationHandler raises it by 320 to open it and lowers it there again.
+            menu.InventoryPanel.transform.localPosition = new Vector3(0f, -560f, 0f);
             // A tap on the feedback bubble goes to the need's category (its onClick: FeedbackBubble.ActionGoToCategory).
             var bubble = root.GetComponentInChildren<FeedbackBubble>(true);
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
@@ -32,6 +34,7 @@ namespace Host
                 BindActions(update);
             }
             InviteFriends();
+            FacebookConnect(menu.InventoryPanel);
             // An achievement's message flies its badge (AchievementTweenAnimation: its sprites, its trail and centre effects)
             // from the message into the achievements button.
             var messages = root.GetComponentInChildren<MessageAnimationController>(true);
@@ -53,6 +56,30 @@ namespace Host
             namePanel.FrognameInput.transform.SetParent(namePanel.GetComponent<TweenShopWindow>().PanelCenter.transform, false);
             namePanel.FrognameInput.onSubmit.Add(new EventDelegate(namePanel, "SetFrogNameAndHideNamePanel")
                 { parameters = new[] { new EventDelegate.Parameter(namePanel.FrognameInput, "value") } });
+        }
+
+        // The high score panels' Facebook connect button (DashboardButtons), in their part for players not connected: it signs in and
+        // keeps the save game synced with the server (RecoverGameDataController's cloud store). The mini game's game-over panel
+        // holds it as Button_FBConnectFromMinigame (MiniGameGameOverMenu shows it, dimmed, in the tutorial); the mini games'
+        // inventory shows the selected game's high scores (FunInventoryGui), where Button_FBConnect closes the menu first.
+        static void FacebookConnect(GameObject inventory)
+        {
+            var gameOver = ((GameObject)Resources.Load("Prefabs/GUI/Minigame_GameOver")).GetComponent<MiniGameGameOverMenu>();
+            ConnectButton(gameOver.FacebookConnectButton, gameOver.HighscorePanel, "Button_FBConnectFromMinigame");
+            var fun = inventory.AddComponent<FunInventoryGui>();
+            fun.HighScorePanel = Child(inventory, "HighScorePanel");
+            var highScores = fun.HighScorePanel.AddComponent<HighScoreGUI>();
+            WireAll(highScores);
+            ConnectButton(Child(highScores.PanelNotLoggedInToFacebook, "Button_FBConnect"), highScores, "Button_FBConnect");
+            fun.HighScorePanel.SetActive(false);
+        }
+
+        static void ConnectButton(GameObject button, HighScoreGUI highScores, string name)
+        {
+            button.name = name;
+            button.transform.SetParent(highScores.PanelNotLoggedInToFacebook.transform, false);
+            button.AddComponent<BoxCollider>();
+            button.AddComponent<DashboardButtons>();
         }
 
         // The invite panel (and the same view in the dashboard's social view, which it closes once a code is checked): its
@@ -93,6 +120,10 @@ namespace Host
                 (selection.ScreenshotButton, "ActionPhotoFeatureButtonClicked"), (selection.StartRecordButton, "ActionVideoFeatureButtonClicked"),
                 (selection.MediaLibraryButton, "ActionMediaLibraryButtonClicked") })
                 button.AddComponent<UIButton>().onClick.Add(new EventDelegate(media, action));
+            // Until the menu opens (ScreenshotVideoGUIController switches its buttons on and scales them up), they are off.
+            foreach (GameObject button in new[] { selection.ScreenshotVideoCloseButton, selection.StartRecordButton, selection.ScreenshotButton,
+                selection.MediaLibraryButton })
+                button.SetActive(false);
             var recording = Child(selection.transform.parent.gameObject, "VideoRecordUI").AddComponent<VideoRecordUI>();
             WireAll(recording);
             recording.AnimationButtons = new VideoRecordButton[0];
