@@ -84,7 +84,9 @@ namespace GameServer
                     ["Confirmed"] = u.Confirmed, ["Redeemed"] = u.Redeemed, ["Compensated"] = new JsonArray(u.Compensated.Select(key => (JsonNode)key).ToArray()) });
             var games = new JsonObject();
             foreach (var entry in saveGames) games[entry.Key] = entry.Value;
-            File.WriteAllText(UsersFile, new JsonObject { ["users"] = list, ["saveGames"] = games }.ToJsonString());
+            string temp = UsersFile + "." + Port + ".tmp";
+            File.WriteAllText(temp, new JsonObject { ["users"] = list, ["saveGames"] = games }.ToJsonString());
+            File.Move(temp, UsersFile, true);
         }
 
         public void Start(int port = 0)
@@ -227,6 +229,8 @@ namespace GameServer
         {
             lock (sync)
             {
+                // Another phone's server (a host beside this one) may have kept users since: the file is read again first.
+                if (Directory.Exists(DataPath)) LoadUsers();
                 JsonObject answer = BackendAnswer(route, query, fields, token, body);
                 if (answer != null && Directory.Exists(DataPath)) SaveUsers();
                 return answer;

@@ -1,2 +1,2 @@
-// The engine stand-in keeps one scene: tests run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+// The host tests' classes run side by side, each host in a process of its own; the tests that run the engine stand-in in this
+// process share its one scene, and are one collection ("Engine"), run one at a time.

@@ -1,6 +1,7 @@
 using Xunit;
 
 // The balancing rules behind prices, task rewards and skip costs.
+[Collection("Engine")]
 public class AutoBalancingTests
 {
     [Fact]

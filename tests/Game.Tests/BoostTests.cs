@@ -15,14 +15,14 @@ public class BoostTests : PastTheTutorial
         var clap = Enumerable.Repeat(new[] { "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4" }, 4).SelectMany(c => c);
         string output = PlayPastTheTutorial(() =>
         {
-            PlayerPrefs.SetInt("FrogLevel", 5);
-            PlayerPrefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(PlayerPrefs.GetString("Needs"),
+            Prefs.SetInt("FrogLevel", 5);
+            Prefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(Prefs.GetString("Needs"),
                 "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
         }, 0, 0, 100, 10300, new[] { "wait 3", "swipe hips_bone right", "wait 35", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames",
             "wait 1", "tap 01", "wait 1", "tap Button_Use", "wait 11" }.Concat(clap).Concat(new[] { "look", "tap BtnPause", "wait 1",
             "tap Button_Exit", "wait 6", "tap Button_Exit", "wait 275", "look" }).ToArray());
         Assert.Contains("CenterOverlayLabel: Boost Mode Mini Game", output);
-        Assert.Contains("\"game_id\":18001", PlayerPrefs.GetString("HighScores"));
+        Assert.Contains("\"game_id\":18001", Prefs.GetString("HighScores"));
         Assert.Contains("Panel_AppRating(Clone)", output);
     }
 }

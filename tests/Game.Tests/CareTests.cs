@@ -14,7 +14,7 @@ public class CareTests : PastTheTutorial
         string output = PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Food", "wait 4", "look", "tap Button_Buy", "wait 3",
             "drag DragItem head_bone", "wait 3");
         Assert.Contains("ItemName: Item.Fly.Title", output);
-        Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(80, Prefs.GetInt("Coins"));
         Assert.InRange(Need("hunger"), 88f, 92f);
     }
 
@@ -23,7 +23,7 @@ public class CareTests : PastTheTutorial
     public void TheEnergyPotionFillsTheEnergy()
     {
         PlayPastTheTutorial(0, 5, 40, 330, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyPotion", "wait 3");
-        Assert.Equal(3, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(3, Prefs.GetInt("Gems"));
         Assert.Equal(100f, Need("energy"));
     }
 
@@ -32,7 +32,7 @@ public class CareTests : PastTheTutorial
     public void TheShelterPutsTheFrogToSleep()
     {
         PlayPastTheTutorial(0, 0, 40, 330, "wait 1", "tap Button_Energie", "wait 2", "tap Button_EnergyShelter", "wait 3", "tap Button_Use", "wait 2");
-        Assert.Equal(1, PlayerPrefs.GetInt("IsSleeping"));
+        Assert.Equal(1, Prefs.GetInt("IsSleeping"));
     }
 
     // A swipe across the frog's body spins it (SpinTheFrog); the gesture's reward (GestureFeedback.xml: a coin, a fun ball)
@@ -41,7 +41,7 @@ public class CareTests : PastTheTutorial
     public void ASwipeAcrossTheBodySpinsTheFrogForItsRewardAndEnergy()
     {
         PlayPastTheTutorial(10, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 12");
-        Assert.True(PlayerPrefs.GetInt("Coins") >= 11);   // the gesture's coin (a task may pay more)
+        Assert.True(Prefs.GetInt("Coins") >= 11);   // the gesture's coin (a task may pay more)
         Assert.Equal(99f, Need("energy"));
     }
 
@@ -51,7 +51,7 @@ public class CareTests : PastTheTutorial
     public void PettingAndPokingTheFrogPayTheirRewards()
     {
         PlayPastTheTutorial(10, 0, 100, 500, "wait 3", "hold head_bone 2", "wait 2", "touch upper_arm_left_bone", "wait 8");
-        Assert.True(PlayerPrefs.GetInt("Coins") >= 12);   // the gestures' coins (a task may pay more)
+        Assert.True(Prefs.GetInt("Coins") >= 12);   // the gestures' coins (a task may pay more)
         Assert.Equal(3f, Need("fun"));
         Assert.Equal(99f, Need("energy"));
     }
@@ -63,7 +63,7 @@ public class CareTests : PastTheTutorial
     public void LiftingTheFrogToTheLeftChangesTheStage()
     {
         PlayPastTheTutorial(0, 350, "wait 3", "hold head_bone 2", "wait 3", "drag head_bone StageFrogColliderLeft", "wait 2");
-        Assert.Equal(1f, new JSONObject(PlayerPrefs.GetString("Stage")).GetField("currentStage").n);
+        Assert.Equal(1f, new JSONObject(Prefs.GetString("Stage")).GetField("currentStage").n);
     }
 
     // A frog ill with a stomach ache (the saved "Illness" of kind Stomach) is healed by its medicine (11204, 30 coins), chosen
@@ -71,11 +71,11 @@ public class CareTests : PastTheTutorial
     [Fact]
     public void TheMedicineForTheIllnessHealsTheFrog()
     {
-        PlayPastTheTutorial(() => PlayerPrefs.SetString("Illness", Regex.Replace(PlayerPrefs.GetString("Illness"), "\"kind\":[0-9]+", "\"kind\":4")),
+        PlayPastTheTutorial(() => Prefs.SetString("Illness", Regex.Replace(Prefs.GetString("Illness"), "\"kind\":[0-9]+", "\"kind\":4")),
             100, 0, 50, 450, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneMedicine", "wait 3", "tap 04", "wait 2",
             "tap Button_Buy", "wait 4");
-        Assert.Equal(70, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(0f, new JSONObject(PlayerPrefs.GetString("Illness")).GetField("kind").n);
+        Assert.Equal(70, Prefs.GetInt("Coins"));
+        Assert.Equal(0f, new JSONObject(Prefs.GetString("Illness")).GetField("kind").n);
         Assert.True(Need("hygiene") > 90f);
     }
 
@@ -88,7 +88,7 @@ public class CareTests : PastTheTutorial
             "look", "tap Button_Use", "wait 20", "tap ButtonClose", "wait 3");
         Assert.Contains("ItemName: Item.Pacifier.Title", output);
         Assert.True(Need("fun") > 20f, output);
-        Assert.Equal(0, PlayerPrefs.GetInt("IsPlayingToy"));
+        Assert.Equal(0, Prefs.GetInt("IsPlayingToy"));
     }
 
     // The hygiene menu's sponge (11001: hygiene +25 a second of scrubbing), pressed in its inventory and rubbed over the frog's
@@ -120,7 +120,7 @@ public class CareTests : PastTheTutorial
         string output = PlayPastTheTutorial(0, 10, 100, 1200, new[] { "wait 1" }.Concat(drink).Concat(new[] { "wait 6" }).Concat(drink)
             .Concat(new[] { "wait 4", "look", "tap Button_Override", "wait 4" }).ToArray());
         Assert.Contains("Panel_OverridePotion(Clone)", output);
-        Assert.Equal(6, PlayerPrefs.GetInt("Gems"));
-        Assert.True(new JSONObject(PlayerPrefs.GetString("XpPotion")).GetField("XpPotionActive").b);
+        Assert.Equal(6, Prefs.GetInt("Gems"));
+        Assert.True(new JSONObject(Prefs.GetString("XpPotion")).GetField("XpPotionActive").b);
     }
 }

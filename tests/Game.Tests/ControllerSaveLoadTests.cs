@@ -4,6 +4,7 @@ using UnityEngine;
 using Xunit;
 
 // Each controller that keeps state gets it back from PlayerPrefs (SaveValues/LoadValues) and from the cloud save (Serialize/Deserialize).
+[Collection("Engine")]
 public class ControllerSaveLoadTests : IDisposable
 {
     static readonly string prefsFile = Path.Combine(Path.GetTempPath(), "ControllerSaveLoadTests-" + Guid.NewGuid().ToString("N") + ".json");

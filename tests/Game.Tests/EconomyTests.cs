@@ -15,7 +15,7 @@ public class EconomyTests : PastTheTutorial
         Assert.Contains("LabelCategoryTitle: InAppShop.Diamondpack", output);
         Assert.Contains("Panel_IABFeedback(Clone)", output);
         Assert.Contains("TitleLabel: In App Feedback Error Title", output);
-        Assert.Equal(0, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(0, Prefs.GetInt("Gems"));
     }
 
     // The dragonfly (10003) is locked until level 5; its unlock button unlocks it early for its unlock value (3 karma), and the
@@ -24,9 +24,9 @@ public class EconomyTests : PastTheTutorial
     public void TheUnlockButtonUnlocksALockedItemForKarma()
     {
         PlayPastTheTutorial(100, 5, 50, 400, "wait 1", "tap Button_Food", "wait 3", "tap 03", "wait 2", "tap Button_Unlock", "wait 4");
-        Assert.Equal(2, PlayerPrefs.GetInt("Gems"));
-        Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
-        Assert.Contains("{\"id\":10003,\"amount\":1,\"locked\":false", PlayerPrefs.GetString("Items"));
+        Assert.Equal(2, Prefs.GetInt("Gems"));
+        Assert.Equal(100, Prefs.GetInt("Coins"));
+        Assert.Contains("{\"id\":10003,\"amount\":1,\"locked\":false", Prefs.GetString("Items"));
     }
 
     // The beetle (10004) is unlocked by the hunger upgrade 30002 (100 coins): the item info bar's upgrade button buys the
@@ -35,9 +35,9 @@ public class EconomyTests : PastTheTutorial
     public void AnUpgradeIsBoughtAndUnlocksItsItem()
     {
         PlayPastTheTutorial(120, 0, 50, 300, "wait 1", "tap Button_Food", "wait 3", "tap 04", "wait 1", "tap Button_Upgrade", "wait 4");
-        Assert.Equal(20, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal("{\"Hunger\":[30002],\"Hygiene\":[],\"Fun\":[]}", PlayerPrefs.GetString("NeedUpgradesDone"));
-        Assert.Contains("{\"id\":10004,\"amount\":1,\"locked\":false", PlayerPrefs.GetString("Items"));
+        Assert.Equal(20, Prefs.GetInt("Coins"));
+        Assert.Equal("{\"Hunger\":[30002],\"Hygiene\":[],\"Fun\":[]}", Prefs.GetString("NeedUpgradesDone"));
+        Assert.Contains("{\"id\":10004,\"amount\":1,\"locked\":false", Prefs.GetString("Items"));
     }
 
     // The coin button opens the shop's coin packs, which are bought with karma: the first (500 coins for 5 karma).
@@ -45,8 +45,8 @@ public class EconomyTests : PastTheTutorial
     public void ACoinPackIsBoughtWithKarma()
     {
         PlayPastTheTutorial(0, 10, 50, 250, "wait 1", "tap Button_Coins", "wait 2", "tap 01", "wait 2");
-        Assert.Equal(500, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(5, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(500, Prefs.GetInt("Coins"));
+        Assert.Equal(5, Prefs.GetInt("Gems"));
     }
 
     // The full energy drops an XP star (NeedController: 5 XP for a full need); a touch on it fills the last XP of level 1: the road map and the level-up screen open, and its close button
@@ -55,12 +55,12 @@ public class EconomyTests : PastTheTutorial
     [Fact]
     public void TheLevelUpScreenPaysTheLevelsReward()
     {
-        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 1); PlayerPrefs.SetInt("CurrentXp", 49); }, 100, 0, 100, 920,
+        string output = PlayPastTheTutorial(() => { Prefs.SetInt("FrogLevel", 1); Prefs.SetInt("CurrentXp", 49); }, 100, 0, 100, 920,
             "wait 2", "touch XpStar(Clone)", "wait 14", "look", "tap Button_Close", "wait 5", "touch CoinBag(Clone)", "touch KarmaHeart(Clone)", "wait 9");
         Assert.Contains("Panel_LevelUp(Clone)", output);
-        Assert.Equal(2, PlayerPrefs.GetInt("FrogLevel"));
-        Assert.Equal(150, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(1, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(2, Prefs.GetInt("FrogLevel"));
+        Assert.Equal(150, Prefs.GetInt("Coins"));
+        Assert.Equal(1, Prefs.GetInt("Gems"));
     }
 
     // A frog growing into a Knirps (its evolution timer running) shows the evolution button; its panel skips the wait for
@@ -68,10 +68,10 @@ public class EconomyTests : PastTheTutorial
     [Fact]
     public void TheEvolutionIsSkippedForKarma()
     {
-        PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 2); PlayerPrefs.SetString("FrogEvolution", "{\"InEvolution\":true,\"Start\":" + Helpers.UnixTimestampFromDateTime(System.DateTime.Now) + ",\"State\":2}"); },
+        PlayPastTheTutorial(() => { Prefs.SetInt("FrogLevel", 2); Prefs.SetString("FrogEvolution", "{\"InEvolution\":true,\"Start\":" + Helpers.UnixTimestampFromDateTime(System.DateTime.Now) + ",\"State\":2}"); },
             0, 5, 50, 450, "wait 1", "tap Button_Food", "wait 2", "key back", "wait 3", "tap PanelEvolutionButton", "wait 3", "tap Button_Skip", "wait 4");
-        Assert.Equal(3, PlayerPrefs.GetInt("Gems"));
-        Assert.Equal((int)Evolution.Knirbs, PlayerPrefs.GetInt("EvolutionState"));
+        Assert.Equal(3, Prefs.GetInt("Gems"));
+        Assert.Equal((int)Evolution.Knirbs, Prefs.GetInt("EvolutionState"));
     }
 
     // A frog of level 1 has reached its first achievement (100000); the achievements panel's FrogLife card lists it and its
@@ -79,11 +79,11 @@ public class EconomyTests : PastTheTutorial
     [Fact]
     public void AnAchievementsRewardIsCollected()
     {
-        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 1); PlayerPrefs.SetInt("ShowAchievementButton", 1); }, 0, 0, 50, 400,
+        string output = PlayPastTheTutorial(() => { Prefs.SetInt("FrogLevel", 1); Prefs.SetInt("ShowAchievementButton", 1); }, 0, 0, 50, 400,
             "wait 1", "tap Button_Food", "wait 2", "key back", "wait 3", "tap Button_Achievements", "wait 2", "tap AchievementCategory(Clone)", "wait 1",
             "tap Button_GetReward", "wait 2");
         Assert.Contains("tap Button_GetReward\n", output.Replace("\r", ""));
-        Assert.Matches("\"id\":100000,\"achieved\":true,\"received\":true", PlayerPrefs.GetString("Achievements"));
+        Assert.Matches("\"id\":100000,\"achieved\":true,\"received\":true", Prefs.GetString("Achievements"));
     }
 
     // With the tutorial quest's tickle done, feeding the fly twice solves its last task; the quest button then opens the quest's end
@@ -91,11 +91,11 @@ public class EconomyTests : PastTheTutorial
     [Fact]
     public void AQuestMovesOnWhenItsTasksAreDone()
     {
-        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("SavedQuest", Regex.Replace(PlayerPrefs.GetString("SavedQuest"), "\"id\":1002,\"is_done\":false", "\"id\":1002,\"is_done\":true")),
+        string output = PlayPastTheTutorial(() => Prefs.SetString("SavedQuest", Regex.Replace(Prefs.GetString("SavedQuest"), "\"id\":1002,\"is_done\":false", "\"id\":1002,\"is_done\":true")),
             100, 0, 50, 560, "wait 1", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 3", "tap Button_Buy", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 3", "look",
             "tap Button_CloseQuestEnd", "wait 3");
         Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
-        Assert.Equal(1, PlayerPrefs.GetInt("Quest"));
+        Assert.Equal(1, Prefs.GetInt("Quest"));
     }
 
     // A frog out of energy is in the timebreaker; sent to sleep in its shelter, the timebreaker's screen offers the skip by
@@ -105,9 +105,9 @@ public class EconomyTests : PastTheTutorial
     {
         PlayPastTheTutorial(0, 5, 0, 500, "wait 4", "tap Button_Energie", "wait 2", "tap Button_EnergyShelter", "wait 3", "tap Button_Use", "wait 4",
             "tap timebreakerKarmaSkipButton", "wait 3");
-        Assert.Equal(2, PlayerPrefs.GetInt("Gems"));
+        Assert.Equal(2, Prefs.GetInt("Gems"));
         Assert.Equal(100f, Need("energy"));
-        Assert.Contains("\"Timebreak\":false", PlayerPrefs.GetString("Timebreaker"));
+        Assert.Contains("\"Timebreak\":false", Prefs.GetString("Timebreaker"));
     }
 
     // With hunger and hygiene full, the fun that a spin of the frog pays (its fun ball) fills the third need: the bonus boost
@@ -117,11 +117,11 @@ public class EconomyTests : PastTheTutorial
     {
         PlayPastTheTutorial(() =>
         {
-            PlayerPrefs.SetInt("FrogLevel", 3);
-            PlayerPrefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(PlayerPrefs.GetString("Needs"),
+            Prefs.SetInt("FrogLevel", 3);
+            Prefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(Prefs.GetString("Needs"),
                 "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
         }, 0, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 14");
-        Assert.Contains("\"actualBonusBoostMode\":3", PlayerPrefs.GetString("BonusBoostMode"));
+        Assert.Contains("\"actualBonusBoostMode\":3", Prefs.GetString("BonusBoostMode"));
     }
 
     // The Debug build's cheat panel: karma +100, then level 25 with its quest (56), a level that Levels.xml holds as the cheats
@@ -130,8 +130,8 @@ public class EconomyTests : PastTheTutorial
     public void TheCheatPanelsButtonsDoWhatTheySay()
     {
         PlayPastTheTutorial(0, 20, 50, 330, "wait 2", "tap Button_Cheat", "wait 3", "tap Btn_Karma_Add", "wait 3", "tap Btn_Level25", "wait 2");
-        Assert.Equal(120, PlayerPrefs.GetInt("Gems"));
-        Assert.Equal(25, PlayerPrefs.GetInt("FrogLevel"));
-        Assert.Equal(56, PlayerPrefs.GetInt("Quest"));
+        Assert.Equal(120, Prefs.GetInt("Gems"));
+        Assert.Equal(25, Prefs.GetInt("FrogLevel"));
+        Assert.Equal(56, Prefs.GetInt("Quest"));
     }
 }

@@ -2,6 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // Effects clear themselves away once their particles have stopped (CFX_AutoDestructShuriken, FxDestroyer).
+[Collection("Engine")]
 public class EffectsTests
 {
     public EffectsTests() { Engine.Reset(); }

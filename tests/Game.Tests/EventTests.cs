@@ -19,16 +19,12 @@ public class EventTests : PastTheTutorial
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", served);
-        try
-        {
-            string output = PlayPastTheTutorial(() => File.WriteAllText(Path.Combine(served, "Compensations.json"),
-                "[{\"key\":\"c1\",\"rewardType\":\"coins\",\"rewardValue\":100}]"), 0, 0, 50, 150, "wait 2", "look", "tap Button_Close", "wait 1");
-            Assert.Contains("Panel_Compensation(Clone)", output);
-            Assert.Contains("CoinsLabel: +100", output);
-            Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
-        }
-        finally { Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null); }
+        settings["GAME_SERVER_DATA"] = served;
+        string output = PlayPastTheTutorial(() => File.WriteAllText(Path.Combine(served, "Compensations.json"),
+            "[{\"key\":\"c1\",\"rewardType\":\"coins\",\"rewardValue\":100}]"), 0, 0, 50, 150, "wait 2", "look", "tap Button_Close", "wait 1");
+        Assert.Contains("Panel_Compensation(Clone)", output);
+        Assert.Contains("CoinsLabel: +100", output);
+        Assert.Equal(100, Prefs.GetInt("Coins"));
     }
 
     // Reaching level 5 (an XP star's last XP of level 4) makes the local offer: after the level-up screen its panel shows the
@@ -36,7 +32,7 @@ public class EventTests : PastTheTutorial
     [Fact]
     public void LevelFiveMakesTheLocalOffer()
     {
-        string output = PlayPastTheTutorial(() => { PlayerPrefs.SetInt("FrogLevel", 4); PlayerPrefs.SetInt("CurrentXp", 299); }, 0, 0, 100, 700,
+        string output = PlayPastTheTutorial(() => { Prefs.SetInt("FrogLevel", 4); Prefs.SetInt("CurrentXp", 299); }, 0, 0, 100, 700,
             "wait 2", "touch XpStar(Clone)", "wait 14", "tap Button_Close", "wait 5", "look");
         string look = output.Substring(output.LastIndexOf("look"));
         Assert.Contains("Panel_LocalOffer(Clone)", look);

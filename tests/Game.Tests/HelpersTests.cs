@@ -3,6 +3,7 @@ using System.Globalization;
 using Xunit;
 
 // The rules in Helpers that time stamps, chances, prices and the timers shown rest on.
+[Collection("Engine")]
 public class HelpersTests
 {
     [Fact]

@@ -18,7 +18,8 @@ static class HostProcess
         return Run(folder, frames, new Dictionary<string, string> { ["HOST_PACE"] = "fast" }, taps);
     }
 
-    static string Run(string folder, int frames, IDictionary<string, string> settings, string[] taps)
+    // The same, with the given settings.
+    public static string Run(string folder, int frames, IDictionary<string, string> settings, params string[] taps)
     {
         bool typed = false;
         return Play(folder, frames, settings, line =>

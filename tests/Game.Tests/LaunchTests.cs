@@ -7,6 +7,7 @@ using Xunit;
 // The start as the host plays it: the launcher downloads its content from the game server stand-in, the game
 // content comes up and loads the save game, and the next start (a new process, as on the phone) loads what the
 // first one saved.
+[Collection("Engine")]
 public class LaunchTests : IDisposable
 {
     readonly string folder = Path.Combine(Path.GetTempPath(), "launch-" + Guid.NewGuid().ToString("N"));

@@ -16,9 +16,9 @@ public class MiniGameTests : PastTheTutorial
             .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
     }
 
-    static float HighScore(MiniGame game)
+    float HighScore(MiniGame game)
     {
-        JSONObject scores = new JSONObject(PlayerPrefs.GetString("HighScores"));
+        JSONObject scores = new JSONObject(Prefs.GetString("HighScores"));
         return scores.list.First(score => score.GetField("game_id").n == (int)game).GetField("highscore").n;
     }
 
@@ -71,7 +71,7 @@ public class MiniGameTests : PastTheTutorial
         string output = PlayPastTheTutorial(0, 1300, "wait 1", "tap Button_FreeCredits", "wait 3", "tap Button_DailyBonus", "wait 5", "swipe Wheel up",
             "wait 20", "touch CoinBag(Clone)", "touch XpStar(Clone)", "wait 10");
         Assert.Contains("WinIndex", output);
-        Assert.True(PlayerPrefs.GetInt("CurrentXp") >= 10, output);
+        Assert.True(Prefs.GetInt("CurrentXp") >= 10, output);
     }
 
     // Remember it: a tap on the memorize timer skips to the question; the 50:50 joker hides the wrong one of the two answers,
@@ -85,12 +85,12 @@ public class MiniGameTests : PastTheTutorial
     }
 
     // A game played before to a score of 200 starts without its tutorial (the skateboard's also by its own flag).
-    static Action PlayedBefore(MiniGame game, int version)
+    Action PlayedBefore(MiniGame game, int version)
     {
         return () =>
         {
-            PlayerPrefs.SetString("HighScores", "[{\"game_id\":" + (int)game + ",\"highscore\":200,\"version\":" + version + "}]");
-            PlayerPrefs.SetInt("TutorialSkateboardSeen", 1);
+            Prefs.SetString("HighScores", "[{\"game_id\":" + (int)game + ",\"highscore\":200,\"version\":" + version + "}]");
+            Prefs.SetInt("TutorialSkateboardSeen", 1);
         };
     }
 

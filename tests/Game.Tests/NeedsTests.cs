@@ -17,17 +17,17 @@ public class NeedsTests : SaveGameTest
     float[] NeedsShownAfter(TimeSpan away, int hunger, int fun, int hygiene)
     {
         Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 330));
-        PlayerPrefs.Reload();
-        string needs = PlayerPrefs.GetString("Needs");
+        Prefs.Reload();
+        string needs = Prefs.GetString("Needs");
         var saved = new JSONObject(needs);
         Assert.Equal(100f, saved.GetField("energy").n);
         foreach (var field in new[] { ("hunger", hunger), ("fun", fun), ("hygiene", hygiene),
             ("timestamp", Helpers.UnixTimestampFromDateTime(DateTime.Now - away)) })
             needs = Regex.Replace(needs, "\"" + field.Item1 + "\":[-0-9.]+", "\"" + field.Item1 + "\":" + field.Item2);
-        PlayerPrefs.SetString("Needs", needs);
-        PlayerPrefs.SetInt("SaveTime", Helpers.UnixTimestampFromDateTime(DateTime.Now - away));
-        PlayerPrefs.SetInt("CheckPoint", 10);
-        PlayerPrefs.Save();
+        Prefs.SetString("Needs", needs);
+        Prefs.SetInt("SaveTime", Helpers.UnixTimestampFromDateTime(DateTime.Now - away));
+        Prefs.SetInt("CheckPoint", 10);
+        Prefs.Save();
 
         string output = HostProcess.Run(folder, 330);
         Assert.DoesNotContain("[Exception]", output);
@@ -66,8 +66,8 @@ public class NeedsTests : SaveGameTest
         string first = HostProcess.Run(folder, 3000, "tap Button_Cheat", "tap Btn_SkipTutorial");
         Assert.Matches(@"tap Btn_SkipTutorial\r?\n", first);
         Assert.DoesNotContain("played 3000 frames", first);
-        PlayerPrefs.Reload();
-        Assert.Equal(10, PlayerPrefs.GetInt("CheckPoint"));
+        Prefs.Reload();
+        Assert.Equal(10, Prefs.GetInt("CheckPoint"));
 
         string second = HostProcess.Run(folder, 2130);
         Assert.DoesNotContain("[Exception]", second);

@@ -20,17 +20,17 @@ public abstract class PastTheTutorial : SaveGameTest
     // The same, with more of the save game set (or the above overridden) by the test.
     protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
     {
-        Assert.Contains("launcher raised LoadSavegame", HostProcess.Fast(folder, 40));
-        PlayerPrefs.Reload();
-        PlayerPrefs.SetInt("CheckPoint", 10);
-        PlayerPrefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
-        PlayerPrefs.SetInt("Coins", coins);
-        PlayerPrefs.SetInt("Gems", karma);
-        PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 40, settings));
+        Prefs.Reload();
+        Prefs.SetInt("CheckPoint", 10);
+        Prefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
+        Prefs.SetInt("Coins", coins);
+        Prefs.SetInt("Gems", karma);
+        Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
         save();
-        PlayerPrefs.Save();
+        Prefs.Save();
         return Play(frames, commands);
     }
 
-    protected static float Need(string name) { return new JSONObject(PlayerPrefs.GetString("Needs")).GetField(name).n; }
+    protected float Need(string name) { return new JSONObject(Prefs.GetString("Needs")).GetField(name).n; }
 }

@@ -11,11 +11,11 @@ public class RewardTests : PastTheTutorial
     [Fact]
     public void ATouchCollectsTheCoinOfAGesture()
     {
-        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("Needs", Regex.Replace(PlayerPrefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100")),
+        string output = PlayPastTheTutorial(() => Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100")),
             10, 0, 100, 300, "wait 3", "swipe hips_bone right", "wait 2", "look", "touch Coin_SwipeBodyLeftRight10", "wait 0.5", "look");
         string[] scenes = output.Split('\n').Where(line => line.Trim().StartsWith("scene:")).ToArray();
         Assert.Contains("Coin_SwipeBodyLeftRight10", scenes[0]);
         Assert.DoesNotContain("Coin_SwipeBodyLeftRight10", scenes[1]);
-        Assert.True(PlayerPrefs.GetInt("Coins") >= 11);   // the gesture's coin (a task may pay more)
+        Assert.True(Prefs.GetInt("Coins") >= 11);   // the gesture's coin (a task may pay more)
     }
 }

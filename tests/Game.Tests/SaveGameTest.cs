@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 // A test's own save game: its PlayerPrefs and bundle cache in a folder of its own, which the host's starts use and the
@@ -9,25 +9,23 @@ public abstract class SaveGameTest : IDisposable
 {
     protected readonly string folder = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
 
-    protected SaveGameTest()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(folder, "PlayerPrefs.json"));
-        PlayerPrefs.Reload();
-    }
+    // The save game that the host's starts write in the folder.
+    protected readonly SavedPrefs Prefs;
 
-    public void Dispose()
-    {
-        Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", null);
-        Directory.Delete(folder, true);
-    }
+    // The settings of the test's host starts (besides the folder's): the fast pace, and what a test adds (FACEBOOK_USER, …).
+    protected readonly Dictionary<string, string> settings = new Dictionary<string, string> { ["HOST_PACE"] = "fast" };
+
+    protected SaveGameTest() { Prefs = new SavedPrefs(Path.Combine(folder, "PlayerPrefs.json")); }
+
+    public void Dispose() { Directory.Delete(folder, true); }
 
     // A start of the host that plays the commands once the save game is loaded, without an exception; the PlayerPrefs are
     // read back afterwards.
     protected string Play(int frames, params string[] commands)
     {
-        string output = HostProcess.Fast(folder, frames, commands);
+        string output = HostProcess.Run(folder, frames, settings, commands);
         Assert.DoesNotContain("[Exception]", output);
-        PlayerPrefs.Reload();
+        Prefs.Reload();
         return output;
     }
 }

@@ -13,7 +13,7 @@ public class ShopTests : PastTheTutorial
             "tap Button_GoToShop", "wait 3", "look");
         Assert.Contains("Panel_NotEnoughCoins(Clone)", output);
         Assert.Contains("Panel_Shop(Clone)", output.Substring(output.IndexOf("tap Button_GoToShop")));
-        Assert.Equal(5, PlayerPrefs.GetInt("Coins"));
+        Assert.Equal(5, Prefs.GetInt("Coins"));
         Assert.InRange(Need("hunger"), 48f, 51f);
     }
 }

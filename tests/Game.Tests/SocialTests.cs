@@ -25,8 +25,8 @@ public class SocialTests : PastTheTutorial
     {
         PlayPastTheTutorial(0, 330, "wait 1", "tap Button_Stage", "wait 1", "tap StartSettingsButton", "wait 1", "tap Toggle_Sound",
             "tap Button_Change3DSensitivity", "tap Button_CloseShowGUI", "wait 1", "pause");
-        Assert.Contains("\"IsMuted\":true", PlayerPrefs.GetString("Options"));
-        Assert.Equal(2, PlayerPrefs.GetInt("AccelerationMeter3DSensitvity"));
+        Assert.Contains("\"IsMuted\":true", Prefs.GetString("Options"));
+        Assert.Equal(2, Prefs.GetInt("AccelerationMeter3DSensitvity"));
     }
 
     // The free credits' Facebook package signs in the user that the setting names, and the first connection's reward panel
@@ -34,14 +34,10 @@ public class SocialTests : PastTheTutorial
     [Fact]
     public void TheFacebookPackageSignsInTheNamedUser()
     {
-        Environment.SetEnvironmentVariable("FACEBOOK_USER", "4711");
-        try
-        {
-            string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_FacebookConnect", "wait 3", "look", "pause");
-            Assert.Contains("Panel_FacebookLogin(Clone)", output);
-            Assert.Contains("\"UserId\":\"4711\"", PlayerPrefs.GetString("Facebook"));
-        }
-        finally { Environment.SetEnvironmentVariable("FACEBOOK_USER", null); }
+        settings["FACEBOOK_USER"] = "4711";
+        string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_FacebookConnect", "wait 3", "look", "pause");
+        Assert.Contains("Panel_FacebookLogin(Clone)", output);
+        Assert.Contains("\"UserId\":\"4711\"", Prefs.GetString("Facebook"));
     }
 
     // Another player's invite code (from the game server stand-in, which keeps its users), entered in the dashboard's social
@@ -55,7 +51,7 @@ public class SocialTests : PastTheTutorial
         Directory.Delete(friend, true);
         string output = PlayPastTheTutorial(0, 600, "wait 1", "tap Button_Stage", "wait 1", "tap StartSocialButton", "wait 1", "tap LeftButtonGo",
             "tap InviteCodeInputGo", "type " + code.ToLower(), "tap RightButtonGo", "wait 4", "look");
-        Assert.Equal(1, PlayerPrefs.GetInt("InviteCodeRedeemed"));
+        Assert.Equal(1, Prefs.GetInt("InviteCodeRedeemed"));
         Assert.Contains("Label_Title: InviteCode.Welcome.Reward.Title", output);
     }
 
@@ -115,7 +111,7 @@ public class SocialTests : PastTheTutorial
             writer.Write(System.Text.Encoding.ASCII.GetBytes("data")); writer.Write(8000 * 2);
             for (int i = 0; i < 8000; i++) writer.Write((short)(10000 * Math.Sin(i * 0.2)));
         }
-        Environment.SetEnvironmentVariable("MICROPHONE_FILE", voice);
+        settings["MICROPHONE_FILE"] = voice;
         try
         {
             string output = PlayPastTheTutorial(0, 500, "wait 1", "tap Button_Main_MultimediaFeature", "wait 1", "tap StartRecordButton", "wait 1",
@@ -123,7 +119,7 @@ public class SocialTests : PastTheTutorial
             Assert.Contains("Kamcord: recording the video with the voice", output);
             Assert.Contains("Kamcord: recording stopped", output);
         }
-        finally { Environment.SetEnvironmentVariable("MICROPHONE_FILE", null); File.Delete(voice); }
+        finally { File.Delete(voice); }
     }
 
     // Connected to Facebook by a high score panel's button, the save game is kept in sync with the game server: another phone
@@ -136,24 +132,23 @@ public class SocialTests : PastTheTutorial
         string[] games = { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 4", "tap 01", "wait 1" };
         string[] connect = games.Concat(new[] { "tap Button_Use", "wait 7", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6",
             "tap Button_FBConnectFromMinigame", "wait 3" }).ToArray();
-        Environment.SetEnvironmentVariable("FACEBOOK_USER", Guid.NewGuid().ToString("N"));
+        settings["FACEBOOK_USER"] = Guid.NewGuid().ToString("N");
         try
         {
             string output = PlayPastTheTutorial(() =>
             {
-                PlayerPrefs.SetInt("Coins", 777);
-                PlayerPrefs.Save();
+                Prefs.SetInt("Coins", 777);
+                Prefs.Save();
                 Directory.CreateDirectory(other);
                 File.Copy(Path.Combine(folder, "PlayerPrefs.json"), Path.Combine(other, "PlayerPrefs.json"));
-                Assert.Contains("Save game uploaded", HostProcess.Fast(other, 500, games.Concat(new[] { "tap Button_FBConnect", "wait 3" }).ToArray()));
-                PlayerPrefs.SetInt("Coins", 5);
+                Assert.Contains("Save game uploaded", HostProcess.Run(other, 500, settings, games.Concat(new[] { "tap Button_FBConnect", "wait 3" }).ToArray()));
+                Prefs.SetInt("Coins", 5);
             }, 5, 0, 50, 800, connect);
             Assert.Contains("Save game applied", output);
-            Assert.Equal(777, PlayerPrefs.GetInt("Coins"));
+            Assert.Equal(777, Prefs.GetInt("Coins"));
         }
         finally
         {
-            Environment.SetEnvironmentVariable("FACEBOOK_USER", null);
             if (Directory.Exists(other)) Directory.Delete(other, true);
         }
     }

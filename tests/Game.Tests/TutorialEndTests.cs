@@ -10,16 +10,16 @@ public class TutorialEndTests : SaveGameTest
     public void FromCheckpointSixTheLevelUpNameMedicineSuitAndGpsEndTheTutorial()
     {
         Play(40);
-        PlayerPrefs.SetInt("CheckPoint", 6);
-        PlayerPrefs.Save();
+        Prefs.SetInt("CheckPoint", 6);
+        Prefs.Save();
         Play(4500, "wait 8", "touch TutorialStarXp", "wait 13", "tap Button_Close", "wait 6", "tap FrognameInput", "type Hopper",
             "wait 3", "tap Button_TakePhoto", "wait 5", "tap Button_SaveScreenshot", "wait 40", "tap Button_Hygiene", "wait 2",
             "tap Button_HygieneMedicine", "wait 2", "tap Button_Buy", "wait 8", "tap Button_Customization", "wait 2",
             "tap Button_CustomizationFrog", "wait 2", "tap Button_CustomizationFrogClothes", "wait 2", "tap Button_Use", "wait 12",
             "tap Button_Enable", "wait 12");
-        Assert.Equal(9, PlayerPrefs.GetInt("CheckPoint"));
-        Assert.Equal(1, PlayerPrefs.GetInt("FrogLevel"));
-        Assert.Equal(14003f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("body_id").n);
-        Assert.Equal(1, PlayerPrefs.GetInt("LocationService"));
+        Assert.Equal(9, Prefs.GetInt("CheckPoint"));
+        Assert.Equal(1, Prefs.GetInt("FrogLevel"));
+        Assert.Equal(14003f, new JSONObject(Prefs.GetString("Customizations")).GetField("body_id").n);
+        Assert.Equal(1, Prefs.GetInt("LocationService"));
     }
 }

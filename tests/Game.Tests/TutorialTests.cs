@@ -20,7 +20,7 @@ public class TutorialTests : SaveGameTest
             "wait 20", "tap BubblePanel", "wait 10", "hold head_bone 2", "wait 5", "touch mini_0", "wait 20", "tap Button_Fun", "wait 2",
             "tap Button_FunMiniGames", "wait 2", "tap Button_Use", "wait 10" }.Concat(clap).Concat(new[] { "wait 15", "tap Button_Exit", "wait 5" }).ToArray());
         Assert.Contains("tutorialCheckpoint=5", output);
-        Assert.Equal(6, PlayerPrefs.GetInt("CheckPoint"));
+        Assert.Equal(6, Prefs.GetInt("CheckPoint"));
     }
 
     // Resumed at checkpoint 7: the name typed into the name panel names the frog, and the photo taken and saved ends the
@@ -29,10 +29,10 @@ public class TutorialTests : SaveGameTest
     public void TheFrogIsNamedAndPhotographedAtCheckpointSeven()
     {
         Play(330);
-        PlayerPrefs.SetInt("CheckPoint", 7);
-        PlayerPrefs.Save();
+        Prefs.SetInt("CheckPoint", 7);
+        Prefs.Save();
         Play(600, "wait 5", "tap FrognameInput", "type Hopper", "wait 3", "tap Button_TakePhoto", "wait 5", "tap Button_SaveScreenshot", "wait 3");
-        Assert.Equal("Hopper", PlayerPrefs.GetString("Frogname"));
-        Assert.Equal(8, PlayerPrefs.GetInt("CheckPoint"));
+        Assert.Equal("Hopper", Prefs.GetString("Frogname"));
+        Assert.Equal(8, Prefs.GetInt("CheckPoint"));
     }
 }

@@ -8,6 +8,7 @@ using UnityEngine;
 using Xunit;
 
 // A forecast read in becomes the weather the frog lives in (WeatherSystem) and is kept for the next start.
+[Collection("Engine")]
 public class WeatherTests : IDisposable
 {
     static readonly string prefsFile = Path.Combine(Path.GetTempPath(), "WeatherTests-" + Guid.NewGuid().ToString("N") + ".json");

@@ -11,10 +11,10 @@ public class WorldTests : PastTheTutorial
     [Fact]
     public void ADoubleTapTurnsTheWorldFromTheSavedStage()
     {
-        string output = PlayPastTheTutorial(() => PlayerPrefs.SetString("Stage", "{\"currentStage\":3}"), 0, 0, 50, 200,
+        string output = PlayPastTheTutorial(() => Prefs.SetString("Stage", "{\"currentStage\":3}"), 0, 0, 50, 200,
             "wait 2", "tap StageExchangeButtonRight", "tap StageExchangeButtonRight", "wait 2");
         Assert.Contains("stage 3 (East)", output);
-        Assert.Equal(0f, new JSONObject(PlayerPrefs.GetString("Stage")).GetField("currentStage").n);
+        Assert.Equal(0f, new JSONObject(Prefs.GetString("Stage")).GetField("currentStage").n);
     }
 
     // The dashboard's weather view asks for the GPS; switched on, the forecast for the frog's place is fetched, kept and
@@ -24,8 +24,8 @@ public class WorldTests : PastTheTutorial
     {
         string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1",
             "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2");
-        Assert.Equal(1, PlayerPrefs.GetInt("LocationService"));
-        Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), PlayerPrefs.GetString("CachedWeather"));
+        Assert.Equal(1, Prefs.GetInt("LocationService"));
+        Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), Prefs.GetString("CachedWeather"));
         Assert.Contains("s weather CONDITION_", output.Substring(output.LastIndexOf("tap Button_Enable")));
     }
 
@@ -35,8 +35,8 @@ public class WorldTests : PastTheTutorial
     {
         PlayPastTheTutorial(100, 450, "wait 1", "tap Button_Customization", "wait 2", "tap Button_CustomizationFrog", "wait 3",
             "tap Button_CustomizationFrogHat", "wait 2", "tap 02", "wait 2", "tap Button_Buy", "wait 3");
-        Assert.Equal(60, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(12003f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("hat_id").n);
+        Assert.Equal(60, Prefs.GetInt("Coins"));
+        Assert.Equal(12003f, new JSONObject(Prefs.GetString("Customizations")).GetField("hat_id").n);
     }
 
     // From level 2 (its achievement's reward taken) the surroundings are customised: the big bubble of the stage's slot (1)
@@ -46,12 +46,12 @@ public class WorldTests : PastTheTutorial
     {
         PlayPastTheTutorial(() =>
         {
-            PlayerPrefs.SetInt("FrogLevel", 2);
-            PlayerPrefs.SetString("Achievements", PlayerPrefs.GetString("Achievements").Replace("100001,\"achieved\":false,\"received\":false", "100001,\"achieved\":true,\"received\":true"));
+            Prefs.SetInt("FrogLevel", 2);
+            Prefs.SetString("Achievements", Prefs.GetString("Achievements").Replace("100001,\"achieved\":false,\"received\":false", "100001,\"achieved\":true,\"received\":true"));
         }, 150, 0, 50, 450, "wait 1", "tap Button_Customization", "wait 3",
             "tap Button_CustomizationLevel", "wait 3", "tap Button_CustomizationLevelBig", "wait 3", "tap Button_Buy", "wait 3");
-        Assert.Equal(50, PlayerPrefs.GetInt("Coins"));
-        Assert.Contains("{\"slotID\":1,\"itemID\":22001}", PlayerPrefs.GetString("EnvCustomizations"));
+        Assert.Equal(50, Prefs.GetInt("Coins"));
+        Assert.Contains("{\"slotID\":1,\"itemID\":22001}", Prefs.GetString("EnvCustomizations"));
     }
 
     // The free credits' daily bonus brings the wheel of fortune, once a day: reopened, the panel no longer offers it.
@@ -61,7 +61,7 @@ public class WorldTests : PastTheTutorial
         string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_FreeCredits", "wait 2", "tap Button_DailyBonus", "wait 3",
             "tap Button_FreeCredits", "wait 2", "look");
         Assert.DoesNotContain("Button_DailyBonus", output.Substring(output.LastIndexOf("look")));
-        Assert.NotEqual(0f, new JSONObject(PlayerPrefs.GetString("DailyBonus")).GetField("lastTimeReceived").n);
+        Assert.NotEqual(0f, new JSONObject(Prefs.GetString("DailyBonus")).GetField("lastTimeReceived").n);
     }
 
     // A new version's start during the game event (GameEvents.xml, the change log's showEvent): closing the change log brings
@@ -69,9 +69,9 @@ public class WorldTests : PastTheTutorial
     [Fact]
     public void TheEventStartsWithItsBirdAfterTheChangeLog()
     {
-        PlayPastTheTutorial(() => PlayerPrefs.SetInt("ChangeLogSeen", 0), 0, 0, 50, 250, "wait 1", "tap Button_Close", "wait 2",
+        PlayPastTheTutorial(() => Prefs.SetInt("ChangeLogSeen", 0), 0, 0, 50, 250, "wait 1", "tap Button_Close", "wait 2",
             "touch Holi_Event_Bird(Clone)", "wait 2");
-        Assert.Equal("Started", new JSONObject(PlayerPrefs.GetString("GameEvent")).GetField("state").str);
+        Assert.Equal("Started", new JSONObject(Prefs.GetString("GameEvent")).GetField("state").str);
     }
 
     // The server's item promotion (data/server/Promotions.json: the ski goggles, 12501, for 20 coins instead of 40) shows the
@@ -82,8 +82,8 @@ public class WorldTests : PastTheTutorial
         string output = PlayPastTheTutorial(100, 400, "wait 2", "tap Button_Promo", "wait 2", "look", "tap Button_Show", "wait 3",
             "tap Button_Buy", "wait 3");
         Assert.Contains("LabelItemname: Item.SkiGoggles.Title", output);
-        Assert.Equal(80, PlayerPrefs.GetInt("Coins"));
-        Assert.Equal(12501f, new JSONObject(PlayerPrefs.GetString("Customizations")).GetField("glasses_id").n);
+        Assert.Equal(80, Prefs.GetInt("Coins"));
+        Assert.Equal(12501f, new JSONObject(Prefs.GetString("Customizations")).GetField("glasses_id").n);
     }
 
     // The app of the day (data/server/AppOfTheDay.json, the change log's showAppOfTheDay) in the free credits: opened, and the
