@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // The bonus boost past the tutorial: its mini game, its end and what follows it.

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // The frog's care, played at the host's console from the main screen, past the tutorial.

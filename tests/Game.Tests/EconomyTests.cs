@@ -1,5 +1,4 @@
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // The shops, levels, evolution, achievements and quests, played at the host's console from the main screen, past the tutorial.

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 // The game server's compensations and the local offer, played at the host's console past the tutorial.

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The mini games, started from the fun menu past the tutorial (the n-th game of the mini-game inventory) and played at the

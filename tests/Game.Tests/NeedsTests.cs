@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // The frog's needs fall with the time the app was away: NeedController.LoadValues ages hunger, fun and hygiene from

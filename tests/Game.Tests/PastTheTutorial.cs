@@ -1,6 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 // A save game past the tutorial, and the host's next start played from the main screen at its console, with the test's

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 // The shop, played at the host's console from the main screen, past the tutorial.

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 // The tutorial's end played at the host's console from a save game at checkpoint 6.

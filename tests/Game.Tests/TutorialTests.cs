@@ -1,5 +1,4 @@
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 // The tutorial played at the host's console by a new player, and from a checkpoint that a save game resumes.

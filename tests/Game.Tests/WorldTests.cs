@@ -1,5 +1,4 @@
 using System;
-using UnityEngine;
 using Xunit;
 
 // The frog's world, played at the host's console from the main screen, past the tutorial: the stages, the weather,
