@@ -4,7 +4,8 @@ using System.IO;
 using System.Text.Json;
 
 // A host's save game: the PlayerPrefs file of its folder ({ "key": ["i"|"f"|"s", "value"] }, as the engine stand-in keeps it),
-// read and edited by the test itself. The engine stand-in's PlayerPrefs is one per process, and the host tests run side by side.
+// read and edited by the test itself (Save writes the edits). The engine stand-in's PlayerPrefs is one per process, and the host
+// tests run side by side.
 public sealed class SavedPrefs
 {
     readonly string path;
@@ -27,9 +28,9 @@ public sealed class SavedPrefs
         return values.TryGetValue(key, out string[] entry) && entry[0] == "s" ? entry[1] : defaultValue;
     }
 
-    public void SetInt(string key, int value) { values[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) }; Save(); }
+    public void SetInt(string key, int value) { values[key] = new[] { "i", value.ToString(CultureInfo.InvariantCulture) }; }
 
-    public void SetString(string key, string value) { values[key] = new[] { "s", value }; Save(); }
+    public void SetString(string key, string value) { values[key] = new[] { "s", value }; }
 
     public void Save()
     {
