@@ -48,18 +48,33 @@ namespace Host
                 case "pause": Engine.Pause(true); Say("app sent to the background"); break;
                 case "resume": Engine.Pause(false); Say("app back in the foreground"); break;
                 case "type": Type(rest); break;
+                case "tilt": Tilt(rest); break;
                 case "look": Look(); break;
                 case "wait": Wait(words); break;
-                default: Say("unknown command: " + line + " (tap, press, release, hold, drag, swipe, touch, key back, pause, resume, type, look, wait)"); break;
+                default: Say("unknown command: " + line + " (tap, press, release, hold, drag, swipe, touch, key back, pause, resume, type, tilt, look, wait)"); break;
             }
         }
 
-        // The active object of that name (one that a touch reaches, with an enabled collider, first), or null after saying so.
+        // What a finger reaches, as `look` lists it: the UI's buttons, then the scene's objects, each with an enabled collider
+        // and seen on the screen; the second and later of one name are told apart as <name>#2, <name>#3, ...
+        static List<KeyValuePair<string, GameObject>> Reachable()
+        {
+            var objects = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(go => go.collider != null && go.collider.enabled && Shown(go)).ToList();
+            var counts = new Dictionary<string, int>();
+            var reachable = new List<KeyValuePair<string, GameObject>>();
+            foreach (GameObject go in objects.Where(IsUi).Concat(objects.Where(go => !IsUi(go))))
+            {
+                int n = counts[go.name] = counts.TryGetValue(go.name, out int before) ? before + 1 : 1;
+                reachable.Add(new KeyValuePair<string, GameObject>(n == 1 ? go.name : go.name + "#" + n, go));
+            }
+            return reachable;
+        }
+
+        // The object that `look` lists under that name, or null after saying so.
         static GameObject Find(string name)
         {
-            GameObject go = UnityEngine.Object.FindObjectsOfType<GameObject>().Where(o => o.name == name)
-                .OrderBy(o => o.collider != null && o.collider.enabled ? 0 : 1).FirstOrDefault();
-            if (go == null) Say("no active object " + name);
+            GameObject go = Reachable().Where(o => o.Key == name).Select(o => o.Value).FirstOrDefault();
+            if (go == null) Say("no object " + name + " on the screen");
             return go;
         }
 
@@ -76,8 +91,10 @@ namespace Host
         static void Tap(string name)
         {
             if (EtceteraAndroid.AnswerAlert(name)) { Say("tap " + name + " (the dialog's button)"); return; }
-            bool tapped = UICamera.Tap(GameObject.Find(name));
-            Say("tap " + name + (tapped ? "" : ": no active button of that name"));
+            GameObject go = Find(name);
+            if (go == null) return;
+            bool tapped = UICamera.Tap(go);
+            Say("tap " + name + (tapped ? "" : ": it takes no touch"));
         }
 
         // A finger down on the object: NGUI's OnPress on a UI object, and the engine's touch (mouse button 0) at its screen point.
@@ -223,6 +240,15 @@ namespace Host
             s_steps.Enqueue(() => { Input.ReleaseKey(KeyCode.Escape); Say("key back"); });
         }
 
+        // The phone tilted to a side by 20 degrees, or laid flat again (its accelerometer, Input.acceleration), until the next tilt.
+        static void Tilt(string side)
+        {
+            float x = side == "left" ? -1f : side == "right" ? 1f : side == "flat" ? 0f : float.NaN;
+            if (float.IsNaN(x)) { Say("tilt <left|right|flat>"); return; }
+            Input.acceleration = new Vector3(x * Mathf.Sin(20f * Mathf.Deg2Rad), 0f, -Mathf.Cos(x * 20f * Mathf.Deg2Rad));
+            Say("tilt " + side);
+        }
+
         // Text typed into the selected input field (a tap selects one), then the keyboard's return.
         static void Type(string text)
         {
@@ -234,13 +260,18 @@ namespace Host
         }
 
         // A UI object is seen unless it (or the widget or panel above it) is transparent, it is scaled down to nothing (as the menus hide buttons)
-        // or it is out of the screen (as the closed inventory below its lower edge).
+        // or it is out of the screen (as the closed inventory below its lower edge). A scene object is seen where its screen point lies on the
+        // screen, in front of the camera, unless it is scaled down to less than a pixel there (as a worm that was hit).
         static bool Shown(GameObject go)
         {
             UIRoot root = NGUITools.FindInParents<UIRoot>(go);
             if (root != null && Mathf.Abs(go.transform.lossyScale.y) < 0.01f * Mathf.Abs(root.transform.lossyScale.y)) return false;
-            Vector2 at = root != null ? ScreenPoint(go) : Vector2.zero;
-            if (at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height) return false;
+            Camera camera = root != null ? UICamera.mainCamera : Camera.main;
+            if (camera == null) return root == null;
+            Vector3 at = camera.WorldToScreenPoint(go.transform.position);
+            if (at.z < 0f || at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height) return false;
+            if (root == null)
+                return go.collider == null || ((Vector2)(camera.WorldToScreenPoint(go.collider.bounds.max) - camera.WorldToScreenPoint(go.collider.bounds.min))).magnitude >= 1f;
             UIRect rect = NGUITools.FindInParents<UIRect>(go);
             return rect == null || rect.finalAlpha > 0.001f;
         }
@@ -249,11 +280,12 @@ namespace Host
         public static void Look()
         {
             var objects = UnityEngine.Object.FindObjectsOfType<GameObject>();
-            string Names(IEnumerable<GameObject> list) { return string.Join(", ", list.Select(go => go.name).Distinct()); }
+            var reachable = Reachable();
+            string Names(IEnumerable<string> list) { return string.Join(", ", list.Distinct()); }
             Say("look");
-            Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().finalAlpha > 0.001f)));
-            Console.WriteLine("  buttons: " + Names(objects.Where(go => IsUi(go) && go.collider != null && go.collider.enabled && Shown(go))));
-            Console.WriteLine("  scene: " + Names(objects.Where(go => !IsUi(go) && go.collider != null && go.collider.enabled)));
+            Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().finalAlpha > 0.001f).Select(go => go.name)));
+            Console.WriteLine("  buttons: " + Names(reachable.Where(o => IsUi(o.Value)).Select(o => o.Key)));
+            Console.WriteLine("  scene: " + Names(reachable.Where(o => !IsUi(o.Value)).Select(o => o.Key)));
             Console.WriteLine("  bars: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UISprite>()
                 .Where(sprite => sprite.type == UIBasicSprite.Type.Filled && Shown(sprite.gameObject))
                 .Select(sprite => sprite.transform.parent.parent.name + ": " + Mathf.RoundToInt(sprite.fillAmount * 100) + "%")));
