@@ -19,20 +19,23 @@ public class PhoneTests : IDisposable
     }
 
     // Past the tutorial (skipped through the cheat panel), a start opens the change log of the new bundle version over the
-    // top buttons; its close button closes it, the top buttons show again, and the next start doesn't open it.
+    // top buttons, which are scaled away and refuse a tap; its close button closes it, the top buttons show again, and the
+    // next start doesn't open it.
     [Fact]
     public void TheChangeLogOpensPastTheTutorialAndItsCloseButtonClosesItForGood()
     {
         HostProcess.Run(folder, 3000, "tap Button_Cheat", "tap Btn_SkipTutorial");
 
         string second = HostProcess.Play(folder, 630, new Dictionary<string, string> { ["HOST_PACE"] = "fast" }, line =>
-            line.StartsWith("Host: t=10s") ? new[] { "look", "tap Button_Close" }
+            line.StartsWith("Host: t=10s") ? new[] { "look", "tap Button_Coins", "tap Button_Close" }
             : line.StartsWith("Host: t=20s") ? new[] { "look" } : null);
         Assert.DoesNotContain("[Exception]", second);
         Assert.Contains("Panel_ChangeLog(Clone)", Seen(second, "s look", "panels:"));
         Assert.DoesNotContain("Button_Coins", Seen(second, "s look", "buttons:"));
+        Assert.Contains("no object Button_Coins on the screen", second);
         Assert.Contains("tap Button_Close\n", second.Replace("\r", ""));
         Assert.DoesNotContain("Panel_ChangeLog", Seen(second, "tap Button_Close", "panels:"));
+        Assert.DoesNotContain("Panel_Shop", Seen(second, "tap Button_Close", "panels:"));
         Assert.Contains("Button_Coins", Seen(second, "tap Button_Close", "buttons:"));
 
         string third = HostProcess.Fast(folder, 330, "wait 1", "look");
