@@ -87,6 +87,7 @@ namespace UnityEngine
             Animator.UpdateAll(); // the animators' state machines, after the scripts' Update as the engine runs them
             foreach (var mb in LiveBehaviours()) if (Running(mb)) CallMessage(mb, "LateUpdate", null, false);
             foreach (var mb in LiveBehaviours()) if (Running(mb)) CallMessage(mb, "OnGUI", null, false);
+            RunDestroys(); // what the frame destroyed is gone before its end (the engine renders, then resumes WaitForEndOfFrame)
             foreach (var mb in LiveBehaviours()) mb.ResumeCoroutines(Phase.EndOfFrame);
             Input.NextFrame();
             RunDestroys();

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 // The shop, played at the host's console from the main screen, past the tutorial.
@@ -14,5 +15,19 @@ public class ShopTests : PastTheTutorial
         Assert.Contains("Panel_Shop(Clone)", output.Substring(output.IndexOf("tap Button_GoToShop")));
         Assert.Equal(5, Prefs.GetInt("Coins"));
         Assert.InRange(Need("hunger"), 48f, 51f);
+    }
+
+    // Each tab of the in-app shop shows its packs after any switch (the tiles of the tab before are gone by the end of the
+    // frame, when the grid lays out the new ones): the karma packs, the special pack (not for sale: its content is owned),
+    // the coin packs again.
+    [Fact]
+    public void EachShopTabShowsItsPacks()
+    {
+        string output = PlayPastTheTutorial(0, 250, "wait 1", "tap Button_Coins", "wait 2", "tap Button_GoToGems", "wait 1", "look",
+            "tap Button_GoToSpecial", "wait 1", "look", "tap Button_GoToCoins", "wait 1", "look");
+        string[] looks = output.Split("Host: t=").Where(part => part.Contains("s look")).ToArray();
+        Assert.Matches("buttons: .*\\b01\\b.*\\b02\\b", looks[0]);
+        Assert.Contains("LabelTitle: hifrog.special.minigames", looks[1]);
+        Assert.Matches("buttons: .*\\b01\\b.*\\b02\\b.*\\b04\\b", looks[2]);
     }
 }
