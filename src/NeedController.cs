@@ -1213,7 +1213,7 @@ public class NeedController : MonoBehaviour, ISaveController
     public void DeserializeValues(JSONObject json)
     {
         if(json.HasField("Needs"))
-            PlayerPrefs.SetString("Needs", WWW.UnEscapeURL(json.GetField("Needs").ToString(), System.Text.Encoding.UTF8));
+            PlayerPrefs.SetString("Needs", WWW.UnEscapeURL(json.GetField("Needs").str, System.Text.Encoding.UTF8));
     }
 
 

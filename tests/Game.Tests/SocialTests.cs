@@ -123,7 +123,7 @@ public class SocialTests : PastTheTutorial
 
     // Connected to Facebook by a high score panel's button, the save game is kept in sync with the game server: another phone
     // (connected in the mini games' inventory) uploads it at its quit, and this phone, whose own save is older, connecting the
-    // same user in a mini game's game-over panel recovers it.
+    // same user in a mini game's game-over panel recovers it: its coins and its needs.
     [Fact]
     public void AnotherPhonesCloudSaveIsRecovered()
     {
@@ -137,14 +137,17 @@ public class SocialTests : PastTheTutorial
             string output = PlayPastTheTutorial(() =>
             {
                 Prefs.SetInt("Coins", 777);
+                Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hunger\":[-0-9.]+", "\"hunger\":90"));
                 Prefs.Save();
                 Directory.CreateDirectory(other);
                 File.Copy(Path.Combine(folder, "PlayerPrefs.json"), Path.Combine(other, "PlayerPrefs.json"));
                 Assert.Contains("Save game uploaded", HostProcess.Run(other, 500, settings, games.Concat(new[] { "tap Button_FBConnect", "wait 3" }).ToArray()));
                 Prefs.SetInt("Coins", 5);
+                Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hunger\":[-0-9.]+", "\"hunger\":50"));
             }, 5, 0, 50, 800, connect);
             Assert.Contains("Save game applied", output);
             Assert.Equal(777, Prefs.GetInt("Coins"));
+            Assert.InRange(Need("hunger"), 85f, 95f);
         }
         finally
         {
