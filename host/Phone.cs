@@ -261,6 +261,8 @@ namespace Host
             GameObject frog = GameObject.FindGameObjectWithTag("Player");
             if (frog != null && frog.GetComponent<Animator>() != null)
                 Console.WriteLine("  frog: " + Animator.NameOf(frog.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).nameHash));
+            SkinnedMeshRenderer mesh = frog != null ? frog.GetComponentInChildren<SkinnedMeshRenderer>() : null; // the mouth, as the lip sync sets it
+            if (mesh != null && LipSync.Instance != null) Console.WriteLine("  mouth: " + string.Join(", ", LipSync.Instance.BlendShapPhonems.Select(p => p.Name + " " + Mathf.RoundToInt(mesh.GetBlendShapeWeight(p.Index)))));
             if (EtceteraAndroid.Alert != null)
                 Console.WriteLine("  dialog: " + EtceteraAndroid.Alert[0] + " | " + EtceteraAndroid.Alert[1] + " | buttons: " + string.Join(", ", EtceteraAndroid.Alert.Skip(2)));
             Console.WriteLine("  labels: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UILabel>()

@@ -1,6 +1,7 @@
 // The asset bundles' GameObjects: the Character bundle's frog "CharacterController" and the Environment bundle's
 // level "WaterfallHills" (LaunchController.Instantiate reads them through AssetBundleContainer.GetGameObjectWithName).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Host
@@ -67,9 +68,11 @@ namespace Host
             // SetCharacterToShelterSleepPosition places the sleeping frog by the current shelter's settings.
             root.AddComponent<SleepController>().ShelterSleepSettings.Add(new ShelterSleepSettings { Description = "Leaf", ShelterId = 25001, SleepLeft = true });
             // LipSync.Instance (GuiController, FirstThreeMinutesController): the frog repeats what it hears; Start takes
-            // its AudioSource.
+            // its AudioSource. While it hears a voice, it opens the mouth by one of its phonemes' blend shapes of the frog's
+            // mesh (not the closed one), and blends them back to 0 on silence.
             root.AddComponent<AudioSource>();
-            root.AddComponent<LipSync>();
+            root.AddComponent<LipSync>().BlendShapPhonems = new[] { "A", "E", "O", "M" }
+                .Select((name, index) => new LipSync.PhonemBlendShape { Index = index, Name = name, IsClosed = name == "M" }).ToArray();
             // HedgehogController.Instance (the soccer game, the wheel of fortune, the customization) spawns the hedgehog.
             root.AddComponent<HedgehogController>();
 

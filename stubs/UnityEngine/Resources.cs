@@ -318,6 +318,15 @@ namespace UnityEngine
             return true;
         }
 
+        // One channel's sample at an index, taken round the clip as a looping source plays it.
+        internal float Sample(long index, int channel)
+        {
+            float[] source = Data;
+            if (source.Length == 0) return 0f;
+            long at = (index * channels + channel) % source.Length;
+            return source[at < 0 ? at + source.Length : at];
+        }
+
         public bool SetData(float[] source, int offsetSamples)
         {
             float[] target = Data;

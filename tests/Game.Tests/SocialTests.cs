@@ -98,25 +98,29 @@ public class SocialTests : PastTheTutorial
     }
 
     // The video button asks for the microphone the first time; the microphone (hearing the sound file the setting names: a
-    // tone) is found to work, so the video is recorded with the voice until the stop button.
+    // tone for a second, then silence for a second) is found to work, so the video is recorded with the voice until the stop
+    // button, and the frog's mouth opens with the tone and shuts in the silence (the lip sync reads the voice's spectrum).
     [Fact]
-    public void AVideoIsRecordedWithTheMicrophonesVoice()
+    public void AVideoIsRecordedWithTheMicrophonesVoiceThatTheFrogsMouthFollows()
     {
         string voice = Path.Combine(Path.GetTempPath(), "voice-" + Guid.NewGuid().ToString("N") + ".wav");
         using (var writer = new BinaryWriter(File.Create(voice)))
         {
-            writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF")); writer.Write(36 + 8000 * 2); writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
+            writer.Write(System.Text.Encoding.ASCII.GetBytes("RIFF")); writer.Write(36 + 16000 * 2); writer.Write(System.Text.Encoding.ASCII.GetBytes("WAVEfmt "));
             writer.Write(16); writer.Write((short)1); writer.Write((short)1); writer.Write(8000); writer.Write(16000); writer.Write((short)2); writer.Write((short)16);
-            writer.Write(System.Text.Encoding.ASCII.GetBytes("data")); writer.Write(8000 * 2);
-            for (int i = 0; i < 8000; i++) writer.Write((short)(10000 * Math.Sin(i * 0.2)));
+            writer.Write(System.Text.Encoding.ASCII.GetBytes("data")); writer.Write(16000 * 2);
+            for (int i = 0; i < 16000; i++) writer.Write((short)(i < 8000 ? 10000 * Math.Sin(i * 0.2) : 0));
         }
         settings["MICROPHONE_FILE"] = voice;
         try
         {
             string output = PlayPastTheTutorial(0, 500, "wait 1", "tap Button_Main_MultimediaFeature", "wait 1", "tap StartRecordButton", "wait 1",
-                "tap Button_Okay", "wait 8", "tap Button_StopVideoRecord", "wait 1");
+                "tap Button_Okay", "wait 5", "look", "wait 0.5", "look", "wait 0.5", "look", "wait 0.5", "look", "wait 0.5", "look", "wait 0.5", "look",
+                "wait 0.5", "tap Button_StopVideoRecord", "wait 1");
             Assert.Contains("Kamcord: recording the video with the voice", output);
             Assert.Contains("Kamcord: recording stopped", output);
+            Assert.Matches("mouth: .*\\b100\\b", output);
+            Assert.Contains("mouth: A 0, E 0, O 0, M 0", output);
         }
         finally { File.Delete(voice); }
     }
