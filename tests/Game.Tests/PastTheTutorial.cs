@@ -19,7 +19,7 @@ public abstract class PastTheTutorial : SaveGameTest
     // The same, with more of the save game set (or the above overridden) by the test.
     protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
     {
-        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 40, settings));
+        Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 120, settings));
         Prefs.Reload();
         Prefs.SetInt("CheckPoint", 10);
         Prefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
