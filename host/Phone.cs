@@ -261,7 +261,8 @@ namespace Host
 
         // A UI object is seen unless it (or the widget or panel above it) is transparent, it is scaled down to nothing (as the menus hide buttons)
         // or it is out of the screen (as the closed inventory below its lower edge). A scene object is seen where its screen point lies on the
-        // screen, in front of the camera, unless it is scaled down to less than a pixel there (as a worm that was hit).
+        // screen, in front of the camera, unless it is scaled down to less than a pixel there (as a worm that was hit). Either is seen only beyond
+        // its camera's near clip plane: the UI camera's lies behind the camera (-10, as NGUI's), so a widget at a small negative z is seen.
         static bool Shown(GameObject go)
         {
             UIRoot root = NGUITools.FindInParents<UIRoot>(go);
@@ -269,7 +270,7 @@ namespace Host
             Camera camera = root != null ? UICamera.mainCamera : Camera.main;
             if (camera == null) return root == null;
             Vector3 at = camera.WorldToScreenPoint(go.transform.position);
-            if (at.z < 0f || at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height) return false;
+            if (at.z < camera.nearClipPlane || at.x < 0f || at.y < 0f || at.x > Screen.width || at.y > Screen.height) return false;
             if (root == null)
                 return go.collider == null || ((Vector2)(camera.WorldToScreenPoint(go.collider.bounds.max) - camera.WorldToScreenPoint(go.collider.bounds.min))).magnitude >= 1f;
             UIRect rect = NGUITools.FindInParents<UIRect>(go);

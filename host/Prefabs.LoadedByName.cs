@@ -112,6 +112,7 @@ namespace Host
                 wheel.WheelComplete = Child(go, "WheelComplete");
                 wheel.Tree = Child(wheel.WheelComplete, "Tree");
                 wheel.Wheel = Child(wheel.WheelComplete, "Wheel");
+                wheel.Wheel.AddComponent<BoxCollider>().isTrigger = true; // the wheel the finger swipes (Update reads any finger)
                 wheel.StopperTransform = Child(wheel.WheelComplete, "Stopper").transform;
                 wheel.WheelCenter = Child(wheel.Wheel, "WheelCenter").transform;
                 wheel.Fields = new List<GameObject>();
@@ -190,7 +191,8 @@ namespace Host
                     quest.TaskPanels[i] = handlers[i].gameObject;
                     var task = quest.TaskPanels[i].AddComponent<TaskGUI>();
                     WireDeep(task, 1);
-                    task.SkipButton.AddComponent<BoxCollider>();
+                    UnityEngine.Object.DestroyImmediate(task.SkipButton); // the skip button is the row's Button_SkipTask
+                    task.SkipButton = task.transform.Find("Button_SkipTask").gameObject;
                     task.PanelButtonToGo.AddComponent<BoxCollider>(); // the go button's collider and tween
                     task.PanelButtonToGo.AddComponent<TweenBuyButton>();
                 }
@@ -213,9 +215,13 @@ namespace Host
                 invite.RightButtonGo.AddComponent<BoxCollider>();
                 GuiPanel("Panel_SponsorPayOfferwall", true);
                 // OpenRoadMapPanel reads DashBoard.
-                // DashBoard's buttons sit in ButtonGrid (each with a BoxCollider); the road map view (RoadMap: its way's
-                // material fades in) is added from RoadMapPref.
+                // DashBoard's buttons sit in ButtonGrid (each with a BoxCollider), the bottom bar under AnchorBottom at the
+                // screen's lower left: CreateView gives each a cell of a fifth of the screen's width, laid out from the first
+                // cell's centre. The road map view (RoadMap: its way's material fades in) is added from RoadMapPref.
                 var dashboard = GuiPanel("Panel_Dashboard_V2", true, typeof(DashBoard)).GetComponent<DashBoard>();
+                dashboard.AnchorBottom.transform.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
+                dashboard.ButtonGrid.transform.SetParent(dashboard.AnchorBottom.transform, false);
+                dashboard.ButtonGrid.transform.localPosition = new Vector3(Screen.width / 10f, 50f, 0f);
                 foreach (var button in new Component[] { dashboard.StartRoadMapButton, dashboard.StartSocialButton, dashboard.StartSettingsButton, dashboard.StartCreditsButton, dashboard.StartWeatherButton })
                 {
                     button.transform.SetParent(dashboard.ButtonGrid.transform, false);

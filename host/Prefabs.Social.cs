@@ -26,12 +26,16 @@ namespace Host
             bubble.BubblePanel.AddComponent<UIButton>().onClick.Add(new EventDelegate(bubble, "ActionGoToCategory"));
             Dashboard();
             Multimedia(root);
-            // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons.
+            // The update panels (ShowUpdateGUI; the forced one mutes the game) with their buttons; only the soft update's panel
+            // closes, the forced one has the store's button alone.
             foreach (string name in new[] { "Panel_ForceUpdate", "Panel_ShowUpdate" })
             {
                 var update = ((GameObject)Resources.Load("Prefabs/GUI/" + name)).AddComponent<ShowUpdateGUI>();
                 update.ForceUpdate = name == "Panel_ForceUpdate";
                 BindActions(update);
+                if (update.ForceUpdate)
+                    foreach (string button in new[] { "Button_Close", "Button_GoToMarketAndClose" })
+                        UnityEngine.Object.DestroyImmediate(update.transform.Find(button).gameObject);
             }
             InviteFriends();
             FacebookConnect(menu.InventoryPanel);

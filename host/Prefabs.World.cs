@@ -24,6 +24,8 @@ namespace Host
             var weather = dashboard.WeatherPref.AddComponent<DashboardWeatherGui>();
             WireAll(weather);
             BindActions(weather);
+            // Its GPS button is on the panel that CreateView hides once the GPS is on.
+            weather.transform.Find("Button_EnableGps").SetParent(weather.EnableGpsPanel.transform, false);
             // The view anchors its panel to the dashboard's widget that holds it.
             dashboard.Panels.AddComponent<UIWidget>();
             // The dashboard's toggles at the bottom open their views (in place of the action buttons BindActions made).
@@ -75,6 +77,10 @@ namespace Host
             badge.ChildObjects = new[] { Child(badge.gameObject, "New").transform };
             bubble.Target = Child(levelBubble, "Target");
             customization.BubblePrefab = levelBubble;
+            // InitBubble places a bubble at its slot's screen point in pixels from the lower left corner (less a screen's width on
+            // the right): the panels that hold them are anchored at the screen's lower left and lower right corners.
+            customization.ParentPanelAnchorLeft.transform.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
+            customization.ParentPanelAnchorRight.transform.localPosition = new Vector3(Screen.width / 2f, -Screen.height / 2f, 0f);
             // The scenery of the surroundings' items (Items.xml) in the environment bundle, which their slot puts up.
             foreach (string scenery in new[] { "Mushroom_Pref", "Tree_Pref" })
                 Resources.Register(scenery, Prefab(scenery));

@@ -62,8 +62,8 @@ public class SocialTests : PastTheTutorial
         Assert.Contains("Notification 5 scheduled in", output);
     }
 
-    // With the game server's data asking this bundle version to update, the start shows the forced update panel, whose
-    // button opens the store page.
+    // With the game server's data asking this bundle version to update, the start shows the forced update panel, which has no
+    // close button; its button opens the store page.
     [Fact]
     public void TheServerAsksForAnUpdate()
     {
@@ -71,8 +71,9 @@ public class SocialTests : PastTheTutorial
         File.WriteAllText(asked, "{\"showForceUpdate\":[" + CurrentBundleVersion.Version + "],\"showSoftUpdate\":[]}");
         try
         {
-            string output = PlayPastTheTutorial(0, 200, "wait 3", "look", "tap Button_GoToMarket");
+            string output = PlayPastTheTutorial(0, 200, "wait 3", "look", "tap Button_Close", "tap Button_GoToMarket");
             Assert.Contains("Panel_ForceUpdate(Clone)", output);
+            Assert.Contains("no object Button_Close on the screen", output);
             Assert.Contains("Store page opened", output);
         }
         finally { File.Delete(asked); }

@@ -17,15 +17,16 @@ public class WorldTests : PastTheTutorial
     }
 
     // The dashboard's weather view asks for the GPS; switched on, the forecast for the frog's place is fetched, kept and
-    // becomes the weather.
+    // becomes the weather, and the view asks no more.
     [Fact]
     public void SwitchingOnTheGpsInTheDashboardBringsTheForecast()
     {
-        string output = PlayPastTheTutorial(0, 300, "wait 1", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1",
-            "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2");
+        string output = PlayPastTheTutorial(0, 420, "wait 1", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1",
+            "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1", "look");
         Assert.Equal(1, Prefs.GetInt("LocationService"));
         Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), Prefs.GetString("CachedWeather"));
         Assert.Contains("s weather CONDITION_", output.Substring(output.LastIndexOf("tap Button_Enable")));
+        Assert.DoesNotContain("Button_EnableGps", output.Substring(output.LastIndexOf("look")));
     }
 
     // The frog's hat bubble opens the hats; the wool cap (12003: 40 coins, against the cold) is bought and worn.
