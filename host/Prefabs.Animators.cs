@@ -21,6 +21,7 @@ namespace Host
             // The frog's avatar: its body is the hips bone, which FrogIk's IK pass moves to the body effector.
             frog.GetComponent<Animator>().bodyBone = frog.transform.Find("hips_bone");
             LevelUpAnimations(character.GetComponent<AnimationController>(), frog.GetComponent<AnimationEventHandler>());
+            CrawlAnimations(character.GetComponent<AnimationController>());
             foreach (string name in new[] { "Hedgehog_Pref", "Hedgehog_Goalkeeper_Pref" })
             {
                 HedgehogAnimator(((GameObject)Resources.Load(name)).GetComponent<Animator>());
@@ -71,6 +72,13 @@ namespace Host
             OneShot(animator, ropeIdle, AnimatorStates.JumpRopeFallFrontState, 2f, AnimatorParams.StartJumpRopeFallFrontHash);
             OneShot(animator, ropeIdle, AnimatorStates.JumpRopeFallBackState, 2f, AnimatorParams.StartJumpRopeFallBackHash);
 
+            // The baby's crawl (Crawler: the tutorial's walks): from any state a start on StartCrawlLeft or StartCrawlRight,
+            // the crawl's loop, whose clip moves the frog sideways (its root motion, a unit a second), and on StartCrawlEnd
+            // the end, back to idle.
+            Crawl(animator, AnimatorStates.CrawlLeftStartState, AnimatorStates.CrawlLeftState, AnimatorStates.CrawlLeftEndState, AnimatorParams.StartCrawlLeftHash, -1f);
+            Crawl(animator, AnimatorStates.CrawlRightStartState, AnimatorStates.CrawlRightState, AnimatorStates.CrawlRightEndState, AnimatorParams.StartCrawlRightHash, 1f);
+            animator.applyRootMotion = true;
+
             // The level-up (AnimationController.StartLevelUpAnimation cross-fades to it by its behaviour animation
             // settings, below); back to idle at its end.
             foreach (int levelUp in new[] { AnimatorStates.LevelUpState, AnimatorStates.LevelUpBabyState })
@@ -86,6 +94,26 @@ namespace Host
             animator.AddState(state, length);
             animator.AddTransition(from, state, -1f, Blend, AnimatorCondition.Trigger(trigger));
             animator.AddTransition(state, from, 1f, Blend);
+        }
+
+        static void Crawl(Animator animator, int start, int loop, int end, int trigger, float direction)
+        {
+            animator.AddState(start, 0.5f);
+            animator.AddState(loop, 1f, true);
+            animator.SetStateRootMotion(loop, new Vector3(direction, 0f, 0f));
+            animator.AddState(end, 0.5f);
+            animator.AddTransition(0, start, -1f, Blend, AnimatorCondition.Trigger(trigger));
+            animator.AddTransition(start, loop, 1f, Blend);
+            animator.AddTransition(loop, end, -1f, Blend, AnimatorCondition.Trigger(AnimatorParams.StartCrawlEndHash));
+            animator.AddTransition(end, AnimatorStates.IdleState, 1f, Blend);
+        }
+
+        // Crawler starts and ends the crawl by these settings' triggers.
+        static void CrawlAnimations(AnimationController controller)
+        {
+            foreach (var (type, trigger) in new[] { (Enums.AnimationType.CrawlLeftStart, "StartCrawlLeft"), (Enums.AnimationType.CrawlRightStart,
+                "StartCrawlRight"), (Enums.AnimationType.CrawlLeftEnd, "StartCrawlEnd"), (Enums.AnimationType.CrawlRightEnd, "StartCrawlEnd") })
+                controller.BehaviourAnimations.Add(new AnimationSettings { Description = type.ToString(), AnimationType = type, StartBoolName = trigger });
         }
 
         const float LevelUpLength = 4f;

@@ -228,10 +228,15 @@ namespace Host
         }
 
         // The tutorial's bundle: Bundle.Awake takes its four recognizers and Animator, SelectedMe compares the tapped
-        // collider's root; RootBone is lifted until the drop, the effects are instantiated at the frog.
+        // collider's root; RootBone is lifted until the drop, the effects are instantiated at the frog. Its collider is on
+        // the bundle's own object, wrapped round the frog (which waits inside, hidden), so that a touch meets it before the
+        // frog's bones.
         static GameObject Bundle()
         {
             var go = Prefab("Pref_Bundle");
+            var box = go.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.6f, 0f);
+            box.size = new Vector3(1f, 1.2f, 1f);
             go.AddComponent<Animator>();
             go.AddComponent<TapRecognizer>();
             go.AddComponent<DragRecognizer>();
@@ -239,7 +244,6 @@ namespace Host
             go.AddComponent<PinchRecognizer>();
             var bundle = go.AddComponent<global::Bundle>();
             bundle.RootBone = Child(go, "root_bone");
-            bundle.RootBone.AddComponent<BoxCollider>();
             bundle.BundleLandingFx = Prefab("BundleLandingFx");
             bundle.BundleIdleFx = Prefab("BundleIdleFx");
             bundle.BundlePokeFx = Prefab("BundlePokeFx");

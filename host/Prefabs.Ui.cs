@@ -293,11 +293,17 @@ namespace Host
                 button.AddComponent<UIButton>().onClick.Add(new EventDelegate(toyUi, action));
             }
             toyUi.ToyGameUi.SetActive(false);
-            // FeedbackBubble.Awake reads BubblePanel's BoxCollider.
-            var bubble = Child(panel, "FeedbackBubble").AddComponent<FeedbackBubble>();
+            // FeedbackBubble.Awake reads BubblePanel's BoxCollider. SetFeedbackBubblePosition places the bubble in UI units
+            // from the screen's lower-left corner, so it hangs under an anchor there (NGUI's UIAnchor, side BottomLeft).
+            var bottomLeft = Child(panel, "AnchorBottomLeft");
+            float height = root.GetComponent<UIRoot>().activeHeight;
+            bottomLeft.transform.localPosition = new Vector3(-height * Screen.width / Screen.height / 2f, -height / 2f, 0f);
+            var bubble = Child(bottomLeft, "FeedbackBubble").AddComponent<FeedbackBubble>();
             WireAll(bubble);
             bubble.BubblePanel.AddComponent<BoxCollider>();
-            bubble.gameObject.AddComponent<UIPanel>();         // ShowBubble/HideBubble switch the bubble's own UIPanel
+            // Hidden until InitBubble shows it: ShowBubble/HideBubble switch the bubble's own UIPanel and BubblePanel.
+            bubble.gameObject.AddComponent<UIPanel>().enabled = false;
+            bubble.BubblePanel.SetActive(false);
             return root;
         }
 

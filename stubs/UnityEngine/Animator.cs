@@ -73,9 +73,9 @@ namespace UnityEngine
     // once a frame (Engine.RunFrame): each layer starts in its first declared state; a transition is taken at the
     // state's exit time and/or when its conditions hold (a trigger is consumed), instantly or over a duration in
     // seconds (IsInTransition, GetNextAnimatorStateInfo); a state's events are sent to the GameObject's scripts
-    // when its time passes theirs. Play jumps to a state, CrossFade blends to a declared one. Without declared
-    // states nothing runs: Play/CrossFade set a layer's current state, whose normalizedTime then grows with
-    // Time.time (times speed, over a length of one second).
+    // when its time passes theirs, and its clip's root motion (SetStateRootMotion) moves the GameObject. Play jumps
+    // to a state, CrossFade blends to a declared one. Without declared states nothing runs: Play/CrossFade set a
+    // layer's current state, whose normalizedTime then grows with Time.time (times speed, over a length of one second).
     public class Animator : Behaviour
     {
         static readonly ConcurrentDictionary<int, string> s_names = new ConcurrentDictionary<int, string>();
@@ -106,6 +106,7 @@ namespace UnityEngine
             public int hash, shortHash, tagHash, layer;
             public float length;
             public bool loop;
+            public Vector3 rootMotion;
             public List<DeclaredEvent> events = new List<DeclaredEvent>();
         }
 
@@ -251,6 +252,15 @@ namespace UnityEngine
             m_states[index].events.Add(new DeclaredEvent { time = time, function = functionName, argument = argument });
         }
 
+        // The root motion of a declared state's clip: while the state plays and applyRootMotion is set, it moves the
+        // GameObject at this velocity (units a second, in the GameObject's own axes).
+        public void SetStateRootMotion(int fullPathHash, Vector3 velocity)
+        {
+            int index = FindState(fullPathHash);
+            if (index < 0) throw new ArgumentException("No state declared: " + fullPathHash);
+            m_states[index].rootMotion = velocity;
+        }
+
         // A transition from a declared state (0: from any state, but never to the state that plays) to another,
         // taken once its conditions hold and, with an exit time (normalized, 0 or more), once the state has played
         // that far; it blends over duration seconds (0: at once).
@@ -358,6 +368,7 @@ namespace UnityEngine
                     }
                 }
                 m_layers[layer] = s;
+                if (applyRootMotion && played >= 0) transform.position += transform.rotation * m_states[played].rootMotion * (Time.deltaTime * m_speed);
                 SendEvents(played, from, now);
             }
         }

@@ -92,12 +92,12 @@ public class CareTests : PastTheTutorial
 
     // The hygiene menu's sponge (11001: hygiene +25 a second of scrubbing), pressed in its inventory and rubbed over the frog's
     // body for three seconds, washes the frog clean, which the save game keeps; the frog shakes the water off and the wash coin
-    // drops into the scene.
+    // is thrown up and comes down onto the screen.
     [Fact]
     public void ScrubbingTheFrogWithTheSpongeWashesIt()
     {
-        string output = PlayPastTheTutorial(100, 0, 50, 450, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3",
-            "drag DragItem hips_bone 3", "wait 2", "look");
+        string output = PlayPastTheTutorial(100, 0, 50, 600, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3",
+            "drag DragItem hips_bone 3", "wait 4.5", "look");
         Assert.Equal(100f, Need("hygiene"));
         Assert.Contains("WashCoin", output);
     }

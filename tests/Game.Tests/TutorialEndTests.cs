@@ -11,7 +11,7 @@ public class TutorialEndTests : SaveGameTest
         Play(40);
         Prefs.SetInt("CheckPoint", 6);
         Prefs.Save();
-        Play(4500, "wait 8", "touch TutorialStarXp", "wait 13", "tap Button_Close", "wait 6", "tap FrognameInput", "type Hopper",
+        Play(4500, "wait 10", "touch TutorialStarXp", "wait 13", "tap Button_Close", "wait 6", "tap FrognameInput", "type Hopper",
             "wait 3", "tap Button_TakePhoto", "wait 5", "tap Button_SaveScreenshot", "wait 40", "tap Button_Hygiene", "wait 2",
             "tap Button_HygieneMedicine", "wait 2", "tap Button_Buy", "wait 8", "tap Button_Customization", "wait 2",
             "tap Button_CustomizationFrog", "wait 2", "tap Button_CustomizationFrogClothes", "wait 2", "tap Button_Use", "wait 12",

@@ -4,7 +4,7 @@ using Xunit;
 // The tutorial played at the host's console by a new player, and from a checkpoint that a save game resumes.
 public class TutorialTests : SaveGameTest
 {
-    // From a clean start: a swipe opens the bundle (checkpoint 1), a press and release cuddles the frog (2), the food
+    // From a clean start: a touch opens the bundle (checkpoint 1), a press and release cuddles the frog (2), the food
     // button, the buy button and the menu's back button feed the hungry frog (3), a tap on the bubble brings the hygiene
     // button, and the sponge scrubbed over the frog and the back button wash it (4); a tap on the bubble and a tickle
     // drop a fun ball, whose touch fills the fun (5): the needs are full, the boost shows, and the fun button's mini game
@@ -13,7 +13,7 @@ public class TutorialTests : SaveGameTest
     public void ANewPlayerCaresForTheFrogAndPlaysTheBoostMiniGame()
     {
         var clap = Enumerable.Repeat(new[] { "tap TapColliderLeft", "tap TapColliderRight", "wait 0.4" }, 8).SelectMany(c => c);
-        string output = Play(6250, new[] { "wait 12", "swipe Pref_Bundle(Clone) right", "wait 8", "press head_bone", "wait 3", "release",
+        string output = Play(6250, new[] { "wait 12", "touch Pref_Bundle(Clone)", "wait 8", "press head_bone", "wait 3", "release",
             "wait 30", "tap Button_Food", "wait 2", "tap Button_Buy", "wait 6", "tap Button_Back", "wait 20", "tap BubblePanel", "wait 14",
             "tap Button_Hygiene", "wait 2", "tap Button_HygieneSponge", "wait 2", "drag DragItem hips_bone 6", "wait 2", "tap Button_Back",
             "wait 20", "tap BubblePanel", "wait 10", "hold head_bone 2", "wait 5", "touch mini_0", "wait 20", "tap Button_Fun", "wait 2",
