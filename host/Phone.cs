@@ -284,7 +284,7 @@ namespace Host
             var reachable = Reachable();
             string Names(IEnumerable<string> list) { return string.Join(", ", list.Distinct()); }
             Say("look");
-            Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().finalAlpha > 0.001f).Select(go => go.name)));
+            Console.WriteLine("  panels: " + Names(objects.Where(go => go.GetComponent<UIPanel>() != null && go.GetComponent<UIPanel>().enabled && go.GetComponent<UIPanel>().finalAlpha > 0.001f).Select(go => go.name)));
             Console.WriteLine("  buttons: " + Names(reachable.Where(o => IsUi(o.Value)).Select(o => o.Key)));
             Console.WriteLine("  scene: " + Names(reachable.Where(o => !IsUi(o.Value)).Select(o => o.Key)));
             Console.WriteLine("  bars: " + string.Join(" | ", UnityEngine.Object.FindObjectsOfType<UISprite>()
