@@ -24,9 +24,9 @@ namespace Host
             Resources.Register("Shelter_Leaf_Pref", Prefab("Shelter_Leaf_Pref"));
             // HedgehogController.InitAwake takes the Character bundle's hedgehogs: the rolling ball and the two standing ones;
             // FeedbackBubble and FingerAnimationController find the spawned one by the tag "Hedgehog".
-            Resources.Register("Hedgehog_Ball_Pref", Hedgehog<HedgehogBallAnimationController>("Hedgehog_Ball_Pref"));
+            Resources.Register("Hedgehog_Ball_Pref", Keeper(Hedgehog<HedgehogBallAnimationController>("Hedgehog_Ball_Pref")));
             Resources.Register("Hedgehog_Pref", Hedgehog<HedgehogStandingAnimationController>("Hedgehog_Pref"));
-            Resources.Register("Hedgehog_Goalkeeper_Pref", Hedgehog<HedgehogStandingAnimationController>("Hedgehog_Goalkeeper_Pref"));
+            Resources.Register("Hedgehog_Goalkeeper_Pref", Keeper(Hedgehog<HedgehogStandingAnimationController>("Hedgehog_Goalkeeper_Pref")));
         }
 
         static readonly string[] Sides = { "left", "right" };
@@ -199,6 +199,17 @@ namespace Host
             go.AddComponent<Animator>();
             go.AddComponent<T>();
             return go;
+        }
+
+        // The soccer keeper, standing or rolled up in a jump: the ball that meets its body's collider on "root_bone" bounces
+        // off (MiniGameSoccerBall's keeper sound), and MiniGameSoccerGoalkeeper there tells the game that the keeper was hit.
+        static GameObject Keeper(GameObject hedgehog)
+        {
+            GameObject bone = Child(hedgehog, "root_bone");
+            bone.transform.localPosition = new Vector3(0f, 0.35f, 0f);
+            bone.AddComponent<SphereCollider>().radius = 0.35f;
+            bone.AddComponent<MiniGameSoccerGoalkeeper>();
+            return hedgehog;
         }
 
         // FrogSetup.AddRigidbodys gives every collider of the character a kinematic Rigidbody without gravity: the

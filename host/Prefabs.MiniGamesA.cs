@@ -16,7 +16,7 @@ namespace Host
             Resources.Register("Prefabs/MiniGames/WhackAMole/WormGood", Worm<WormGood1AnimationController>("WormGood"));
             Resources.Register("Prefabs/MiniGames/WhackAMole/WormBad", Worm<WormBad1AnimationController>("WormBad"));
             Resources.Register("Prefabs/MiniGames/WhackAMole/WhackAMole_Fly", WhackAMoleFly());
-            Resources.Register("Prefabs/MiniGames/WhackAMole/Hedgehog_WhackAMole_Pref", Prefab("Hedgehog_WhackAMole_Pref"));
+            Resources.Register("Prefabs/MiniGames/WhackAMole/Hedgehog_WhackAMole_Pref", Hedgehog());
             Resources.Register("Prefabs/MiniGames/MiniGame3_CatchTheFly", CatchTheFly());
             Resources.Register("Prefabs/MiniGames/MiniGame4_Memory", Memory());
             Resources.Register("Prefabs/MiniGames/MiniGameMemoryCard", MemoryCard());
@@ -92,6 +92,14 @@ namespace Host
             // MG2_Controller switches the worm's body and its second mesh on and off by index.
             Child(go, "Body").AddComponent<SkinnedMeshRenderer>();
             Child(go, "Body2").AddComponent<SkinnedMeshRenderer>();
+            return go;
+        }
+
+        // The hedgehog that MG2_Controller.AddHedgehog puts into a hole: the tap hits its collider (a miss).
+        static GameObject Hedgehog()
+        {
+            var go = Prefab("Hedgehog_WhackAMole_Pref");
+            go.AddComponent<BoxCollider>();
             return go;
         }
 

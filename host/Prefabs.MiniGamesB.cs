@@ -75,19 +75,20 @@ namespace Host
             postRight.AddComponent<BoxCollider>().size = new Vector3(0.2f, 2.2f, 0.2f);
             postRight.AddComponent<MiniGameSoccerGoalBorder>();
             var trigger = Child(goal, "GoalTriggerZone");
-            // The goal mouth just behind the goal line; the pre-goal zone (where the ball's flight turns to physics) covers
-            // the goal line and its sides, so that a shot into the mouth meets both at once.
-            trigger.transform.localPosition = new Vector3(0f, 1.1f, 0.25f);
+            // The goal mouth, just behind the goal line where the keeper stands; the pre-goal zone (where the ball's flight turns
+            // to physics, going on at its speed) begins a metre before the line and covers the sides, so that the ball meets the
+            // keeper, the posts and the crossbar as a ball.
+            trigger.transform.localPosition = new Vector3(0f, 1.1f, 0.45f);
             var triggerBox = trigger.AddComponent<BoxCollider>();
             triggerBox.isTrigger = true;
             triggerBox.size = new Vector3(5.6f, 2.1f, 0.5f);
             trigger.AddComponent<MiniGameSoccerGoal>();
             soccer.GoalTriggerZone = trigger;
             var preGoal = Child(goal, "PreGoalZone");
-            preGoal.transform.localPosition = new Vector3(0f, 1.1f, 0.25f);
+            preGoal.transform.localPosition = new Vector3(0f, 1.1f, -0.25f);
             var preGoalBox = preGoal.AddComponent<BoxCollider>();
             preGoalBox.isTrigger = true;
-            preGoalBox.size = new Vector3(8f, 4f, 0.5f);
+            preGoalBox.size = new Vector3(8f, 4f, 1.5f);
             preGoal.AddComponent<MiniGameSoccerPreGoalZone>();
             // The tutorial's score areas (shown during the tutorial) and the shot's path points.
             soccer.ScoreAreas = Child(go, "ScoreAreas");
@@ -200,6 +201,14 @@ namespace Host
             game.GameCamera = Child(game.MovingObject, "GameCamera");
             game.GameCamera.AddComponent<Camera>();
             game.GameCamera.SetActive(false);
+            // The GameOver platform: a trigger across the game below the game camera's view (the camera stands 1.84 under
+            // MovingObject and sees 3 units up and down at the platforms), moving up with it; a frog that falls meets it: a miss.
+            var gameOver = Child(game.MovingObject, "GameOverPlatform");
+            gameOver.transform.localPosition = new Vector3(0f, -5.5f, -5.3f);
+            var gameOverBox = gameOver.AddComponent<BoxCollider>();
+            gameOverBox.isTrigger = true;
+            gameOverBox.size = new Vector3(20f, 0.5f, 2f);
+            gameOver.AddComponent<MiniGameFroggyJumpObjectPlatform>().PlatformType = Enums.FroggyJumpPlatformType.GameOver;
             game.PlatformMovingPanel = Child(go, "PlatformMovingPanel");
             var background = Child(game.MovingObject, "BackgroundPlane");
             game.BackgroundPlaneRenderer = background.AddComponent<MeshRenderer>();
@@ -300,16 +309,19 @@ namespace Host
             // GuiElementsToHide: seven widgets faded by index; 0, 2 and 4 sit in buttons (the control switch, left, right)
             // whose own UIWidget and collider are switched through their parent.
             // MiniGameFroggyJumpControlButtons tells them by name: a press on TouchButtonLeft/Right moves the frog (and ends
-            // the tutorial's first step), a click on ChangeControlButton switches to the tilt control (its second step).
+            // the tutorial's first step), a click on ChangeControlButton switches to the tilt control (its second step) and
+            // back. The switch stays on the screen, as its script steers by the tilt: ActivateTouchButtons swaps its icon
+            // for the tilt's, ChangeControlAccelerometer.
             var switchButton = FroggyButton(gui.PlayUi, "ChangeControlButton");
             var left = FroggyButton(gui.PanelTouchButtons, "TouchButtonLeft");
             var right = FroggyButton(gui.PanelTouchButtons, "TouchButtonRight");
             foreach (var button in new[] { switchButton, left, right }) button.AddComponent<MiniGameFroggyJumpControlButtons>();
-            gui.ChangeControlButton = switchButton;
-            gui.ChangeControlAccelerometer = Child(gui.PlayUi, "ChangeControlAccelerometer");
+            gui.ChangeControlButton = FroggyWidget(switchButton, "Icon");
+            gui.ChangeControlAccelerometer = FroggyWidget(switchButton, "ChangeControlAccelerometer");
+            gui.ChangeControlAccelerometer.SetActive(false);
             gui.GuiElementsToHide = new[]
             {
-                FroggyWidget(switchButton, "Icon"), FroggyWidget(left, "Arrow"), FroggyWidget(left, "Icon"), FroggyWidget(right, "Arrow"),
+                gui.ChangeControlButton, FroggyWidget(left, "Arrow"), FroggyWidget(left, "Icon"), FroggyWidget(right, "Arrow"),
                 FroggyWidget(right, "Icon"), FroggyWidget(gui.PlayUi, "Widget5"), FroggyWidget(gui.PlayUi, "Widget6")
             };
             var meter = Child(gui.PlayUi, "Meter");

@@ -37,13 +37,14 @@ namespace Host
             var pause = (GameObject)Resources.Load("Prefabs/GUI/Minigame_Pause");
             foreach (string name in new[] { "Button_Resume", "Button_Retry", "Button_Exit" }) MiniGameButton(pause, name);
 
-            // The game-over panel: its retry, home and wheel buttons (which it shows or hides by the wheel's state) are
-            // MiniGameButtons' Retry, Exit and GoToWheelOfFortune; the next crown's fill plays its particle effect; the
-            // panel's TweenScreenshot shows the game's screenshot, whose plane TweenShopWindow hides on exit.
+            // The game-over panel: its retry, home and wheel buttons (which it shows or hides by the wheel's state; the wheel's
+            // starts hidden) are MiniGameButtons' Retry, Exit and GoToWheelOfFortune; the next crown's fill plays its particle
+            // effect; the panel's TweenScreenshot shows the game's screenshot, whose plane TweenShopWindow hides on exit.
             var gameOver = ((GameObject)Resources.Load("Prefabs/GUI/Minigame_GameOver")).GetComponent<MiniGameGameOverMenu>();
             MiniGameButton(gameOver.RetryButton, "Button_Retry");
             MiniGameButton(gameOver.HomeButton, "Button_Exit");
             MiniGameButton(gameOver.GoToWheelOfFortuneButton, "Button_GoToWheelOfFortune");
+            gameOver.GoToWheelOfFortuneButton.SetActive(false);
             gameOver.NextCrownFillFx.AddComponent<ParticleSystem>();
             var screenshot = gameOver.gameObject.AddComponent<TweenScreenshot>();
             screenshot.OverlayFx = Child(gameOver.gameObject, "ScreenshotOverlayFx");

@@ -245,8 +245,11 @@ namespace Host
             clapHands.TapColliderLeft = TapTrigger(clapHands.gameObject, "TapColliderLeft", 1, false);
             clapHands.TapColliderRight = TapTrigger(clapHands.gameObject, "TapColliderRight", -1, false);
             clapHands.TapColliderBad = TapTrigger(clapHands.gameObject, "TapColliderBad", 0, true);
-            // MiniGameMemoryGUIHandler.Instance: the memory game adds its cards under it and recenters it.
-            Child(panel, "MiniGameMemoryGUI").AddComponent<MiniGameMemoryGUIHandler>();
+            // MiniGameMemoryGUIHandler.Instance: the memory game adds its cards under it, laid out from the screen's lower-left
+            // corner: Recenter moves it to the left edge, and it stands on the lower one.
+            var memoryGui = Child(panel, "MiniGameMemoryGUI");
+            memoryGui.transform.localPosition = new Vector3(0f, -root.GetComponent<UIRoot>().manualHeight / 2f, 0f);
+            memoryGui.AddComponent<MiniGameMemoryGUIHandler>();
             // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
             Inventory(menu.InventoryPanel);

@@ -74,9 +74,9 @@ public class UIHelper : MonoBehaviour
 	}
 
 	// Sets the alpha of every widget on and below go, at once or with isTween faded over
-	// TweenTime. Unless changeCollider is false the collider on go itself is turned off for an alpha
-	// below 1 (the widget can't be tapped) and on again at 1.
-	public void SetTransparencyAndColliderForWidget(GameObject go, float targetAlpha = 1f, bool changeCollider = true, bool isTween = false)
+	// TweenTime. The collider on go itself is turned on at an alpha of 1 and, with changeCollider,
+	// off below 1 (the widget can't be tapped); a widget faded without it still takes taps.
+	public void SetTransparencyAndColliderForWidget(GameObject go, float targetAlpha = 1f, bool changeCollider = false, bool isTween = false)
 	{
 		IEnumerator running;
 		if (fades.TryGetValue(go, out running))
@@ -98,7 +98,7 @@ public class UIHelper : MonoBehaviour
 			}
 		}
 		Collider c = go.GetComponent<Collider>();
-		if (changeCollider && c != null)
+		if (c != null && (changeCollider || targetAlpha >= 1f))
 		{
 			c.enabled = targetAlpha >= 1f;
 		}

@@ -99,7 +99,15 @@ namespace UnityEngine
         public float maxAngularVelocity { get; set; } = 7f;
         public float sleepThreshold { get; set; } = 0.005f;
         public bool useGravity { get; set; } = true;
-        public bool isKinematic { get; set; }
+        // A kinematic body that MovePosition moved in this frame or the last turns dynamic at the speed of that move.
+        bool m_isKinematic;
+        Vector3 m_moved;
+        int m_movedFrame = -1;
+        public bool isKinematic
+        {
+            get { return m_isKinematic; }
+            set { if (m_isKinematic && !value && Time.frameCount - m_movedFrame <= 1) velocity = m_moved; m_isKinematic = value; }
+        }
         public bool freezeRotation { get; set; }
         public RigidbodyInterpolation interpolation { get; set; }
         public Vector3 centerOfMass { get; set; }
@@ -133,7 +141,11 @@ namespace UnityEngine
             set { transform.rotation = value; var b = Body; if (b != null) b.Orientation = new Jitter2.LinearMath.JQuaternion(value.x, value.y, value.z, value.w); }
         }
 
-        public void MovePosition(Vector3 position) { this.position = position; }
+        public void MovePosition(Vector3 position)
+        {
+            if (isKinematic && Time.deltaTime > 0f) { m_moved = (position - this.position) / Time.deltaTime; m_movedFrame = Time.frameCount; }
+            this.position = position;
+        }
         public void MoveRotation(Quaternion rot) { rotation = rot; }
 
         // Force and Acceleration act over the next step (Jitter's force and torque accumulators); Impulse and

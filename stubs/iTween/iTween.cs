@@ -214,7 +214,8 @@ public class iTween : MonoBehaviour
     }
 
     Vector3 GetPosition() { return isLocal ? transform.localPosition : transform.position; }
-    void SetPosition(Vector3 p) { if (isLocal) transform.localPosition = p; else transform.position = p; }
+    // A body's position moves through its Rigidbody (MovePosition), as the library does for an object with physics.
+    void SetPosition(Vector3 p) { if (isLocal) transform.localPosition = p; else if (rigidbody != null) rigidbody.MovePosition(p); else transform.position = p; }
     Vector3 GetRotation() { return isLocal ? transform.localEulerAngles : transform.eulerAngles; }
     void SetRotation(Vector3 r) { if (isLocal) transform.localEulerAngles = r; else transform.eulerAngles = r; }
 
