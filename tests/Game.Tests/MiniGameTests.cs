@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The mini games, started from the fun menu past the tutorial (the n-th game of the mini-game inventory) and played at the
@@ -12,7 +13,7 @@ public class MiniGameTests : PastTheTutorial
     {
         return PlayPastTheTutorial(save, 0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
             "tap 0" + item, "wait 1", "tap Button_Use", "wait 7" }.Concat(play)
-            .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 6", "look", "tap Button_Exit", "wait 3" }).ToArray());
+            .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 0.75", "look", "wait 5.25", "look", "tap Button_Exit", "wait 3" }).ToArray());
     }
 
     float HighScore(MiniGame game)
@@ -42,22 +43,24 @@ public class MiniGameTests : PastTheTutorial
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
 
-    // Memory: two cards of a pair, tapped one after the other, score.
+    // Memory: all twelve cards are on the screen; two cards of a pair, tapped one after the other, score.
     [Fact]
     public void Memory()
     {
-        PlayMiniGame(3, 1350, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
+        string output = PlayMiniGame(3, 1350, Enumerable.Range(1, 11).SelectMany(card => new[] { "tap MemoryCard0", "wait 0.3", "tap MemoryCard" + card, "wait 0.8" }).ToArray());
+        Assert.DoesNotContain("no object MemoryCard", output);
         Assert.True(HighScore(MiniGame.Memory) >= 10);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
 
-    // Catch the worm: the tutorial's good worm is touched once, its helmeted worm twice and its hedgehog not at all; then
-    // each good worm touched scores.
+    // Catch the worm: the tutorial's good worm is touched once, its helmeted worm twice and its hedgehog (on the screen, a
+    // miss if touched) not at all; then each good worm touched scores.
     [Fact]
     public void CatchTheWorm()
     {
-        PlayMiniGame(2, 1450, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)", "wait 8" }
-            .Concat(Repeat(8, "touch WormGood(Clone)", "wait 0.5")).ToArray());
+        string output = PlayMiniGame(2, 1450, new[] { "wait 3", "touch WormGood(Clone)", "wait 3", "touch WormBad(Clone)", "wait 0.2", "touch WormBad(Clone)",
+            "wait 1", "look", "wait 7" }.Concat(Repeat(8, "touch WormGood(Clone)", "wait 0.5")).ToArray());
+        Assert.Contains("Hedgehog_WhackAMole_Pref(Clone)", output);
         Assert.True(HighScore(MiniGame.Worm) > 0);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
@@ -74,11 +77,15 @@ public class MiniGameTests : PastTheTutorial
     }
 
     // Remember it: a tap on the memorize timer skips to the question; the 50:50 joker hides the wrong one of the two answers,
-    // so that of the taps on both answers only the right one's is taken.
+    // so that of the taps on both answers only the right one's is taken. In the next round Eckie's joker hints at an answer
+    // and fades the others, which still take a tap (the hint may be wrong).
     [Fact]
     public void RememberIt()
     {
-        PlayMiniGame(7, 1150, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2", "wait 2");
+        string output = PlayMiniGame(7, 1500, "wait 2", "tap RememberTimer", "wait 3", "tap Joker_50", "wait 1", "tap Button_Answer1", "tap Button_Answer2",
+            "wait 8", "tap NextQuestionButton", "wait 2", "tap RememberTimer", "wait 3", "tap Joker_Eckie", "wait 1", "look");
+        string hinted = output.Substring(output.IndexOf("tap Joker_Eckie")).Split('\n').First(line => line.Contains("scene:"));
+        Assert.Matches(@"Button_Answer1\b.*Button_Answer2\b", hinted);
         Assert.True(HighScore(MiniGame.RememberIt) > 0);
         Assert.True(Need("fun") == 15f, "fun " + Need("fun"));
     }
@@ -93,22 +100,32 @@ public class MiniGameTests : PastTheTutorial
         };
     }
 
-    // Soccer: a swipe shoots the ball towards where the finger ends; a shot past the keeper into the goal scores.
+    // Soccer: a swipe shoots the ball towards where the finger ends; a shot past the keeper into the goal scores, a shot at
+    // the keeper (from the second shot on, the ball's middle) is saved: no points, and a ball used.
     [Fact]
     public void Soccer()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1340, "wait 2", "swipe GoalpostLeft right", "wait 4", "swipe GoalpostRight left", "wait 4",
-            "swipe GoalpostLeft right", "wait 4");
+        string output = PlayMiniGame(PlayedBefore(MiniGame.Soccer, 2), 6, 1400, "wait 2", "swipe GoalpostLeft right", "wait 5", "look",
+            "swipe Pref_Ball_Game up", "wait 5", "look", "swipe GoalpostRight left", "wait 4");
+        var shots = Regex.Matches(output, @"PointCounter: (\d+) .*ItemCountLabel: (\d+)");
+        Assert.True(int.Parse(shots[0].Groups[1].Value) > 0, output);
+        Assert.Equal(shots[0].Groups[1].Value, shots[1].Groups[1].Value);
+        Assert.Equal(int.Parse(shots[0].Groups[2].Value) - 1, int.Parse(shots[1].Groups[2].Value));
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.True(Need("fun") > 0f, output);
     }
 
-    // Froggy jump: the frog bounces up the platforms, steered by the touch buttons; the platforms reached score.
+    // Froggy jump: the frog bounces up the platforms, steered by tilting the phone after a tap on the control switch, and by
+    // the touch buttons after a second tap; the platforms reached score. The game-over panel's wheel button stays hidden.
     [Fact]
     public void FroggyJump()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1150, Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"));
+        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1200, new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" }
+            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5")).ToArray());
+        Assert.DoesNotContain("no object ChangeControlButton", output);
+        Assert.DoesNotContain("no object TouchButton", output);
         Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.DoesNotContain("Button_GoToWheelOfFortune", output);
         Assert.True(Need("fun") > 0f, output);
     }
 
