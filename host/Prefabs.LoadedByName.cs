@@ -219,7 +219,7 @@ namespace Host
                 // screen's lower left: CreateView gives each a cell of a fifth of the screen's width, laid out from the first
                 // cell's centre. The road map view (RoadMap: its way's material fades in) is added from RoadMapPref.
                 var dashboard = GuiPanel("Panel_Dashboard_V2", true, typeof(DashBoard)).GetComponent<DashBoard>();
-                dashboard.AnchorBottom.transform.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
+                dashboard.AnchorBottom.transform.localPosition = ScreenAnchor(-1f, -1f);
                 dashboard.ButtonGrid.transform.SetParent(dashboard.AnchorBottom.transform, false);
                 dashboard.ButtonGrid.transform.localPosition = new Vector3(Screen.width / 10f, 50f, 0f);
                 foreach (var button in new Component[] { dashboard.StartRoadMapButton, dashboard.StartSocialButton, dashboard.StartSettingsButton, dashboard.StartCreditsButton, dashboard.StartWeatherButton })

@@ -14,10 +14,20 @@ namespace Host
             Resources.Register("Prefabs/UI Root v3.0", UiRoot());
         }
 
+        // Where NGUI's UIAnchor holds an object at a side or corner of the screen: from the UI root's centre, in its units (its
+        // activeHeight to the screen's height), across and up each -1, 0 or 1.
+        internal static Vector3 ScreenAnchor(float across, float up)
+        {
+            float height = s_uiRoot.activeHeight;
+            return new Vector3(across * height * Screen.width / Screen.height / 2f, up * height / 2f, 0f);
+        }
+
+        static UIRoot s_uiRoot;
+
         static GameObject UiRoot()
         {
             var root = Prefab("UI Root v3.0");
-            root.AddComponent<UIRoot>();
+            s_uiRoot = root.AddComponent<UIRoot>();
             // Away from the scene, so that the scene camera's rays meet no UI collider (its own camera moves with it).
             root.transform.position = new Vector3(0f, -1000f, 0f);
             // UICamera.mainCamera and the widgets' screen maths look for the UI camera; GestureController.InitAwake
@@ -248,7 +258,7 @@ namespace Host
             // MiniGameMemoryGUIHandler.Instance: the memory game adds its cards under it, laid out from the screen's lower-left
             // corner: Recenter moves it to the left edge, and it stands on the lower one.
             var memoryGui = Child(panel, "MiniGameMemoryGUI");
-            memoryGui.transform.localPosition = new Vector3(0f, -root.GetComponent<UIRoot>().manualHeight / 2f, 0f);
+            memoryGui.transform.localPosition = ScreenAnchor(0f, -1f);
             memoryGui.AddComponent<MiniGameMemoryGUIHandler>();
             // MiniGameGui.Instance is read by MiniGameController and the games; Awake reads PointMultiplierContainer.
             WireAll(Child(panel, "MiniGameGui").AddComponent<MiniGameGui>());
@@ -299,8 +309,7 @@ namespace Host
             // FeedbackBubble.Awake reads BubblePanel's BoxCollider. SetFeedbackBubblePosition places the bubble in UI units
             // from the screen's lower-left corner, so it hangs under an anchor there (NGUI's UIAnchor, side BottomLeft).
             var bottomLeft = Child(panel, "AnchorBottomLeft");
-            float height = root.GetComponent<UIRoot>().activeHeight;
-            bottomLeft.transform.localPosition = new Vector3(-height * Screen.width / Screen.height / 2f, -height / 2f, 0f);
+            bottomLeft.transform.localPosition = ScreenAnchor(-1f, -1f);
             var bubble = Child(bottomLeft, "FeedbackBubble").AddComponent<FeedbackBubble>();
             WireAll(bubble);
             bubble.BubblePanel.AddComponent<BoxCollider>();

@@ -79,8 +79,8 @@ namespace Host
             customization.BubblePrefab = levelBubble;
             // InitBubble places a bubble at its slot's screen point in pixels from the lower left corner (less a screen's width on
             // the right): the panels that hold them are anchored at the screen's lower left and lower right corners.
-            customization.ParentPanelAnchorLeft.transform.localPosition = new Vector3(-Screen.width / 2f, -Screen.height / 2f, 0f);
-            customization.ParentPanelAnchorRight.transform.localPosition = new Vector3(Screen.width / 2f, -Screen.height / 2f, 0f);
+            customization.ParentPanelAnchorLeft.transform.localPosition = ScreenAnchor(-1f, -1f);
+            customization.ParentPanelAnchorRight.transform.localPosition = ScreenAnchor(1f, -1f);
             // The scenery of the surroundings' items (Items.xml) in the environment bundle, which their slot puts up.
             foreach (string scenery in new[] { "Mushroom_Pref", "Tree_Pref" })
                 Resources.Register(scenery, Prefab(scenery));
