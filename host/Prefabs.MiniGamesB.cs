@@ -210,7 +210,9 @@ namespace Host
             gameOverBox.size = new Vector3(20f, 0.5f, 2f);
             gameOver.AddComponent<MiniGameFroggyJumpObjectPlatform>().PlatformType = Enums.FroggyJumpPlatformType.GameOver;
             game.PlatformMovingPanel = Child(go, "PlatformMovingPanel");
-            var background = Child(game.MovingObject, "BackgroundPlane");
+            // The background plane hangs under a pivot of its own, which the jump modes tilt (RotateGameCameraDependingOnJumpMode
+            // turns BackgroundPlaneRenderer's parent), so the GameOver trigger stays level.
+            var background = Child(Child(game.MovingObject, "BackgroundPivot"), "BackgroundPlane");
             game.BackgroundPlaneRenderer = background.AddComponent<MeshRenderer>();
             game.BackgroundPlaneRenderer.material = new Material(Shader.Find("Diffuse"));
             var foreground = Child(game.MovingObject, "ForegroundPlane");

@@ -116,14 +116,18 @@ public class MiniGameTests : PastTheTutorial
     }
 
     // Froggy jump: the frog bounces up the platforms, steered by tilting the phone after a tap on the control switch, and by
-    // the touch buttons after a second tap; the platforms reached score. The game-over panel's wheel button stays hidden.
+    // the touch buttons after a second tap; the platforms reached score. Tilted to one side for good, the frog misses the
+    // platforms and falls: the third fall ends the game (its pause button gone) with the game-over panel, whose wheel button
+    // stays hidden.
     [Fact]
     public void FroggyJump()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 1200, new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" }
-            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5")).ToArray());
+        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 3800, new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" }
+            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"))
+            .Concat(new[] { "tap ChangeControlButton", "tilt right", "wait 90" }).ToArray());
         Assert.DoesNotContain("no object ChangeControlButton", output);
         Assert.DoesNotContain("no object TouchButton", output);
+        Assert.Contains("no object BtnPause on the screen", output);
         Assert.Contains("Minigame_GameOver(Clone)", output);
         Assert.DoesNotContain("Button_GoToWheelOfFortune", output);
         Assert.True(Need("fun") > 0f, output);
