@@ -41,6 +41,8 @@ namespace Host
                 long due = fastFrom < 0 ? (long)(played * Engine.FrameStep * 1000) : fastAt + (long)((played - fastFrom) * Engine.FrameStep * 1000 / FastPace);
                 int ahead = (int)(due - clock.ElapsedMilliseconds);
                 if (ahead > 0) Thread.Sleep(ahead);
+                // A fast host that falls behind (the machine busy) goes on from where it is, never faster than its pace.
+                else if (fastFrom >= 0) fastAt -= ahead;
             }
             Engine.Quit();
             PlayerPrefs.Save();
