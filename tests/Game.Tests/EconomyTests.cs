@@ -50,11 +50,16 @@ public class EconomyTests : PastTheTutorial
 
     // The full energy drops an XP star (NeedController: 5 XP for a full need); a touch on it fills the last XP of level 1: the road map and the level-up screen open, and its close button
     // places the level's reward (Levels.xml: 50 coins, 1 karma) in the scene, where a touch collects it (the bag's coins
-    // fly to the counter after their timeout).
+    // fly to the counter after their timeout). The frog is clean, so no litter (which pays when cleared) lies under the touch.
     [Fact]
     public void TheLevelUpScreenPaysTheLevelsReward()
     {
-        string output = PlayPastTheTutorial(() => { Prefs.SetInt("FrogLevel", 1); Prefs.SetInt("CurrentXp", 49); }, 100, 0, 100, 920,
+        string output = PlayPastTheTutorial(() =>
+        {
+            Prefs.SetInt("FrogLevel", 1);
+            Prefs.SetInt("CurrentXp", 49);
+            Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"));
+        }, 100, 0, 100, 920,
             "wait 2", "touch XpStar(Clone)", "wait 14", "look", "tap Button_Close", "wait 5", "touch CoinBag(Clone)", "touch KarmaHeart(Clone)", "wait 9");
         Assert.Contains("Panel_LevelUp(Clone)", output);
         Assert.Equal(2, Prefs.GetInt("FrogLevel"));
