@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // The bonus boost past the tutorial: its mini game, its end and what follows it.
@@ -15,8 +14,9 @@ public class BoostTests : PastTheTutorial
         string output = PlayPastTheTutorial(() =>
         {
             Prefs.SetInt("FrogLevel", 5);
-            Prefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(Prefs.GetString("Needs"),
-                "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
+            SetNeed("hunger", 100);
+            SetNeed("hygiene", 100);
+            SetNeed("fun", 94.5f);
         }, 0, 0, 100, 10300, new[] { "wait 3", "swipe hips_bone right", "wait 35", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames",
             "wait 1", "tap 01", "wait 1", "tap Button_Use", "wait 11" }.Concat(clap).Concat(new[] { "look", "tap BtnPause", "wait 1",
             "tap Button_Exit", "wait 6", "tap Button_Exit", "wait 275", "look" }).ToArray());

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 // The shops, levels, evolution, achievements and quests, played at the host's console from the main screen, past the tutorial.
@@ -58,7 +57,7 @@ public class EconomyTests : PastTheTutorial
         {
             Prefs.SetInt("FrogLevel", 1);
             Prefs.SetInt("CurrentXp", 49);
-            Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"));
+            SetNeed("hygiene", 100);
         }, 100, 0, 100, 920,
             "wait 2", "touch XpStar(Clone)", "wait 14", "look", "tap Button_Close", "wait 5", "touch CoinBag(Clone)", "touch KarmaHeart(Clone)", "wait 9");
         Assert.Contains("Panel_LevelUp(Clone)", output);
@@ -125,8 +124,9 @@ public class EconomyTests : PastTheTutorial
         PlayPastTheTutorial(() =>
         {
             Prefs.SetInt("FrogLevel", 3);
-            Prefs.SetString("Needs", Regex.Replace(Regex.Replace(Regex.Replace(Prefs.GetString("Needs"),
-                "\"hunger\":[-0-9.]+", "\"hunger\":100"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100"), "\"fun\":[-0-9.]+", "\"fun\":94.5"));
+            SetNeed("hunger", 100);
+            SetNeed("hygiene", 100);
+            SetNeed("fun", 94.5f);
         }, 0, 0, 100, 600, "wait 3", "swipe hips_bone right", "wait 14");
         Assert.Contains("\"actualBonusBoostMode\":3", Prefs.GetString("BonusBoostMode"));
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -25,11 +26,17 @@ public abstract class PastTheTutorial : SaveGameTest
         Prefs.SetInt("ChangeLogSeen", CurrentBundleVersion.Version);
         Prefs.SetInt("Coins", coins);
         Prefs.SetInt("Gems", karma);
-        Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"energy\":[-0-9.]+", "\"energy\":" + energy));
+        SetNeed("energy", energy);
         save();
         Prefs.Save();
         return Play(frames, commands);
     }
 
     protected float Need(string name) { return new JSONObject(Prefs.GetString("Needs")).GetField(name).n; }
+
+    // A need's value in the save game.
+    protected void SetNeed(string name, float value)
+    {
+        Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"" + name + "\":[-0-9.]+", "\"" + name + "\":" + value.ToString(CultureInfo.InvariantCulture)));
+    }
 }

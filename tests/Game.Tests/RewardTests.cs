@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // The rewards that fall into the scene, collected by a touch.
@@ -11,7 +10,7 @@ public class RewardTests : PastTheTutorial
     [Fact]
     public void ATouchCollectsTheCoinOfAGesture()
     {
-        string output = PlayPastTheTutorial(() => Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hygiene\":[-0-9.]+", "\"hygiene\":100")),
+        string output = PlayPastTheTutorial(() => SetNeed("hygiene", 100),
             10, 0, 100, 300, "wait 3", "swipe hips_bone right", "wait 4", "look", "touch Coin_SwipeBodyLeftRight10", "wait 0.5", "look");
         string[] scenes = output.Split('\n').Where(line => line.Trim().StartsWith("scene:")).ToArray();
         Assert.Contains("Coin_SwipeBodyLeftRight10", scenes[0]);

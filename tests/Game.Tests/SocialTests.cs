@@ -142,13 +142,13 @@ public class SocialTests : PastTheTutorial
             string output = PlayPastTheTutorial(() =>
             {
                 Prefs.SetInt("Coins", 777);
-                Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hunger\":[-0-9.]+", "\"hunger\":90"));
+                SetNeed("hunger", 90);
                 Prefs.Save();
                 Directory.CreateDirectory(other);
                 File.Copy(Path.Combine(folder, "PlayerPrefs.json"), Path.Combine(other, "PlayerPrefs.json"));
                 Assert.Contains("Save game uploaded", HostProcess.Run(other, 500, settings, games.Concat(new[] { "tap Button_FBConnect", "wait 3" }).ToArray()));
                 Prefs.SetInt("Coins", 5);
-                Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"hunger\":[-0-9.]+", "\"hunger\":50"));
+                SetNeed("hunger", 50);
             }, 5, 0, 50, 800, connect);
             Assert.Contains("Save game applied", output);
             Assert.Equal(777, Prefs.GetInt("Coins"));
