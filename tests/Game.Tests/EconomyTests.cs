@@ -49,7 +49,8 @@ public class EconomyTests : PastTheTutorial
 
     // The full energy drops an XP star (NeedController: 5 XP for a full need); a touch on it fills the last XP of level 1: the road map and the level-up screen open, and its close button
     // places the level's reward (Levels.xml: 50 coins, 1 karma) in the scene, where a touch collects it (the bag's coins
-    // fly to the counter after their timeout). The frog is clean, so no litter (which pays when cleared) lies under the touch.
+    // fly to the counter after their timeout). The litter was laid out just now (TrashController does so once in 240 minutes, and
+    // the save keeps only the time), so none (which pays when cleared) lies under the touch.
     [Fact]
     public void TheLevelUpScreenPaysTheLevelsReward()
     {
@@ -57,7 +58,7 @@ public class EconomyTests : PastTheTutorial
         {
             Prefs.SetInt("FrogLevel", 1);
             Prefs.SetInt("CurrentXp", 49);
-            SetNeed("hygiene", 100);
+            Prefs.SetString("Trash", "{\"lastTrashRewardTime\":" + Helpers.UnixTimestampFromDateTime(System.DateTime.Now) + "}");
         }, 100, 0, 100, 920,
             "wait 2", "touch XpStar(Clone)", "wait 14", "look", "tap Button_Close", "wait 5", "touch CoinBag(Clone)", "touch KarmaHeart(Clone)", "wait 9");
         Assert.Contains("Panel_LevelUp(Clone)", output);
