@@ -221,7 +221,8 @@ namespace Host
             game.BackgroundPlaneTextures = new[] { new Texture2D(2, 2), new Texture2D(2, 2) };
             game.ForegroundPlaneTextures = new[] { new Texture2D(2, 2), new Texture2D(2, 2) };
             game.HighJumpSounds = new[] { "" };
-            game.FiveHighJumps = new[] { "" };
+            // The five high jumps' two spins each play their own sound (InitObjectsForJumpAnimation plays [0] or [1]).
+            game.FiveHighJumps = new[] { "", "" };
             game.Platform = FroggyPlatform();
             game.Balloon = Prefab("FroggyJump_Balloon");
             game.Fly = FroggyPickup<MiniGameFroggyJumpObjectFly>("FroggyJump_Fly");
