@@ -21,13 +21,19 @@ static class HostProcess
     // The same, with the given settings.
     public static string Run(string folder, int frames, IDictionary<string, string> settings, params string[] taps)
     {
+        return Play(folder, frames, settings, OnLoad(taps));
+    }
+
+    // An answer to the host's lines that types the taps once the game has loaded its save.
+    public static Func<string, IEnumerable<string>> OnLoad(params string[] taps)
+    {
         bool typed = false;
-        return Play(folder, frames, settings, line =>
+        return line =>
         {
             if (typed || !line.Contains("launcher raised LoadSavegame")) return null;
             typed = true;
             return taps;
-        });
+        };
     }
 
     // With the given settings; each line the host prints is handed to answer, whose lines are typed on its console.

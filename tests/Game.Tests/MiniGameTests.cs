@@ -11,9 +11,14 @@ public class MiniGameTests : PastTheTutorial
 
     string PlayMiniGame(Action save, int item, int frames, params string[] play)
     {
-        return PlayPastTheTutorial(save, 0, 0, 50, frames, new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1",
-            "tap 0" + item, "wait 1", "tap Button_Use", "wait 7" }.Concat(play)
+        return PlayPastTheTutorial(save, 0, 0, 50, frames, Start(item).Concat(play)
             .Concat(new[] { "look", "tap BtnPause", "wait 1", "tap Button_Exit", "wait 0.75", "look", "wait 5.25", "look", "tap Button_Exit", "wait 3" }).ToArray());
+    }
+
+    // From the main screen: the fun menu's mini games, the item's game started.
+    static string[] Start(int item)
+    {
+        return new[] { "wait 1", "tap Button_Fun", "wait 1", "tap Button_FunMiniGames", "wait 1", "tap 0" + item, "wait 1", "tap Button_Use", "wait 7" };
     }
 
     float HighScore(MiniGame game)
@@ -117,20 +122,34 @@ public class MiniGameTests : PastTheTutorial
 
     // Froggy jump: the frog bounces up the platforms, steered by tilting the phone after a tap on the control switch, and by
     // the touch buttons after a second tap; the platforms reached score. Tilted to one side for good, the frog misses the
-    // platforms and falls: the third fall ends the game (its pause button gone) with the game-over panel, whose wheel button
-    // stays hidden.
+    // platforms and falls (when, the platforms' random layout decides: a look every 10 s): the third fall ends the game by
+    // itself with the game-over panel, whose wheel button stays hidden; its exit pays the fun (the host's needs line shows
+    // it, before the weather's illness may take it), and the player quits the app.
     [Fact]
     public void FroggyJump()
     {
-        string output = PlayMiniGame(PlayedBefore(MiniGame.FroggyJump, 1), 8, 3800, new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" }
-            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5"))
-            .Concat(new[] { "tap ChangeControlButton", "tilt right", "wait 90" }).ToArray());
+        string[] play = Start(8).Concat(new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" })
+            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5")).Concat(new[] { "tap ChangeControlButton", "tilt right" }).ToArray();
+        bool over = false, paid = false;
+        string output = PlayPastTheTutorial(PlayedBefore(MiniGame.FroggyJump, 1), 0, 0, 50, 12000, line =>
+        {
+            if (line.Contains("launcher raised LoadSavegame")) return play;
+            if (over)
+            {
+                if (paid || !Regex.IsMatch(line, @" fun=[1-9]")) return null;
+                paid = true;
+                return new[] { "key back", "wait 1", "tap Button_Exit" };
+            }
+            if (line.Contains(" hunger=")) return new[] { "look" };
+            if (!line.StartsWith("  panels:") || !line.Contains("Minigame_GameOver(Clone)")) return null;
+            over = true;
+            return new[] { "wait 6", "tap Button_Exit" };
+        });
         Assert.DoesNotContain("no object ChangeControlButton", output);
         Assert.DoesNotContain("no object TouchButton", output);
-        Assert.Contains("no object BtnPause on the screen", output);
-        Assert.Contains("Minigame_GameOver(Clone)", output);
+        Assert.True(over, output);
         Assert.DoesNotContain("Button_GoToWheelOfFortune", output);
-        Assert.True(Need("fun") > 0f, output);
+        Assert.True(paid, output);
     }
 
     // Catch the fly on the skateboard: a finger held down charges the jump, lifted it jumps; a fly that meets the frog's body

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -20,6 +21,12 @@ public abstract class PastTheTutorial : SaveGameTest
     // The same, with more of the save game set (or the above overridden) by the test.
     protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, params string[] commands)
     {
+        return PlayPastTheTutorial(save, coins, karma, energy, frames, HostProcess.OnLoad(commands));
+    }
+
+    // The same, with each line the host prints handed to answer, whose lines are typed on its console.
+    protected string PlayPastTheTutorial(Action save, int coins, int karma, int energy, int frames, Func<string, IEnumerable<string>> answer)
+    {
         Assert.Contains("launcher raised LoadSavegame", HostProcess.Run(folder, 120, settings));
         Prefs.Reload();
         Prefs.SetInt("CheckPoint", 10);
@@ -29,7 +36,7 @@ public abstract class PastTheTutorial : SaveGameTest
         SetNeed("energy", energy);
         save();
         Prefs.Save();
-        return Play(frames, commands);
+        return Play(frames, answer);
     }
 
     protected float Need(string name) { return new JSONObject(Prefs.GetString("Needs")).GetField(name).n; }

@@ -21,9 +21,12 @@ public abstract class SaveGameTest : IDisposable
 
     // A start of the host that plays the commands once the save game is loaded, without an exception; the PlayerPrefs are
     // read back afterwards.
-    protected string Play(int frames, params string[] commands)
+    protected string Play(int frames, params string[] commands) { return Play(frames, HostProcess.OnLoad(commands)); }
+
+    // The same, with each line the host prints handed to answer, whose lines are typed on its console.
+    protected string Play(int frames, Func<string, IEnumerable<string>> answer)
     {
-        string output = HostProcess.Run(folder, frames, settings, commands);
+        string output = HostProcess.Play(folder, frames, settings, answer);
         Assert.DoesNotContain("[Exception]", output);
         Prefs.Reload();
         return output;
