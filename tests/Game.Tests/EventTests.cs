@@ -10,14 +10,8 @@ public class EventTests : PastTheTutorial
     [Fact]
     public void TheServersCompensationIsShownAndPaid()
     {
-        string served = Path.Combine(folder, "served"), data = GameServer.Server.FindDataPath();
-        foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-        {
-            if (Path.GetFileName(file) == "users.json") continue;
-            string copy = Path.Combine(served, Path.GetRelativePath(data, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
+        string served = Path.Combine(folder, "served");
+        HostProcess.CopyServerData(served);
         settings["GAME_SERVER_DATA"] = served;
         string output = PlayPastTheTutorial(() => File.WriteAllText(Path.Combine(served, "Compensations.json"),
             "[{\"key\":\"c1\",\"rewardType\":\"coins\",\"rewardValue\":100}]"), 0, 0, 50, 150, "wait 2", "look", "tap Button_Close", "wait 1");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 // The host program itself, in its own process (a new start, as on the phone), with a test's PlayerPrefs and
@@ -22,6 +23,19 @@ static class HostProcess
     public static string Run(string folder, int frames, IDictionary<string, string> settings, params string[] taps)
     {
         return Play(folder, frames, settings, OnLoad(taps));
+    }
+
+    // A copy of the game server's data folder (its saved users left out), for a test whose host starts serve what the test
+    // changes (GAME_SERVER_DATA) without the tests beside it seeing the change.
+    public static void CopyServerData(string into)
+    {
+        string data = GameServer.Server.FindDataPath();
+        foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(file => Path.GetFileName(file) != "users.json"))
+        {
+            string copy = Path.Combine(into, Path.GetRelativePath(data, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
     }
 
     // An answer to the host's lines that types the taps once the game has loaded its save.

@@ -55,13 +55,7 @@ public class PhoneTests : IDisposable
         {
             if (line.Contains("launcher shows:") && !looked) { looked = true; return new[] { "look" }; }
             if (!line.Contains("buttons:") || !line.Contains("LauncherButtonRetry")) return null;
-            string data = GameServer.Server.FindDataPath();
-            foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(served, Path.GetRelativePath(data, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            HostProcess.CopyServerData(served);
             return new[] { "tap LauncherButtonRetry" };
         });
         Assert.DoesNotContain("launcher raised", output.Substring(0, output.IndexOf("tap LauncherButtonRetry", StringComparison.Ordinal)));

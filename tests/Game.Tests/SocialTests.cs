@@ -67,16 +67,14 @@ public class SocialTests : PastTheTutorial
     [Fact]
     public void TheServerAsksForAnUpdate()
     {
-        string asked = Path.Combine(GameServer.Server.FindDataPath(), "force-update.json");
-        File.WriteAllText(asked, "{\"showForceUpdate\":[" + CurrentBundleVersion.Version + "],\"showSoftUpdate\":[]}");
-        try
-        {
-            string output = PlayPastTheTutorial(0, 200, "wait 3", "look", "tap Button_Close", "tap Button_GoToMarket");
-            Assert.Contains("Panel_ForceUpdate(Clone)", output);
-            Assert.Contains("no object Button_Close on the screen", output);
-            Assert.Contains("Store page opened", output);
-        }
-        finally { File.Delete(asked); }
+        string served = Path.Combine(folder, "served");
+        HostProcess.CopyServerData(served);
+        File.WriteAllText(Path.Combine(served, "force-update.json"), "{\"showForceUpdate\":[" + CurrentBundleVersion.Version + "],\"showSoftUpdate\":[]}");
+        settings["GAME_SERVER_DATA"] = served;
+        string output = PlayPastTheTutorial(0, 200, "wait 3", "look", "tap Button_Close", "tap Button_GoToMarket");
+        Assert.Contains("Panel_ForceUpdate(Clone)", output);
+        Assert.Contains("no object Button_Close on the screen", output);
+        Assert.Contains("Store page opened", output);
     }
 
     // The settings' report button asks by the phone's dialog; its positive button writes the report and opens the email.
