@@ -40,6 +40,17 @@ namespace Host
             animator.AddTransition(idle, AnimatorStates.MenuOpenState, -1f, Blend, AnimatorCondition.If(AnimatorParams.DoOpenMenuHash));
             animator.AddTransition(AnimatorStates.MenuOpenState, idle, -1f, Blend, AnimatorCondition.IfNot(AnimatorParams.DoOpenMenuHash));
 
+            // The stage jumps (CameraPathController.MoveCharacterToTarget's GoToJump… triggers, which it waits for before it
+            // moves the frog): to a need's area or back to the centre, landing in the menu pose while DoOpenMenu holds.
+            foreach (var jump in new[] { new[] { AnimatorStates.StageJumpCenterState, AnimatorParams.GoToJumpCenterHash },
+                new[] { AnimatorStates.StageJumpToFoodState, AnimatorParams.GoToJumpFoodHash }, new[] { AnimatorStates.StageJumpToHygieneState, AnimatorParams.GoToJumpHygieneHash } })
+            {
+                animator.AddState(jump[0], 2f);
+                animator.AddTransition(0, jump[0], -1f, Blend, AnimatorCondition.Trigger(jump[1]));
+                animator.AddTransition(jump[0], AnimatorStates.MenuOpenState, 1f, Blend, AnimatorCondition.If(AnimatorParams.DoOpenMenuHash));
+                animator.AddTransition(jump[0], idle, 1f, Blend, AnimatorCondition.IfNot(AnimatorParams.DoOpenMenuHash));
+            }
+
             // Clap hands (MG3_Manager): the game's idle while DoPlayClapHands holds; a clap on each GoToClap… trigger,
             // back to the game's idle at its end, where the next round starts. A clap lasts 1.3 s (MG3_Manager.animationLength),
             // in which the round is scored.

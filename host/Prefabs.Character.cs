@@ -56,6 +56,9 @@ namespace Host
             origin.radius = 0.1f;
             origin.isTrigger = true;
             KinematicBody(input.TouchOriginPrefab);
+            // It stands 0.1 in front of the touched bone: the scene's gesture raycaster passes through its layer, so a finger
+            // held on the frog still selects the bone (a pet or tickle).
+            FingerGestures.IgnoreLayerMask = 1 << (int)Enums.Layer.CameraPath;
             // FrogIk.Update reads LookController.Instance.IsInLookAtMode; it drives the frog's look-at weights.
             root.AddComponent<LookController>().LookAtSettings = new LookAtSettings();
             // SitLayerController.Instance (FirstThreeMinutesController, AnimationController): the feet animations of the
@@ -138,8 +141,9 @@ namespace Host
                 GameObject upperArm = Bone(spine, "upper_arm_" + side + "_bone", new Vector3(0.12f * x, 0.1f, 0f), armTag, true);
                 GameObject lowerArm = Bone(upperArm, "lower_arm_" + side + "_bone", new Vector3(0.12f * x, 0f, 0f), armTag, true);
                 GameObject hand = Bone(lowerArm, "hand_" + side + "_bone", new Vector3(0.1f * x, 0f, 0f), armTag, true);
-                GameObject upperLeg = Bone(hips, "upper_leg_" + side + "_bone", new Vector3(0.1f * x, -0.05f, 0f), legTag, true);
-                GameObject lowerLeg = Bone(upperLeg, "lower_leg_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, true);
+                // The sitting frog's thighs lie in front of its body, where a finger reaches them (a tickle).
+                GameObject upperLeg = Bone(hips, "upper_leg_" + side + "_bone", new Vector3(0.1f * x, -0.05f, -0.15f), legTag, true);
+                GameObject lowerLeg = Bone(upperLeg, "lower_leg_" + side + "_bone", new Vector3(0f, -0.15f, 0.15f), legTag, true);
                 GameObject foot = Bone(lowerLeg, "foot_" + side + "_bone", new Vector3(0f, -0.15f, 0f), legTag, false);
                 var sole = foot.AddComponent<BoxCollider>();
                 sole.size = new Vector3(0.1f, 0.05f, 0.15f);
@@ -265,9 +269,9 @@ namespace Host
             }
             GameObject body = effectors.transform.Find("Body_Effector").gameObject;
             // FrogIk.Awake instantiates them at the origin: the body effector starts at the frog's hips (the Frog at z -5.6
-            // on the ground at y 0.2, its hips 0.35 above), as it leads the IK pass's body from the first frame in the
+            // on the ground at y 0, its hips 0.35 above), as it leads the IK pass's body from the first frame in the
             // interaction mode that FrogIk.InitAwake sets.
-            body.transform.localPosition = new Vector3(0f, 0.55f, -5.6f);
+            body.transform.localPosition = new Vector3(0f, 0.35f, -5.6f);
             // FrogInputHandler.InitAwake reads the body effector's FrustumCollisionDetector; Pet rotates it by IKEffectorRotator.
             body.AddComponent<FrustumCollisionDetector>();
             body.AddComponent<IKEffectorRotator>();

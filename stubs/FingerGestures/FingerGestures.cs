@@ -74,6 +74,8 @@ public class FingerGestures : MonoBehaviour
 
     // What the fingers touch: the host or a test may set it; by default the engine's raycast from Camera.main (Raycast below).
     public static Func<Vector2, GameObject> PickObject;
+    // The scene's raycaster: the layers its raycast passes through (the host sets them).
+    public static int IgnoreLayerMask;
     public static float ScreenDpi = 160f;
 
     internal const int MaxFingers = 10;
@@ -143,7 +145,7 @@ public class FingerGestures : MonoBehaviour
             return data;
         }
         Camera camera = Camera.main;
-        if (camera != null && Physics.Raycast(camera.ScreenPointToRay(screenPosition), out RaycastHit hit) && hit.collider != null)
+        if (camera != null && Physics.Raycast(camera.ScreenPointToRay(screenPosition), out RaycastHit hit, Mathf.Infinity, Physics.DefaultRaycastLayers & ~IgnoreLayerMask) && hit.collider != null)
         {
             data.GameObject = hit.collider.gameObject;
             data.Hit3D = hit;

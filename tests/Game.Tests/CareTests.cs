@@ -55,6 +55,17 @@ public class CareTests : PastTheTutorial
         Assert.Equal(99f, Need("energy"));
     }
 
+    // After a menu (the hygiene's sponge, left by the back key, from which the frog jumps back), a long press on the head still
+    // pets the frog and one on its thigh tickles it; each pays a coin and two fun.
+    [Fact]
+    public void PettingAndTicklingAfterAMenuPayTheirRewards()
+    {
+        PlayPastTheTutorial(10, 0, 100, 1300, "wait 1", "tap Button_Hygiene", "wait 3", "tap Button_HygieneSponge", "wait 3", "key back", "wait 8",
+            "hold head_bone 2", "wait 8", "hold upper_leg_left_bone 2", "wait 10");
+        Assert.True(Prefs.GetInt("Coins") >= 12);   // the gestures' coins (a task may pay more)
+        Assert.InRange(Need("fun"), 3.9f, 4f);
+    }
+
     // The frog, woken to touches by a pet, lifted by its head (its head meets CameraFrogColliderUp, the camera follows it) and
     // drawn to the left of the screen: its touch origin meets the left StageFrogCollider and the level turns a stage on, to
     // West, which the save game keeps.

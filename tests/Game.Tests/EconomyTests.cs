@@ -98,7 +98,7 @@ public class EconomyTests : PastTheTutorial
     {
         string output = PlayPastTheTutorial(100, 5, 50, 1150, "wait 1", "tap Button_Food", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 2",
             "tap Button_StartQuest", "wait 2", "tap Button_SkipTask#2", "wait 2", "tap Button_SkipTask", "wait 3", "tap Button_SkipTask#2", "tap Button_Close", "wait 2",
-            "tap Button_Food", "wait 3", "tap Button_Buy", "wait 3", "tap Button_Buy", "wait 3", "key back", "wait 3", "look", "tap Button_CloseQuestEnd", "wait 3");
+            "tap Button_Food", "wait 3", "tap Button_Buy", "wait 3", "tap Button_Buy", "wait 3", "key back", "wait 6", "look", "tap Button_CloseQuestEnd", "wait 3");
         Assert.Contains("no object Button_SkipTask#2 on the screen", output);
         Assert.Equal(4, Prefs.GetInt("Gems"));
         Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
