@@ -1,5 +1,6 @@
 // Stand-in for the game engine's phone OS bridges, microphone and location service (UnityEngine), written for this project's scripts.
 using System;
+using System.Globalization;
 using System.IO;
 
 namespace UnityEngine
@@ -134,22 +135,25 @@ namespace UnityEngine
         public double timestamp;
     }
 
+    // The phone's location service: the setting PHONE_LOCATION ("latitude,longitude") is where the phone is, and the user
+    // allows the location there; without it the user has the location off.
     public class LocationService
     {
-        // Tests: whether the user allows location (off by default) and the position reported once started.
-        public static bool UserEnabled = false;
-        public static LocationInfo Position = new LocationInfo { latitude = 52.52f, longitude = 13.405f, altitude = 34f, horizontalAccuracy = 10f, verticalAccuracy = 10f };
+        static readonly string[] s_place = (Environment.GetEnvironmentVariable("PHONE_LOCATION") ?? "").Split(',');
 
-        public bool isEnabledByUser { get { return UserEnabled; } }
+        public bool isEnabledByUser { get { return s_place.Length == 2; } }
         public LocationServiceStatus status { get; private set; }
 
         public LocationInfo lastData
         {
             get
             {
-                LocationInfo info = Position;
-                info.timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
-                return status == LocationServiceStatus.Running ? info : default(LocationInfo);
+                if (status != LocationServiceStatus.Running) return default(LocationInfo);
+                return new LocationInfo
+                {
+                    latitude = float.Parse(s_place[0], CultureInfo.InvariantCulture), longitude = float.Parse(s_place[1], CultureInfo.InvariantCulture),
+                    horizontalAccuracy = 10f, verticalAccuracy = 10f, timestamp = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds
+                };
             }
         }
 
@@ -157,7 +161,7 @@ namespace UnityEngine
         public void Start(float desiredAccuracyInMeters) { Start(desiredAccuracyInMeters, 10f); }
         public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters)
         {
-            status = UserEnabled ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
+            status = isEnabledByUser ? LocationServiceStatus.Running : LocationServiceStatus.Failed;
         }
 
         public void Stop() { status = LocationServiceStatus.Stopped; }

@@ -16,17 +16,24 @@ public class WorldTests : PastTheTutorial
         Assert.Equal(0f, new JSONObject(Prefs.GetString("Stage")).GetField("currentStage").n);
     }
 
-    // The dashboard's weather view asks for the GPS; switched on, the forecast for the frog's place is fetched, kept and
-    // becomes the weather, and the view asks no more.
+    // The dashboard's weather view asks for the GPS; switched on where the phone is (PHONE_LOCATION), the place is read and
+    // kept, its forecast is fetched, kept and becomes the weather, and the view asks no more. The next start keeps the GPS on
+    // and reads the phone's new place.
     [Fact]
     public void SwitchingOnTheGpsInTheDashboardBringsTheForecast()
     {
+        settings["PHONE_LOCATION"] = "48.137,11.575";
         string output = PlayPastTheTutorial(0, 420, "wait 1", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1",
             "tap Button_EnableGps", "wait 2", "tap Button_Enable", "wait 2", "tap Button_Stage", "wait 2", "tap StartWeatherButton", "wait 1", "look");
         Assert.Equal(1, Prefs.GetInt("LocationService"));
         Assert.Contains(DateTime.Now.ToString("yyyy-MM-dd"), Prefs.GetString("CachedWeather"));
         Assert.Contains("s weather CONDITION_", output.Substring(output.LastIndexOf("tap Button_Enable")));
         Assert.DoesNotContain("Button_EnableGps", output.Substring(output.LastIndexOf("look")));
+        Assert.Equal("{\"latitude\":48.137,\"longitude\":11.575}", Prefs.GetString("gps"));
+        settings["PHONE_LOCATION"] = "-33.87,151.21";
+        Play(150, "wait 2");
+        Assert.Equal(1, Prefs.GetInt("LocationService"));
+        Assert.Equal("{\"latitude\":-33.87,\"longitude\":151.21}", Prefs.GetString("gps"));
     }
 
     // The frog's hat bubble opens the hats; the wool cap (12003: 40 coins, against the cold) is bought and worn.
