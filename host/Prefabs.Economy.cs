@@ -147,8 +147,11 @@ namespace Host
             {
                 Product("hifrog.diamondpack.small", Enums.IABCategory.Diamondpack, "10 Diamonds", 1, 0, 0.99f),
                 Product("hifrog.diamondpack.big", Enums.IABCategory.Diamondpack, "50 Diamonds", 2, 0, 3.99f),
-                Product("hifrog.special.freshman", Enums.IABCategory.Special, "Freshman", 1, 0, 1.99f, "non-consumable"),
-                Product("hifrog.special.minigames", Enums.IABCategory.Special, "Minigames", 2, 0, 2.99f, "non-consumable"),
+                // The freshman pack: the straw hat that its local offer shows (Promotion.CreateLocalPromotion); the mini games
+                // pack: the mini games' items (MiniGame).
+                Product("hifrog.special.freshman", Enums.IABCategory.Special, "Freshman", 1, 0, 1.99f, "non-consumable", 12002),
+                Product("hifrog.special.minigames", Enums.IABCategory.Special, "Minigames", 2, 0, 2.99f, "non-consumable",
+                    18001, 18002, 18003, 18004, 18005, 18006, 18007, 18008),
             };
             var shop = ((GameObject)Resources.Load("Prefabs/GUI/Panel_Shop")).GetComponent<IABShopGui>();
             shop.CoinPackage = IabPackage("CoinPackage");
@@ -163,10 +166,10 @@ namespace Host
             WireAll(shop.SpecialFreshManPackageDeactivated.AddComponent<IabPackageGui>());
         }
 
-        static IABItem Product(string id, Enums.IABCategory category, string description, int position, int gemPrice, float price = 0f, string type = "consumable")
+        static IABItem Product(string id, Enums.IABCategory category, string description, int position, int gemPrice, float price = 0f, string type = "consumable", params int[] items)
         {
             return new IABItem { ProductID = id, IabCategory = category, Title = id, Description = description, Price = price, Type = type,
-                Currency = "€", PackageIconName = "POS" + category, Position = position, GemPrice = gemPrice };
+                Currency = "€", PackageIconName = "POS" + category, Position = position, GemPrice = gemPrice, ItemIds = new System.Collections.Generic.List<int>(items) };
         }
 
         // A shop tile: its collider and button run ActionBuy; its sprites ask a (blank) atlas for the product's icon.

@@ -1,5 +1,6 @@
 // The game's in-app product entry (IABController's inspector lists and store info), written for this project's scripts.
 using System;
+using System.Collections.Generic;
 
 [Serializable]
 public class IABItem
@@ -21,4 +22,6 @@ public class IABItem
 	public int GemPrice;
 	public bool CenterSprite;
 	public bool AdFree;
+	// A special pack's items (Items.xml ids), which the purchase gives; IabResult reads them.
+	public List<int> ItemIds = new List<int>();
 }

@@ -21,6 +21,7 @@ public class IabResult
 	{
 		ProductId = item.ProductID;
 		IabCategory = item.IabCategory;
+		ItemIds.AddRange(item.ItemIds);
 
 		int amount = 0;
 		if (!string.IsNullOrEmpty(item.Description))

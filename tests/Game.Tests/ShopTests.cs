@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The shop, played at the host's console from the main screen, past the tutorial.
@@ -19,8 +21,8 @@ public class ShopTests : PastTheTutorial
     }
 
     // Each tab of the in-app shop shows its packs after any switch (the tiles of the tab before are gone by the end of the
-    // frame, when the grid lays out the new ones): the karma packs, the special pack (not for sale: its content is owned),
-    // the coin packs again.
+    // frame, when the grid lays out the new ones): the karma packs, the special pack (not for sale, its tile untouchable:
+    // its content, the mini games, is owned), the coin packs again.
     [Fact]
     public void EachShopTabShowsItsPacks()
     {
@@ -29,6 +31,24 @@ public class ShopTests : PastTheTutorial
         string[] looks = output.Split("Host: t=").Where(part => part.Contains("s look")).ToArray();
         Assert.Matches("buttons: .*\\b01\\b.*\\b02\\b", looks[0]);
         Assert.Contains("LabelTitle: hifrog.special.minigames", looks[1]);
+        Assert.DoesNotMatch("buttons: .*\\b02\\b", looks[1]);
         Assert.Matches("buttons: .*\\b01\\b.*\\b02\\b.*\\b04\\b", looks[2]);
+    }
+
+    // While a mini game is still locked (the server's Items.xml, in a copy of its data, has froggy jump locked until level 5), the
+    // special tab offers the mini games pack: a tap on its tile asks the billing stand-in, which answers unpaid, and
+    // Panel_IABFeedback says so; the game is not given.
+    [Fact]
+    public void TheMiniGamesPackIsForSaleWhileAMiniGameIsLocked()
+    {
+        string served = Path.Combine(folder, "served");
+        HostProcess.CopyServerData(served);
+        string items = Path.Combine(served, "Debug_Android", "balancing", "Items.xml");
+        File.WriteAllText(items, Regex.Replace(File.ReadAllText(items),
+            "(<ID>18008</ID>(?:(?!</Item>).)*<Locked>)False(</Locked>\\s*<UnlockType>Level</UnlockType>\\s*<UnlockLevel>)0", "${1}True${2}5", RegexOptions.Singleline));
+        settings["GAME_SERVER_DATA"] = served;
+        string output = PlayPastTheTutorial(0, 400, "wait 1", "tap Button_Coins", "wait 2", "tap Button_GoToSpecial", "wait 1", "tap 02", "wait 3", "look");
+        Assert.Contains("Panel_IABFeedback(Clone)", output);
+        Assert.DoesNotMatch("\"id\":18008,\"amount\":[1-9]", Prefs.GetString("Items"));
     }
 }
