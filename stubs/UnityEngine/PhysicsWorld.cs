@@ -228,6 +228,9 @@ namespace UnityEngine
                 rigidbody.m_body = b.body;
                 rigidbody.TakeState();
             }
+            // A kinematic body goes only where the code puts it, as in the engine: the speed it had before (or was given)
+            // does not move it on in the steps.
+            if (rigidbody.isKinematic) b.body.Velocity = b.body.AngularVelocity = JVector.Zero;
         }
 
         // Before the step: the transforms as the code left them; after it, the bodies' poses written back.

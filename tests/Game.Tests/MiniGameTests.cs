@@ -120,6 +120,16 @@ public class MiniGameTests : PastTheTutorial
         Assert.True(Need("fun") > 0f, output);
     }
 
+    // Soccer's tutorial shoots its guided shots itself (the ball then rolls on, and is set back for the next); the player's
+    // shots after it, into the goal past the keeper, each score.
+    [Fact]
+    public void SoccersShotsAfterItsTutorialScore()
+    {
+        string output = PlayMiniGame(6, 1900, "wait 32", "look", "swipe GoalpostLeft right", "wait 6", "look", "swipe GoalpostRight left", "wait 6", "look");
+        int[] points = Regex.Matches(output, @"PointCounter: (\d+)").Select(match => int.Parse(match.Groups[1].Value)).ToArray();
+        Assert.True(points[0] < points[1] && points[1] < points[2], output);
+    }
+
     // Froggy jump: the frog bounces up the platforms, steered by tilting the phone after a tap on the control switch, and by
     // the touch buttons after a second tap; the platforms reached score. Tilted to one side for good, the frog misses the
     // platforms and falls (when, the platforms' random layout decides: a look every 10 s): the third fall ends the game by
