@@ -66,6 +66,7 @@ public class MiniGameFroggyJumpController : MiniGameManager
     private Vector3 frogSpawnPosition;
     private float frogOldPositionY;
     private float offsetBetweenMovingObjectAndFrog;
+    private int followFrogMovementFrame = -1;
     private Vector3 oldScale;
     private float gameCameraSpecialRotationX = -20.0f;
     private float frogMaxExtentX = 1.8f;
@@ -865,11 +866,13 @@ public class MiniGameFroggyJumpController : MiniGameManager
         float distance = 3.8f - Math.Abs(MovingObject.transform.position.y - frogHitPositionY) + offset;
 
         // If an earlier lerp has not reached its target yet, the remaining distance is added, so a
-        // quick second jump does not lose height.
-        if (deltaMovingObjectsEndPositionY > 0)
+        // quick second jump does not lose height. Two clouds landed on in the same frame are one
+        // landing, whose move is not added twice.
+        if (deltaMovingObjectsEndPositionY > 0 && followFrogMovementFrame != Time.frameCount)
         {
             distance += deltaMovingObjectsEndPositionY;
         }
+        followFrogMovementFrame = Time.frameCount;
         // In normal play a negative distance means the frog landed below the framed band, so the
         // view never scrolls down. In the tutorial, small moves under 0.4 in either direction are
         // ignored and larger ones may scroll down as well.
@@ -1235,9 +1238,13 @@ public class MiniGameFroggyJumpController : MiniGameManager
         yield return new WaitForSeconds(timeForRescueAnimation / 2.0f);
         SoundController.Instance.PlayOneShot(FallDownSound, SoundController.SoundLayer.Frog);
         yield return new WaitForSeconds(timeForRescueAnimation / 2.0f);
-        // Assumes every slot is filled, as after normal init.
+        // Null slots are skipped because the tutorial only fills some indices.
         for (int i = 0; i < platforms.Length; i++)
         {
+            if (platforms[i] == null)
+            {
+                continue;
+            }
             platforms[i].ShowBrokenPlatform();
         }
         StopTweens();
@@ -1256,8 +1263,10 @@ public class MiniGameFroggyJumpController : MiniGameManager
         // to an old target.
         movingObjectsEndPosition.y = MovingObject.transform.position.y;
         Destroy(balloon);
-        OnChangePlayState(PlayState.Play);
-        CurrentPlayState = PlayState.Play;
+        // A frog rescued in the tutorial goes on with it.
+        PlayState playStateAfterRescue = isInTutorial ? PlayState.Tutorial : PlayState.Play;
+        OnChangePlayState(playStateAfterRescue);
+        CurrentPlayState = playStateAfterRescue;
     }
 
     private void StopTweens()

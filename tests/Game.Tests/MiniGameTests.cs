@@ -130,18 +130,23 @@ public class MiniGameTests : PastTheTutorial
         Assert.True(points[0] < points[1] && points[1] < points[2], output);
     }
 
-    // Froggy jump: the frog bounces up the platforms, steered by tilting the phone after a tap on the control switch, and by
-    // the touch buttons after a second tap; the platforms reached score. Tilted to one side for good, the frog misses the
-    // platforms and falls (when, the platforms' random layout decides: a look every 10 s): the third fall ends the game by
-    // itself with the game-over panel, whose wheel button stays hidden; its exit pays the fun (the host's needs line shows
-    // it, before the weather's illness may take it), and the player quits the app.
+    // Froggy jump, the first time: its tutorial waits for a touch button (held at once, the frog lands on two clouds together,
+    // which lift the view once), then for the control switch (the tilt, 15 s), and after a tap back to the buttons for the frog
+    // steered up the clouds to the sixth. Steered off the fifth, it falls: the miss is rescued by a balloon onto the lowest
+    // cloud and the tutorial goes on, up the clouds again to its end. The game after it scores. Tilted to one side for good,
+    // the frog misses the platforms and falls (when, the platforms' random layout decides: a look every 10 s): the third fall
+    // ends the game by itself with the game-over panel, whose wheel button stays hidden; its exit pays the fun (the host's
+    // needs line shows it, before the weather's illness may take it), and the player quits the app.
     [Fact]
     public void FroggyJump()
     {
-        string[] play = Start(8).Concat(new[] { "tap ChangeControlButton", "tilt left", "wait 1", "tilt flat", "tap ChangeControlButton" })
-            .Concat(Repeat(3, "hold TouchButtonRight 0.5", "hold TouchButtonLeft 0.5")).Concat(new[] { "tap ChangeControlButton", "tilt right" }).ToArray();
+        string[] play = Start(8).Concat(new[] { "hold TouchButtonLeft 1", "wait 6", "tap ChangeControlButton", "tilt left", "wait 1", "tilt right", "wait 1",
+            "tilt flat", "wait 17.5", "tap ChangeControlButton", "wait 0.5", "hold TouchButtonLeft 0.5", "wait 0.5", "hold TouchButtonRight 0.83", "wait 0.7",
+            "hold TouchButtonLeft 0.67", "wait 0.35", "hold TouchButtonRight 0.63", "wait 0.1", "hold TouchButtonLeft 0.27", "wait 0.1",
+            "hold TouchButtonRight 0.8", "wait 8.9", "hold TouchButtonRight 0.15", "wait 0.95", "hold TouchButtonLeft 0.1", "wait 1.05",
+            "hold TouchButtonRight 0.45", "wait 0.1", "hold TouchButtonRight 0.45", "wait 6", "look", "wait 12", "tap ChangeControlButton", "tilt right" }).ToArray();
         bool over = false, paid = false;
-        string output = PlayPastTheTutorial(PlayedBefore(MiniGame.FroggyJump, 1), 0, 0, 50, 12000, line =>
+        string output = PlayPastTheTutorial(() => { }, 0, 0, 50, 12000, line =>
         {
             if (line.Contains("launcher raised LoadSavegame")) return play;
             if (over)
@@ -157,6 +162,8 @@ public class MiniGameTests : PastTheTutorial
         });
         Assert.DoesNotContain("no object ChangeControlButton", output);
         Assert.DoesNotContain("no object TouchButton", output);
+        Assert.Contains("CenterOverlayLabel: Mini Game Ui Effects Tutorial End", output);
+        Assert.Matches("PointCounter: [1-9]", output);
         Assert.True(over, output);
         Assert.DoesNotContain("Button_GoToWheelOfFortune", output);
         Assert.True(paid, output);
