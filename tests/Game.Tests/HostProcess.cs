@@ -25,12 +25,12 @@ static class HostProcess
         return Play(folder, frames, settings, OnLoad(taps));
     }
 
-    // A copy of the game server's data folder (its saved users left out), for a test whose host starts serve what the test
+    // A copy of the game server's data folder (its saved users and their temporary files left out), for a test whose host starts serve what the test
     // changes (GAME_SERVER_DATA) without the tests beside it seeing the change.
     public static void CopyServerData(string into)
     {
         string data = GameServer.Server.FindDataPath();
-        foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(file => Path.GetFileName(file) != "users.json"))
+        foreach (string file in Directory.GetFiles(data, "*", SearchOption.AllDirectories).Where(file => !Path.GetFileName(file).StartsWith("users.json")))
         {
             string copy = Path.Combine(into, Path.GetRelativePath(data, file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
