@@ -44,10 +44,13 @@ namespace Host
             root.AddComponent<AnimatorController>();
             // IdleController.Awake walks IdleAnimations and SetNewIdleIndexForMood picks an entry of the current mood.
             root.AddComponent<IdleController>().IdleAnimations = IdleAnimations();
-            // Its body-part raycasts see the layer "Frog" of the bones; a grabbed body part follows a touch origin (a
-            // renderer that it hides on the phone).
+            // Its body-part raycasts see the layer "Frog" of the bones; a grabbed body part follows a touch origin (with a
+            // renderer).
             var input = root.AddComponent<FrogInputHandler>();
             input.RayCastFrogLayer = LayerMask.GetMask("Frog");
+            // The scene's input mode: FingerGestures' finger events, so a finger's release always reaches it (also while a pet
+            // locks the frog) and a finger on the scene starts the frog's look-at.
+            input.iMode = Enums.InputMode.FingerGestures;
             input.TouchOriginPrefab = Prefab("TouchOrigin");
             input.TouchOriginPrefab.AddComponent<MeshRenderer>();
             // The touch origin is the lifted frog's camera path (layer CameraPath), which StageFrogCollider's trigger meets.
