@@ -1363,10 +1363,11 @@ public class FrogIk : MonoBehaviour
         // starts from the pose stored when the ease began.
         var t = Helpers.FXLinear(Time.time, startTime, endTime, 0, 1);
 
-        // Once the time is up, the ease stops and interaction is allowed again. For the body this
-        // also clears the moved flag and notifies the animation controller.
+        // Once the time is up, the ease ends at its target and interaction is allowed again. For
+        // the body this also clears the moved flag and notifies the animation controller.
         if (Time.time > endTime)
         {
+            ikBodyPart.Effector.position = ikBodyPart.PreInteractionPosition;
             ikBodyPart.DoTransformEffectorBack = false;
 
             if (ikBodyPart.BodyType == Enums.BodyType.Body)
