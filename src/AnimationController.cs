@@ -992,6 +992,7 @@ public class AnimationController : MonoBehaviour
 		Animator animator = GetAnimator();
 		animator.SetBool(AnimatorParams.IsFallingHash, false);
 		IsLifted = false;
+		MenuCamera.Instance.FrogIsLiftedUp = false;
 		if (DebugOutput.ConsoleFrogFall)
 		{
 			DebugController.Log(Time.time + " | Landed after a fall from " + fallStartHeight);

@@ -67,13 +67,17 @@ public class CareTests : PastTheTutorial
     }
 
     // The frog, woken to touches by a pet, lifted by its head (its head meets CameraFrogColliderUp, the camera follows it) and
-    // drawn to the left of the screen: its touch origin meets the left StageFrogCollider and the level turns a stage on, to
-    // West, which the save game keeps.
+    // dropped lands on the ground again. Drawn to the left of the screen, its touch origin meets the left StageFrogCollider and
+    // the level turns a stage on, to West; after another pet, again to North, and drawn to the right back to West. Once it has
+    // landed, the stage buttons' double tap turns the level too, to South, which the save game keeps.
     [Fact]
-    public void LiftingTheFrogToTheLeftChangesTheStage()
+    public void LiftingTheFrogToASideChangesTheStage()
     {
-        PlayPastTheTutorial(0, 350, "wait 3", "hold head_bone 2", "wait 3", "drag head_bone StageFrogColliderLeft", "wait 2");
-        Assert.Equal(1f, new JSONObject(Prefs.GetString("Stage")).GetField("currentStage").n);
+        string output = PlayPastTheTutorial(0, 1400, "wait 3", "hold head_bone 2", "wait 5", "drag head_bone CameraFrogColliderUp", "wait 6",
+            "drag head_bone StageFrogColliderLeft", "wait 6", "hold head_bone 2", "wait 5", "drag head_bone StageFrogColliderLeft", "wait 7",
+            "drag head_bone StageFrogColliderRight", "wait 8", "tap StageExchangeButtonLeft", "wait 0.4", "tap StageExchangeButtonLeft", "wait 3");
+        Assert.Equal("0 1 2 1 0", string.Join(" ", Regex.Matches(output, @"Host: t=\S+ stage ([0-3])").Select(m => m.Groups[1].Value)));
+        Assert.Equal(0f, new JSONObject(Prefs.GetString("Stage")).GetField("currentStage").n);
     }
 
     // A frog ill with a stomach ache (the saved "Illness" of kind Stomach) is healed by its medicine (11204, 30 coins), chosen
