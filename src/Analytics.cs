@@ -85,7 +85,7 @@ public class Analytics : MonoBehaviour
             DebugController.Log("Analytics: LogEvent " + eventCategory + " " + eventName + " " + eventAction);
         }
 
-        if (OnEventRaised != null && Application.internetReachability != NetworkReachability.NotReachable)
+        if (OnAdvancedEventRaised != null && Application.internetReachability != NetworkReachability.NotReachable)
         {
             OnAdvancedEventRaised(eventCategory, eventName, eventAction, eventValueLabel, eventValue, eventValues, notGameAnalytics, eventTags);
         }
