@@ -486,6 +486,7 @@ public class AnimatorController : MonoBehaviour {
 		this.animatorInPlayWithRattleStateMachine = false;
 		this.animatorInPlayWithPacifierStateMachine = false;
 		this.animatorInPlayWithBricksStateMachine = false;
+		this.animatorInStageStatemachine = false;
     }
 
     /// <summary>
