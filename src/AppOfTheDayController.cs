@@ -334,10 +334,12 @@ public class AppOfTheDayController : MonoBehaviour, ISaveController
 				while (!www.isDone)
 					yield return new WaitForSeconds(0.1f);
 				
-				// A network error stops the whole poll, so no new app is fetched and removals
-				// collected so far are not applied.
+				// A network error stops the whole poll, so no new app is fetched; removals
+				// collected so far are still applied.
 				if (!string.IsNullOrEmpty(www.error))
 				{
+					for (int j=0; j<removeCallbacks.Count; j++)
+						pendingCallbacks.Remove(removeCallbacks[j]);
 					Initialized = true;
 					yield break;
 				}
