@@ -31,8 +31,8 @@ public class AskToBuyPanel : GUIPanelView
 		
 		PriceLabel.text = "" + item.Price;
 		
-		// The checkbox shows the current ask-to-buy setting, and ActionBuy stores its inverse.
-		Checkbox.value = OptionsController.Instance.AskToBuy();
+		// The checkbox shows the inverse of the current ask-to-buy setting, matching how ActionBuy stores it.
+		Checkbox.value = !OptionsController.Instance.AskToBuy();
 		NGUIHelpers.SetCurrencySpriteAndDimensionForButtons(CurrencySprite, item.Currency);
 	}
 	
