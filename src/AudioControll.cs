@@ -22,6 +22,10 @@ public class AudioControll : MonoBehaviour {
         if (this.dayTime == this.audioConfig.dayTime || this.audioConfig.dayTime == WeatherEnums.DayTime.all) {
             if (this.audioConfig.loop) {
                 if (!this.audioSource.isPlaying) {
+                    if (this.audioSource.clip == null) {
+                        this.clip = Resources.Load("Sounds/" + this.audioConfig.audioFileName) as AudioClip;
+                        this.audioSource.clip = this.clip;
+                    }
                     this.audioSource.loop = true;
                     this.audioSource.Play();
                 }
