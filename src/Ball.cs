@@ -164,7 +164,7 @@ public class Ball : MonoBehaviour {
 
         if (isPhysical)
         {
-            topPointWorld = Camera.main.WorldToScreenPoint(touchPosScreen).y;
+            topPointWorld = Camera.main.ScreenToWorldPoint(touchPosScreen).y;
             if (topCollisionPlane)
             {
                 // The top plane collides only while the ball center is above topPointWorld.
@@ -329,8 +329,8 @@ public class Ball : MonoBehaviour {
         {
             isDragged = false;
             // Velocity change along the drag direction, scaled by the last measured speed;
-            // AddRelativeForce reads the vector in the ball's local axes.
-            rigidbody.AddRelativeForce(positionVector * velocity, ForceMode.VelocityChange);
+            // AddForce reads the vector in world axes.
+            rigidbody.AddForce(positionVector * velocity, ForceMode.VelocityChange);
             Debug.DrawLine(ballCenter.transform.position,ballCenter.transform.position + positionVector*velocity, Color.blue, 5f);
         }
 
