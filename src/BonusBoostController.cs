@@ -496,7 +496,7 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 	
 	IEnumerator CheckToActivateBonusBoostMode(int timeInSecondsHowLongBonusBoostLasts)
 	{	
-		// A forced disable breaks the wait immediately, so the activation effects still run.
+		// A forced disable breaks the wait immediately and cancels the activation.
 		while (!isForcedDisabled &&
 				(FirstThreeMinutesController.Instance.IsInTutorial() ||
 				GUIController.Instance.IsGuiPreparedForLevelUp() ||
@@ -509,6 +509,11 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 				GUIController.Instance.ButtonsAreLocked())) 
 		{
 			yield return new WaitForFixedUpdate();
+		}
+		
+		if(isForcedDisabled){
+			isForcedDisabled = false;
+			yield break;
 		}
 		
 		StartCoroutine(FirstThreeMinutesGuiController.Instance.AnimateNeedButtonsForBoostMode(false));
@@ -849,6 +854,9 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 						DisableBonusBoostMode(afterPause);
 						return;
 					}
+					bonusBoostStartTime = lastTimeBoostWasReached;
+					CancelInvoke("DisableBonusBoostModeAfterInvoke");
+					Invoke("DisableBonusBoostModeAfterInvoke", (float)(bonusBoostTotalSeconds - DateTime.Now.Subtract(lastTimeBoostWasReached).TotalSeconds));
 				}
 				
 				// If bonus boost should be in any other state, but the challenge. disable it
