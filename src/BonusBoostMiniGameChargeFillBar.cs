@@ -29,8 +29,8 @@ public class BonusBoostMiniGameChargeFillBar : MonoBehaviour {
 	
 	void Awake()
 	{
-		// Also re-runs OnEnable when LaunchController.InitAwake fires. The handlers are added
-		// again each time, and this subscription is never removed.
+		// Also re-runs OnEnable when LaunchController.InitAwake fires. The handlers are replaced
+		// rather than added twice, and this subscription is removed on destroy.
 		LaunchController.InitAwake += OnEnable;
 	}
 	
@@ -46,12 +46,18 @@ public class BonusBoostMiniGameChargeFillBar : MonoBehaviour {
 		
 		HideProgressFx();
 		
+		OnDisable();
 		BonusBoostMiniGameChargeTapTrigger.OnBonusBoostMiniGameTapTriggeredHit += OnBonusBoostMiniGameTapTriggeredHit;
 		BonusBoostModeMiniGameTime.OnBonusBoostMiniGameStop += GameOver;	
 		
 		BonusBoostModeMiniGameCharge.OnBonusBoostMiniGameChargedStepReached += OnBonusBoostMiniGameChargedStepReached;
 		
 		gameIsRunning = true;
+	}
+	
+	void OnDestroy()
+	{
+		LaunchController.InitAwake -= OnEnable;
 	}
 	
 	void OnDisable()
