@@ -36,6 +36,9 @@ public class BonusBoostMiniGameChargeTapTrigger : MonoBehaviour {
 	private BonusBoostMiniGameChargeIndicator.HitPerformance currentHitPerformance;
 
 	public void ActivateTrigger(BonusBoostMiniGameChargeIndicator.HitPerformance hitPerformance) {
+		if(!Active) {
+			isClicked = false;
+		}
 		Active = true;
 		currentHitPerformance = hitPerformance;
 
