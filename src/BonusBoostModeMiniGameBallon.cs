@@ -65,8 +65,8 @@ public class BonusBoostModeMiniGameBallon : MonoBehaviour {
 		// The 2 second delay lets the 1 second moves above finish before the camera climbs.
 		iTween.ValueTo(gameObject, iTween.Hash("delay", 2.0f, "from", new Vector3(0, 1, -8.3f), "to", new Vector3(0, 5, -8.3f), "easetype", iTween.EaseType.easeInOutSine, "time", 5.0f, "onupdate", "ChangePos"));
 		iTween.ValueTo(gameObject, iTween.Hash("delay", 2.0f, "from", -10, "to", 10, "easetype", iTween.EaseType.easeInOutSine, "time", 5.0f, "onupdate", "ChangeLocalEulerX"));
-		// Runs even when a bad bubble already triggered ExitGame, so the camera restore can happen
-		// twice.
+		// Cancelled by GameOver when a bad bubble ends the round early, so the camera restore
+		// happens once.
 		Invoke("ExitGame", 13.0f);
 	}
 
@@ -168,6 +168,8 @@ public class BonusBoostModeMiniGameBallon : MonoBehaviour {
 
 	private void GameOver() {
 		isGameOver = true;
+		iTween.Stop(gameObject);
+		CancelInvoke("ExitGame");
 		iTween.ShakePosition(Camera.main.gameObject, iTween.Hash("x", 0.05f, "y", 0.05f, "time", 1.5f));
 		// Waits for the 1.5 second shake to finish before restoring the camera.
 		Invoke("ExitGame", 2.0f);
