@@ -171,10 +171,9 @@ public class CameraCurtainController : MonoBehaviour
 	public void SetCurtainVisibilityInstant(bool visible)
 	{
 		// check if curtain is visible
-		if (!isVisible && !isInVisibilityAnimation)
+		if (isVisible == visible && curtainsGo.activeSelf == visible && !isInVisibilityAnimation)
 		{
-			// Returns when the curtain is hidden and not moving, so an instant change has no
-			// effect then.
+			// Returns when the curtain already has the requested visibility and is not moving.
 			DebugController.Log("SetCurtainVisibilityInstant(" + visible + ") returned! isVisible=" + isVisible + ", isInVisibilityAnimation=" + isInVisibilityAnimation);
 			return;
 		}
@@ -185,8 +184,15 @@ public class CameraCurtainController : MonoBehaviour
 		// stop movement animation
 		iTween.Stop(curtainsGo);
 			
+		// place the curtain at the rest position for the requested visibility
+		Vector3 instantPos = curtainsGo.transform.localPosition;
+		instantPos.z = visible ? VISIBLE_POSITION.z : VISIBLE_POSITION.z + InvisibleZOffset;
+		curtainsGo.transform.localPosition = instantPos;
+		curtainMesh.SetActive(visible);
+			
 		// toogle visibility
 		curtainsGo.SetActive(visible);
+		IsVisible = visible;
 	}
 	
 	/// <summary>
@@ -212,6 +218,7 @@ public class CameraCurtainController : MonoBehaviour
 		curtainsGo.transform.localPosition = currentPos;
 		
 		// show mesh
+		curtainsGo.SetActive(true);
 		curtainMesh.SetActive(true);
 		
 		// set open curtain to the inital state
