@@ -261,6 +261,8 @@ public class CameraPathController : MonoBehaviour
 		if (stageNeedPosition == Enums.StageNeedSlotType.None && StageController.Instance.GetActualStageDirection() == Stage.StageDirection.West)
 		{
 			this.EnableRootRetransformation();
+			MenuCamera.Instance.SetCameraToMenuMode(false, EffectType.None, true);
+			AnimationController.Instance.IsBusy = false;
 			yield break;
 		}
 		else
