@@ -189,7 +189,7 @@ public class CartoonFXController : MonoBehaviour
 
 			#endregion
 
-			if (FirstThreeMinutesController.Instance.IsInTutorial() && !cartoonFx.ApplyTutorialOffset)
+			if (FirstThreeMinutesController.Instance.IsInTutorial() && cartoonFx.ApplyTutorialOffset)
 			{
 				theCartoonFx.transform.Translate(TutorialOffset);
 			}
