@@ -46,6 +46,11 @@ public class CategoryIndicator : MonoBehaviour
         Inventory.OnItemSelected -= InitCategoryIndicator;
     }
 
+    private void OnDestroy()
+    {
+        OnCloseCategoryIndicator();
+    }
+
     private void Update()
     {
         if (startFillAnimation)
