@@ -64,7 +64,7 @@ public class CoinBag : MonoBehaviour {
                 {
                     if (hit.collider.gameObject.layer == 11)
                     {
-                        if (hit.collider.name.Contains("Coin"))
+                        if (hit.collider.name.Contains("Coin") && hit.collider.gameObject == gameObject)
                         {            
                             isCollected = true;
                             collider.enabled = false;
