@@ -15,6 +15,11 @@ public class CoinMultiplierPanel : MonoBehaviour
         BonusBoostController.OnBonusBoostModeTriggered += SetCoinMultiplier;
     }
 
+    void OnDestroy()
+    {
+        BonusBoostController.OnBonusBoostModeTriggered -= SetCoinMultiplier;
+    }
+
     void Update()
     {
         if (coinMultiplierIsActive)
