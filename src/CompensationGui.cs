@@ -53,6 +53,8 @@ public class CompensationGui : GUIPanelView
 
         CoinsLabel.text = string.Empty;
         KarmaLabel.text = string.Empty;
+        CoinsLabel.enabled = true;
+        KarmaLabel.enabled = true;
         CoinsSprite.SetActive(true);
         KarmaSprite.SetActive(true);
         CurrencyPanel.SetActive(true);
