@@ -130,6 +130,7 @@ public class CustomizationFrogInventoryBubble : MonoBehaviour
 	private void OnDisable()
 	{
 		this.updatePosition = false;
+		CustomizationGuiController.ClickOnCustomizationBubble -= this.SetBubblesValuesForNewCategory;
 	}
 	
 	private void FixedUpdate()
