@@ -35,6 +35,7 @@ public class CustomizationGuiController : MonoBehaviour
     private int counter;
 
     private float frogPositionX;
+    private Vector3 weatherProtectionScale;
     private CustomizationMode actualFrogCustomizationMode;
 
     public enum CustomizationMode
@@ -47,6 +48,7 @@ public class CustomizationGuiController : MonoBehaviour
     {
         Instance = this;
         currentBubbles = new List<GameObject>();
+        weatherProtectionScale = WeatherProtection.transform.localScale;
     }
 
     private void OnEnable()
@@ -122,9 +124,9 @@ public class CustomizationGuiController : MonoBehaviour
     private void ShowWeatherProtectionIcon()
     {
         WeatherProtection.SetActive(true);
-        // The current scale is kept as the tween target. If a hide tween left it near zero, the
-        // icon stays near zero.
-        Vector3 scale = WeatherProtection.transform.localScale;
+        // The scale recorded in Awake is the tween target, so a hide tween that left the icon
+        // near zero does not carry over.
+        Vector3 scale = weatherProtectionScale;
         WeatherProtection.transform.localScale = Vector3.one * 0.0001f;
         iTween.ScaleTo(WeatherProtection, iTween.Hash("scale", scale, "islocal", true, "time", 0.5f));
     }
