@@ -108,7 +108,7 @@ public class DailyBonusController : MonoBehaviour, ISaveController
     {
         if (json.HasField("DailyBonus"))
         {
-            PlayerPrefs.SetString("DailyBonus", WWW.UnEscapeURL(json.GetField("DailyBonus").ToString()));
+            PlayerPrefs.SetString("DailyBonus", WWW.UnEscapeURL(json.GetField("DailyBonus").str));
         }
     }
 
