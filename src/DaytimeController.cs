@@ -153,7 +153,7 @@ public class DaytimeController : MonoBehaviour {
 		
 		// Relies on the enum order following the day. A period that already passed today is
 		// scheduled for tomorrow.
-		if(timeEnum < GetCurrentDayTime())
+		if(timeEnum < GetCurrentDayTime() && currentTime.Hour >= 6)
 		{
 			timeOffset = 1;
 		}
