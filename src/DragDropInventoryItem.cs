@@ -78,6 +78,7 @@ public class DragDropInventoryItem : MonoBehaviour
     // Custom handler for when the drag and drop operation finished
     private void OnPress(bool isPressed)
     {
+        bool wasDragging = mIsDragging;
         mIsDragging = false;
 
         // Collider is off while pressed so the raycast on release hits the container under the
@@ -89,7 +90,7 @@ public class DragDropInventoryItem : MonoBehaviour
 
         if (!isPressed)
         {
-            Drop();
+            if (wasDragging) Drop();
             if (dragPanel != null)
             {
                 dragPanel.enabled = true;
