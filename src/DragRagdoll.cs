@@ -23,7 +23,8 @@ public class DragRagdoll : MonoBehaviour {
 	void  Update  (){
 		// Make sure the user pressed the mouse down
 		if (!Input.GetMouseButtonDown (0)) {
-			inDragMode = false;
+			if (!Input.GetMouseButton (0))
+				inDragMode = false;
 			return;
 		}
 			
