@@ -197,8 +197,8 @@ public class EnvironmentCustomizationController : MonoBehaviour, ISaveController
     }
 
     /// <summary>
-    /// Falls back to the first slot in the list when the current stage has no slot of this type, so
-    /// the result is non-null whenever the list is non-empty; an empty list throws.
+    /// Falls back to the first slot in the list when the current stage has no slot of this type;
+    /// a shelter lookup falls back to any shelter slot; an empty list or no shelter slot gives null.
     /// </summary>
     private EnvironmentCustomizationSlot GetSlotForCurrentStage(EnvironmentCustomizationSlotType slotType = EnvironmentCustomizationSlotType.UniversalEnvironmentSlot)
     {
@@ -212,7 +212,12 @@ public class EnvironmentCustomizationController : MonoBehaviour, ISaveController
                 return environmentCustomizationSlot;
             }
         }
-        // Because of this fallback, callers never see null here while any slot exists.
+        // A shelter lookup uses the shelter slot of any stage (null if none); other types fall
+        // back to the first slot, and an empty list gives null.
+        if (slotType == EnvironmentCustomizationSlotType.ShelterSlot)
+            return GetEnvironmentSlotOfType(slotType);
+        if (EnvironmentCustomizationSlots.Count == 0)
+            return null;
         return EnvironmentCustomizationSlots[0];
     }
 
@@ -241,8 +246,7 @@ public class EnvironmentCustomizationController : MonoBehaviour, ISaveController
     public void CustomizeShelterEnvSlot(int itemID)
     {
         EnvironmentCustomizationSlot shelterEnvironmentCustomizationSlot = this.GetSlotForCurrentStage(EnvironmentCustomizationSlotType.ShelterSlot);
-        // This branch is reached only when the slot list is empty, since GetSlotForCurrentStage
-        // falls back to the first slot otherwise.
+        // Reached only when no stage has a shelter slot.
         if (shelterEnvironmentCustomizationSlot == null)
         {
             foreach (EnvironmentCustomizationSlot tempEnvironmentCustomizationSlot in EnvironmentCustomizationSlots)
