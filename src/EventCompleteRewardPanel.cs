@@ -21,6 +21,10 @@ public class EventCompleteRewardPanel : MonoBehaviour {
 
     public void InitEventCompleteRewardPanel(){
         rewards = EventController.Instance.GetEventRewards();
+        CoinsSprite.alpha = 0;
+        CoinLabel.alpha = 0;
+        KarmaSprite.alpha = 0;
+        KarmaLabel.alpha = 0;
         foreach (Reward reward in rewards){
             switch (reward.GetRewardType())
             {
