@@ -566,7 +566,7 @@ public class EventController : MonoBehaviour, ISaveController
 			{
 				GameEventType eventType = (GameEventType) Enum.Parse(typeof(GameEventType), eventTypeJsonObj.str);
 
-                if (eventType == gameEvent.GetGameEventType())
+                if (gameEvent != null && eventType == gameEvent.GetGameEventType())
                 {
                     JSONObject stateJsonObj = jsonObj.GetField("state");
                     if (stateJsonObj != null)
