@@ -602,7 +602,7 @@ public class FeedbackAnimationController : MonoBehaviour, ISaveController {
 
 	public void DeserializeValues (JSONObject json) {
 		if (json.HasField("Gestures")) {
-			PlayerPrefs.SetString("Gestures", WWW.UnEscapeURL(json.GetField("Gestures").ToString()));
+			PlayerPrefs.SetString("Gestures", WWW.UnEscapeURL(json.GetField("Gestures").str));
 		}
 	}
 
