@@ -59,6 +59,7 @@ public class FeedbackBubble : MonoBehaviour
     /// </summary>
     private float automaticHideTimer = 30f;
     private bool checkAutomaticHideTime;
+    private bool isHedgehogBubble;
 
     /// <summary>
     /// Holds 0, 1 or 2 and selects the hedgehog offset; any other value leaves hedgehogPosition as
@@ -96,6 +97,14 @@ public class FeedbackBubble : MonoBehaviour
     }
 
     /// <summary>
+    /// Unity OnDestroy
+    /// </summary>
+    private void OnDestroy()
+    {
+        BubbleFeedbackAnimationController.HideFeedbackBubble -= HideBubble;
+    }
+
+    /// <summary>
     /// Unity Update
     /// </summary>
     private void Update()
@@ -116,9 +125,8 @@ public class FeedbackBubble : MonoBehaviour
     /// </summary>
     private void FixedUpdate()
     {
-        // Only frog bubbles should follow the head; a hedgehog bubble is positioned once and then
-        // overwritten here every physics step while active.
-        if (feedbackBubbleIsActive)
+        // Only frog bubbles follow the head; a hedgehog bubble is positioned once.
+        if (feedbackBubbleIsActive && !isHedgehogBubble)
         {
             SetFeedbackBubblePosition();
         }
@@ -230,6 +238,7 @@ public class FeedbackBubble : MonoBehaviour
         HideBubble();
         // Must be set before SetFeedbackBubblePositionForHedgehog, which switches on it.
         environmentCustomizationStep = textCounter;
+        isHedgehogBubble = true;
         BubblePanel.SetActive(true);
         switch (textCounter)
         {
@@ -301,6 +310,7 @@ public class FeedbackBubble : MonoBehaviour
         // set up the hint item next to the frog
         BubbleItem.gameObject.SetActive(true);
         BubbleItem.spriteName = bubbleItemString;
+        isHedgehogBubble = false;
 
         var item = ItemController.Instance.GetItemByID(itemId);
         var spriteColor = Color.white;
@@ -338,6 +348,7 @@ public class FeedbackBubble : MonoBehaviour
         GetComponent<UIPanel>().enabled = true;
 
         // During the tutorial the bubble never hides on a timer.
+        checkAutomaticHideTime = false;
         if (!FirstThreeMinutesController.Instance.IsInTutorial())
         {
             automaticHideTime = Time.time;
