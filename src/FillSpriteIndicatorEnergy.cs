@@ -48,8 +48,11 @@ public class FillSpriteIndicatorEnergy : MonoBehaviour
 		OnEnergyChanged(NeedController.Instance.GetEnergyPercentage());
     }
 
-    private void Destroy()
+    private void OnDestroy()
     {
+        LaunchController.InitAwake -= InitAwake;
+        MenuCamera.CameraFollowsLiftUpFrog -= SetSpriteAnimationDependingOnFrogLiftUp;
+        MenuAnimationHandler.OnMenuOpenClosed -= CheckForEnergyFullAnimation;
         NeedController.OnEnergyChanged -= OnEnergyChanged;
         NeedController.OnRecoverEnergy -= HandleOnRecoverEnergy;
     }
