@@ -49,8 +49,12 @@ public class FillSpriteIndicatorFun : MonoBehaviour {
 		OnFunChanged(NeedController.Instance.GetFunPercentage());
 	}
 
-	void Destroy () {
+	void OnDestroy () {
+		LaunchController.InitAwake -= InitAwake;
 		NeedController.OnFunChanged -= OnFunChanged;
+		BonusBoostController.OnFunBoostModeTriggered -= OnFunBoostModeTriggered;
+		MenuCamera.CameraFollowsLiftUpFrog -= SetSpriteAnimationDependingOnFrogLiftUp;
+		MenuAnimationHandler.OnMenuOpenClosed -= CheckForFunFullAnimation;
 	}
 
 	/// <summary>
