@@ -44,8 +44,16 @@ public class FillSpriteIndicatorHunger : MonoBehaviour {
 		OnHungerChanged(NeedController.Instance.GetHungerPercentage());
 	}
 
+	void OnDestroy () {
+		Destroy();
+	}
+
 	void Destroy () {
 		NeedController.OnHungerChanged -= OnHungerChanged;
+        BonusBoostController.OnHungerBoostModeTriggered -= OnHungerBoostModeTriggered;
+		LaunchController.InitAwake -= InitAwake;
+		MenuCamera.CameraFollowsLiftUpFrog -= SetSpriteAnimationDependingOnFrogLiftUp;
+        MenuAnimationHandler.OnMenuOpenClosed -= CheckForHungerFullAnimation;
 	}
 
 	void FixedUpdate () {
