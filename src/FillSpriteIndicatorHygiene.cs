@@ -46,8 +46,16 @@ public class FillSpriteIndicatorHygiene : MonoBehaviour {
 		OnHygieneChanged(NeedController.Instance.GetHygienePercentage(), false);
 	}
 
+	void OnDestroy () {
+		Destroy();
+	}
+
 	void Destroy () {
 		NeedController.OnHygieneChanged -= OnHygieneChanged;
+		BonusBoostController.OnHygieneBoostModeTriggered -= OnHygieneBoostModeTriggered;
+		LaunchController.InitAwake -= InitAwake;
+		MenuCamera.CameraFollowsLiftUpFrog -= SetSpriteAnimationDependingOnFrogLiftUp;
+		MenuAnimationHandler.OnMenuOpenClosed -= CheckForHygieneFullAnimation;
 	}
 
 	void FixedUpdate () {
