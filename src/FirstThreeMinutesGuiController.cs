@@ -671,6 +671,7 @@ public class FirstThreeMinutesGuiController : MonoBehaviour
 	public void ShowTutorialExplanationPanel(int explanationStep)
 	{
 		this.TutorialExplanationPanel.SetActive(true);
+		CancelInvoke("DisableTutorialExplanationPanel");
 		
 		// Fades from the current alpha, so it can take over a fade-out that is still running.
 		iTween.ValueTo (this.gameObject, iTween.Hash (
@@ -695,7 +696,7 @@ public class FirstThreeMinutesGuiController : MonoBehaviour
 			"onupdatetarget", this.gameObject));
 		
 		// Deactivated 1 s later, after the 0.5 s fade has ended. A ShowTutorialExplanationPanel
-		// call made before then is still switched off by this Invoke.
+		// call made before then cancels this Invoke.
 		Invoke("DisableTutorialExplanationPanel", 1f);
 	}
 	
