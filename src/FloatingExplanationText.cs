@@ -20,6 +20,7 @@ public class FloatingExplanationText : MonoBehaviour
 	private IEnumerator AnimateText()
 	{
 		explanationLabel = this.GetComponent<UILabel>();
+		this.text = null;
 		explanationLabel.alpha = 0;
 		ExplanationBackgroundSprite.alpha = 0;
 		if(this.FingerLabel)
@@ -73,8 +74,8 @@ public class FloatingExplanationText : MonoBehaviour
 	
 	private void ShowFullTextInstantly()
 	{
-		// Returns early if a click comes before AnimateText has cached the label.
-		if(!explanationLabel)
+		// Returns early if a click comes before AnimateText has cached the label and its text.
+		if(!explanationLabel || this.text == null)
 		{
 			return;
 		}
