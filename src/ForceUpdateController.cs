@@ -92,10 +92,9 @@ public class ForceUpdateController : MonoBehaviour
     {
         if (!GUIController.Instance.CanShowFullScreenPanel())
         {
-            // Retries once a second until a full-screen panel may open; Invoke by name calls with
-            // the default argument, so a delayed retry always shows the soft prompt, not the
-            // forced one.
-            Invoke("ShowUpdateNotification", 1f);
+            // Retries once a second until a full-screen panel may open; Invoke by name calls a
+            // parameterless wrapper that keeps the forced or soft choice.
+            Invoke(forceUpdate ? "RetryForceUpdateNotification" : "RetrySoftUpdateNotification", 1f);
             return;
         }
 
@@ -109,6 +108,16 @@ public class ForceUpdateController : MonoBehaviour
             showUpdate = true;
             GUIController.Instance.OpenShowUpdate();
         }
+    }
+
+    private void RetryForceUpdateNotification()
+    {
+        ShowUpdateNotification(true);
+    }
+
+    private void RetrySoftUpdateNotification()
+    {
+        ShowUpdateNotification(false);
     }
 
     #region Saving
