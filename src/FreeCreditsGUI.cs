@@ -40,6 +40,7 @@ public class FreeCreditsGui : GUIPanelView
     { 
         // Clears earlier entries so reopening the panel doesn't duplicate packages.
         Helpers.ClearSlot(GridPackages.gameObject);
+        packageCounter = 0;
 
         // Sponsor offers need a network connection; the rewarded video entry also appears in the
         // editor so it can be tested without an offer.
