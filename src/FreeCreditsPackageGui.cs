@@ -172,9 +172,11 @@ public class FreeCreditsPackageGui : MonoBehaviour {
         AppOfTheDayTitle.text = Localization.Get("FreeCredits.AppOfTheDay.NoApp");
         AppOfTheDayTitle.enabled = true;
 
-        // Both sources are refreshed here, so every disable, including after opening an app, asks
-        // for fresh data.
-        AppOfTheDayController.Instance.Refresh();
+        // Both sources are refreshed here once they exist, so every later disable, including after
+        // opening an app, asks for fresh data.
+        if (AppOfTheDayController.Instance != null) {
+            AppOfTheDayController.Instance.Refresh();
+        }
         SponsorPayOfferwall.Instance.Refresh();
     }
 
