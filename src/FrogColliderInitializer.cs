@@ -168,11 +168,15 @@ public class FrogColliderInitializer : MonoBehaviour
                     }
                     else
                     {
+                        if (this.CharacterColliderSettings.Any(c => c.CharacterTyp == characterTyp))
+                        {
+                            continue;
+                        }
                         //character not available, create new one
                         CreateNewCharacterEntry(characterTyp, evolution);
                         characterColliderSettings = GetCharacterColliderSettingsForCharacterTypEvolution(characterTyp, evolution);
 
-                        //we already got one element which is not our character, stop iteration
+                        //our character is not in the list at all, stop iteration
 
                         break;
                     }
