@@ -182,10 +182,9 @@ public class FrogIk : MonoBehaviour
 
         InitPlatform();
 
-		// The mode is set in the settings before SetIkModeTo, so SetIkModeTo sees no change and
-		// returns without applying weights.
+		// The mode is set in the settings first, and its weights are then applied directly.
 		IkModesSettings.SetCurrentIkMode(Enums.IkModes.Interaction);
-        SetIkModeTo(Enums.IkModes.Interaction);
+        UpdateIkSettings();
 
 		if (DisplayIkDebugGui)
 			GuiIkMode.text = "IkMode: " + IkModesSettings.GetCurrentIkMode().name;
@@ -691,9 +690,9 @@ public class FrogIk : MonoBehaviour
 
             if (blendMode == Enums.BlendMode.BlendOut)
             {
-                // FXLinear maps Time.time within [ikBlendStart, ikBlendEnd] onto 1..0 here.
+                // FXLinear maps Time.time within [ikBlendStart, ikBlendEnd] onto 0..1 here.
                 // Halfway through the blend it yields 0.5.
-                var ikBlendLerpValue = Helpers.FXLinear(Time.time, ikBlendStart, ikBlendEnd, 1, 0);
+                var ikBlendLerpValue = Helpers.FXLinear(Time.time, ikBlendStart, ikBlendEnd, 0, 1);
 
                 IkBodyparts.Head.SetIkWeight(Enums.IkSetWeights.Position, Mathf.Lerp(IkBodyparts.Head.IkWeightBlendFromPosition, 0, ikBlendLerpValue));
                 IkBodyparts.Head.SetIkWeight(Enums.IkSetWeights.Rotation, Mathf.Lerp(IkBodyparts.Head.IkWeightBlendFromRotation, 0, ikBlendLerpValue));
