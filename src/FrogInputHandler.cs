@@ -309,7 +309,7 @@ public class FrogInputHandler : MonoBehaviour
 					return;
 				MoveAssignedBodyPartEffectorRelative(touch.fingerId, touch.position);
 			}
-			if(touch.phase == TouchPhase.Ended)
+			if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
 				RemoveActiveTouch(touch.fingerId);
 			}
