@@ -39,8 +39,8 @@ public class FrustumGenerator : MonoBehaviour
 			p.name = "Plane " + tags[i];
 			// The plane's mesh collider is swapped for a box collider used as a trigger.
 			Destroy(p.GetComponent<MeshCollider>());
-			p.AddComponent<BoxCollider>();
-			p.collider.isTrigger = true;
+			var box = p.AddComponent<BoxCollider>();
+			box.isTrigger = true;
 			// Places the plane on the frustum plane, since every point on it satisfies dot(normal,
 			// x) + distance = 0.
 			p.transform.position = -planes[i].normal * planes[i].distance;
