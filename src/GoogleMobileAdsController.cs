@@ -100,7 +100,7 @@ public class GoogleMobileAdsController : MonoBehaviour {
 	/// </summary>
 	public void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs e)
 	{
-		if(!isMuted)
+		if(!isMuted && !SoundController.Instance.isMuted)
 			SoundController.Instance.UnMute(false);
 	}
 
