@@ -599,6 +599,7 @@ public class GUIController : MonoBehaviour {
             if (hideDarkBackground) {
                 DarkBackground.SetActive(false);
             }
+            if (FullscreenPanelStack.Count == 0 && OnFullscreenPanelShown != null) { OnFullscreenPanelShown(false); }
         }
     }
 
@@ -644,6 +645,7 @@ public class GUIController : MonoBehaviour {
             if (hideDarkBackground) {
                 DarkBackground.SetActive(false);
             }
+            if (FullscreenPanelStack.Count == 0 && OnFullscreenPanelShown != null) { OnFullscreenPanelShown(false); }
         }
     }
 
