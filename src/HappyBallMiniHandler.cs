@@ -47,6 +47,7 @@ public class HappyBallMiniHandler : MonoBehaviour
             {
                 // The collider is disabled so a second tap cannot collect the same ball again.
                 GetComponent<BoxCollider>().enabled = false;
+                checkMiniBalls = false;
                 GiveFun(0f);
                 SoundController.Instance.PlayOneShot(AudioClipPathCollect, SoundController.SoundLayer.GUI);
             }
