@@ -57,6 +57,11 @@ public class HedgehogController : MonoBehaviour
         LaunchController.InitAwake += InitAwake;
     }
 
+    void OnDestroy()
+    {
+        LaunchController.InitAwake -= InitAwake;
+    }
+
     /// <summary>
     /// Runs on the LaunchController init event, which Awake subscribes to, because the prefabs come
     /// from its asset store.
