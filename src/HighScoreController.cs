@@ -1145,7 +1145,7 @@ public class HighScoreController : MonoBehaviour, ISaveController
 	{		
 		if (json.HasField("HighScores"))
 		{
-			PlayerPrefs.SetString("HighScores", WWW.UnEscapeURL (json.GetField("HighScores").ToString()));
+			PlayerPrefs.SetString("HighScores", WWW.UnEscapeURL (json.GetField("HighScores").str));
 		}
 	}
 	#endregion
