@@ -54,15 +54,17 @@ public class HighScoreGUI : MonoBehaviour {
         yield return new WaitForSeconds(0.3f);
 
         //No facebook friends means general panel.
+        HighScoreController.OnMyHighScoreChanged -= OnMyHighScoreChanged;
         HighScoreController.OnMyHighScoreChanged += OnMyHighScoreChanged;      
         // Only the score handler is subscribed before this check, so a logged-out player gets
         // score updates but never the friends event.
         if (FacebookController.Instance.IsConnectedToFacebook)
         {
             PanelLoggedInToFacebook.SetActive(true);
+            HighScoreController.OnFriendsHighScoreChanged -= OnFriendsHighScoreChanged;
             HighScoreController.OnFriendsHighScoreChanged += OnFriendsHighScoreChanged;
-            // Subscriptions are added first so the update this call starts is already heard; on a
-            // later call, a second subscription would make each handler run twice per event.
+            // Subscriptions are added first so the update this call starts is already heard; any
+            // earlier subscription is removed first, so each handler runs once per event.
             HighScoreController.Instance.UpdateHighScore(MiniGameController.Instance.ActualMiniGame);
             
         }
