@@ -371,7 +371,7 @@ public class IdleController : MonoBehaviour {
 		}
 		
 		// already locked to this mood
-		if(IsIdleIndexLocked() && moodToSet == currentAnimatorMood){
+		if(IsIdleIndexLocked() && lockStatusChange == Enums.LockMode.Locked && moodToSet == currentAnimatorMood){
 			if(_Debug){ DebugController.Log(Time.time + " | No need to Lock the mood to " + moodToSet + ", already locked to this mood!"); }
 			return;
 		}
