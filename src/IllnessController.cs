@@ -643,7 +643,7 @@ public class IllnessController : MonoBehaviour, ISaveController
     {
         if (json.HasField("Illness"))
         {
-            PlayerPrefs.SetString("Illness", WWW.UnEscapeURL(json.GetField("Illness").ToString()));
+            PlayerPrefs.SetString("Illness", WWW.UnEscapeURL(json.GetField("Illness").str));
         }
     }
 
