@@ -21,6 +21,10 @@ public class IndicatorFun : MonoBehaviour {
     void OnDisable(){
 	}
 	
+	void OnDestroy(){
+		NeedController.OnFunChanged -= OnFunChanged;
+	}
+	
 	void OnFunChanged (int fun) {
 		funSlider.value = fun / 100.0f;
 	}
