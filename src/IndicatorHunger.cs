@@ -17,6 +17,10 @@ public class IndicatorHunger : MonoBehaviour {
     }
     void OnDisable(){
 	}
+
+	void OnDestroy(){
+		NeedController.OnHungerChanged -= OnHungerChanged;
+	}
 	
 	void OnHungerChanged (int hunger) {
 		hungerSlider.value = hunger / 100.0f;
