@@ -19,6 +19,10 @@ public class IndicatorHygiene : MonoBehaviour {
 	void OnDisable(){
 	}
 	
+	void OnDestroy(){
+		NeedController.OnHygieneChanged -= OnHygieneChanged;
+	}
+	
 	void OnHygieneChanged (int hygiene, bool instantUpdate = false) {
 		hygieneSlider.value = hygiene / 100.0f;
 	}
