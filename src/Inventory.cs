@@ -290,7 +290,7 @@ public class Inventory : MonoBehaviour
         }
 
         // Falls back to the first child when nothing was created as a centre target.
-        if (objectToCenter == null)
+        if (objectToCenter == null && InventoryItems.transform.childCount > 0)
         {
             objectToCenter = InventoryItems.GetChild(0).gameObject;
         }
@@ -310,7 +310,10 @@ public class Inventory : MonoBehaviour
         yield return new WaitForEndOfFrame();
         WrapContent.WrapContent();
         yield return new WaitForEndOfFrame();
-        CenterOnChild.CenterOn(objectToCenter.transform);
+        if (objectToCenter != null)
+        {
+            CenterOnChild.CenterOn(objectToCenter.transform);
+        }
     }
 
     public void UpdateInventoryItem(Item item, bool unlockItem = false)
