@@ -1217,7 +1217,7 @@ public class ItemController : MonoBehaviour, ISaveController
     /// <summary>
     /// Unlike GetUnlockItemForUpgrade, this collects every upgrade-unlocked item whose UnlockId is
     /// at or below the given id, meaning all tiers up to it. The 32000 range here reads
-    /// minigameItems, not toyItems.
+    /// toyItems.
     /// </summary>
     public List<Item> GetUnlockItemForLastUpgrade(int upgradeItemID)
     {
@@ -1232,7 +1232,7 @@ public class ItemController : MonoBehaviour, ISaveController
         }
         if (32000 < upgradeItemID && upgradeItemID < 33000)
         {
-            GetAllUnlockItemsUpgrade(ref minigameItems, ref list, upgradeItemID);
+            GetAllUnlockItemsUpgrade(ref toyItems, ref list, upgradeItemID);
         }
         return list;
     }
