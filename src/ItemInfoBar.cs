@@ -52,8 +52,8 @@ public class ItemInfoBar : MonoBehaviour
 	{
 	    Instance = this;
 
-        // Subscribed in Awake and never removed, so this handler still runs while the bar is
-        // disabled.
+        // Subscribed in Awake and removed only in OnDestroy, so this handler still runs while the
+        // bar is disabled.
         BonusBoostController.OnBonusBoostModeTriggered += ResetUseButtonAfterBonusBoost;
 
 	}
@@ -62,8 +62,7 @@ public class ItemInfoBar : MonoBehaviour
 
     void OnEnable()
     {
-        // These three subscriptions are added on every enable, but OnDisable removes only the
-        // item-selected one. Each later enable therefore adds one more customization handler.
+        // These three subscriptions are added on every enable and removed again in OnDisable.
         Inventory.OnItemSelected += new Inventory.OnItemSelectedHandler(OnItemSelected);
         
         ItemController.OnCustomizationChanged += new ItemController.OnCustomizationChangedHandler(OnCustomizationChanged);
@@ -74,6 +73,13 @@ public class ItemInfoBar : MonoBehaviour
     void OnDisable()
     {
         Inventory.OnItemSelected -= OnItemSelected;
+        ItemController.OnCustomizationChanged -= OnCustomizationChanged;
+        EnvironmentCustomizationController.OnEnvCustomizationRemoved -= OnCustomizationChanged;
+    }
+
+    void OnDestroy()
+    {
+        BonusBoostController.OnBonusBoostModeTriggered -= ResetUseButtonAfterBonusBoost;
     }
 
     void OnItemSelected(Item newItem, bool reInit)
