@@ -340,8 +340,7 @@ public class ItemParser
     /// <returns> Default Item </returns>
     public static Item GetDefaulItem(ItemCategory itemCategory)
     {
-        // Categories not listed below, including LittleEnvCustomization, return this plain new
-        // Item instead of a placeholder.
+        // Categories not listed below return this plain new Item instead of a placeholder.
         Item defaultItem = new Item();
 
         switch (itemCategory)
@@ -355,6 +354,10 @@ public class ItemParser
             case ItemCategory.MiddleEnvCustomization:
             case ItemCategory.EventMiddleEnvCustomization:
                 defaultItem = GetDefaultMiddleEnvItem();
+                break;
+
+            case ItemCategory.LittleEnvCustomization:
+                defaultItem = GetDefaultLittleEnvItem();
                 break;
 
             case ItemCategory.CustomizeSuits:
@@ -1019,11 +1022,13 @@ public class ItemParser
         switch (category)
         {
             case ItemCategory.CustomizeEyeColor:
+            case ItemCategory.EventEyeColor:
                 itemElement.AppendChild(WriteColorAttritubes(xmlDocument, colorItem.Color, "EyeColor"));
 
                 break;
 
             case ItemCategory.CustomizeColor:
+            case ItemCategory.EventBodyColor:
                 itemElement.AppendChild(WriteColorAttritubes(xmlDocument, colorItem.Color, "SkinColor"));
 
                 // BellyColor and the MatCap texture are only written when IsMatCap is true, so a
