@@ -15,32 +15,32 @@ public class KlickCallBack : MonoBehaviour {
     public bool OnMouseUpEvent = true;
 
     void OnMouseDown() {
-        if(gameObject.transform.root != null && OnMouseDownEvent) {
+        if(gameObject.transform.root != null && gameObject.transform.root != gameObject.transform && OnMouseDownEvent) {
             // DontRequireReceiver avoids an error when the root has no matching method.
             gameObject.transform.root.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
         }
     }
 
     void OnMouseDrag() {
-        if(gameObject.transform.root != null && OnMouseDragEvent) {
+        if(gameObject.transform.root != null && gameObject.transform.root != gameObject.transform && OnMouseDragEvent) {
             gameObject.transform.root.SendMessage("OnMouseDrag", SendMessageOptions.DontRequireReceiver);
         }
     }
 
     void OnMouseEnter() {
-        if(gameObject.transform.root != null && OnMouseEnterEvent) {
+        if(gameObject.transform.root != null && gameObject.transform.root != gameObject.transform && OnMouseEnterEvent) {
             gameObject.transform.root.SendMessage("OnMouseEnter", SendMessageOptions.DontRequireReceiver);
         }
     }
 
     void OnMouseExit() {
-        if(gameObject.transform.root != null && OnMouseExitEvent) {
+        if(gameObject.transform.root != null && gameObject.transform.root != gameObject.transform && OnMouseExitEvent) {
             gameObject.transform.root.SendMessage("OnMouseExit", SendMessageOptions.DontRequireReceiver);
         }
     }
 
     void OnMouseUp() {
-        if(gameObject.transform.root != null && OnMouseUpEvent) {
+        if(gameObject.transform.root != null && gameObject.transform.root != gameObject.transform && OnMouseUpEvent) {
             gameObject.transform.root.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
         }
     }
