@@ -561,6 +561,11 @@ public class LaunchController : MonoBehaviour
 			Debug.LogError("Error: No Obb-File ");
 			yield break;
 		}
+		if (string.IsNullOrEmpty(expansionFilePath))
+		{
+			ShowRetryButton();
+			yield break;
+		}
 		var index = obbFilePath.LastIndexOf("/");
 		var filename = obbFilePath.Substring(index);
 		var dirInfo = new DirectoryInfo(expansionFilePath);
