@@ -594,20 +594,30 @@ public class LipSync : MonoBehaviour
             // Looping microphone buffer of 61 seconds, one more than the default
             // RecordingTimeInSeconds of 60.
             source.clip = Microphone.Start("Built-in Microphone", true, 61, maxRecordFreq);
-            // Block until the microphone has delivered its first sample, so playback does not
-            // start on an empty clip.
-            while (Microphone.GetPosition("Built-in Microphone") <= 0) { }
-
-            StartSoundAndPitching();
-            // The source stays muted unless voice is being recorded. Audible output is cleared in
-            // OnAudioFilterRead anyway.
-            source.mute = GetRecordingSourceMuteState();
-
-            if (IsDebug)
-                DebugController.Log("Microphone started for " + transform.root.gameObject.name);
-
-            IsRecordingMicrophone = true;
+            StartCoroutine(StartMicrophoneLipSyncPlayback());
         }
+    }
+
+    private IEnumerator StartMicrophoneLipSyncPlayback()
+    {
+        // Wait, one frame at a time, until the microphone has delivered its first sample, so
+        // playback does not start on an empty clip.
+        while (Microphone.GetPosition("Built-in Microphone") <= 0)
+        {
+            if (!Microphone.IsRecording("Built-in Microphone"))
+                yield break;
+            yield return null;
+        }
+
+        StartSoundAndPitching();
+        // The source stays muted unless voice is being recorded. Audible output is cleared in
+        // OnAudioFilterRead anyway.
+        source.mute = GetRecordingSourceMuteState();
+
+        if (IsDebug)
+            DebugController.Log("Microphone started for " + transform.root.gameObject.name);
+
+        IsRecordingMicrophone = true;
     }
 
     public AudioClip GetRecordedClip()
