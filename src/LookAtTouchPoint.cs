@@ -59,7 +59,11 @@ public class LookAtTouchPoint : MonoBehaviour {
 		} else {
 			lookWeight = Mathf.Lerp (lookWeight, 0, Time.deltaTime * lookSmoother);
 		}
+	}
+
+	private void OnAnimatorIK (int layerIndex) {
 		Avatar.SetLookAtWeight(lookWeight);
+		Avatar.SetLookAtPosition(LookAtPoint);
 	}
 	
 	private void StopLookAt () {
