@@ -13,13 +13,14 @@ public class LuminanceGrayscaleEffect : ImageEffectBase
 
     void Awake()
     {
-        // Subscribed in both Awake and OnEnable, so after the first enable the handler is attached
-        // twice while OnDisable removes it only once.
+        // Subscribed in both Awake and OnEnable; OnEnable drops any earlier subscription first,
+        // so the handler is attached once and OnDisable removes it.
         NeedController.OnMoodValueChanged += OnMoodValueChanged;
     }
 
     void OnEnable()
     {
+        NeedController.OnMoodValueChanged -= OnMoodValueChanged;
         NeedController.OnMoodValueChanged += OnMoodValueChanged;
     }
 
