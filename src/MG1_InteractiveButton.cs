@@ -23,9 +23,15 @@ public class MG1_InteractiveButton : MonoBehaviour
 	
 	void Awake() 
 	{
-		// These handlers are added here and never removed.
+		// These handlers are added here and removed in OnDestroy.
 		GUIController.LockButton += LockButton;
 		GUIController.UnlockButton += UnlockButton;
+	}
+	
+	void OnDestroy()
+	{
+		GUIController.LockButton -= LockButton;
+		GUIController.UnlockButton -= UnlockButton;
 	}
 	
 	private void LockButton()
