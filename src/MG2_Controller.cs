@@ -1190,6 +1190,7 @@ public class MG2_Controller : MiniGameManager {
 		{
 			isFirstStart = true;
 			HideWorms();
+			this.exitAnimationIsRunning = false;
 			currentPlayState = PlayState.Exit;
 		}
 		else
