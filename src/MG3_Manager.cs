@@ -120,10 +120,11 @@ public class MG3_Manager : MiniGameManager
                 break;
 
             case PlayState.Exit:
-                // Exit is left in place, so reset and timer resume would run on every frame.
+                // Exit is handled once, then the state moves to the idle InitTimer state.
                 // ResetAllSettings must stay repeatable.
                 this.ResetAllSettings();
                 MiniGameController.Instance.ResumeTimer(false, false);
+                this.CurrentPlayState = PlayState.InitTimer;
                 break;
         }
     }
@@ -800,9 +801,9 @@ public class MG3_Manager : MiniGameManager
 
             if (enablePausePanel)
             {
-                // Elapsed time is saved only if the avatar is at normal speed 1. Otherwise the
-                // previous saveActiveTime is kept.
-                if (this.avatar.speed == 1f)
+                // Elapsed time is saved only if the avatar is not already frozen at speed 0.
+                // Otherwise the previous saveActiveTime is kept.
+                if (this.avatar.speed != 0f)
                 {
                     this.saveActiveTime = Time.time - this.timeForSaveLoad;
                 }
@@ -832,7 +833,10 @@ public class MG3_Manager : MiniGameManager
             this.Invoke("ResetColliderParams", this.animationLength - this.animFactor - 0.2f - saveActiveTime);
 
             this.CancelInvoke("CheckHitIfTwoBubbles");
-            this.Invoke("CheckHitIfTwoBubbles", this.animationLength - this.animFactor - saveActiveTime);
+            if (this.tutorialFinished)
+            {
+                this.Invoke("CheckHitIfTwoBubbles", this.animationLength - this.animFactor - saveActiveTime);
+            }
 
             MiniGameController.Instance.ResumeTimer(true, false);
         }
