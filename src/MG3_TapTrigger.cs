@@ -27,6 +27,7 @@ public class MG3_TapTrigger : MonoBehaviour
 
     private bool isActive;
     private bool isHit;
+    private bool missReported;
 
     public bool IsMissCollider;
     private Vector3 offset = new Vector3(0f, 0.2f, -0.5f);
@@ -67,6 +68,11 @@ public class MG3_TapTrigger : MonoBehaviour
 
     private void OnPress(bool isPressed)
     {
+        if (isPressed)
+        {
+            this.missReported = false;
+        }
+
         this.OnClick();
     }
 
@@ -75,7 +81,11 @@ public class MG3_TapTrigger : MonoBehaviour
         // when TapState is NoHands, the hands shall not be touched
         if (this.IsMissCollider || this.manager.CurrentTapState == MG3_Manager.TapState.NoHands)
         {
-            this.manager.BubbleMissed();
+            if (!this.missReported)
+            {
+                this.missReported = true;
+                this.manager.BubbleMissed();
+            }
             return;
         }
 
