@@ -103,9 +103,9 @@ public class MGFishingWasp : MonoBehaviour {
 			
 			if (Physics.Raycast(ray, out hit, 50, RayCastCoinLayer))
 			{
-				// Every wasp tests every click, so it also compares names to react only to its own
-				// hit. Because all wasps share the name "Wasp_", one tap destroys every wasp.
-				if(hit.collider.name.Contains("Wasp_") && name == hit.collider.gameObject.name)
+				// Every wasp tests every click, so it also compares the hit object with itself to
+				// react only to its own hit.
+				if(hit.collider.name.Contains("Wasp_") && hit.collider.gameObject == gameObject)
 				{
 					// prevent multiple clickings
 					GetComponent<SphereCollider>().enabled = false;
