@@ -84,9 +84,9 @@ public class MGGolfController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// iTween passes a float for onupdate; here z is taken as an int.
+	/// iTween passes a float for onupdate; here z is taken as a float.
 	/// </summary>
-	private void CameraChangePosition(int z)
+	private void CameraChangePosition(float z)
 	{
 		this.menuCamera.MiniGameCameraPosition = new Vector3(this.menuCamera.MiniGameCameraPosition.x, this.menuCamera.MiniGameCameraPosition.y, (float)z);
 	}
