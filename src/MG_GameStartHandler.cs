@@ -18,8 +18,13 @@ public class MG_GameStartHandler : MonoBehaviour
 
     void Awake()
     {
-        // Subscribed in Awake and never removed.
+        // Subscribed in Awake and removed in OnDestroy.
         MiniGameController.OnGameStartAnimation += OnGameStartAnimation;
+    }
+
+    void OnDestroy()
+    {
+        MiniGameController.OnGameStartAnimation -= OnGameStartAnimation;
     }
 
     public void OnGameStartAnimation()
