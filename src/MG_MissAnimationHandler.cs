@@ -21,12 +21,19 @@ public class MG_MissAnimationHandler : MonoBehaviour
     void Awake()
     {
         Instance = this;
-        // Handlers are subscribed in Awake and never removed.
+        // Handlers are subscribed in Awake and removed in OnDestroy.
         MiniGameController.OnStartMissAnimation += OnStartMissAnimation;
         MiniGameController.OnResetMissObjects += OnResetMissObjects;
         MiniGameController.OnResetLifes += OnResetLifes;
         // Captured before any animation touches the icon, so resets can restore it.
         missSpawnScale = MissImage1.transform.localScale;
+    }
+
+    void OnDestroy()
+    {
+        MiniGameController.OnStartMissAnimation -= OnStartMissAnimation;
+        MiniGameController.OnResetMissObjects -= OnResetMissObjects;
+        MiniGameController.OnResetLifes -= OnResetLifes;
     }
     public void OnStartMissAnimation(int heartNumber)
     {
