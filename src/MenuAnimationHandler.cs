@@ -189,6 +189,8 @@ public class MenuAnimationHandler : MonoBehaviour
 
 	private bool animateHygieneIcon;
 
+	private bool illnessLoopRunning;
+
 	private float timeForPanelTweening = 0.3f;
 
 	private float timeForButtonTweening = 0.35f;
@@ -231,6 +233,10 @@ public class MenuAnimationHandler : MonoBehaviour
 		set
 		{
 			animateHygieneIcon = value;
+			if (value && !illnessLoopRunning)
+			{
+				StartIllnessAnimation();
+			}
 		}
 	}
 
@@ -341,6 +347,7 @@ public class MenuAnimationHandler : MonoBehaviour
 	/// </summary>
 	private void StartIllnessAnimation()
 	{
+		illnessLoopRunning = animateHygieneIcon;
 		if (animateHygieneIcon)
 		{
 			if (MenuState == MenuStates.Closed && !TimebreakerController.Instance.IsInTimebreaker)
@@ -585,6 +592,7 @@ public class MenuAnimationHandler : MonoBehaviour
 			SetAlphaForBottomButton(ButtonHygieneSponge, 1f);
 			SetAlphaForBottomButton(ButtonHygieneMedicine, 1f);
 			SetAlphaForBottomButton(ButtonHygienePotion, 1f);
+			ButtonHygieneSponge.collider.enabled = true;
 			ButtonHygieneMedicine.collider.enabled = true;
 			ButtonHygienePotion.collider.enabled = true;
 			SetAlphaForBottomButton(PanelNeedsFood, 0.5f);
@@ -805,6 +813,7 @@ public class MenuAnimationHandler : MonoBehaviour
 	private void StopAllPreInventoryCoroutines()
 	{
 		StopAllCoroutines();
+		illnessLoopRunning = false;
 		iTween.Stop(ButtonHygienePotion);
 		iTween.Stop(ButtonHygieneSponge);
 		iTween.Stop(ButtonHygieneMedicine);
@@ -1442,11 +1451,15 @@ public class MenuAnimationHandler : MonoBehaviour
 		PanelNeedsHygiene.transform.localPosition = spawnPanelNeedsHygienePosition;
 		PanelNeedsEnergy.transform.localPosition = spawnPanelNeedsEnergyPosition;
 		PanelCustomization.transform.localPosition = spawnPanelCustomizationPosition;
-		// The shake resumes for an ill pet only after the buttons are fully back. The running poll
-		// loop picks the flag up within 3 seconds.
+		// The shake resumes for an ill pet only after the buttons are fully back. A stopped poll
+		// loop is started again; a running one picks the flag up within 3 seconds.
 		if (IllnessController.Instance.IsIll)
 		{
 			animateHygieneIcon = true;
+			if (!illnessLoopRunning)
+			{
+				StartIllnessAnimation();
+			}
 		}
 		// Invoked without a null check, as is usual in this class.
 		MenuAnimationHandler.OnMenuOpenClosed(false);
@@ -1886,6 +1899,10 @@ public class MenuAnimationHandler : MonoBehaviour
 		if (IllnessController.Instance.IsIll)
 		{
 			animateHygieneIcon = true;
+			if (!illnessLoopRunning)
+			{
+				StartIllnessAnimation();
+			}
 		}
 	}
 
