@@ -617,6 +617,7 @@ public class MenuCamera : MonoBehaviour
 	{
 		SetCameraDependingOnEvolutionState(ActualCameraMode);
 		MoveCameraToNewLevelPosition();
+		transformationTime = Time.time;
 	}
 	
 	private void SetCameraFrogCollider(bool activate)
