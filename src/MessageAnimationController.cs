@@ -69,6 +69,8 @@ public class MessageAnimationController : MonoBehaviour
 
         iTween.MoveTo(gameObject, iTween.Hash("delay", 0.3f, "y", 35.0f, "isLocal", true, "easetype", iTween.EaseType.easeOutBack, "looptype", iTween.LoopType.none, "time", animationTimer));
 
+        CancelInvoke("StartAnimationToHideMessage");
+
         if (closeAutomatic)
         {
             // The 0.3 seconds covers the tween delay, so the message stays fully shown for
@@ -90,6 +92,8 @@ public class MessageAnimationController : MonoBehaviour
         iTween.Stop(gameObject);
 
         iTween.MoveTo(gameObject, iTween.Hash("delay", 0.3f, "y", 35.0f, "isLocal", true, "easetype", iTween.EaseType.easeOutBack, "looptype", iTween.LoopType.none, "time", animationTimer));
+
+        CancelInvoke("StartAnimationToHideMessage");
 
         if (closeAutomatic)
         {
