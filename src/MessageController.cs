@@ -89,11 +89,12 @@ public class MessageController : MonoBehaviour
 
     public void NewAchivementMessage(MyAchievement achievement)
     {
-        // MessageType is left unset here, so it keeps the enum's default value, not Achievement.
-        // That default decides which duplicate rule applies.
+        // MessageType is set to Achievement.
+        // That type decides which duplicate rule applies.
         GameMessage gameMessage = new GameMessage
         {
             ExceptionTyp = ExceptionTyp.None,
+            MessageType = GameMessageType.Achievement,
             Achievement = achievement,
             Rewards = achievement.GetRewards()
         };
