@@ -35,8 +35,8 @@ public class MiniGameFroggyJumpGuiController : MonoBehaviour
     {
         Instance = this;
 
-        // These handlers are added here and never removed in this class, so the controller's
-        // static events keep a reference to this component after it is destroyed.
+        // These handlers are added here and removed in OnDestroy, so the controller's static
+        // events do not keep a reference to this component after it is destroyed.
         MiniGameFroggyJumpController.OnChangePlayState += SetGuiDependingOnPlayState;
         MiniGameFroggyJumpController.OnWaspFollowingMode += SetWaspWarningSprite;
         MiniGameFroggyJumpController.OnFingerTutorial += ShowFingerOnControlButtonsAndShowTutorialGui;
@@ -48,6 +48,13 @@ public class MiniGameFroggyJumpGuiController : MonoBehaviour
         {
             SetMeter();
         }
+    }
+
+    private void OnDestroy()
+    {
+        MiniGameFroggyJumpController.OnChangePlayState -= SetGuiDependingOnPlayState;
+        MiniGameFroggyJumpController.OnWaspFollowingMode -= SetWaspWarningSprite;
+        MiniGameFroggyJumpController.OnFingerTutorial -= ShowFingerOnControlButtonsAndShowTutorialGui;
     }
 
     #endregion
