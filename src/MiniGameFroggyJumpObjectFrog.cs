@@ -35,6 +35,20 @@ public class MiniGameFroggyJumpObjectFrog : MonoBehaviour
 
     void OnEnable()
     {
+        // Static events outlive this object, so every handler added here must be removed in
+        // UnregisterDelegates or a destroyed frog would still be called.
+        MiniGameFroggyJumpController.OnChangePlayState += SetFrogObjectDependingOnPlayState;
+        MiniGameFroggyJumpController.OnPlatformJump += SetVelocity;
+        MiniGameFroggyJumpController.OnSpecialFlyMode += SetFrogToSpecialFlyMode;
+        MiniGameFroggyJumpController.OnHighJumpMode += SetFrogToHighJumpMode;
+        MiniGameFroggyJumpController.OnFiveHighJumpsMode += SetFrogToFiveHighJumpsMode;
+        MiniGameFroggyJumpController.OnCoinMagnetMode += SetFrogToCoinMagnetMode;
+
+        if (addedRigidbody != null)
+        {
+            return;
+        }
+
         materialRainbow = Resources.Load("Materials/FroggyJump_RainbowMaterial") as Material;
         specialFlyEffectResource = Resources.Load("Prefabs/MiniGames/MinigameFroggyJump_Rainbow_fx") as GameObject;
         highJumpEffectResource = Resources.Load("Prefabs/MiniGames/MinigameFroggyJump_HighJump_fx") as GameObject;
@@ -60,15 +74,6 @@ public class MiniGameFroggyJumpObjectFrog : MonoBehaviour
         coinMagnetEffect.transform.parent = transform;
         
         SetColliderAndRigidbodiesToFrog();
-
-        // Static events outlive this object, so every handler added here must be removed in
-        // UnregisterDelegates or a destroyed frog would still be called.
-        MiniGameFroggyJumpController.OnChangePlayState += SetFrogObjectDependingOnPlayState;
-        MiniGameFroggyJumpController.OnPlatformJump += SetVelocity;
-        MiniGameFroggyJumpController.OnSpecialFlyMode += SetFrogToSpecialFlyMode;
-        MiniGameFroggyJumpController.OnHighJumpMode += SetFrogToHighJumpMode;
-        MiniGameFroggyJumpController.OnFiveHighJumpsMode += SetFrogToFiveHighJumpsMode;
-        MiniGameFroggyJumpController.OnCoinMagnetMode += SetFrogToCoinMagnetMode;
     }
 
     void OnDisable()
