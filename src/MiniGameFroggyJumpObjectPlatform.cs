@@ -29,6 +29,8 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
     bool firstPlatformHit;
     bool wasSetToTop;
     bool checkToStartVerticalMovement;
+    bool brokenHidden;
+    Vector3 levelScale = Vector3.one;
 
     Vector3 spawnScale = Vector3.one;
     Vector3 smallScale = Vector3.one * 0.001f;
@@ -48,6 +50,7 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
     {
         boxCollider.enabled = true;
         transform.localScale = spawnScale;
+        brokenHidden = false;
     }
 
     void Awake()
@@ -166,6 +169,7 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
                 {
                     SetNewPlatform(HighAndLowPlatformsCoinMagnet);
                 }
+                ShowMagnet();
                 break;
             case Enums.FroggyJumpPlatformType.GameOver:
                 // GameOver keeps its old jumpVelocity and visuals; it only scores misses through
@@ -184,9 +188,11 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
         newSpawnScale.x = newSpawnScale.x - (level) * 0.0095f;
         newSpawnScale.y = newSpawnScale.x;
         transform.localScale = newSpawnScale;
+        levelScale = newSpawnScale;
 
         wasHit = false;
         wasSetToTop = false;
+        brokenHidden = false;
 
         //change visibility when special fly mode is active
         if (MiniGameFroggyJumpController.Instance.SpecialFlyModeIsActive)
@@ -406,7 +412,18 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
         {
             if (currentRenderer.material.ToString().Contains("Magnet"))
             {
-                Destroy(currentRenderer.gameObject);
+                currentRenderer.enabled = false;
+            }
+        }
+    }
+
+    void ShowMagnet()
+    {
+        foreach (Renderer currentRenderer in GetComponentsInChildren<Renderer>(true))
+        {
+            if (currentRenderer.material.ToString().Contains("Magnet"))
+            {
+                currentRenderer.enabled = true;
             }
         }
     }
@@ -502,6 +519,7 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
         boxCollider.enabled = false;
         transform.localScale = smallScale;
         BrokenEffect.SetActive(true);
+        brokenHidden = true;
     }
 
     IEnumerator ResetGameOverParam()
@@ -552,13 +570,12 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
         }
         if (hidePlatform)
         {
-            // Hidden by scale so it can be shown again, but restoring uses spawnScale, not the
-            // level-shrunk scale.
+            // Hidden by scale so it can be shown again; restoring uses the level-shrunk scale.
             transform.localScale = smallScale;
         }
-        else
+        else if (!brokenHidden)
         {
-            transform.localScale = spawnScale;
+            transform.localScale = levelScale;
         }
     }
 
