@@ -140,8 +140,9 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 		{
 			base.transform.localScale = Vector3.one * 0.001f;
 			MiniGameFroggyJumpController.Instance.DeactivateWaspMode();
-			if (this.followingFrog)
+			if (this.followingFrog || this.startInitFollowingWasp)
 			{
+				base.StopAllCoroutines();
 				this.followingFrog = false;
 				this.DestroyWasp();
 			}
