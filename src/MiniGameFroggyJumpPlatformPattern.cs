@@ -264,7 +264,7 @@ public static class MiniGameFroggyJumpPlatformPattern
 		case Enums.FroggyJumpPlatformPatternType.MovingVerticalHardPassage:
 			for (int i = 0; i < MiniGameFroggyJumpPlatformPattern.actualPatternPlatformCount; i++)
 			{
-				if (i % 2 == 0)
+				if (MiniGameFroggyJumpPlatformPattern.actualPatternPlatformIndex % 2 == 0)
 				{
 					result = MiniGameFroggyJumpPlatformPattern.movingVerticalHardPassage[0];
 				}
