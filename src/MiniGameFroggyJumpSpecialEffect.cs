@@ -22,8 +22,8 @@ public class MiniGameFroggyJumpSpecialEffect : MonoBehaviour
 	private void ActivateSpecialEffectDependingOnPlayState(MiniGameFroggyJumpController.PlayState playState)
 	{
 		int level = MiniGameFroggyJumpController.Instance.Level;
-		// Only level == Length is skipped; a higher level would index past the array.
-		if (level == this.SpecialEffects.Length)
+		// Levels at or beyond the array length are skipped.
+		if (level >= this.SpecialEffects.Length)
 		{
 			return;
 		}
