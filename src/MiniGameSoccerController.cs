@@ -351,8 +351,8 @@ public class MiniGameSoccerController : MiniGameManager
 
 		showLevelUp = false;
 		// The level rises only when the points strictly exceed the threshold, and it never passes
-		// GameDifficulties.Count - 1.
-		if(points > maxPointsForCurrentLevel && Level + 1 < GameDifficulties.Count)
+		// GameDifficulties.Count.
+		if(points > maxPointsForCurrentLevel && Level < GameDifficulties.Count)
 		{
 			Level++;
 			showLevelUp = true;
