@@ -5,12 +5,13 @@ public class MinigameMissFeedback : MonoBehaviour
     public UISprite MissAnimationSprite;
     void Awake()
     {
-        // Subscribing in both Awake and OnEnable registers the handler twice on first enable;
-        // OnDisable removes only one of them.
+        // OnEnable removes any existing subscription before adding, so the handler is registered once;
+        // OnDisable removes it.
         MiniGameController.OnStartMissAnimation += OnStartMissAnimation;
     }
     void OnEnable()
     {
+        MiniGameController.OnStartMissAnimation -= OnStartMissAnimation;
         MiniGameController.OnStartMissAnimation += OnStartMissAnimation;
     }
     void OnDisable()
