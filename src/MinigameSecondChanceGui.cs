@@ -86,7 +86,7 @@ public class MinigameSecondChanceGui : GUIPanelView
 				break;
 			}
 			
-			yield return new WaitForSeconds(1f);
+			yield return null;
 		}
     }
     /// <summary>
