@@ -1246,7 +1246,7 @@ public class MinigameUiEffects : MonoBehaviour
 	{
 		for (int i = 0; i < cachedMinigameUiEffectPoints.Count; i++) 
 		{
-			Destroy(cachedMinigameUiEffectPoints[i]);
+			Destroy(cachedMinigameUiEffectPoints[i].gameObject);
 		}
 		
 		cachedMinigameUiEffectPoints.Clear ();
