@@ -472,7 +472,7 @@ public class MyAchievement
 		}
 
 		// Update lastCheck.
-		double difference = System.DateTime.Now.Subtract (this.lastCheck).TotalDays;
+		double difference = System.DateTime.Today.Subtract (this.lastCheck.Date).TotalDays;
 
 		if (difference < 2)
 		{
