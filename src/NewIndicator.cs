@@ -22,6 +22,11 @@ public class NewIndicator : MonoBehaviour {
             ItemController.OnItemStateChanged += CheckCategories;
 	}
 
+    void OnDestroy()
+    {
+        ItemController.OnItemStateChanged -= CheckCategories;
+    }
+
     void OnEnable()
     {
         CheckCategories();
