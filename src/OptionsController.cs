@@ -97,9 +97,8 @@ public class OptionsController : MonoBehaviour, ISaveController {
 
 			JSONObject jsonVolume = jsonObject.GetField ("Volume");
 			if (jsonVolume != null) {
-				// The saved volume value is not applied; any stored "Volume" field resets the
-				// listener to full volume.
-				AudioListener.volume = 1;
+				// The saved volume value is applied to the listener.
+				AudioListener.volume = (float) jsonVolume.n;
 			}
 
 			JSONObject jsonIsMuted = jsonObject.GetField ("IsMuted");
