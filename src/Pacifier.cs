@@ -192,13 +192,13 @@ public class Pacifier : MonoBehaviour
             theRigidbody.velocity = Vector3.zero;
             theRigidbody.angularVelocity = Vector3.zero;
             theRigidbody.MovePosition(touchPosWorld);
-            PacifierCenter.transform.LookAt(directionToTongue, lookUpwards);
+            PacifierCenter.transform.LookAt(tongue.transform.position, lookUpwards);
             PacifierCenter.transform.Rotate(pacifierLookRotation, Space.World);
         }
         else //if not physical, directly move into touch position and set look angle
         {
             PacifierCenter.transform.position = touchPosWorld;
-            PacifierCenter.transform.LookAt(directionToTongue, lookUpwards);
+            PacifierCenter.transform.LookAt(tongue.transform.position, lookUpwards);
             PacifierCenter.transform.Rotate(pacifierLookRotation, Space.World);
         }
     }
