@@ -70,7 +70,12 @@ public class PhotoPoseScreenShotGui : GUIPanelView
 	public void ActionSaveScreenshot()
 	{
 		shareScreenshot = false;
-		StartCoroutine(PrepareGUIToSaveScreenshot());
+		StartCoroutine(SaveScreenshotAfterPrepare());
+	}
+
+	private IEnumerator SaveScreenshotAfterPrepare()
+	{
+		yield return StartCoroutine(PrepareGUIToSaveScreenshot());
 		ScreenshotTaker.Instance.SaveImageToDisk();
 		CloseView();
 	}
