@@ -24,9 +24,13 @@ public class PhysicalBrick : MonoBehaviour
 
     void Awake()
     {
-        // Subscribing happens in Awake but unsubscribing in OnDisable, so a brick disabled and
-        // enabled again stays unsubscribed.
+        // Subscribing happens in OnEnable and unsubscribing in OnDisable, so a brick disabled and
+        // enabled again subscribes once more.
         brickToyController = gameObject.transform.root.GetComponent<BrickToyController>();
+    }
+
+    void OnEnable()
+    {
         brickToyController.OnInitRebuild += OnInitRebuild;
         brickToyController.OnInitToy += OnInitToy;
     }
