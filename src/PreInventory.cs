@@ -18,8 +18,8 @@ public class PreInventory : MonoBehaviour {
 	}
 
 	public void InitPreInventory(Enums.MenuCategory menuCategory){
-		// Destroy takes effect at the end of the frame, so old children still sit under the table
-		// while the new ones are added.
+		// Destroy takes effect at the end of the frame, so old children are detached from the table
+		// before the new ones are added.
 		CleanPreInventory();
 		
 		switch(menuCategory){
@@ -71,7 +71,9 @@ public class PreInventory : MonoBehaviour {
 	}
 	
 	private void CleanPreInventory(){
-		foreach(Transform child in PreInventoryItems.transform){
+		for(int i = PreInventoryItems.transform.childCount - 1; i >= 0; i--){
+			Transform child = PreInventoryItems.transform.GetChild(i);
+			child.parent = null;
 			Destroy(child.gameObject);
 		}
 	}
