@@ -133,7 +133,7 @@ public class PrecipitationSystem : MonoBehaviour
                     if (newSettings != null && newSettings.isBlending) Blend(newSettings);
 
                     if (currentSettings.nextState == PrecipitionState.EmitPause &&
-                        newSettings.nextState == PrecipitionState.Emit &&
+                        newSettings != null && newSettings.nextState == PrecipitionState.Emit &&
                         currentSettings.isBlending == false && newSettings.isBlending == false)
                     {
                         currentSettings = newSettings;
@@ -425,12 +425,12 @@ public class PrecipitationSystem : MonoBehaviour
                     prevPrecipSettings.nextState = PrecipitionState.BlendIn;
                     prevPrecipSettings.isBlending = true;
 
-                    CalcPreciptionSettings(prevPrecipSettings);
 
                     prevPrecipSettings.back_particle = rainBack.particleSystem;
                     prevPrecipSettings.front_particle = rainFront.particleSystem;
                     prevPrecipSettings.ParticleSystemRenderer_front = rainFront.renderer as ParticleSystemRenderer;
                     prevPrecipSettings.ParticleSystemRenderer_back = rainBack.renderer as ParticleSystemRenderer;
+                    CalcPreciptionSettings(prevPrecipSettings);
 
                 }
                 break;
@@ -442,26 +442,26 @@ public class PrecipitationSystem : MonoBehaviour
                     prevPrecipSettings.nextState = PrecipitionState.BlendIn;
                     prevPrecipSettings.isBlending = true;
 
-                    CalcPreciptionSettings(prevPrecipSettings);
 
                     prevPrecipSettings.back_particle = snowBack.particleSystem;
                     prevPrecipSettings.front_particle = snowFront.particleSystem;
+                    CalcPreciptionSettings(prevPrecipSettings);
                 }
                 break;
             case WeatherEnums.Preciptation.Sleet:
                 {
-                    CreateParticleSystem(Sleet_Prefabs, ref rainBack, ref snowFront);
+                    CreateParticleSystem(Sleet_Prefabs, ref sleetBack, ref sleetFront);
                     prevPrecipSettings = precipSettingsSleet;
                     prevPrecipSettings.type = currentWeather.Precipitation;
                     prevPrecipSettings.nextState = PrecipitionState.BlendIn;
                     prevPrecipSettings.isBlending = true;
 
-                    CalcPreciptionSettings(prevPrecipSettings);
 
-                    prevPrecipSettings.back_particle = rainBack.particleSystem;
-                    prevPrecipSettings.front_particle = snowFront.particleSystem;
-                    prevPrecipSettings.ParticleSystemRenderer_back = rainBack.renderer as ParticleSystemRenderer;
-                    prevPrecipSettings.ParticleSystemRenderer_front = snowFront.renderer as ParticleSystemRenderer;
+                    prevPrecipSettings.back_particle = sleetBack.particleSystem;
+                    prevPrecipSettings.front_particle = sleetFront.particleSystem;
+                    prevPrecipSettings.ParticleSystemRenderer_back = sleetBack.renderer as ParticleSystemRenderer;
+                    prevPrecipSettings.ParticleSystemRenderer_front = sleetFront.renderer as ParticleSystemRenderer;
+                    CalcPreciptionSettings(prevPrecipSettings);
 
                 }
                 break;
@@ -473,10 +473,10 @@ public class PrecipitationSystem : MonoBehaviour
                     prevPrecipSettings.nextState = PrecipitionState.BlendIn;
                     prevPrecipSettings.isBlending = true;
 
-                    CalcPreciptionSettings(prevPrecipSettings);
 
                     prevPrecipSettings.back_particle = hailBack.particleSystem;
                     prevPrecipSettings.front_particle = hailFront.particleSystem;
+                    CalcPreciptionSettings(prevPrecipSettings);
                 }
                 break;
             default:
