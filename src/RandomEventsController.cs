@@ -92,6 +92,6 @@ public class RandomEventsController : MonoBehaviour, ISaveController
 	public void DeserializeValues (JSONObject json)
 	{
 		if (json.HasField ("RandomEvent"))
-			PlayerPrefs.SetString ("RandomEvent", WWW.UnEscapeURL (json.GetField ("RandomEvent").ToString ()));
+			PlayerPrefs.SetString ("RandomEvent", WWW.UnEscapeURL (json.GetField ("RandomEvent").str));
 	}
 }
