@@ -84,7 +84,10 @@ public class RenderTargetRenderer : MonoBehaviour {
             RenderTexture.active = null;
 
             //Set the rendertexture as targettexture for all cameras:
-            backgroundCamera.targetTexture = Rt;
+            if (backgroundCamera != null)
+            {
+                backgroundCamera.targetTexture = Rt;
+            }
             Camera.main.targetTexture = Rt;
             //Set watermark camera traget as well (if watermark is enabled)
             if (Watermark.Instance != null)
