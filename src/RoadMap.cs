@@ -33,7 +33,7 @@ public class RoadMap : MonoBehaviour
 		{
 			begin = right;
 		}
-        else if (currentLevel + 3 > maxLevel)
+        else if (currentLevel - 3 + Capacity > maxLevel)
         {
             begin = maxLevel - Capacity;
         }
