@@ -19,6 +19,6 @@
 
 
             frogMaterial.SetColor("_SkinColor", ItemController.Instance.GetCurrentCustomizationColor());
-            frogMaterial.SetColor("_EyeColor", ItemController.Instance.GetCurrentCustomizationEyeColor());
+            eyeMaterial.SetColor("_EyeColor", ItemController.Instance.GetCurrentCustomizationEyeColor());
 		}
 	}
