@@ -432,7 +432,7 @@ public class SaveController : MonoBehaviour {
     /// running game.
     /// </summary>
     public void RestoreCloudSaveGame(JSONObject jsonSave, bool restartGame = false) {
-        PlayerPrefs.SetInt("SaveTime", (int)jsonSave.GetField("SaveTime").n);
+        PlayerPrefs.SetInt("SaveTime", int.Parse(jsonSave.GetField("SaveTime").str));
         FirstThreeMinutesController.Instance.DeserializeValues(jsonSave);
         Player.Instance.DeserializeValues(jsonSave);
         ItemController.Instance.DeserializeValues(jsonSave);
@@ -466,10 +466,10 @@ public class SaveController : MonoBehaviour {
         ForceUpdateController.Instance.DeserializeValues(jsonSave);
         if (jsonSave.HasField("Frogname")) {
             // The name was URL-escaped when serialized and is unescaped here.
-            PlayerPrefs.SetString("Frogname", WWW.UnEscapeURL(jsonSave.GetField("Frogname").ToString()));
+            PlayerPrefs.SetString("Frogname", WWW.UnEscapeURL(jsonSave.GetField("Frogname").str));
         }
         if (jsonSave.HasField("LocationService")) {
-            PlayerPrefs.SetInt("LocationService", (int)jsonSave.GetField("LocationService").n);
+            PlayerPrefs.SetInt("LocationService", int.Parse(WWW.UnEscapeURL(jsonSave.GetField("LocationService").str)));
         }
         PlayerPrefs.Save();
         DebugController.Log("Save game applied");
