@@ -104,6 +104,19 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
         DropCoinReward(amount);
     }
 
+    private void PlaceConvertedCoinsIntoScene(int convertedAmount)
+    {
+        if (convertedAmount <= 0) return;
+
+        CoinSceneCounter += convertedAmount;
+        Vector3 fxPosition = new Vector3(UnityEngine.Random.Range(-0.3f, 0.1f), -0.26f, -6.0f);
+        Instantiate(FxRewardAppearance, fxPosition, Quaternion.identity);
+        GameObject cbag = (GameObject)Instantiate(CoinBag, fxPosition, CoinBag.transform.rotation);
+        StartCoroutine(StartRewardAnimation(cbag));
+        cbag.GetComponent<CoinBag>().SetCoinAmount(convertedAmount);
+        cbag.transform.parent = WaterfallHills.Instance.WorldGuiSpawnPanel.transform;
+    }
+
 	/// <summary>
 	/// The counter grows by the converted value that was thrown, not by the raw value passed in.
 	/// </summary>
@@ -414,11 +427,13 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
 				xpC = (int)xpCounter.n;
 
 		    DebugController.Log("load xp: " + xpC);
-            PlaceCoinsIntoScene(cCnt);
+            PlaceConvertedCoinsIntoScene(cCnt);
             PlaceKarmaIntoScene(kCnt);
-			// Restored XP passes the tutorial and evolution checks again, so it can be lost here
-			// and the counter stays at 0.
-			DropXpReward(xpC);
+			// During evolution no star is spawned, but the counter keeps the restored XP.
+			if (LevelController.Instance.InEvolution())
+				XpSceneCounter = xpC;
+			else
+				DropXpReward(xpC);
 		}
 
         xpRewardTypes.Clear();
@@ -475,7 +490,7 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
 	public void DeserializeValues(JSONObject json)
 	{
 		if (json.HasField ("SceneRewards"))
-			PlayerPrefs.SetString ("SceneRewards", WWW.UnEscapeURL (json.GetField ("SceneRewards").ToString ()));
+			PlayerPrefs.SetString ("SceneRewards", WWW.UnEscapeURL (json.GetField ("SceneRewards").str));
 	}
     #endregion ISaveController
 
