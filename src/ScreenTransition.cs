@@ -90,6 +90,8 @@ public class ScreenTransition : ImageEffectBase
 
     private void OnPostRender()
     {
+        if (RenderTargetRenderer.Instance == null)
+            return;
         RenderTexture.active = null;
         material.SetVector("_UV_Transform", new Vector4(1f, 0f, 0f, 1f));
         material.SetFloat("_Blend", Blend);
