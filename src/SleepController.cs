@@ -333,17 +333,18 @@ public class SleepController : MonoBehaviour
 
     public void WakeUpCharacterFormSleepInShelter(bool withScreenTransition = true)
     {
-        // Waking is ignored during a timebreaker. Outside one, the sleep flag is cleared at once,
-        // even when no transition runs.
+        // Waking is ignored during a timebreaker. Outside one, the sleep flag is cleared at the end
+        // of the transition, or at once when no transition runs.
         if (!TimebreakerController.Instance.IsInTimebreaker)
         {
-            // This clears the bed time before the coroutine reads it. Through this path,
-            // GetMinutesOfSleep then returns 0.
-            IsSleeping = false;
-
             if(withScreenTransition)
             {
                 StartCoroutine(RecoverCharacterFormSleepOnShelter(true));
+            }
+            else
+            {
+                // Without a transition, the bed time is cleared here and no sleep experience is given.
+                IsSleeping = false;
             }
         }
     }
