@@ -1449,7 +1449,11 @@ public class SoundController : MonoBehaviour
     private void InitFadeInBgMusic(float speed)
     {
         if(fadeInBgMusicTask != null && fadeInBgMusicTask.Running)
+        {
             fadeInBgMusicTask.Stop();
+            if (backgroundMusicState == BackgroundMusicState.FadeIn)
+                backgroundMusicState = BackgroundMusicState.Off;
+        }
         fadeInBgMusicTask = new TaskManagerTask(FadeInBgMusic(speed));
     }
 
