@@ -215,12 +215,13 @@ public class SpinTheFrog : MonoBehaviour
 			DebugController.Log(Time.time + " Swipe " + gesture.Direction + " recognized, it took " + gesture.ElapsedTime + "s");
 		}
 		// fingerUpTime is only set while detection is in progress. If the swipe is recognized
-		// before the finger lifts, the value left over from an earlier gesture is used here.
-		if (fingerUpTime - fingerDownTime >= MaxSwipeTime)
+		// before the finger lifts, the current time is used instead.
+		float swipeEndTime = (fingerUpTime >= fingerDownTime) ? fingerUpTime : Time.time;
+		if (swipeEndTime - fingerDownTime >= MaxSwipeTime)
 		{
 			if (AnimationController.Instance.DebugOutput.ConsoleSwipe)
 			{
-				DebugController.Log("The swipe took with " + (fingerUpTime - fingerDownTime) + "s to long, only less than " + MaxSwipeTime + "s are allowed");
+				DebugController.Log("The swipe took with " + (swipeEndTime - fingerDownTime) + "s to long, only less than " + MaxSwipeTime + "s are allowed");
 			}
 			swipeDetectionInProgress = false;
 			return;
