@@ -58,6 +58,11 @@ public class SpongeParticleHandler : MonoBehaviour
             StartParticleSystems();
         }
 
+        if (spongeIsActive)
+        {
+            deactivateIn = 0f;
+        }
+
         if (!spongeIsActive && isActive)
         {
             // Repeated deactivation events restart the one-second countdown instead of shortening
