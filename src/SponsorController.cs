@@ -237,7 +237,7 @@ public class SponsorController : MonoBehaviour
 
 	/// <summary>
 	/// The rewards branch on rewardFromMBE and diamondReward, which StartMBEEngagement set before
-	/// the video. Both flags are cleared at the end, except on the two early returns.
+	/// the video. Both flags are cleared at the end, except on the repeat-transaction and tutorial early returns.
 	/// </summary>
 	public void OnSPDeltaOfCoinsReceived(double deltaOfCoins, string lastTransactionId)
 	{
@@ -264,6 +264,7 @@ public class SponsorController : MonoBehaviour
 		{
 			PlayerPrefs.SetString("MBETransactionID", lastTransactionId );
 			Analytics.LogSale("ljd2oo", "SponsorPayTimebreakerVideoSkip", lastTransactionId, costOfSaleInCent, "EUR", false, string.Empty );
+			rewardFromMBE = false;
 			return;	
 		}
 
