@@ -129,11 +129,10 @@ public class StageManagerGui : GUIPanelView {
 	
 	public void ActionOpenUserVideos() {
 		CloseView();
-		OpenUserVideos();
 		Invoke("OpenUserVideos", 0.5f);
 	}
 	
-	private static void OpenUserVideos() {
+	private void OpenUserVideos() {
 		Kamcord.ShowWatchView();
 	}
 	
