@@ -61,15 +61,15 @@ public class Sun
             {
                 // Sunrise a year back and sunset a year ahead keep any "now" between them, giving
                 // a day that never ends.
-                Sunset = new DateTime(time.Year + 1, time.Month, time.Day, time.Hour, 30, time.Second);
-                Sunrise = new DateTime(time.Year - 1, time.Month, time.Day, time.Hour, 29, time.Second);
+                Sunset = new DateTime(time.Year, time.Month, time.Day, time.Hour, 30, time.Second).AddYears(1);
+                Sunrise = new DateTime(time.Year, time.Month, time.Day, time.Hour, 29, time.Second).AddYears(-1);
             }
             if (d3 < -1)
             {
                 // Both times a year ahead keep "now" before sunrise, giving a night that never
                 // ends.
-                Sunrise = new DateTime(time.Year + 1, time.Month, time.Day, time.Hour, time.Minute, time.Second);
-                Sunset = new DateTime(time.Year + 1, time.Month, time.Day, time.Hour, time.Minute, time.Second);
+                Sunrise = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second).AddYears(1);
+                Sunset = new DateTime(time.Year, time.Month, time.Day, time.Hour, time.Minute, time.Second).AddYears(1);
             }
         }
     }
