@@ -293,10 +293,12 @@ public class Task {
         switch (taskType) {
             case TaskType.FoodItem:
 					itemIdList = itemController.GetUnlockedItemIdsOfCategory(ItemCategory.Food);
-					// An empty unlocked food list makes Range(0, 0) return 0 and the index throws;
-					// unlike the other item cases there is no fallback id here.
-					id = itemIdList[UnityEngine.Random.Range(0, itemIdList.Count)];
-					taskCondition.SetTargetId(id);
+					// An empty unlocked food list keeps the current target id; unlike the other
+					// item cases there is no fallback id here.
+					if (itemIdList.Count > 0) {
+						id = itemIdList[UnityEngine.Random.Range(0, itemIdList.Count)];
+						taskCondition.SetTargetId(id);
+					}
 					// UnityEngine.Random.Range with ints excludes the max, so the target value
 					// lies in [min, max-1]; e.g. min 3, max 6 gives 3, 4 or 5. The +1 in the
 					// minigame cases below makes max reachable.
