@@ -20,6 +20,10 @@ public class TaskCounterButton : MonoBehaviour {
 		InitTaskCounter();
 	}
 	
+	void OnDestroy() {
+		DaytimeController.OnTimeChanged -= OnTimeChanged;
+	}
+	
 	/// <summary>
 	/// Inits the TaskCounter based on daytime.
 	/// </summary>
