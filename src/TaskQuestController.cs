@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 
@@ -868,7 +869,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 
 	/// <summary>
 	/// Rebuilds the task in slot 0, 1 or 2 from the master list by its saved id. Slot 0 looks in
-	/// Easy. Slots 1 and 2 both look in Middle. If the id is not found, the slot keeps the task
+	/// Easy. Slot 1 looks in Middle. Slot 2 looks in the pool of the task drawn for it. If the id is not found, the slot keeps the task
 	/// drawn by CreateTasks. Any index above 2 is ignored.
 	/// </summary>
 	private void LoadPreviousCreatedTask(int taskID, int index, ref List<Task> daytimeTaskList)
@@ -897,7 +898,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		}
 		case 2:
 		{
-			Task taskWithID3 = this.GetTaskWithID(TaskDifficulty.Middle, taskID);
+			Task taskWithID3 = this.GetTaskWithID(daytimeTaskList[2].GetDifficulty(), taskID);
 			if (taskWithID3 != null)
 			{
 				daytimeTaskList[2] = taskWithID3;
@@ -1043,11 +1044,11 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		}
 		if (json.HasField("SavedQuest"))
 		{
-			PlayerPrefs.SetString("SavedQuest", WWW.UnEscapeURL(json.GetField("SavedQuest").ToString()));
+			PlayerPrefs.SetString("SavedQuest", WWW.UnEscapeURL(json.GetField("SavedQuest").str));
 		}
 		if (json.HasField("SavedTasks"))
 		{
-			PlayerPrefs.SetString("SavedTasks", WWW.UnEscapeURL(json.GetField("SavedTasks").ToString()));
+			PlayerPrefs.SetString("SavedTasks", WWW.UnEscapeURL(json.GetField("SavedTasks").str));
 		}
 	}
 
@@ -1100,8 +1101,8 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 	}
 
 	/// <summary>
-	/// Unknown factor elements are logged and ignored. Values are parsed with int.Parse and
-	/// float.Parse under the current culture, and a malformed value throws.
+	/// Unknown factor elements are logged and ignored. Values are parsed with int.Parse under the
+	/// current culture and float.Parse under the invariant culture, and a malformed value throws.
 	/// </summary>
 	private void ParseTaskFactors(XmlNode factorsNode)
 	{
@@ -1120,7 +1121,7 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 				this.xpRewardFactor = int.Parse(xmlNode.InnerText);
 				break;
 			case "SkipValueFactor":
-				this.skipValueFactor = float.Parse(xmlNode.InnerText);
+				this.skipValueFactor = float.Parse(xmlNode.InnerText, CultureInfo.InvariantCulture);
 				break;
 			case "TaskCategoryValues":
 				this.ParseTaskCategoryValues(xmlNode);
