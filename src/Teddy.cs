@@ -349,7 +349,7 @@ public class Teddy : MonoBehaviour {
 		
 		Vector3 forwardVec = ( FrogIk.Instance.IkBodyparts.Body.Effector.transform.position - Spine.transform.position ).normalized;
 		Spine.transform.position = touchPosWorld;
-		Spine.transform.LookAt(forwardVec, lookUpwards);
+		Spine.transform.rotation = Quaternion.LookRotation(forwardVec, lookUpwards);
 		Spine.transform.Rotate(teddyLookRotation, Space.Self);
 	}
 	
