@@ -184,7 +184,7 @@ public class TickleTheFrog : MonoBehaviour {
                     GuiTextDebug.Debug("Currently at " + PetStatus + " goto TimeOut now!");
                 }
 
-                lastFeetContact = Time.time;
+                lastFrogContactTime = Time.time;
                 PetStatus = PetState.TimeOut;
             }
         }
