@@ -563,7 +563,7 @@ public class TimebreakerController : MonoBehaviour, ISaveController
     {
         if (json.HasField("Timebreaker"))
         {
-            PlayerPrefs.SetString("Timebreaker", WWW.UnEscapeURL(json.GetField("Timebreaker").ToString()));
+            PlayerPrefs.SetString("Timebreaker", WWW.UnEscapeURL(json.GetField("Timebreaker").str));
         }
     }
     #endregion
@@ -607,9 +607,9 @@ public class TimebreakerController : MonoBehaviour, ISaveController
 
         if (maxEnergyValueList.Count > 0)
         {
-            // float.Parse uses the current culture, so the decimal separator in XML depends on
-            // device locale.
-            XpGainPerMinuteSleeping = float.Parse(maxEnergyValueList[0].InnerText);
+            // float.Parse uses the invariant culture, so the decimal separator in XML does not
+            // depend on device locale.
+            XpGainPerMinuteSleeping = float.Parse(maxEnergyValueList[0].InnerText, System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 
