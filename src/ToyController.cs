@@ -170,8 +170,8 @@ public class ToyController : MonoBehaviour, ISaveController
 		// values as they were.
 		if(json.HasField("Toy"))
 		{
-			var toySave = json.GetField("Toy");
-			DebugController.Log(WWW.UnEscapeURL(toySave.ToString()));
+			var toySave = new JSONObject(WWW.UnEscapeURL(json.GetField("Toy").str));
+			DebugController.Log(toySave.ToString());
 
 			if(toySave.HasField("IsPlayingToy"))
 			{
@@ -357,9 +357,15 @@ public class ToyController : MonoBehaviour, ISaveController
 			{
 				InterruptedToySequence = false;
 				StopBothering();
-				// PlayingWithToySession is still true here, so PlayWithToy will log an error and
-				// return without restarting.
-				PlayWithToy(currentToy.ToyType, currentToyID);
+				// PlayingWithToySession is cleared so PlayWithToy restarts, and the session start
+				// time is kept; a play that was already continued is not restarted.
+				if(!IsPlayingWithToy)
+				{
+					DateTime sessionStart = startPlayTime;
+					PlayingWithToySession = false;
+					PlayWithToy(currentToy.ToyType, currentToyID);
+					startPlayTime = sessionStart;
+				}
 			}
 		}
 		else
@@ -457,8 +463,8 @@ public class ToyController : MonoBehaviour, ISaveController
 
 	void RemoveGamePad()
 	{
-		// This checks the computer's "Remove" flag, not the game pad's own state.
-		if( ComputerStuff.TheGamePad && ! ComputerStuff.TheComputer.GetComponent<Animator>().GetBool("Remove") )
+		// The game pad is removed whenever it exists.
+		if( ComputerStuff.TheGamePad )
 		{
 			Destroy( ComputerStuff.TheGamePad );
 		}
@@ -533,10 +539,12 @@ public class ToyController : MonoBehaviour, ISaveController
 			}
 		}
 
-		// If this returns, the session flags set above stay set, and IsCreatingNewToy stays true.
+		// If this returns, the session and creating flags set above are cleared again.
 		if(IsPlayingWithToy)
 		{
 			DebugController.LogWarning("Currently playing with a toy, you can not set a new toy yet, stop to play with the current one first!");
+			IsCreatingNewToy = false;
+			PlayingWithToySession = false;
 			return;
 		}
 
@@ -693,6 +701,7 @@ public class ToyController : MonoBehaviour, ISaveController
 		{
 			PlayVideoGames(false);
 			IsPlayingWithConsole = false;
+			IsPlayingWithToy = false;
 		}
 
 		// Behaviour animations stay off during the tutorial, and otherwise wait 5 seconds before
