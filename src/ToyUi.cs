@@ -40,6 +40,11 @@ public class ToyUi : MonoBehaviour {
         Instance = this;
         NeedController.OnFunChanged += OnFunChanged;
     }
+
+    void OnDestroy()
+    {
+        NeedController.OnFunChanged -= OnFunChanged;
+    }
     
     public void Init()
     {
