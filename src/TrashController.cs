@@ -212,7 +212,7 @@ public class TrashController : MonoBehaviour,ISaveController
     {
         if (json.HasField ("Trash"))
         {
-            PlayerPrefs.SetString ("Trash", WWW.UnEscapeURL (json.GetField ("Trash").ToString ()));
+            PlayerPrefs.SetString ("Trash", WWW.UnEscapeURL (json.GetField ("Trash").str));
         }
     }
 }
