@@ -39,7 +39,8 @@ public class TweenSelectedItem : MonoBehaviour
 	public void StopItemTween()
 	{
 		iTween.Stop(Item.gameObject);
-		ResetItemScale();
+		Item.localScale = spawnItemScale;
+		Item.transform.localPosition = spawnItemPosition;
 	}
 	
 	/// <summary>
