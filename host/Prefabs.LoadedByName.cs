@@ -188,6 +188,7 @@ namespace Host
                 for (int i = 0; i < 3; i++)
                 {
                     handlers[i].Background.gameObject.AddComponent<UISprite>();
+                    handlers[i].TaskToGoBackground.gameObject.AddComponent<UISprite>(); // the go button's background, greyed out under the ribbon
                     quest.TaskPanels[i] = handlers[i].gameObject;
                     var task = quest.TaskPanels[i].AddComponent<TaskGUI>();
                     WireDeep(task, 1);

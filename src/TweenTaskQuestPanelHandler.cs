@@ -130,6 +130,8 @@ public class TweenTaskQuestPanelHandler : MonoBehaviour
         {
             case -1:
                 //Hide all gui elements
+                CancelInvoke("ShowContentAfterScaleToNormal");
+                CancelInvoke("ShowContentAfterScaleToBig");
                 PanelRewards.gameObject.SetActive(false);
 
                 // The buy button tween is stopped only while its content is visible, before the
@@ -355,6 +357,8 @@ public class TweenTaskQuestPanelHandler : MonoBehaviour
         // Re-enables clicks and the attention tween on the go button.
         this.taskGuiScript.PanelButtonToGo.GetComponent<BoxCollider>().enabled = true;
         this.taskGuiScript.PanelButtonToGo.GetComponent<TweenBuyButton>().StartBuyButtonTween();
+        TaskToGoBackground.GetComponent<UISprite>().alpha = 1f;
+        TaskToGoLabel.alpha = 1f;
         TaskGoToRibbon.SetActive(false);
         TaskGoToRibbonLabel.gameObject.SetActive(false);
     }
