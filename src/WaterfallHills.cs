@@ -438,8 +438,9 @@ public class WaterfallHills : MonoBehaviour
     /// </summary>
     public void EnableAllStages()
     {
-        // Pending DisableStage coroutines are not stopped here, so one still waiting will switch
-        // its slot off after this enables it.
+        // Pending DisableStage coroutines are stopped first, so none still waiting switches a slot
+        // off after this enables it.
+        StopCoroutine("DisableStage");
         StartCoroutine("EnableStage", StageSouth);
         StartCoroutine("EnableStage", StageWest);
         StartCoroutine("EnableStage", StageNorth);
@@ -477,7 +478,7 @@ public class WaterfallHills : MonoBehaviour
         // during the call.
         yield return new WaitForSeconds(0);
 
-        stage.BroadcastMessage("ActivateAnimation", SendMessageOptions.DontRequireReceiver);
         stage.SetActive(true);
+        stage.BroadcastMessage("ActivateAnimation", SendMessageOptions.DontRequireReceiver);
     }
 }
