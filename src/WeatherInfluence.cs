@@ -163,6 +163,11 @@ public class WeatherInfluence : MonoBehaviour
         WeatherSystem.OnWeatherChanged -= OnWeatherChanged;
     }
 
+    void OnDestroy()
+    {
+        LaunchController.InitAwake -= InitAwake;
+    }
+
     void StopSnowCoroutines()
     {
         StopCoroutine("IncreaseSnow");
