@@ -890,16 +890,16 @@ public class WeatherSystem : MonoBehaviour, ISaveController
     public void DeserializeValues(JSONObject json)
     {
         if (json.HasField("gps"))
-            PlayerPrefs.SetString("gps", WWW.UnEscapeURL(json.GetField("gps").ToString()));
+            PlayerPrefs.SetString("gps", WWW.UnEscapeURL(json.GetField("gps").str));
 
         if (json.HasField("weather"))
-            PlayerPrefs.SetString("weather", WWW.UnEscapeURL(json.GetField("weather").ToString()));
+            PlayerPrefs.SetString("weather", WWW.UnEscapeURL(json.GetField("weather").str));
 
         if (json.HasField("EventWeather"))
-            PlayerPrefs.SetString("EventWeather", WWW.UnEscapeURL(json.GetField("EventWeather").ToString()));
+            PlayerPrefs.SetString("EventWeather", WWW.UnEscapeURL(json.GetField("EventWeather").str));
 
         if (json.HasField("PotionWeather"))
-            PlayerPrefs.SetString("PotionWeather", WWW.UnEscapeURL(json.GetField("PotionWeather").ToString()));
+            PlayerPrefs.SetString("PotionWeather", WWW.UnEscapeURL(json.GetField("PotionWeather").str));
     }
 
 
