@@ -57,7 +57,7 @@ public class XpStar : MonoBehaviour
                 if (Physics.Raycast(ray, out hit, 25, RayCastRewardLayer))
                 {
                     // Only hits on layer 11 whose name contains "Star" count.
-                    if (hit.collider.gameObject.layer == 11 && hit.collider.name.Contains("Star"))
+                    if (hit.collider == collider && hit.collider.gameObject.layer == 11 && hit.collider.name.Contains("Star"))
                     {
                         isCollected = true;
                         // Destroy is deferred to frame end, so the collider is disabled to stop
