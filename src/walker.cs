@@ -102,10 +102,9 @@ public class Walker : MonoBehaviour
 		if (animationSettings == null) {
 			DebugController.LogWarning("No AnimationSettings to Animation " + Enums.AnimationType.WalkForwardLeft + " were found => Can't calculate walkForwardStepSoundFrameTime!");
 		} else {
-			// Fraction of one walk-clip loop between footsteps, compared against seconds
-			// accumulated in nextWalkFwdTimer. Example: interval 10, delay 2, a 1 s clip at 30 fps
-			// gives (10 + 2) / 30 = 0.4.
-			walkForwardStepSoundFrameTime = (WalkForwardStepSoundFrameInterval + SoundFramesDelay) / (animationSettings.GetAnimationLength() * animationSettings.AnimationClip.frameRate);
+			// Seconds between footsteps, compared against seconds accumulated in
+			// nextWalkFwdTimer. Example: interval 10, delay 2 at 30 fps gives (10 + 2) / 30 = 0.4.
+			walkForwardStepSoundFrameTime = (WalkForwardStepSoundFrameInterval + SoundFramesDelay) / animationSettings.AnimationClip.frameRate;
 		}
 
 		turnLeft90StepSoundTimes = CalcStepSoundTimes(TurnLeft90StepSoundFrames, Enums.AnimationType.TurnLeft90);
