@@ -37,13 +37,13 @@ public class HappyBallMiniHandler : MonoBehaviour
     void Update()
     {    
 	    // The tap ray is cast toward a point at the camera-to-player distance, at most 25 units,
-	    // and only counts if it hits this ball by name.
+	    // and only counts if it hits this ball's own collider.
 	    if (Input.GetMouseButtonDown(0))
 	    {
             distCamToFrog = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);
             mousePositionInWorld = MenuCamera.Instance.camera.ViewportToWorldPoint(new Vector3(Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height, distCamToFrog));
             ray = new Ray(MenuCamera.Instance.transform.position, mousePositionInWorld - MenuCamera.Instance.transform.position);
-            if (checkMiniBalls && Physics.Raycast(ray, out hit, 25, (int)RayCastBallLayer) && hit.collider.gameObject.name == this.name)
+            if (checkMiniBalls && Physics.Raycast(ray, out hit, 25, (int)RayCastBallLayer) && hit.collider == collider)
             {
                 // The collider is disabled so a second tap cannot collect the same ball again.
                 GetComponent<BoxCollider>().enabled = false;

@@ -49,7 +49,7 @@ public class Karma : MonoBehaviour
                 {
                     if (hit.collider.gameObject.layer == 11)
                     {
-                        if (hit.collider.name.Contains("Heart"))
+                        if (hit.collider == collider && hit.collider.name.Contains("Heart"))
                         {
                             isCollected = true;
                             collider.enabled = false;
