@@ -49,7 +49,7 @@ public class MiniGameFroggyJumpObjectPlatform : MonoBehaviour
     public void ShowBrokenPlatform()
     {
         boxCollider.enabled = true;
-        transform.localScale = spawnScale;
+        transform.localScale = levelScale;
         brokenHidden = false;
     }
 
