@@ -159,8 +159,9 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 		case MiniGameFroggyJumpController.PlayState.Miss:
 		case MiniGameFroggyJumpController.PlayState.SecondChance:
 			this.checkDistanceToFrog = false;
-			if (this.followingFrog)
+			if (this.followingFrog || this.startInitFollowingWasp)
 			{
+				base.StopAllCoroutines();
 				this.followingFrog = false;
 				this.DestroyWasp();
 			}
@@ -168,6 +169,7 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 		case MiniGameFroggyJumpController.PlayState.Init:
 		case MiniGameFroggyJumpController.PlayState.Stop:
 		case MiniGameFroggyJumpController.PlayState.Exit:
+			base.StopAllCoroutines();
 			this.followingFrog = false;
 			this.checkDistanceToFrog = false;
 			this.DestroyWasp();
