@@ -1235,13 +1235,13 @@ public class NeedController : MonoBehaviour, ISaveController
         XmlNodeList energyMaxAmount = xmlDoc.GetElementsByTagName("MaxEnergy");
 
         if (energyMaxAmount.Count > 0)
-            this.EnergyMax = float.Parse(energyMaxAmount[0].InnerText);
+            this.EnergyMax = float.Parse(energyMaxAmount[0].InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
         XmlNodeList hoursAwakeToGetSleppyAmount = xmlDoc.GetElementsByTagName("HoursAwakeToGetSleepy");
 
         if (hoursAwakeToGetSleppyAmount.Count > 0)
         {
-            float hoursAwakeToGetSleppy = float.Parse(hoursAwakeToGetSleppyAmount[0].InnerText);
+            float hoursAwakeToGetSleppy = float.Parse(hoursAwakeToGetSleppyAmount[0].InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
             this.energyLossPerMinuteAwake = this.EnergyMax / hoursAwakeToGetSleppy / 60f;
         }
@@ -1250,7 +1250,7 @@ public class NeedController : MonoBehaviour, ISaveController
 
         if (hoursToGainFullEnergyAmount.Count > 0)
         {
-            float hoursToGainFullEnergy = float.Parse(hoursToGainFullEnergyAmount[0].InnerText);
+            float hoursToGainFullEnergy = float.Parse(hoursToGainFullEnergyAmount[0].InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
             this.energyGainPerMinuteSleep = this.EnergyMax / hoursToGainFullEnergy / 60f;
         }
