@@ -292,13 +292,13 @@ public class Rattle : MonoBehaviour
 
             // With an up vector and extra rotation of zero, orientation comes only from the look
             // direction.
-            transform.LookAt(directionToLeftHand, lookUpwards);
+            transform.LookAt(leftHandMountPoint.transform.position, lookUpwards);
             transform.Rotate(rattleLookRotation, Space.World);
         }
         else //if not physical, directly move into touch position and set look angle
         {
             transform.position = touchPosWorld;
-            transform.LookAt(directionToLeftHand, lookUpwards);
+            transform.LookAt(leftHandMountPoint.transform.position, lookUpwards);
             transform.Rotate(rattleLookRotation, Space.World);
         }
     }
