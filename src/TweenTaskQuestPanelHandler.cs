@@ -173,6 +173,7 @@ public class TweenTaskQuestPanelHandler : MonoBehaviour
             case 0:
                 //Start height tween and scale panel icon
                 //After tween zoom in and show content
+                CancelInvoke("ShowContentAfterScaleToBig");
 
                 if (this.PanelContent.activeSelf)
                 {
@@ -206,6 +207,7 @@ public class TweenTaskQuestPanelHandler : MonoBehaviour
                 break;
             case 1:
                 //Show all gui elements and start quest panel scale
+                CancelInvoke("ShowContentAfterScaleToNormal");
 	            if (!scaleForFirstStart)
 	            {
                     iTween.ValueTo(Background.gameObject, iTween.Hash("to",
