@@ -161,6 +161,7 @@ public class WeatherInfluence : MonoBehaviour
     void OnDisable()
     {
         WeatherSystem.OnWeatherChanged -= OnWeatherChanged;
+        FirstThreeMinutesController.OnCheckPointReached -= OnCheckPointReached;
     }
 
     void OnDestroy()
