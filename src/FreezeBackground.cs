@@ -108,6 +108,8 @@ public class FreezeBackground : ImageEffectBase
     //copy paste, not ideal
     private void OnPostRender()
     {
+        if (RenderTargetRenderer.Instance == null)
+            return;
         RenderTexture.active = null;
         material.SetVector("_UV_Transform", new Vector4(1f, 0f, 0f, 1f));
         // Blend is fixed at 0 so the overlay texture is composited without any transition.
