@@ -268,9 +268,7 @@ public class FrogShaderDelegator : MonoBehaviour {
 	
 	void OnEyeColorChanged(ColorItem colorItem)
 	{
-		// The eye colour is written to the skin material, not eyeMaterial, which only receives the
-		// light colour.
-		frogMaterial.SetColor("_EyeColor",colorItem.Color);
+		eyeMaterial.SetColor("_EyeColor",colorItem.Color);
 	}
 	
 	void OnSuitChanged(Texture suitTexture)
