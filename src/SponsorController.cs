@@ -237,7 +237,7 @@ public class SponsorController : MonoBehaviour
 
 	/// <summary>
 	/// The rewards branch on rewardFromMBE and diamondReward, which StartMBEEngagement set before
-	/// the video. Both flags are cleared at the end, except on the repeat-transaction and tutorial early returns.
+	/// the video. Both flags are cleared at the end, except on the repeat-transaction early return.
 	/// </summary>
 	public void OnSPDeltaOfCoinsReceived(double deltaOfCoins, string lastTransactionId)
 	{
@@ -276,8 +276,9 @@ public class SponsorController : MonoBehaviour
 			//Tutorial
 			if (FirstThreeMinutesController.Instance.IsInTutorial())
 			{
-				// Returning here skips the reward and also leaves rewardFromMBE and diamondReward
-				// set.
+				// Returning here skips the reward; the flags are cleared as at the end.
+				rewardFromMBE = false;
+				diamondReward = false;
 				return;
 			}
 
