@@ -58,7 +58,7 @@ public class Crawler : MonoBehaviour
 		LaunchController.InitAwake += OnInitAwake;
 	}
 	
-	void Destroy()
+	void OnDestroy()
 	{
 		LaunchController.InitAwake -= OnInitAwake;
 	}
