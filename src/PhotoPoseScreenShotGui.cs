@@ -88,8 +88,13 @@ public class PhotoPoseScreenShotGui : GUIPanelView
 
 	public void ActionPostScreenshot()
 	{	
-		StartCoroutine(PrepareGUIToSaveScreenshot());
 		shareScreenshot = true;
+		StartCoroutine(PostScreenshotAfterPrepare());
+	}
+
+	private IEnumerator PostScreenshotAfterPrepare()
+	{
+		yield return StartCoroutine(PrepareGUIToSaveScreenshot());
 		ScreenshotTaker.Instance.ShareImage (string.Empty);
 		CloseView ();
 	}
