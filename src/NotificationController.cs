@@ -804,7 +804,7 @@ public class NotificationController : MonoBehaviour, ISaveController {
     {
         if (json.HasField("Notifications"))
         {
-            PlayerPrefs.SetString("Notifications", WWW.UnEscapeURL(json.GetField("Notifications").ToString()));
+            PlayerPrefs.SetString("Notifications", WWW.UnEscapeURL(json.GetField("Notifications").str));
         }
     }
 }

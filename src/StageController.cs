@@ -488,7 +488,7 @@ public class StageController : MonoBehaviour, ISaveController {
 	{
 		if (json.HasField("Stage"))
 		{
-			PlayerPrefs.SetString("Stage", WWW.UnEscapeURL(json.GetField("Stage").ToString()));
+			PlayerPrefs.SetString("Stage", WWW.UnEscapeURL(json.GetField("Stage").str));
 		}
 	}
 
