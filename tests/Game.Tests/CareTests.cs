@@ -105,6 +105,17 @@ public class CareTests : PastTheTutorial
         Assert.Equal(0, Prefs.GetInt("IsPlayingToy"));
     }
 
+    // The console (06), which makes no toy object, leaves the frog free once it is closed: the pacifier played next raises the
+    // fun, with no error on the way.
+    [Fact]
+    public void AToyPlaysAfterTheConsole()
+    {
+        PlayPastTheTutorial(0, 0, 100, 1300, "wait 1", "tap Button_Fun", "wait 3", "tap Button_FunToys", "wait 3", "tap 06", "wait 1",
+            "tap Button_Use", "wait 3", "tap ButtonClose", "wait 4", "tap Button_Fun", "wait 3", "tap Button_FunToys", "wait 3", "tap 01", "wait 1",
+            "tap Button_Use", "wait 20");
+        Assert.True(Need("fun") > 20f);
+    }
+
     // The hygiene menu's sponge (11001: hygiene +25 a second of scrubbing), pressed in its inventory and rubbed over the frog's
     // body for three seconds, washes the frog clean, which the save game keeps; the frog shakes the water off and the wash coin
     // is thrown up and comes down onto the screen.
