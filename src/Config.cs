@@ -115,7 +115,7 @@ public class BehaviourAnimationSettings
 	public bool UseDynamicAnimationPriorities = true;
 	public float animationLengthBuffer = 0.1f;
 
-    // added start behaviourAnimation Delay to fix #2687 Startup: Frog does a wierd Test-Screen movement at every gamestart
+    // Delays the first behaviour animation after start, so the frog does not make an odd test-screen movement at every game start.
     public float FirstBehaviourAnimationStartDelay = 8.0f;
 	
     public bool UseStaticAnimationLength = false;
