@@ -49,8 +49,6 @@ public class CameraFrogCollider : MonoBehaviour
 		}
 	}
 	
-	private static Dictionary<string ,int> abb;
-	
 	public void ActivateTrigger()
 	{
 		isTriggered = false;
