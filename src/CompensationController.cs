@@ -292,7 +292,7 @@ public class CompensationController : MonoBehaviour, ISaveController {
     }
 
     [ContextMenu("RevokeStretchromper")]
-    void DebugRevokeCoins()
+    void DebugRevokeStretchromper()
     {
         Compensation compensation = new Compensation();
         compensation.CompensationType = CompensationType.Revoke;
@@ -312,7 +312,7 @@ public class CompensationController : MonoBehaviour, ISaveController {
     }
 
     [ContextMenu("RevokeCoins")]
-    void DebugRevokeStretchromper()
+    void DebugRevokeCoins()
     {
         Compensation compensation = new Compensation();
         compensation.CompensationType = CompensationType.Revoke;
