@@ -135,14 +135,14 @@ public class BrickToyController : MonoBehaviour {
         hitBricks = Physics.OverlapSphere(fingerMotionEvent.Raycast.Hit3D.point, 
             ToyController.GetCurrentToyPhysicSettings().ExplosionRadius);
                     
-        int nearbyRocketPartsIndex;
+        int hitBrickIndex;
         //Apply force to the bricks within the radius
-        for (nearbyRocketPartsIndex = 0; nearbyRocketPartsIndex < hitBricks.Length; nearbyRocketPartsIndex++)
+        for (hitBrickIndex = 0; hitBrickIndex < hitBricks.Length; hitBrickIndex++)
         {
-            if (hitBricks[nearbyRocketPartsIndex].tag.Equals("Brick"))
+            if (hitBricks[hitBrickIndex].tag.Equals("Brick"))
             {
                 ToyController.DisableToyAnimator();
-                hitBricks[nearbyRocketPartsIndex].gameObject.SendMessage("GoPhysical");
+                hitBricks[hitBrickIndex].gameObject.SendMessage("GoPhysical");
                 brickState = BrickState.Physical;
                 //Start Cry if its the first contact
                 if (isCrying == false)
@@ -151,9 +151,9 @@ public class BrickToyController : MonoBehaviour {
                     Invoke("LetHimCry", StartCryDelay);
                 }
                 //Launch part away from the explosion point
-                if (hitBricks[nearbyRocketPartsIndex].rigidbody)
+                if (hitBricks[hitBrickIndex].rigidbody)
                     {
-                        hitBricks[nearbyRocketPartsIndex].rigidbody.AddExplosionForce(
+                        hitBricks[hitBrickIndex].rigidbody.AddExplosionForce(
                             toyPhysicSettings.Force, fingerMotionEvent.Raycast.Hit3D.point,
                             toyPhysicSettings.ExplosionRadius,
                             toyPhysicSettings.UpwardsModifier, ForceMode.Impulse);

@@ -47,7 +47,7 @@ public class ClapHands_BonusFly : MonoBehaviour
 		
 		
 		// find distance (this can be anything)
-        float pointOnScreen = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
+        float distCamToFrog = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
 
 		foreach(Touch mobileTouch in Input.touches)			
 		{
@@ -58,7 +58,7 @@ public class ClapHands_BonusFly : MonoBehaviour
 				// Flying gates the hit so the manager is told once per fly.
 				if (collider.Raycast(
 					Camera.main.ViewportPointToRay(
-						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, pointOnScreen)
+						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, distCamToFrog)
 					), 
 					out hit, 
 					Mathf.Infinity) && Flying)

@@ -185,8 +185,8 @@ public class DaytimeController : MonoBehaviour {
 	/// </returns>
 	public bool IsCurrentDayTime(int targetID)
 	{
-		Enums.DayTime currentDayTime = (Enums.DayTime)targetID;
-		return this.currentDayTime == currentDayTime;
+		Enums.DayTime targetDayTime = (Enums.DayTime)targetID;
+		return this.currentDayTime == targetDayTime;
 	}
 	
 	/// <summary>

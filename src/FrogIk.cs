@@ -73,7 +73,7 @@ public class FrogIk : MonoBehaviour
     private float feetToGroundThreshold = 0.015f;
     public float FeetToGroundDistForLiftUp = 0.25f;
 
-    private Vector3 aNewVector3 = new Vector3();
+    private Vector3 headLookTargetOffset = new Vector3();
     private bool isInitialized = false;
 
     public GameObject EffectorsFrogPrefab;
@@ -823,14 +823,14 @@ public class FrogIk : MonoBehaviour
 
         if (IkBodyparts.Head.Effector != null && !IkBodyparts.Head.IkActive)
         {
-            aNewVector3.x = 0;
+            headLookTargetOffset.x = 0;
             // The look target is placed LookAtCameraOffset ahead of the body in body space. Its
             // height is the head end bone plus a quarter of the head collider's x size (half its
             // extents).
-            aNewVector3.y = IkBodyparts.Head.EndBone.transform.position.y + IkBodyparts.Head.EndBone.collider.bounds.extents.x / 2f;
-            aNewVector3.z = LookAtCameraOffset;
+            headLookTargetOffset.y = IkBodyparts.Head.EndBone.transform.position.y + IkBodyparts.Head.EndBone.collider.bounds.extents.x / 2f;
+            headLookTargetOffset.z = LookAtCameraOffset;
 
-            IkBodyparts.Head.Effector.position = Animator.bodyPosition + Animator.bodyRotation * aNewVector3;
+            IkBodyparts.Head.Effector.position = Animator.bodyPosition + Animator.bodyRotation * headLookTargetOffset;
         }
     }
     #endregion

@@ -34,7 +34,7 @@ public class MG2_Hole : MonoBehaviour
 	void Update ()
 	{
 		// find distance (this can be anything)
-		float pointOnScreen = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
+		float distCamToFrog = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
 		
 		// Only TouchPhase.Began is handled, so holding or dragging a finger never reports a second
 		// tap.
@@ -47,7 +47,7 @@ public class MG2_Hole : MonoBehaviour
 			    // x=540 on a 1080-wide screen gives 0.5.
 			    if (collider.Raycast(
 					Camera.main.ViewportPointToRay(
-						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, pointOnScreen)
+						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, distCamToFrog)
 					), 
 					out hit, 
 					Mathf.Infinity

@@ -925,9 +925,9 @@ public class NeedController : MonoBehaviour, ISaveController
         }
 
         // Fun is not aged while the toy flag in PlayerPrefs is set.
-        int isPlayingTimefish = PlayerPrefs.GetInt("IsPlayingToy", 0);
+        int isPlayingToy = PlayerPrefs.GetInt("IsPlayingToy", 0);
 
-        if (isPlayingTimefish == 0)
+        if (isPlayingToy == 0)
             this.Fun = this.CalcNeedValue(EffectType.Fun, this.Fun, minutes);
 
         this.Hygiene = this.CalcNeedValue(EffectType.Hygiene, this.Hygiene, minutes);

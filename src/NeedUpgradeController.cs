@@ -174,11 +174,11 @@ public class NeedUpgradeController : MonoBehaviour, ISaveController {
 		}
 		jsonRooms.AddField ("Hygiene", jsonHygiene);
 
-		JSONObject jsonLoose = new JSONObject(JSONObject.Type.ARRAY);
+		JSONObject jsonFun = new JSONObject(JSONObject.Type.ARRAY);
 		for(int i=0; i<doneFunUpgrades.Count; i++) {
-			jsonLoose.Add (doneFunUpgrades[i]);
+			jsonFun.Add (doneFunUpgrades[i]);
 		}
-		jsonRooms.AddField ("Fun", jsonLoose);
+		jsonRooms.AddField ("Fun", jsonFun);
 
 		PlayerPrefs.SetString("NeedUpgradesDone",jsonRooms.ToString());
 	}
@@ -220,10 +220,10 @@ public class NeedUpgradeController : MonoBehaviour, ISaveController {
 				SetUpgradeCustomization(EffectType.Hygiene, withEffect: false);
 			}
 
-			JSONObject jsonLoose = jsonObject.GetField ("Fun");
-			if (jsonLoose != null) {
-				for(int i=0; i<jsonLoose.list.Count; i++) {
-					int id = (int)jsonLoose[i].n;
+			JSONObject jsonFun = jsonObject.GetField ("Fun");
+			if (jsonFun != null) {
+				for(int i=0; i<jsonFun.list.Count; i++) {
+					int id = (int)jsonFun[i].n;
 					if (!doneFunUpgrades.Contains(id)) {
 						doneFunUpgrades.Add (id);
 						ItemController.Instance.UnlockUpgrade(EffectType.Fun, id);
@@ -269,9 +269,9 @@ public class NeedUpgradeController : MonoBehaviour, ISaveController {
 					ItemController.Instance.UnlockUpgrade(EffectType.Hygiene, currentHygieneItem.ID);
 				}
 
-				JSONObject jsonLoose = jsonObject.GetField ("Fun");
-				if (jsonLoose != null) {
-					LoadUpgrade (jsonLoose, ref currentFunItem);
+				JSONObject jsonFun = jsonObject.GetField ("Fun");
+				if (jsonFun != null) {
+					LoadUpgrade (jsonFun, ref currentFunItem);
 
 					int upgradeCount = currentFunItem.ID - 32000;
 					for (int i=1; i<=upgradeCount; i++) {

@@ -210,8 +210,8 @@ public class SleepController : MonoBehaviour
     private void CalculateAndPlayNextYawnAnimationTime()
     {
         FrogIk.Instance.Animator.SetTrigger(AnimatorParams.StartSleepyHash);
-        AnimationSettings animationLength = AnimationController.Instance.GetAnimationSettings(Enums.AnimationType.Sleepy, false);
-        nextSleepyAnimationTime = Time.time + animationLength.GetAnimationLength() + Random.Range(10, 21);
+        AnimationSettings sleepyAnimationSettings = AnimationController.Instance.GetAnimationSettings(Enums.AnimationType.Sleepy, false);
+        nextSleepyAnimationTime = Time.time + sleepyAnimationSettings.GetAnimationLength() + Random.Range(10, 21);
     }
 
     public SleepState GetCurrentSleepState()

@@ -79,11 +79,11 @@ public class Sponge : MonoBehaviour {
 
         cleaningTimer = 0;
 
-        UnityEngine.Vector3 a = Camera.main.transform.TransformDirection(UnityEngine.Vector3.forward) * distance / 1.3f;
-        a += Camera.main.transform.position;
+        UnityEngine.Vector3 planePoint = Camera.main.transform.TransformDirection(UnityEngine.Vector3.forward) * distance / 1.3f;
+        planePoint += Camera.main.transform.position;
         // The plane faces the camera, so every drag point is projected onto a fixed depth in front
         // of the frog instead of following the touch ray to any depth.
-        interactionPlane = new UnityEngine.Plane(Camera.main.transform.forward, a);
+        interactionPlane = new UnityEngine.Plane(Camera.main.transform.forward, planePoint);
 
 
     }
@@ -326,16 +326,16 @@ public class Sponge : MonoBehaviour {
         }
         // The direction is turned into camera space, so Forward always means away from the camera,
         // whatever the sponge's rotation.
-        UnityEngine.Vector3 mainCamPos = Camera.main.transform.TransformDirection(offsettedDirection);
+        UnityEngine.Vector3 rayDirection = Camera.main.transform.TransformDirection(offsettedDirection);
 
         // The debug line uses the field rayLenght rather than the rayLength argument, so its drawn
         // length can differ from the cast length.
-        Debug.DrawRay(spongeOrigin, mainCamPos * rayLenght, debugLineColor);
+        Debug.DrawRay(spongeOrigin, rayDirection * rayLenght, debugLineColor);
         RaycastHit hitInfo;
 
         RayCastReturn rayCastReturn = new RayCastReturn
         {
-            HasHit = Physics.Raycast(spongeOrigin, mainCamPos, out hitInfo, rayLength, Helpers.MaskEverythingExceptTheLayer("Frog")),
+            HasHit = Physics.Raycast(spongeOrigin, rayDirection, out hitInfo, rayLength, Helpers.MaskEverythingExceptTheLayer("Frog")),
             Hit = hitInfo
         };
         return rayCastReturn;

@@ -306,9 +306,9 @@ public class TaskQuestParser {
 
 		if(condition.GetMaxValue() > 0)
 		{
-			XmlElement minElement = doc.CreateElement("MaxValue");
-			minElement.InnerText = condition.GetMaxValue().ToString();
-			conditionElement.AppendChild(minElement);
+			XmlElement maxElement = doc.CreateElement("MaxValue");
+			maxElement.InnerText = condition.GetMaxValue().ToString();
+			conditionElement.AppendChild(maxElement);
 		}
 
         if (condition.GetMaxTargetId() > 0)

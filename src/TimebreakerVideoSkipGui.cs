@@ -13,16 +13,16 @@ public class TimebreakerVideoSkipGui : GUIPanelView
 
         // The current karma button position is read on every open, so only its y and z are used as
         // the row.
-        Vector3 videoSkipButtonSpawnPosition = KarmaSkipButton.transform.localPosition;
+        Vector3 karmaSkipButtonSpawnPosition = KarmaSkipButton.transform.localPosition;
 
         if (SponsorController.Instance.OfferIsAvailable())
         {
-            KarmaSkipButton.transform.localPosition = new Vector3(-105, videoSkipButtonSpawnPosition.y, videoSkipButtonSpawnPosition.z);
+            KarmaSkipButton.transform.localPosition = new Vector3(-105, karmaSkipButtonSpawnPosition.y, karmaSkipButtonSpawnPosition.z);
             VideoSkipButton.SetActive(true);
         }
         else
         {
-            KarmaSkipButton.transform.localPosition = new Vector3(0, videoSkipButtonSpawnPosition.y, videoSkipButtonSpawnPosition.z);
+            KarmaSkipButton.transform.localPosition = new Vector3(0, karmaSkipButtonSpawnPosition.y, karmaSkipButtonSpawnPosition.z);
             VideoSkipButton.SetActive(false);
         }
     }

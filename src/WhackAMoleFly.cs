@@ -36,7 +36,7 @@ public class WhackAMoleFly : MonoBehaviour
 		}
 		
 		// find distance (this can be anything)
-		float pointOnScreen = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
+		float distCamToFrog = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);    
 	
 		foreach(Touch mobileTouch in Input.touches)			
 		{
@@ -48,7 +48,7 @@ public class WhackAMoleFly : MonoBehaviour
 				// after.
 				if (collider.Raycast(
 					Camera.main.ViewportPointToRay(
-						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, pointOnScreen)
+						new Vector3(mobileTouch.position.x / Screen.width, mobileTouch.position.y / Screen.height, distCamToFrog)
 					), 
 					out hit, 
 					Mathf.Infinity) && Flying)
