@@ -67,7 +67,7 @@ public class JumpRopeFly : MonoBehaviour
 		{
 			DeleteObject();
 		}
-		float num = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);
+		float distCamToFrog = Helpers.VectorDistance(MenuCamera.Instance.transform.position, Player.Instance.transform.position);
 		Touch[] touches = Input.touches;
 		foreach (Touch touch in touches)
 		{
@@ -78,7 +78,7 @@ public class JumpRopeFly : MonoBehaviour
 			RaycastHit hitInfo;
 			// Viewport coordinates are the touch position divided by screen size, so (540, 960) on
 			// 1080x1920 gives (0.5, 0.5).
-			if (base.collider.Raycast(Camera.main.ViewportPointToRay(new Vector3(touch.position.x / (float)Screen.width, touch.position.y / (float)Screen.height, num)), out hitInfo, float.PositiveInfinity))
+			if (base.collider.Raycast(Camera.main.ViewportPointToRay(new Vector3(touch.position.x / (float)Screen.width, touch.position.y / (float)Screen.height, distCamToFrog)), out hitInfo, float.PositiveInfinity))
 			{
 				if (Flying)
 				{

@@ -49,10 +49,10 @@ public class MG5_Fly : MonoBehaviour
 
 	private void OnEnable()
 	{
-		Animator component = base.gameObject.GetComponent<Animator>();
-		int stateNameHash = component.GetCurrentAnimatorStateInfo(0).nameHash;
+		Animator animator = base.gameObject.GetComponent<Animator>();
+		int stateNameHash = animator.GetCurrentAnimatorStateInfo(0).nameHash;
 		// A random normalized start time keeps several flies from flapping in sync.
-		component.Play(stateNameHash, 0, Random.Range(0f, 1f));
+		animator.Play(stateNameHash, 0, Random.Range(0f, 1f));
 	}
 
 	private void Update()

@@ -57,7 +57,7 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 			return;
 		}
 		// Distance to the player; it is measured every frame but acted on only while following.
-		float num = Mathf.Abs((this.frog.transform.position - base.transform.position).magnitude);
+		float distance = Mathf.Abs((this.frog.transform.position - base.transform.position).magnitude);
 		if (this.followingFrog)
 		{
 			this.targetPos = this.frog.transform.position + new Vector3(0f, 0.3f, 0f);
@@ -65,7 +65,7 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 			// fps (0.0167 * 0.55), so a faster player can outrun it.
 			base.transform.position = Vector3.Lerp(base.transform.position, this.targetPos, Time.deltaTime * 0.55f);
 			// Coming within 0.7 units of the point 0.3 above the player counts as a catch.
-			if (num < 0.7f)
+			if (distance < 0.7f)
 			{
 				this.HideWaspAndIncreaseMissCounter();
 			}

@@ -22,16 +22,16 @@ public class RoadMap : MonoBehaviour
 
 	public void InitRoadMap()
 	{
-		int right = 0;
+		int minBegin = 0;
 		int maxLevel = LevelController.Instance.GetMaxLevel();
 		int currentLevel = LevelController.Instance.GetCurrentLevel();
 		roadMapStars = new System.Collections.Generic.List<RoadMapStar>();
 		int begin;
 		// Starts three levels below the current one. Near max level the window is shifted down by
 		// Capacity so it does not run past the last level.
-		if (currentLevel - 3 < right)
+		if (currentLevel - 3 < minBegin)
 		{
-			begin = right;
+			begin = minBegin;
 		}
         else if (currentLevel - 3 + Capacity > maxLevel)
         {
@@ -156,14 +156,14 @@ public class RoadMap : MonoBehaviour
 		}
         RoadMapScrollPanel.clipOffset = new Vector2(0f, -ScrollView.transform.localPosition.y);
 		int index = 0;
-		float num = 50000f;
+		float closestDistance = 50000f;
 		// Picks the star closest to the scroll centre; 50000 only needs to exceed any possible
 		// distance.
 		for (int i = 0; i < this.roadMapStars.Count; i++)
 		{
-			if (Mathf.Abs(ScrollView.gameObject.transform.localPosition.y + this.roadMapStars[i].gameObject.transform.localPosition.y) < num)
+			if (Mathf.Abs(ScrollView.gameObject.transform.localPosition.y + this.roadMapStars[i].gameObject.transform.localPosition.y) < closestDistance)
 			{
-				num = Mathf.Abs(ScrollView.gameObject.transform.localPosition.y + this.roadMapStars[i].gameObject.transform.localPosition.y);
+				closestDistance = Mathf.Abs(ScrollView.gameObject.transform.localPosition.y + this.roadMapStars[i].gameObject.transform.localPosition.y);
 				index = i;
 			}
 		}
@@ -228,37 +228,37 @@ public class RoadMap : MonoBehaviour
 		// higher than the last.
 		for (int i = start; i <= 7 + start; i++)
 		{
-			GameObject gameObject;
+			GameObject starObject;
 			if (i % 2 == 1)
 			{
-				gameObject = NGUITools.AddChild(this.Stars, this.RoadMapStarLeft);
-				gameObject.transform.localPosition = new Vector3(-100f, (float)((i - 1) * 200), 0f);
+				starObject = NGUITools.AddChild(this.Stars, this.RoadMapStarLeft);
+				starObject.transform.localPosition = new Vector3(-100f, (float)((i - 1) * 200), 0f);
 			}
 			else
 			{
-				gameObject = NGUITools.AddChild(this.Stars, this.RoadMapStarRight);
-				gameObject.transform.localPosition = new Vector3(100f, (float)((i - 1) * 200), 0f);
+				starObject = NGUITools.AddChild(this.Stars, this.RoadMapStarRight);
+				starObject.transform.localPosition = new Vector3(100f, (float)((i - 1) * 200), 0f);
 			}
-			gameObject.name = "Level_" + i;
-			RoadMapStar component = gameObject.GetComponent<RoadMapStar>();
-			this.UpdateRoadMapStar(component, i);
+			starObject.name = "Level_" + i;
+			RoadMapStar roadMapStar = starObject.GetComponent<RoadMapStar>();
+			this.UpdateRoadMapStar(roadMapStar, i);
 			if (i == 0)
 			{
-				gameObject.GetComponent<UIToggle>().startsActive = true;
+				starObject.GetComponent<UIToggle>().startsActive = true;
 			}
 			if (i == lv)
 			{
-				this.RoadMapFrog.SetFrog(gameObject.transform.localPosition);
+				this.RoadMapFrog.SetFrog(starObject.transform.localPosition);
 			}
-			this.roadMapStars.Add(component);
+			this.roadMapStars.Add(roadMapStar);
 		}
 		// Collider height is fixed rather than sized from the star window.
 		Vector3 size = new Vector3(600f, 20200f, 1f);
 		Vector3 center = Vector3.zero;
-		BoxCollider component2 = this.Stars.GetComponent<BoxCollider>();
-		component2.size = size;
+		BoxCollider starsCollider = this.Stars.GetComponent<BoxCollider>();
+		starsCollider.size = size;
 		center.y = 10000f;
-		component2.center = center;
+		starsCollider.center = center;
 	}
 
 	private void UpdateRoadMapStar(RoadMapStar roadMapStar, int level)

@@ -39,8 +39,8 @@ public class RoadMapCreator : MonoBehaviour
 		// centred at 1050.
 		Vector3 size = new Vector3(800f, (float)(100 + 200 * EntryCount), 1f);
 		Vector3 center = new Vector3(0f, size.y / 2f, 0f);
-		BoxCollider component2 = base.gameObject.GetComponent<BoxCollider>();
-		component2.size = size;
-		component2.center = center;
+		BoxCollider boxCollider = base.gameObject.GetComponent<BoxCollider>();
+		boxCollider.size = size;
+		boxCollider.center = center;
 	}
 }

@@ -151,16 +151,16 @@ public class SpinTheFrog : MonoBehaviour
 			nextRayCastTime += PeriodicRayCastInterval;
 			RaycastHit hitInfo = default(RaycastHit);
 			Ray ray = Camera.main.ViewportPointToRay(new Vector2(e.Finger.Position.x / (float)Screen.width, e.Finger.Position.y / (float)Screen.height));
-			bool flag = false;
+			bool hasHit = false;
 			if (RayThickness > 0f)
 			{
-				flag = Physics.SphereCast(ray, 0.5f * RayThickness, out hitInfo, float.PositiveInfinity, ~(int)IgnoreLayerMask);
+				hasHit = Physics.SphereCast(ray, 0.5f * RayThickness, out hitInfo, float.PositiveInfinity, ~(int)IgnoreLayerMask);
 			}
 			else
 			{
-				flag = Physics.Raycast(ray, out hitInfo, float.PositiveInfinity, ~(int)IgnoreLayerMask);
+				hasHit = Physics.Raycast(ray, out hitInfo, float.PositiveInfinity, ~(int)IgnoreLayerMask);
 			}
-			if (flag)
+			if (hasHit)
 			{
 				if (VisualizeRaycasts)
 				{
