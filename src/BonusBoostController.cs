@@ -661,7 +661,7 @@ public class BonusBoostController : MonoBehaviour, ISaveController
 	/// </summary>
 	public void ShowBlendFx()
 	{
-		NGUITools.AddChild((GameObject)GameObject.FindGameObjectWithTag ("GUIController"),CompleteBlendFx);
+		NGUITools.AddChild(GameObject.FindGameObjectWithTag ("GUIController"),CompleteBlendFx);
 	}
 	
 	public void SetBonusBoostIntoCoolDownMode()

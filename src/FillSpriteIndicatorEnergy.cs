@@ -133,7 +133,7 @@ public class FillSpriteIndicatorEnergy : MonoBehaviour
 		if(!hasShownFullAnimation && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && 
             !GUIController.Instance.IsAnyPanelOpen() && energyBoostActive)
 		{
-			GameObject go = NGUITools.AddChild(transform.parent.gameObject, EnergyFullAnimation) as GameObject;
+			GameObject go = NGUITools.AddChild(transform.parent.gameObject, EnergyFullAnimation);
 			// The label shows energy rounded up and clamped to 0..100, e.g. 99.2 shows "100".
 			go.GetComponent<FullNeedsAnimationTween>().InitLabel(Mathf.Clamp(Mathf.Ceil(NeedController.Instance.Energy), 0f, 100f).ToString());
 			hasShownFullAnimation = true;

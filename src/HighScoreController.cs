@@ -581,7 +581,7 @@ public class HighScoreController : MonoBehaviour, ISaveController
 						
 							if (IsHighScoreEntryValid(element))
 							{
-								highscores.Add(highscores.Count+1, new FriendWithHighScore((string)element.GetField("facebook_id").str, (int)element.GetField("score").n, (int)element.GetField("pos").n));
+								highscores.Add(highscores.Count+1, new FriendWithHighScore(element.GetField("facebook_id").str, (int)element.GetField("score").n, (int)element.GetField("pos").n));
 							}
 						}
 						
@@ -622,7 +622,7 @@ public class HighScoreController : MonoBehaviour, ISaveController
 						
 							if (IsHighScoreEntryValid(element))
 							{
-								highscores.Add(highscores.Count+1, new FriendWithHighScore((string)element.GetField("facebook_id").str, (int)element.GetField("score").n, (int)element.GetField("pos").n));
+								highscores.Add(highscores.Count+1, new FriendWithHighScore(element.GetField("facebook_id").str, (int)element.GetField("score").n, (int)element.GetField("pos").n));
 							}
 						}
 						

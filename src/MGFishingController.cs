@@ -304,9 +304,7 @@ public class MGFishingController : MonoBehaviour {
 
 		Quaternion rotation = Quaternion.Euler(0,0,0);
 			
-		// The float overload of Random.Range excludes the max only in most cases, so the cast
-		// index can in rare cases equal Count.
-		GameObject go = Instantiate(TrashPrefabs[(int)Random.Range(0, TrashPrefabs.Count)], randomStartPosition, rotation) as GameObject;
+		GameObject go = Instantiate(TrashPrefabs[Random.Range(0, TrashPrefabs.Count)], randomStartPosition, rotation) as GameObject;
         go.name = "Trash_";
         ThrowItem(randomStartPosition, randomEndPosition, go);
 		
@@ -323,7 +321,7 @@ public class MGFishingController : MonoBehaviour {
 
         Quaternion rotation = Quaternion.Euler(0, 0, 0);
 
-        GameObject go = Instantiate(FishPrefabs[(int)Random.Range(0, FishPrefabs.Count)], randomStartPosition, rotation) as GameObject;
+        GameObject go = Instantiate(FishPrefabs[Random.Range(0, FishPrefabs.Count)], randomStartPosition, rotation) as GameObject;
         go.name = "Fish_";
         ThrowItem(randomStartPosition, randomEndPosition, go);
 

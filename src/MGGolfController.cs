@@ -88,7 +88,7 @@ public class MGGolfController : MonoBehaviour
 	/// </summary>
 	private void CameraChangePosition(float z)
 	{
-		this.menuCamera.MiniGameCameraPosition = new Vector3(this.menuCamera.MiniGameCameraPosition.x, this.menuCamera.MiniGameCameraPosition.y, (float)z);
+		this.menuCamera.MiniGameCameraPosition = new Vector3(this.menuCamera.MiniGameCameraPosition.x, this.menuCamera.MiniGameCameraPosition.y, z);
 	}
 
 	public void ResumeGame(bool pause)

@@ -374,7 +374,7 @@ public class MenuCamera : MonoBehaviour
 			transform.Rotate(currentAccelerationRotation.x, (currentAccelerationRotation.y * 4.5f), 0);
 			// Example at x 6 and y 5: side shift -1.25, lift 0.6, forward sqrt(|(1 + 1.2) / 20|) =
 			// sqrt(0.11), about 0.33.
-			transform.Translate(-((float)currentAccelerationRotation.y / 4), ((float)currentAccelerationRotation.x / 10), Mathf.Sqrt(Mathf.Abs((((float)currentAccelerationRotation.y / 5) + ((float)currentAccelerationRotation.x / 5))/20)));
+			transform.Translate(-(currentAccelerationRotation.y / 4), (currentAccelerationRotation.x / 10), Mathf.Sqrt(Mathf.Abs(((currentAccelerationRotation.y / 5) + (currentAccelerationRotation.x / 5))/20)));
 			
 			// A shake stronger than 0.3 restarts a 1 s hold. Once the device has been still for
 			// that long, the target tilt decays back toward zero.

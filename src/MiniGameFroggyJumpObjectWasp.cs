@@ -83,7 +83,7 @@ public class MiniGameFroggyJumpObjectWasp : MonoBehaviour
 			this.distanceToFrog = this.frog.transform.position.y - base.transform.position.y;
 			// Chasing starts once the player is no more than 0.3 below the wasp; the flag keeps
 			// the controller setup and coroutine from running twice.
-			if ((double)this.distanceToFrog >= -0.3 && !this.startInitFollowingWasp)
+			if (this.distanceToFrog >= -0.3 && !this.startInitFollowingWasp)
 			{
 				this.startInitFollowingWasp = true;
 				MiniGameFroggyJumpController.Instance.InitObjectsForWaspMode();

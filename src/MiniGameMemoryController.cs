@@ -539,8 +539,8 @@ public class MiniGameMemoryController : MiniGameManager
 		spriteSize.y = spriteSize.x;
 		spriteSize.z = 1f;
 		cardOffset = spriteSize.x + 10f;
-		startPosition.x = (float)UIHelper.Instance.GetWidth()/2f - ((rowToColumnLevel.y * cardOffset - 0.01f) / 2 )+ spriteSize.x / 2;
-		startPosition.y = (float)UIHelper.Instance.GetHeight()/2f + 160f - spriteSize.y / 2;
+		startPosition.x = UIHelper.Instance.GetWidth()/2f - ((rowToColumnLevel.y * cardOffset - 0.01f) / 2 )+ spriteSize.x / 2;
+		startPosition.y = UIHelper.Instance.GetHeight()/2f + 160f - spriteSize.y / 2;
 	}
 
 	private void SetTimerAndClock ()

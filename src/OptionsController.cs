@@ -98,7 +98,7 @@ public class OptionsController : MonoBehaviour, ISaveController {
 			JSONObject jsonVolume = jsonObject.GetField ("Volume");
 			if (jsonVolume != null) {
 				// The saved volume value is applied to the listener.
-				AudioListener.volume = (float) jsonVolume.n;
+				AudioListener.volume = jsonVolume.n;
 			}
 
 			JSONObject jsonIsMuted = jsonObject.GetField ("IsMuted");

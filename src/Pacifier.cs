@@ -371,7 +371,7 @@ public class Pacifier : MonoBehaviour
         if (SelectedPacifier(e.Selection))
         {
             isDragged = true;
-            MoveToTouchPosition((Vector2)e.Finger.Position);
+            MoveToTouchPosition(e.Finger.Position);
         }
     }
 

@@ -167,7 +167,7 @@ public class Rattle : MonoBehaviour
         if (SelectedRattle(e.Selection))
         {
             isDragged = true;
-            MoveToTouchPosition((Vector2)e.Finger.Position);
+            MoveToTouchPosition(e.Finger.Position);
         }
     }
 

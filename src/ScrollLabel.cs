@@ -52,7 +52,7 @@ public class ScrollLabel : MonoBehaviour
 			textLabel.transform.localPosition = new Vector3(startX, textLabel.transform.localPosition.y, textLabel.transform.localPosition.z);
 			// Speed is 50 units per second over the overflow; 100 units of overflow scrolls in 2
 			// s.
-			scrollTime = (float)(textLabel.width - panel.GetViewSize().x) / 50f;
+			scrollTime = (textLabel.width - panel.GetViewSize().x) / 50f;
 			scrollToEnd();
 		}
 	}

@@ -1038,7 +1038,7 @@ public class SoundController : MonoBehaviour
     {
         // Without force, music waits until the tutorial checkpoint reaches the bonus-minigame
         // stage.
-        if (!forceBackgroundMusic && FirstThreeMinutesController.Instance.GetCheckpoint() < (int)FirstThreeMinutesController.FirstThreeMinutesCheckpoint.ShowBonusMinigame)
+        if (!forceBackgroundMusic && FirstThreeMinutesController.Instance.GetCheckpoint() < FirstThreeMinutesController.FirstThreeMinutesCheckpoint.ShowBonusMinigame)
         {
             return;
         }

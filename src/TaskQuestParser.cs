@@ -135,7 +135,7 @@ public class TaskQuestParser {
 				case "TaskType":
 					// Enum.Parse is case-sensitive by default and also accepts numeric strings, so
 					// "3" parses even when no member has that value.
-					newTask.SetTaskType((TaskType)((TaskType)System.Enum.Parse(typeof(TaskType), childNode.InnerText)));
+					newTask.SetTaskType((TaskType)System.Enum.Parse(typeof(TaskType), childNode.InnerText));
 					break;
 				case "TaskTitleKey":
 					newTask.SetTaskTitleKey(childNode.InnerText);

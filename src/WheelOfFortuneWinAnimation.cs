@@ -57,8 +57,8 @@ public class WheelOfFortuneWinAnimation : MonoBehaviour
 	
 	private void Awake()
 	{
-		player = GameObject.FindGameObjectWithTag("PlayerController").GetComponent<Player>() as Player;
-		soundController = GameObject.FindGameObjectWithTag("GameController").GetComponent<SoundController>() as SoundController;
+		player = GameObject.FindGameObjectWithTag("PlayerController").GetComponent<Player>();
+		soundController = GameObject.FindGameObjectWithTag("GameController").GetComponent<SoundController>();
 		
 		// Virtual width at an 800-unit screen height, e.g. 1920x1080 gives 1920*800/1080 = 1422
 		// with integer division.
@@ -110,7 +110,7 @@ public class WheelOfFortuneWinAnimation : MonoBehaviour
 	{
 		// Looked up on every spin and not in Awake, so the wheel only has to exist once rotation
 		// starts.
-		wheelOfFortune = GameObject.FindGameObjectWithTag("WheelOfFortune").GetComponent<WheelOfFortune>() as WheelOfFortune;
+		wheelOfFortune = GameObject.FindGameObjectWithTag("WheelOfFortune").GetComponent<WheelOfFortune>();
 		LabelStartRotation.SetActive(true);
 		// Stops the previous ping-pong loop so the pop-in tween starts from a known state.
 		iTween.Stop(LabelStartRotation);

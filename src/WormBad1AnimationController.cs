@@ -18,7 +18,7 @@ public class WormBad1AnimationController : MonoBehaviour
 	void Awake()
 	{
 		// Requires an Animator on the same object; every other method uses it.
-		wormAvatar = gameObject.GetComponent<Animator>() as Animator;
+		wormAvatar = gameObject.GetComponent<Animator>();
 	}
 	
 	void Update ()

@@ -16,7 +16,7 @@ public class WormGood1AnimationController : MonoBehaviour
 	
 	void Awake()
 	{
-		wormAvatar = gameObject.GetComponent<Animator>() as Animator;
+		wormAvatar = gameObject.GetComponent<Animator>();
 	}
 	
 	
