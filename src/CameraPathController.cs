@@ -696,9 +696,7 @@ public class CameraPathController : MonoBehaviour
 	/// </summary>
 	public StageInfo GetInfoByStageDirection(Stage.StageDirection stageDirection)
 	{
-	    var stageInfo = StageSettings.FirstOrDefault(stageSetting => stageSetting.StageDirection == stageDirection);
-
-	    return stageInfo;
+	    return StageSettings.FirstOrDefault(stageSetting => stageSetting.StageDirection == stageDirection);
 	}
 
 	/// <summary>

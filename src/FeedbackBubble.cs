@@ -326,8 +326,7 @@ public class FeedbackBubble : MonoBehaviour
         }
         BubbleItem.color = spriteColor;
         
-        var atlas = UiAtlasSource.Instance.GetUiAtlas(atlasType);
-        BubbleItem.atlas = atlas;
+        BubbleItem.atlas = UiAtlasSource.Instance.GetUiAtlas(atlasType);
         BubbleBackground.width = 110;
         BubbleBackground.height = 110;
 

@@ -875,8 +875,7 @@ public class FirstThreeMinutesController : MonoBehaviour, ISaveController
 		// the two do not run together.
 		WeatherSystem.Instance.InitEventWeather (30, WeatherEnums.WeatherCondition.CONDITION_SNOW, WeatherEnums.Preciptation.Snow, WeatherEnums.WeatherStrength.Heavy);
 
-		IEnumerator coroutine = PlayAnimationForSetValuesForCheckPoint8 ();
-		StartCoroutine (coroutine);
+		StartCoroutine (PlayAnimationForSetValuesForCheckPoint8 ());
 	}
 	
 	private IEnumerator PlayAnimationForSetValuesForCheckPoint8 ()

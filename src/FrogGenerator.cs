@@ -106,8 +106,7 @@ public class FrogGenerator
     {
         Weather weather = WeatherSystem.Instance.Weather;
         Weather newWeather = new Weather();
-        CurrentWeather newCWeather = defaultWeather ? EventWeatherCreator.CreateDefaultWeather() : EventWeatherCreator.CreateEventWeather(weather.CurrentWeather);
-        newWeather.CurrentWeather = newCWeather;
+        newWeather.CurrentWeather = defaultWeather ? EventWeatherCreator.CreateDefaultWeather() : EventWeatherCreator.CreateEventWeather(weather.CurrentWeather);
         newWeather.GpsData = GPSData.RandomGPSData();
         frogData.FrogWeather = newWeather;
     }

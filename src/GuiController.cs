@@ -199,8 +199,7 @@ public class GUIController : MonoBehaviour {
     }
 
     private GameObject GetPrefabFromResources(string prefabName) {
-        GameObject panelPrefab = Resources.Load("Prefabs/GUI/" + prefabName) as GameObject;
-        return panelPrefab;
+        return Resources.Load("Prefabs/GUI/" + prefabName) as GameObject;
     }
 
     public bool CanShowPromoButton() {

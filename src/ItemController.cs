@@ -1334,8 +1334,7 @@ public class ItemController : MonoBehaviour, ISaveController
         }
         var a = new LABColor(itemByID.ColorItem.Color);
         var b = new LABColor(itemByID2.ColorItem.Color);
-        float num = LABColor.Distance(a, b);
-        return num < minColorDeltaE;
+        return LABColor.Distance(a, b) < minColorDeltaE;
     }
 
     public int GetRandomItemForLevelAndCategory(ItemCategory itemCategory, int level, bool withPromoItems = true)
@@ -1796,8 +1795,7 @@ public class ItemController : MonoBehaviour, ISaveController
 
     public Item GetUpgradeItemDependingOnLevel(EffectType effectType, int level)
     {
-        Item lastUpgradeItem = GetLastUpgradeItem(effectType, level);
-        return lastUpgradeItem;
+        return GetLastUpgradeItem(effectType, level);
     }
 
     private Item GetLastUpgradeItem(EffectType effectType, int level)
@@ -2231,8 +2229,7 @@ public class ItemController : MonoBehaviour, ISaveController
 
     private JSONObject SaveEventItems()
     {
-        JSONObject jSONObject = new JSONObject(JSONObject.Type.ARRAY);
-        return jSONObject;
+        return new JSONObject(JSONObject.Type.ARRAY);
     }
 
     private JSONObject SaveItems()

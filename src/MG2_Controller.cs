@@ -451,8 +451,7 @@ public class MG2_Controller : MiniGameManager {
 
 		if(Level == 0)
 		{
-			int tmp = GetNewHole();
-			AddGoodWorm(tmp);
+			AddGoodWorm(GetNewHole());
 		}
 		
 		if (Level >= 1)

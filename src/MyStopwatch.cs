@@ -125,7 +125,6 @@ public class MyStopwatch : MonoBehaviour {
     private static string Format(TimeSpan timeSpan)
     {
         // Components are not zero-padded and hours are dropped, so 1 min 5 s 7 ms prints "1:5:7".
-        string res = timeSpan.Minutes + ":" + timeSpan.Seconds + ":" + timeSpan.Milliseconds;
-        return res;
+        return timeSpan.Minutes + ":" + timeSpan.Seconds + ":" + timeSpan.Milliseconds;
     }
 }

@@ -390,9 +390,7 @@ public class NeedController : MonoBehaviour, ISaveController
         float minutesHygiene = this.GetMinutesTillEffect(EffectType.Hygiene, targetMoodInPercent);
         float minutesHunger = this.GetMinutesTillEffect(EffectType.Hunger, targetMoodInPercent);
 
-        float minutes = (minutesFun + minutesHygiene + minutesHunger) / 3f;
-
-        return minutes;
+        return (minutesFun + minutesHygiene + minutesHunger) / 3f;
     }
 
     /// <summary>

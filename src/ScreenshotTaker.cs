@@ -224,8 +224,7 @@ public class ScreenshotTaker : MonoBehaviour
 		Texture2D textureFromScreenshot = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
 		textureFromScreenshot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
 		textureFromScreenshot.Apply();
-		byte[] imageBytes = textureFromScreenshot.EncodeToPNG();
-		return imageBytes;
+		return textureFromScreenshot.EncodeToPNG();
 	}
 
 	public void SaveImageToDisk()

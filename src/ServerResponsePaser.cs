@@ -21,8 +21,7 @@ public class ServerResponsePaser
 		
 		if(rsToken != null)
 		{
-			string token = rsToken.str;
-			responseData.Token = token;
+			responseData.Token = rsToken.str;
 		}
 
 		JSONObject data = responseJson.GetField("data");

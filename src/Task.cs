@@ -83,8 +83,7 @@ public class Task {
     }
 
 	public int GetActualMinutes(){
-		int minutes = (int)DateTime.Now.Subtract (startDateTime).TotalMinutes;
-		return minutes;
+		return (int)DateTime.Now.Subtract (startDateTime).TotalMinutes;
 	}
 
 	public TaskCondition GetTaskCondition() {

@@ -38,7 +38,6 @@ public class WatermarkPosition : MonoBehaviour {
 		// Viewport (1, 0) is the bottom-right corner. It is converted back to camera-local space
 		// because the object is a child of that camera.
 		Vector3 worldPos = parentCamera.ViewportToWorldPoint(new Vector3(1, 0, distToCamera));
-		Vector3 localPos = parentCamera.transform.InverseTransformPoint(worldPos);
-		transform.localPosition = localPos;
+		transform.localPosition = parentCamera.transform.InverseTransformPoint(worldPos);
 	}
 }

@@ -33,8 +33,7 @@ namespace Assets.Scripts.Frog
 
 		private PushEffector GetPushEffectorScript(GameObject effector)
 		{
-			PushEffector aPushEffector = effector.GetComponent<PushEffector>();
-			return aPushEffector;
+			return effector.GetComponent<PushEffector>();
 		}
 
 		private static void SetMoveEffector (PushEffector aPushEffector, bool newValue)
