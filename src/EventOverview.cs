@@ -145,7 +145,7 @@ public class EventOverview : MonoBehaviour {
         int index = 0;
         // Default minigame ID, used when no condition lists the target; it carries over from the
         // previous task if that matched.
-        int miniGameTypeId = 18001;
+        int miniGameTypeId = (int)MiniGame.ClapHands;
         Quest quest = EventController.Instance.GetCurrentEventQuest();
         List<EventMinigameCondition> minigameConditions = EventController.Instance.GetEventMinigameConditions();
         foreach (Task eventTask in quest.GetQuestTasks()){

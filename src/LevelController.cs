@@ -313,7 +313,7 @@ public class LevelController : MonoBehaviour, ISaveController
 	{
 		// An active timed potion or a permanent evolution freezes the stage; level-ups then never
 		// start the evolution timer.
-		if (evolutionPotion != 0 || permaEvolution != 0)
+		if (evolutionPotion != Evolution.None || permaEvolution != Evolution.None)
 		{
 			return;
 		}
@@ -363,7 +363,7 @@ public class LevelController : MonoBehaviour, ISaveController
 		// Evolution is postponed while a menu, panel or mini game is active; inEvolutionTimer
 		// stays true, so Update retries every frame until the screen is free. SkipEvolutionTimer
 		// is dropped silently in that case.
-		if (MenuAnimationHandler.Instance.MenuState != 0 || GUIController.Instance.IsAnyPanelOpen() || MiniGameController.Instance.PlayingMiniGame)
+		if (MenuAnimationHandler.Instance.MenuState != MenuAnimationHandler.MenuStates.Closed || GUIController.Instance.IsAnyPanelOpen() || MiniGameController.Instance.PlayingMiniGame)
 		{
 			return;
 		}
@@ -380,7 +380,7 @@ public class LevelController : MonoBehaviour, ISaveController
 		GUIController.Instance.ShowCompleteGui();
 		// A timed potion whose stage differs from the stage just reached offers to reapply the
 		// potion's look.
-		if (evolutionPotion != 0 && evolutionPotion != evolutionState)
+		if (evolutionPotion != Evolution.None && evolutionPotion != evolutionState)
 		{
 			GUIController.Instance.OpenReenablePotionPotion();
 		}
@@ -484,7 +484,7 @@ public class LevelController : MonoBehaviour, ISaveController
 			xpPotionActive = false;
 			DisplayXpBoost();
 		}
-		if (evolutionPotion != 0 && DateTime.Now.Subtract(potionStartTime).TotalMinutes >= (double)potionDurationInMinutes)
+		if (evolutionPotion != Evolution.None && DateTime.Now.Subtract(potionStartTime).TotalMinutes >= (double)potionDurationInMinutes)
 		{
 			RemovePotionEffect();
 		}
@@ -790,7 +790,7 @@ public class LevelController : MonoBehaviour, ISaveController
 		}
 		PlayerPrefs.SetString("XpPotion", jSONObject2.ToString());
 		JSONObject jSONObject3 = new JSONObject(JSONObject.Type.OBJECT);
-		if (evolutionPotion != 0)
+		if (evolutionPotion != Evolution.None)
 		{
 			jSONObject3.AddField("EvoPotion", (int)evolutionPotion);
 			jSONObject3.AddField("EvoPotionTime", Helpers.UnixTimestampFromDateTime(potionStartTime));

@@ -732,7 +732,7 @@ public class MiniGameController : MonoBehaviour
         {
             // Weight is mapped onto the layer weight. For example, a current weight of 250 gives a
             // layer weight of 0.5.
-            FrogIk.Instance.Animator.SetLayerWeight(CharacterAnimatorLayer.FatArmsLayer, FatThinController.Instance.currentWeight / 500f);
+            FrogIk.Instance.Animator.SetLayerWeight(CharacterAnimatorLayer.FatArmsLayer, FatThinController.Instance.currentWeight / FatThinController.MaxWeight);
         }
 
         FacebookController.Instance.GetLoginRewardsAfterMiniGames();

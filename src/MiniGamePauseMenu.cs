@@ -82,7 +82,7 @@ public class MiniGamePauseMenu : GUIPanelView
     {
         ActualPoints.text = MiniGameController.Instance.PointCounter.ToString();
         // The high-score key is the game number offset by 18000 and cast to MiniGame.
-        Highscore.text = HighScoreController.Instance.GetHighScore((MiniGame)(18000 + (int)MiniGameController.Instance.ActualMiniGameNumber)).ToString();
+        Highscore.text = HighScoreController.Instance.GetHighScore((MiniGame)((int)ItemCategory.Minigame + (int)MiniGameController.Instance.ActualMiniGameNumber)).ToString();
 
         // A MissCounter outside 0 to 2 leaves the life sprites as they were.
         switch (MiniGameController.Instance.MissCounter)

@@ -51,7 +51,7 @@ public class MiniGameSoccerController : MiniGameManager
 	private bool showLevelUp = false;
 	private bool isTutorial = false;
 	private bool exitGame = false;
-	private int ballCount = 10;
+	private int ballCount = ballLimit;
 
 	public float BallDistFromGoal;
 

@@ -246,9 +246,9 @@ public class NeedController : MonoBehaviour, ISaveController
     /// </summary>
     public void ReduceNeedsAfterBonusBoostMode()
     {
-        this.SetHunger(this.Hunger - (100f * UnityEngine.Random.Range(10f, 20f) / 100f));
-        this.SetFun(this.Fun - (100f * UnityEngine.Random.Range(10f, 20f) / 100f));
-        this.SetHygiene(this.Hygiene - (100f * UnityEngine.Random.Range(10f, 20f) / 100f));
+        this.SetHunger(this.Hunger - (HungerMax * UnityEngine.Random.Range(10f, 20f) / 100f));
+        this.SetFun(this.Fun - (FunMax * UnityEngine.Random.Range(10f, 20f) / 100f));
+        this.SetHygiene(this.Hygiene - (HygieneMax * UnityEngine.Random.Range(10f, 20f) / 100f));
         this.SetEnergy(this.Energy - (this.EnergyMax* UnityEngine.Random.Range(10f, 20f) / 100f));
     }
 
@@ -378,9 +378,9 @@ public class NeedController : MonoBehaviour, ISaveController
     {
         if(BonusBoostController.Instance.IsInBonusMode())
         {
-            this.Fun = 100f;
-            this.Hunger = 100f;
-            this.Hygiene = 100f;
+            this.Fun = FunMax;
+            this.Hunger = HungerMax;
+            this.Hygiene = HygieneMax;
         }
     }
 

@@ -226,7 +226,7 @@ public class RoadMap : MonoBehaviour
 	{
 		// Creates eight stars; odd levels go on the left, even levels on the right, each 200 units
 		// higher than the last.
-		for (int i = start; i <= 7 + start; i++)
+		for (int i = start; i <= Capacity + start; i++)
 		{
 			GameObject starObject;
 			if (i % 2 == 1)

@@ -385,12 +385,12 @@ public class StageController : MonoBehaviour, ISaveController {
 	{
 		// Example: 3 + 1 gives 0. 0 - 1 gives -1 % 4 = -1, which becomes 3. Larger negative steps
 		// such as -2 also collapse to 3, not 2.
-		int stageIndex = (actualStage.StageID + direction) % 4;
+		int stageIndex = (actualStage.StageID + direction) % MaxStages;
 		if(stageIndex < 0)
 		{
-			stageIndex = 3;
+			stageIndex = MaxStages - 1;
 		}
-		if(stageIndex > 3)
+		if(stageIndex > MaxStages - 1)
 		{
 			stageIndex = 0;
 		}
