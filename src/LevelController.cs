@@ -88,12 +88,12 @@ public class LevelController : MonoBehaviour, ISaveController
 
 	public float GetCurrentProgress()
 	{
-		float num = (float)(GetCurrentLevel() - 1) / 100f;
+		float finishedLevelsProgress = (float)(GetCurrentLevel() - 1) / 100f;
 		// Progress is one hundredth per finished level plus the fraction of the current one: level
 		// 5 with 300 of 600 XP gives 0.04 + 0.01 * 0.5 = 0.045. Throws if the current level has no
 		// entry in xpSettings.
-		float num2 = (float)currentXp / (float)xpSettings[GetCurrentLevel()].RequiredXp;
-		return num + 0.01f * num2;
+		float currentLevelFraction = (float)currentXp / (float)xpSettings[GetCurrentLevel()].RequiredXp;
+		return finishedLevelsProgress + 0.01f * currentLevelFraction;
 	}
 
 	private void Awake()
@@ -246,21 +246,21 @@ public class LevelController : MonoBehaviour, ISaveController
 	private void DisplayXpBoost()
 	{
 		// Reported as whole percent above the base: a total factor of 1.35 is shown as 35.
-		int num = Mathf.RoundToInt((CalcXpBoost() - 1f) * 100f);
+		int boostPercent = Mathf.RoundToInt((CalcXpBoost() - 1f) * 100f);
 		if (LevelController.OnXpBoostValueChanged != null)
 		{
-			LevelController.OnXpBoostValueChanged(num);
+			LevelController.OnXpBoostValueChanged(boostPercent);
 		}
 	}
 
 	private float CalcXpBoost()
 	{
-		float num = 1f + xpEnvBoost;
+		float boostFactor = 1f + xpEnvBoost;
 		if (xpPotionActive)
 		{
-			num += xpPotionFactor;
+			boostFactor += xpPotionFactor;
 		}
-		return num;
+		return boostFactor;
 	}
 
 	public void AddXp(int amount)

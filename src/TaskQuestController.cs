@@ -95,22 +95,22 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 	/// </summary>
 	public List<Task> GetTasksForCurrentDayTime()
 	{
-		Enums.DayTime enums = DaytimeController.Instance.CurrentDaytime();
-		if (enums != Enums.DayTime.Morning)
+		Enums.DayTime currentDayTime = DaytimeController.Instance.CurrentDaytime();
+		if (currentDayTime != Enums.DayTime.Morning)
 		{
-			if (enums == Enums.DayTime.Noon)
+			if (currentDayTime == Enums.DayTime.Noon)
 			{
 				return this.noonTasks;
 			}
-			if (enums == Enums.DayTime.Afternoon)
+			if (currentDayTime == Enums.DayTime.Afternoon)
 			{
 				return this.afternoonTasks;
 			}
-			if (enums == Enums.DayTime.Evening)
+			if (currentDayTime == Enums.DayTime.Evening)
 			{
 				return this.eveningTasks;
 			}
-			if (enums == Enums.DayTime.Night)
+			if (currentDayTime == Enums.DayTime.Night)
 			{
 				return this.nightTasks;
 			}
@@ -269,20 +269,20 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		{
 			return TaskQuestController.CurrentQuestState.None;
 		}
-		int num = 0;
+		int doneTaskCount = 0;
 		List<Task> questTasks = this.currentQuest.GetQuestTasks();
 		for (int i = 0; i < questTasks.Count; i++)
 		{
 			if (questTasks[i].IsDone())
 			{
-				num++;
+				doneTaskCount++;
 			}
 		}
-		if (num == 0)
+		if (doneTaskCount == 0)
 		{
 			return TaskQuestController.CurrentQuestState.New;
 		}
-		if (num == questTasks.Count)
+		if (doneTaskCount == questTasks.Count)
 		{
 			return TaskQuestController.CurrentQuestState.Done;
 		}
@@ -1180,8 +1180,8 @@ public class TaskQuestController : MonoBehaviour, ISaveController
 		{
 			if (xmlNode.Attributes != null)
 			{
-				int num = int.Parse(xmlNode.Attributes["QuestID"].InnerText);
-				if (num == this.currentQuestID)
+				int questID = int.Parse(xmlNode.Attributes["QuestID"].InnerText);
+				if (questID == this.currentQuestID)
 				{
 					this.currentQuest = TaskQuestParser.ParseQuest(xmlNode);
 					this.currentQuest.SetTaskValues();
