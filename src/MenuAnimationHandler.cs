@@ -1455,11 +1455,7 @@ public class MenuAnimationHandler : MonoBehaviour
 		// loop is started again; a running one picks the flag up within 3 seconds.
 		if (IllnessController.Instance.IsIll)
 		{
-			animateHygieneIcon = true;
-			if (!illnessLoopRunning)
-			{
-				StartIllnessAnimation();
-			}
+			AnimateHygieneIcon = true;
 		}
 		// Invoked without a null check, as is usual in this class.
 		MenuAnimationHandler.OnMenuOpenClosed(false);
@@ -1898,11 +1894,7 @@ public class MenuAnimationHandler : MonoBehaviour
 		InventoryPanel.transform.localPosition = inventoryPanelSpawnPosition;
 		if (IllnessController.Instance.IsIll)
 		{
-			animateHygieneIcon = true;
-			if (!illnessLoopRunning)
-			{
-				StartIllnessAnimation();
-			}
+			AnimateHygieneIcon = true;
 		}
 	}
 
