@@ -246,20 +246,9 @@ public class EnvironmentCustomizationController : MonoBehaviour, ISaveController
     public void CustomizeShelterEnvSlot(int itemID)
     {
         EnvironmentCustomizationSlot shelterEnvironmentCustomizationSlot = this.GetSlotForCurrentStage(EnvironmentCustomizationSlotType.ShelterSlot);
-        // Reached only when no stage has a shelter slot.
+        // Null only when no stage has a shelter slot.
         if (shelterEnvironmentCustomizationSlot == null)
-        {
-            foreach (EnvironmentCustomizationSlot tempEnvironmentCustomizationSlot in EnvironmentCustomizationSlots)
-            {
-                if (tempEnvironmentCustomizationSlot.SlotType == EnvironmentCustomizationSlotType.ShelterSlot)
-                {
-                    shelterEnvironmentCustomizationSlot = tempEnvironmentCustomizationSlot;
-                    break;
-                }
-            }
-            if (shelterEnvironmentCustomizationSlot == null)
-                return;
-        }
+            return;
         // Listeners hear about the change only after the slot has been customized.
         shelterEnvironmentCustomizationSlot.CustomizeEnvironmentSlot(itemID, true);
         if (OnShelterCustomizationChanged != null) {
