@@ -104,19 +104,6 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
         DropCoinReward(amount);
     }
 
-    private void PlaceConvertedCoinsIntoScene(int convertedAmount)
-    {
-        if (convertedAmount <= 0) return;
-
-        CoinSceneCounter += convertedAmount;
-        Vector3 fxPosition = new Vector3(UnityEngine.Random.Range(-0.3f, 0.1f), -0.26f, -6.0f);
-        Instantiate(FxRewardAppearance, fxPosition, Quaternion.identity);
-        GameObject cbag = (GameObject)Instantiate(CoinBag, fxPosition, CoinBag.transform.rotation);
-        StartCoroutine(StartRewardAnimation(cbag));
-        cbag.GetComponent<CoinBag>().SetCoinAmount(convertedAmount);
-        cbag.transform.parent = WaterfallHills.Instance.WorldGuiSpawnPanel.transform;
-    }
-
 	/// <summary>
 	/// The counter grows by the converted value that was thrown, not by the raw value passed in.
 	/// </summary>
@@ -146,22 +133,30 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
 		if (amount <= 0)
 			return;
 
-        CoinSceneCounter += Player.Instance.GetCoinValue(amount);
-
         #region Soundeffect
         SoundController.Instance.PlayOneShot(AudioClipDropCoinBag, SoundController.SoundLayer.Fx, 0f, 1f, 0f, false);
         #endregion Soundeffect
-        #region Visual effect
         // Reseeds the global generator from the current millisecond, which also affects every
         // other user of UnityEngine.Random.
         UnityEngine.Random.seed = DateTime.Now.Millisecond;
+        DropConvertedCoinReward(Player.Instance.GetCoinValue(amount));
+	}
+
+	/// <summary>
+	/// Drops a bag of coins already converted by the coin value, as the save keeps them.
+	/// </summary>
+	private void DropConvertedCoinReward(int convertedAmount)
+	{
+        CoinSceneCounter += convertedAmount;
+
+        #region Visual effect
         Vector3 fxPosition = new Vector3(UnityEngine.Random.Range(-0.3f, 0.1f), -0.26f, -6.0f);
 		Instantiate(FxRewardAppearance, fxPosition, Quaternion.identity);
 		#endregion Visual effect
 
 		GameObject cbag = (GameObject)Instantiate (CoinBag, fxPosition, CoinBag.transform.rotation);
 		StartCoroutine(StartRewardAnimation(cbag));
-		cbag.GetComponent<CoinBag> ().SetCoinAmount (Player.Instance.GetCoinValue(amount));
+		cbag.GetComponent<CoinBag> ().SetCoinAmount (convertedAmount);
 		cbag.transform.parent = WaterfallHills.Instance.WorldGuiSpawnPanel.transform;
 	}
 
@@ -427,7 +422,8 @@ public class SceneRewardsController : MonoBehaviour, ISaveController
 				xpC = (int)xpCounter.n;
 
 		    DebugController.Log("load xp: " + xpC);
-            PlaceConvertedCoinsIntoScene(cCnt);
+            if (cCnt > 0)
+                DropConvertedCoinReward(cCnt);
             PlaceKarmaIntoScene(kCnt);
 			// During evolution no star is spawned, but the counter keeps the restored XP.
 			if (LevelController.Instance.InEvolution())
