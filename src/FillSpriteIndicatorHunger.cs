@@ -45,10 +45,6 @@ public class FillSpriteIndicatorHunger : MonoBehaviour {
 	}
 
 	void OnDestroy () {
-		Destroy();
-	}
-
-	void Destroy () {
 		NeedController.OnHungerChanged -= OnHungerChanged;
         BonusBoostController.OnHungerBoostModeTriggered -= OnHungerBoostModeTriggered;
 		LaunchController.InitAwake -= InitAwake;

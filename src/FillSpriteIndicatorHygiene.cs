@@ -47,10 +47,6 @@ public class FillSpriteIndicatorHygiene : MonoBehaviour {
 	}
 
 	void OnDestroy () {
-		Destroy();
-	}
-
-	void Destroy () {
 		NeedController.OnHygieneChanged -= OnHygieneChanged;
 		BonusBoostController.OnHygieneBoostModeTriggered -= OnHygieneBoostModeTriggered;
 		LaunchController.InitAwake -= InitAwake;
