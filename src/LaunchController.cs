@@ -313,7 +313,7 @@ public class LaunchController : MonoBehaviour
     {
         string url = string.Empty;
 
-        string downloadServerPath = "http://assetbundles.example/";
+        string downloadServerPath = "https://assetbundles.example/";
 
 
         // windows local *
