@@ -82,9 +82,6 @@ public class BubbleFeedbackAnimationController : MonoBehaviour
         if (!IllnessController.Instance.IsIll && (itemCategory == ItemCategory.Medicine))
             return;
 
-        if (itemCategory != ItemCategory.Medicine)
-            return;
-
         if (CanShowFeedbackBubble())
         {
             actualItemCategory = itemCategory;
@@ -198,7 +195,7 @@ public class BubbleFeedbackAnimationController : MonoBehaviour
 
 		if (CanShowFeedbackBubble())
         {
-			if(AppOfTheDayController.Instance.AppOfTheDayAvailable && MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
+			if(MenuAnimationHandler.Instance.MenuState == MenuAnimationHandler.MenuStates.Closed && !SleepController.Instance.IsSleeping && !TimebreakerController.Instance.IsInTimebreaker)
             {
                 actualItemCategory = ItemCategory.None;
                 bubbleItemString = "iconWheelOfFortune";
