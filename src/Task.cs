@@ -972,6 +972,8 @@ public class Task {
 
     // Depends of TaskType, the values went be set for the GuiTaskPanel (localization, etc)
     public void SetValuesForTaskCategory() {
+            // Special is the key for a type or target that the switch does not name.
+            this.gotoTaskButtonKey = "Task.ToCategoryButton.Special";
             switch (this.taskType) {
             case TaskType.FoodItem:
                 this.iconName = "quest_feed";
@@ -1173,10 +1175,6 @@ public class Task {
                     DebugController.LogWarning("TaskType: " + GetTaskType() + " not integrated !! ");
 				break;
         }
-
-        // This runs after the switch for every task type, so each category key set above is
-        // replaced and the returned key is always "Task.ToCategoryButton.Special".
-        this.gotoTaskButtonKey = "Task.ToCategoryButton.Special";
     }
 
     /// <summary>

@@ -90,15 +90,18 @@ public class EconomyTests : PastTheTutorial
         Assert.Matches("\"id\":100000,\"achieved\":true,\"received\":true", Prefs.GetString("Achievements"));
     }
 
-    // The tutorial quest's second task (the tickle) is skipped from its row for its karma (1), through the ask panel; done, its
+    // The tutorial quest's rows name the category that each task's button goes to (the fly's food, the tickle's gestures).
+    // Its second task (the tickle) is skipped from its row for its karma (1), through the ask panel; done, its
     // row offers no skip, so it is not charged again. Feeding the fly twice solves the first task: the quest's end panel opens,
     // and its button pays the quest and loads the next one (quest 0 -> 1).
     [Fact]
     public void AQuestMovesOnWhenItsTasksAreDone()
     {
         string output = PlayPastTheTutorial(100, 5, 50, 1150, "wait 1", "tap Button_Food", "wait 3", "key back", "wait 3", "tap Button_TaskQuest", "wait 2",
-            "tap Button_StartQuest", "wait 2", "tap Button_SkipTask#2", "wait 2", "tap Button_SkipTask", "wait 3", "tap Button_SkipTask#2", "tap Button_Close", "wait 2",
+            "tap Button_StartQuest", "wait 2", "look", "tap Button_SkipTask#2", "wait 2", "tap Button_SkipTask", "wait 3", "tap Button_SkipTask#2", "tap Button_Close", "wait 2",
             "tap Button_Food", "wait 3", "tap Button_Buy", "wait 3", "tap Button_Buy", "wait 3", "key back", "wait 6", "look", "tap Button_CloseQuestEnd", "wait 3");
+        Assert.Contains("ToCategoryLabel: Task To Category Button Food Item | AmountLabel: 0/2", output);
+        Assert.Contains("ToCategoryLabel: Task To Category Button Gestures", output);
         Assert.Contains("no object Button_SkipTask#2 on the screen", output);
         Assert.Equal(4, Prefs.GetInt("Gems"));
         Assert.Contains("Panel_TaskQuestEnd(Clone)", output);
