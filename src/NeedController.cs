@@ -737,7 +737,8 @@ public class NeedController : MonoBehaviour, ISaveController
                 // applied after the add.
                 this.Hygiene = Mathf.Clamp(this.Hygiene + effectValue, 0f, HygieneMax);
 
-                this.SetDirtReason(DirtReason.Dirt);
+                if (effectValue > 0f)
+                    this.SetDirtReason(DirtReason.Dirt);
 
                 if (IllnessController.Instance.IsIll)
                 {

@@ -58,7 +58,8 @@ public class NeedsTests : SaveGameTest
 
     // The Debug build's cheat panel (tapped on the host's console) skips the tutorial: SkipTutorial writes checkpoint 10
     // with the starter coins and quits. The next start is past the tutorial, where NeedController's FixedUpdate lowers
-    // the needs once a minute of real time while the game runs.
+    // the needs once a minute of real time while the game runs; the hygiene's fall keeps the dirt's reason (a bird's),
+    // which only washing clears.
     [Fact]
     public void AfterTheCheatPanelSkipsTheTutorialTheNeedsFallWhileTheGameRuns()
     {
@@ -67,10 +68,14 @@ public class NeedsTests : SaveGameTest
         Assert.DoesNotContain("played 3000 frames", first);
         Prefs.Reload();
         Assert.Equal(10, Prefs.GetInt("CheckPoint"));
+        Prefs.SetString("Needs", Regex.Replace(Prefs.GetString("Needs"), "\"dirtReason\":[0-9]+", "\"dirtReason\":" + (int)NeedController.DirtReason.Bird));
+        Prefs.Save();
 
         string second = HostProcess.Run(folder, 2130);
         Assert.DoesNotContain("[Exception]", second);
         float Hunger(int t) => float.Parse(Regex.Match(second, "Host: t=" + t + @"s hunger=(\S+) .* coins=250 tutorialCheckpoint=10").Groups[1].Value, CultureInfo.InvariantCulture);
         Assert.True(Hunger(70) < Hunger(10), second);
+        Prefs.Reload();
+        Assert.Equal((float)NeedController.DirtReason.Bird, new JSONObject(Prefs.GetString("Needs")).GetField("dirtReason").n);
     }
 }
