@@ -96,6 +96,11 @@ public class StageController : MonoBehaviour, ISaveController {
 		{
 			return;
 		}
+		// A change waits until the world has turned to the last one.
+		if (actualStageMode == StageMode.Rotation)
+		{
+			return;
+		}
 		
 		BubbleFeedbackAnimationController.Instance.HideBubble();
 	
@@ -191,9 +196,8 @@ public class StageController : MonoBehaviour, ISaveController {
 	
 	public void SetStageInstantly(int stageID)
 	{
-		// The absolute Z angle depends only on the target: South 0, West -90, North -180, East
-		// -270, whatever the current stage. If the target is South the degree stays 0 and no
-		// rotation is applied.
+		// The table gives the Z turn from the current stage to the target, for example West to
+		// South -270. For the current stage itself the degree stays 0 and no rotation is applied.
 		float degree = 0;
 		// Relies on StageID numbering matching the StageDirection enum values.
 		Stage.StageDirection newStageDirection = (Stage.StageDirection)stageID;
@@ -238,13 +242,13 @@ public class StageController : MonoBehaviour, ISaveController {
 			break;
 		}
 
-		// A zero degree, meaning the target is South, skips both transforms, so the environment
-		// keeps its current angle.
+		// A zero degree, meaning the target is the current stage, skips both transforms, so the
+		// environment keeps its current angle.
 		if (Math.Abs(degree) > Single.Epsilon)
 		{
 			if (environment)
 			{
-				environment.transform.localEulerAngles = new Vector3(environment.transform.localEulerAngles.x, environment.transform.localEulerAngles.y, degree);
+				environment.transform.localEulerAngles = new Vector3(environment.transform.localEulerAngles.x, environment.transform.localEulerAngles.y, environment.transform.localEulerAngles.z + degree);
 			}
 
 			if (weatherSystem)
@@ -311,8 +315,8 @@ public class StageController : MonoBehaviour, ISaveController {
 
 	private IEnumerator RotateWorld(int direction, float timeIncrease = 0.0f)
 	{
-		// A second rotation request during a tween is dropped, but the caller has already switched
-		// the logical stage.
+		// A second rotation request during a tween is dropped; ChangeStage refuses one before it
+		// switches the logical stage.
 		if(this.actualStageMode == StageMode.Rotation)
 		{
 			yield break;
