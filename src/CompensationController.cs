@@ -28,11 +28,11 @@ public class CompensationController : MonoBehaviour, ISaveController {
     /// </summary>
     public void ParseCompensationAvailableResponse(JSONObject json)
     {
-        DebugController.Log(json.ToString());
         if (json == null || !json.IsArray)
         {
             return;
         }
+        DebugController.Log(json.ToString());
         for (int i = 0; i < json.list.Count; i++)
         {
             JSONObject rewartTypeValueObj = json.list[i];
