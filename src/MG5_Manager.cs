@@ -168,12 +168,11 @@ public class MG5_Manager : MiniGameManager
 			case PlayState.Init:
 				if(!initFrog)
 				{
-					SoundController.Instance.PlayOneShot(AudioClipSkateboardRollIn, SoundController.SoundLayer.Fx);
-				
 					// Waits until the frog has left idle, i.e. a mini-game start animation has
-					// begun, before starting the roll-in timer.
+					// begun, before starting the roll-in timer and its sound.
 					if(!AnimatorController.Instance.IsInIdleState() && !AnimatorController.Instance.AnimatorInStateOrInTransitionToIt(AnimatorStates.IdleState))
 					{
+						SoundController.Instance.PlayOneShot(AudioClipSkateboardRollIn, SoundController.SoundLayer.Fx);
 						initFrog = true;
 						initSkateboard = false;
 						posSkateTime = Time.time;
