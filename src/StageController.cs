@@ -96,7 +96,7 @@ public class StageController : MonoBehaviour, ISaveController {
 		{
 			return;
 		}
-		// A change waits until the world has turned to the last one.
+		// A change is refused while the world still turns to the last one.
 		if (actualStageMode == StageMode.Rotation)
 		{
 			return;
